@@ -1,0 +1,20 @@
+using Syvovan.UI;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.InputSystem.UI;
+using UnityEngine.UI;
+
+public class AlertPanel : MonoBehaviour
+{
+    public GameObject CloseButton;
+    public void OnCanvasGroupFocused()
+    {
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(CloseButton);
+    }
+
+    public void Close()
+    {
+        FocusStack.Pop();
+    }
+}

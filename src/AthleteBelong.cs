@@ -1,0 +1,7 @@
+/// <summary>
+/// Team an athlete belongs to.
+/// </summary>
+public enum AthleteBelong {
+    FirstTeam,
+    Academy
+}

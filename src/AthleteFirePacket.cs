@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AthleteFirePacket : TFMPacket
+{
+    public int ID;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Athlete stat being changed.
+/// </summary>
+public enum AthleteStatType {
+    Attack,
+    Defence,
+    ChampionExp
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Left or right navigation stick.
+/// </summary>
+public enum AxisType {
+    LNav,
+    RNav
+}

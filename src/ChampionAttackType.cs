@@ -1,0 +1,9 @@
+/// <summary>
+/// How a champion delivers its attacks.
+/// </summary>
+public enum ChampionAttackType {
+    None,
+    Melee,
+    Remote,
+    Range,
+}

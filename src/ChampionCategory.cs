@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Champion role; Total stands for all roles.
+/// </summary>
+[Serializable]
+public enum ChampionCategory
+{
+    Total,
+    Melee,
+    Ranger,
+    Magic,
+    Priest,
+    Assassin,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Athlete swapped in.
+/// </summary>
+public struct ChangeAthleteEvent {
+    public int InID;
+}

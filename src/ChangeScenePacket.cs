@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ChangeScenePacket : TFMPacket
+{
+    public string SceneName;
+}

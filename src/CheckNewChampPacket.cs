@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class CheckNewChampPacket : TFMPacket
+{
+    public int ID;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DeathEffectView : MonoBehaviour
+{
+    public virtual void Init(ChampionView champ)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GameFramePacket : TFMPacket
+{
+    public GameFrameData Frame;
+    public int Index;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Carries a stack count.
+/// </summary>
+public struct GhostStackEvent
+{
+    public int Stack;
+}

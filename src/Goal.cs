@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct Goal
+{
+    public Vector2Int Center;
+    public int From;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Equipment slot kind.
+/// </summary>
+public enum ItemType {
+    Headset,
+    Controller,
+    Chair,
+    Uniform,
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LobbyBufferPacket
+{
+    public byte[] Buffer;
+    public bool IsDone;
+}

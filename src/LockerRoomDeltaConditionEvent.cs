@@ -1,0 +1,8 @@
+/// <summary>
+/// Condition change for an athlete.
+/// </summary>
+public struct LockerRoomDeltaConditionEvent
+{
+    public int ID;
+    public int Delta;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Progress of an item being made.
+/// </summary>
+public enum MakingState {
+    Wait, Making, Done, Locked
+}

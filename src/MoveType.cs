@@ -1,0 +1,13 @@
+/// <summary>
+/// How a unit moves.
+/// </summary>
+public enum MoveType {
+    Move,
+    MoveAni,
+    Teleport,
+    Dir,
+    ReverseDir,
+    DirTeleport,
+    MoveToPos,
+    DirLine,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// How often patches occur.
+/// </summary>
+public enum PatchTerm {
+    Rarely, Normal, Often
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PosEffectEvent : EffectEvent
+{
+    /// <summary>
+    /// Effect aimed at a goal position; the spawn offset stays zero.
+    /// </summary>
+    public PosEffectEvent(int entity, int frame, string type, int time, Vector2Int casted, Vector2Int goal) : base(entity, frame, type, time, casted)
+    {
+        GoalWrapper = new Vector2IntWrapper(goal);
+    }
+    public Vector2IntWrapper GoalWrapper;
+    public Vector2Int Goal => GoalWrapper.Value;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Shape of an area effect.
+/// </summary>
+public enum RangeShape {
+    Circle, Square
+}

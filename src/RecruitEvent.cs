@@ -1,0 +1,7 @@
+/// <summary>
+/// Athlete ID that was recruited.
+/// </summary>
+public struct RecruitEvent
+{
+    public int ID;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class RemoveAthletePacket : TFMPacket
+{
+    public int ID;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RequestAthleteSwapPacket : TFMPacket
+{
+    public int From;
+    public int To;
+}

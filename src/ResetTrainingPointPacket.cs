@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ResetTrainingPointPacket : TFMPacket
+{
+    public int ID;
+}

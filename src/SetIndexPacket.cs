@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SetIndexPacket : TFMPacket
+{
+    public int Index;
+
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Side relative to the viewer.
+/// </summary>
+public enum SideType {
+    None,
+    Ally,
+    Enemy,
+}

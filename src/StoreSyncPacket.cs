@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class StoreSyncPacket : TFMPacket
+{
+    public StoreData Data;
+
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SyncAthleteBelongPacket : TFMPacket
+{
+    public int ID;
+    public AthleteBelong Belong;
+}

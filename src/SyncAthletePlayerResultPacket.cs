@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SyncAthletePlayerResultPacket : TFMPacket
+{
+    public SyncPlayerResultData Data;
+}

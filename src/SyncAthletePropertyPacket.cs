@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class SyncAthletePropertyPacket : TFMPacket
+{
+    public int ID;
+    public List<AthleteProperty> Properties;
+}

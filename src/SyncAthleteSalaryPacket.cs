@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SyncAthleteSalaryPacket : TFMPacket
+{
+    public int ID;
+    public int Salary;
+}

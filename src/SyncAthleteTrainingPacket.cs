@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class SyncAthleteTrainingPacket : TFMPacket
+{
+    public int ID;
+    public Dictionary<string, int> Training;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SyncGameStatPacket : TFMPacket
+{
+    public GameStat Stat;
+}

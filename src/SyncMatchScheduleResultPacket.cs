@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class SyncMatchScheduleResultPacket : TFMPacket
+{
+    public int ID;
+    public int BlueScore;
+    public int RedScore;
+    public int BlueKill;
+    public int RedKill;
+}

@@ -1,0 +1,10 @@
+namespace TFM {
+    /// <summary>
+    /// Outcome state of a sponsor deal.
+    /// </summary>
+    public enum SponserState {
+        Progress,
+        Failed,
+        Succeed
+    }
+}

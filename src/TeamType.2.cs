@@ -1,0 +1,6 @@
+/// <summary>
+/// The two match sides.
+/// </summary>
+public enum TeamType {
+    Blue, Red
+}

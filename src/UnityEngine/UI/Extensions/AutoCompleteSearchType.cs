@@ -1,0 +1,13 @@
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI.Extensions
+{
+    /// <summary>
+    /// Search method for auto-complete.
+    /// </summary>
+    public enum AutoCompleteSearchType
+    {
+        ArraySort,
+        Linq
+    }
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Ver2
+{
+    /// <summary>
+    /// One played set in a team's match history. The line marks which side is the viewed team.
+    /// </summary>
+    public class TeamStatMatchSlot : MonoBehaviour
+    {
+        public Syvovan.UI.UILayoutConfig Layout;
+        public TeamStatMatchSide BlueSide;
+        public TeamStatMatchSide RedSide;
+        public Text Round;
+        public Text Set;
+        public Text Score;
+        public GameObject BlueLine;
+        public GameObject RedLine;
+        public Transform BlueBan;
+        public Transform RedBan;
+        public GameObject BanSlot;
+
+        public void Init(GameStat stat, TeamInfo team)
+        {
+            BlueSide.Init(stat.BlueTeam, stat.BluePick);
+            RedSide.Init(stat.RedTeam, stat.RedPick);
+            BlueLine.SetActive(stat.BlueTeam == team);
+            RedLine.SetActive(stat.RedTeam == team);
+            var winColor = ColorUtility.ToHtmlStringRGB(Layout.GetColor("RankWin"));
+            // A drawn score highlights red, because only a strictly greater blue score picks the
+            // first branch.
+            if (stat.BlueScore > stat.RedScore)
+            {
+                Score.text = $"<color=#{winColor}>{stat.BlueScore}</color>:{stat.RedScore}";
+            }
+            else
+            {
+                Score.text = $"{stat.BlueScore}:<color=#{winColor}>{stat.RedScore}</color>";
+            }
+
+            Round.text = stat.Schedule.MatchInfo;
+            Set.text = $"SET {stat.Set}";
+
+            // Old ban icons go back to the pool before refilling, so reused slots do not pile up
+            // icons.
+            ObjectPool.ClearChild(BlueBan);
+            foreach (var item in stat.BlueBan)
+            {
+                var slot = ObjectPool.Pull(BanSlot);
+                slot.GetComponent<TeamStatPickban>().Init(item);
+                slot.transform.SetParent(BlueBan, false);
+            }
+
+            ObjectPool.ClearChild(RedBan);
+            foreach (var item in stat.RedBan)
+            {
+                var slot = ObjectPool.Pull(BanSlot);
+                slot.GetComponent<TeamStatPickban>().Init(item);
+                slot.transform.SetParent(RedBan, false);
+            }
+        }
+    }
+}

@@ -168,14 +168,14 @@ public class ChampionPatch : Savable
 
         var intensity = Store.Global.Get<GamePlusData>(0)?.Intensity ?? default(PatchIntensity);
         // Custom Random
-        if (intensity == PatchIntensity.Mild)
+        if (intensity == PatchIntensity.Normal)
         {
             var mild = UnityEngine.Random.Range(6, 9);
             low1 = UnityEngine.Random.Range(2, mild - 1);
             high1 = mild - low1;
         }
 
-        if (intensity == PatchIntensity.Hard)
+        if (intensity == PatchIntensity.Strong)
         {
             // The cap of Count+1 keeps the total from exceeding the roster size; this needs at
             // least 8 champions or the range comes out empty.

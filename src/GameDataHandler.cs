@@ -13,5 +13,6 @@ public class GameDataHandler : MonoBehaviour
             FileHandler.GetPrefsString("RecentPlaying"),
             true
         );
+        ScheduleRunner.Ensure();
     }
 }

@@ -2,5 +2,6 @@
 /// Progress of an item being made.
 /// </summary>
 public enum MakingState {
-    Wait, Making, Done, Locked
+    Wait, Making, Done, Locked,
+    None = Wait,
 }

@@ -1,4 +1,3 @@
-using LanguageHandler;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -41,12 +40,17 @@ public class WorldsReportNews : News
     public int SecondID;
     public List<int> Best;
 
+    public WorldsReportNews(SeasonTime date) : base(date, "news.worlds_report.title", new Dictionary<string, string>(), "news.worlds_report.contents", new Dictionary<string, string>())
+    {
+        BuildReport();
+    }
+
     private void BuildReport()
     {
-        // 우승/준우승자 기록
+        // 우승/준우승자 기록 (none before the first season's Worlds)
         var worlds = Store.Global.QuerySingle<Competition>(c => c is Tournament && c.Season == Date.Season - 1);
-        WinnerID = worlds.Winner.ID;
-        SecondID = worlds.Second.ID;
+        WinnerID = worlds?.Winner.ID ?? -1;
+        SecondID = worlds?.Second.ID ?? -1;
         // BEST 계산
         var worldTournaments = Store.Global.Query<Competition>((c) => c is Tournament);
         var counts = new Dictionary<int, (int win, int second)>();
@@ -86,6 +90,20 @@ public class EventMatchReportNews : News
     public List<int> Players;
 
     public int Gold;
+
+    /// <summary>
+    /// Reports a finished event match; the player's team earns its league's match gold for it.
+    /// </summary>
+    public EventMatchReportNews(SeasonTime date, MatchSchedule match, List<Athlete> players)
+        : base(date, "news.event_match_report.title", new Dictionary<string, string>(), "news.event_match_report.contents",
+            new Dictionary<string, string> { { "match", match.EventMatch.GetTitle() }, { "blue", $"{match.BlueScore}" }, { "red", $"{match.RedScore}" } })
+    {
+        scheduleID = match.ID;
+        Players = players.Select(p => p.ID).ToList();
+        var team = Store.Global.Get<TeamInfo>(0);
+        Gold = Store.Global.QuerySingle<Competition>(c => c is League && c.Season == date.Season && c.Teams.Contains(team))?.Info.GoldBase ?? 0;
+        Store.Global.Get<TodayData>(0).AddGold(Gold);
+    }
 }
 
 [System.Serializable]

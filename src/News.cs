@@ -63,6 +63,20 @@ public class RosterNews : News
     public string TimeKey;
     public List<int> FirstTeam;
 
+    /// <summary>
+    /// Asks for the first team of a competition stage (timeKey: pre, after, playoff,
+    /// championship, event_match); the athletes now in the first team are the proposal.
+    /// </summary>
+    public RosterNews(SeasonTime date, string league, int season, int min, int max, string timeKey, List<Athlete> athletes)
+        : base(date, "news.roster_" + timeKey + ".title", new Dictionary<string, string> { { "league", league }, { "season", season.ToString() } },
+            "news.roster_" + timeKey + ".contents", new Dictionary<string, string> { { "league", league }, { "season", season.ToString() }, { "min", min.ToString() }, { "max", max.ToString() } })
+    {
+        MinCount = min;
+        MaxCount = max;
+        TimeKey = timeKey;
+        FirstTeam = athletes.Where(a => a.Belong == AthleteBelong.FirstTeam).Select(a => a.ID).ToList();
+    }
+
     public override bool NeedConfirm => !IsComplete;
 }
 [Serializable]
@@ -179,6 +193,18 @@ public class MetaReportNews : News
     public Dictionary<ChampionCategory, int> CategoryPick;
 
     public override int Type => 10;
+
+    /// <summary>
+    /// when is "pre" (mid first half) or "after" (mid second half).
+    /// </summary>
+    public MetaReportNews(SeasonTime date, string when)
+        : base(date, "news.meta_report.title", new Dictionary<string, string>(), $"news.meta_report.{when}.contents", new Dictionary<string, string>())
+    {
+        Meta = new List<MetaChampion>();
+        Synergy = new List<SynergyChampion>();
+        CategoryPick = new Dictionary<ChampionCategory, int>();
+        CreateReport();
+    }
 
     /// <summary>
     /// Categories with no picks return 0 instead of throwing.

@@ -47,10 +47,10 @@ public class PatchOrderData : Savable
     public void InitPatchOrder(TodayData data, GamePlusData plus, GameConfig config)
     {
         HandlePatch1_2(data.Patch);
-        // No GamePlusData means Fixed.
-        var patch = (ChampionPatchType)(plus?.Champion ?? ChampionPatchType.Fixed);
+        // No GamePlusData means Classic.
+        var patch = (ChampionPatchType)(plus?.Champion ?? ChampionPatchType.Classic);
 
-        if (patch == ChampionPatchType.Fixed)
+        if (patch == ChampionPatchType.Classic)
         {
             // New releases start after the highest of the current patch, patch 4, and any patch
             // already assigned.

@@ -63,8 +63,8 @@ public class RecruitConfig : ScriptableObject
         
         var recCost = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Facility.RecruitCost;
 
-        return new Athlete(type: true,
-            value: new AthleteStat
+        return new Athlete(true,
+            new AthleteStat
             {
                 Attack = ExpValue.ByStatValue(AttackRange.RandomInt()),
                 Defence = ExpValue.ByStatValue(DefenceRange.RandomInt()),

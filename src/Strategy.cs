@@ -11,13 +11,16 @@ public struct Strategy {
 }
 
 public enum StrategyUltTiming {
-    None, Early, Late
+    None, Early, Late, Max,
+    Null = None,
 }
 
 public enum StrategyUltCombo {
-    None, Same, Separate
+    None, Same, Separate, Max,
+    Null = None,
 }
 
 public enum StrategyAllyDistance {
-    None, Near, Far
+    None, Near, Far, Max,
+    Null = None,
 }

@@ -41,7 +41,7 @@ public class TeamConfig : ScriptableObject
             }
         };
                 
-        var athlete = new Athlete(type: true, value: value)
+        var athlete = new Athlete(true, value)
         {
             Team = null,
             Potential = 0,

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TFM;
 using UnityEngine;
-using UsefulMethod;
 
 [System.Serializable]
 public class TodayData : Savable {
@@ -615,9 +614,9 @@ public class TodayData : Savable {
         Days[from - 1] |= (int) DayType.RecruitEnd;
         Days[from] |= (int) DayType.RosterDeadline;
         Days[day + 1] |= (int) DayType.RecruitStart;
-        // With PatchTerm.None there is no patch at the mid-season break. Day 48 still gets
+        // With PatchTerm.Rarely there is no patch at the mid-season break. Day 48 still gets
         // PatchPricePre below.
-        if (patchTerm != PatchTerm.None) Days[day + 1] |= (int) DayType.PatchPricePre;
+        if (patchTerm != PatchTerm.Rarely) Days[day + 1] |= (int) DayType.PatchPricePre;
         Days[endScrim - 1] |= (int) DayType.RecruitEnd;
         for (int i = day + 1; i <= endScrim - 1; i++) {
             Days[i] |= (int) DayType.RecruitPeriod;
@@ -775,7 +774,7 @@ public class TodayData : Savable {
             NowSeasonStat.Rank = league.GetRank(teamInfo);
         }
         foreach (var sponser in Sponsers) {
-            if (sponser.State != SponserState.None) continue;
+            if (sponser.State != SponserState.Progress) continue;
             // Only sponsors that are still pending are checked, so each sponsor pays out or fails
             // once.
             if (sponser.Condition.State(ID) == SponserState.Failed) {
@@ -826,7 +825,7 @@ public class TodayData : Savable {
         }
         if (Time.Day == 3) {
             AddNews("tutorial_equipment");
-            AddItem((int) ItemKind.Item, 1);
+            AddItem((int) ConfigCommon.ItemType.Item, 1);
         }
         if (Time.Day == 4) {
             AddNews("tutorial_simulation");

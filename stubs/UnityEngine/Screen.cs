@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Screen (Unity engine), written from the calls in src/: the window the host pretends to have.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int height = 1080;
+        public static bool fullScreen = true;
+    }
+}

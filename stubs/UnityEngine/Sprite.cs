@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Sprite (Unity engine), written from the calls in src/: an inert holder of an image part.
+namespace UnityEngine
+{
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "Sprite" };
+        }
+    }
+}

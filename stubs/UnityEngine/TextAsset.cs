@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.TextAsset (Unity engine), written from the calls in src/: a text or binary file's content.
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public sealed class TextAsset : Object
+    {
+        readonly byte[] data;
+
+        public TextAsset() : this(new byte[0])
+        {
+        }
+
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
+        {
+        }
+
+        public TextAsset(byte[] bytes)
+        {
+            data = bytes;
+        }
+
+        // A file's content, named after the file (what the host's loader hands in).
+        public static TextAsset FromFile(string path)
+        {
+            return new TextAsset(File.ReadAllBytes(path)) { name = Path.GetFileNameWithoutExtension(path) };
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(data); }
+        }
+
+        public byte[] bytes
+        {
+            get { return data; }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+}

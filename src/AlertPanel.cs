@@ -2,7 +2,6 @@ using Syvovan.UI;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.InputSystem.UI;
 using UnityEngine.UI;
 
 public class AlertPanel : MonoBehaviour

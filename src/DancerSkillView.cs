@@ -1,4 +1,3 @@
-using EasingFunction;
 using UnityEngine;
 using UnityEngine.UI;
 

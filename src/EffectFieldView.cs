@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using EasingFunction;
+using static EasingFunction;
 
 public class EffectFieldView : EntityView
 {

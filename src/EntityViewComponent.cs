@@ -1,4 +1,3 @@
-using EasingFunction;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using EasingFunction;
+using static EasingFunction;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using PerformanceCounter;
 using Syvovan.UI;
 using TMPro;
 using Ver2;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using EasingFunction;
 using UnityEngine;
 
 public class JiangshiView : EntityViewComponent

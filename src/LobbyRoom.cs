@@ -2,7 +2,6 @@ using UnityEngine;
 using UI = UnityEngine.UI;
 using Steamworks;
 
-using Dorrivik;
 using Syvovan;
 
 /// <summary>

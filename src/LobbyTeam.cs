@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Steamworks.Data;
 using Steamworks;
 
-using Dorrivik;
 using Syvovan;
 
 

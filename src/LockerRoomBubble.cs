@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Text;
-using EasingFunction;
+using static EasingFunction;
 using UnityEngine;
 using UnityEngine.UI;
 

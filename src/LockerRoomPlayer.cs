@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using EasingFunction;
+using static EasingFunction;
 using UnityEngine;
 
 public class LockerRoomPlayer : MonoBehaviour

@@ -1,4 +1,3 @@
-using LanguageHandler;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

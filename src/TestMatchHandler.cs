@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AutomaticPlayer;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
-using AssetData = AssetManager.AssetData;
 
 public class TitleHandler : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TFM;
 using UnityEngine;
-using UsefulMethod;
 
 [System.Serializable]
 public class TodayData : Savable {

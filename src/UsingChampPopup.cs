@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using I2.Loc;
 using Newtonsoft.Json;
 using SFB;
 using Ver2;

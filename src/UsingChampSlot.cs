@@ -1,4 +1,3 @@
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -52,7 +52,6 @@ namespace UnityEngine
             map[source.transform] = t;
             t.CopyFrom(source.transform);
             t.parentTransform = parent;
-            t.children.Clear();
             parent?.children.Add(t);
             foreach (Component c in source.components)
             {

@@ -6,7 +6,7 @@
 //                                            (PlayerPrefs are kept in persistentDataPath/PlayerPrefs.json).
 //   FrameTime                                seconds per frame (default 1/60); Time.deltaTime = FrameTime * Time.timeScale.
 //   new GameObject(name, typeof(A), ...)     builds scene objects as usual; Awake/OnEnable run as components are added.
-//   RunFrame()                               one frame: Start (pending), Update, coroutines, LateUpdate,
+//   RunFrame()                               one frame: Rigidbody2D moves, Start (pending), Update, coroutines, LateUpdate,
 //                                            end-of-frame coroutines, destroy queue, clock advance.
 //   RunFrames(n) / RunUntil(condition, maxFrames)   several frames; RunUntil returns whether condition came true.
 //   SceneLoadRequested (event), PendingSceneLoad, TakeSceneLoadRequest()
@@ -32,6 +32,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> messageCache = new Dictionary<(Type, string, bool), MethodInfo>();
 
@@ -56,6 +57,11 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            bodies.RemoveAll(b => b.destroyed);
+            foreach (Rigidbody2D body in bodies.ToArray())
+            {
+                if (body.gameObject.activeInHierarchy) body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
+            }
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled)
@@ -128,6 +134,7 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
+            bodies.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
             PendingSceneLoad = null;
@@ -152,6 +159,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is Rigidbody2D body) bodies.Add(body);
             if (c is MonoBehaviour mb)
             {
                 behaviours.Add(mb);
@@ -162,6 +170,7 @@ namespace UnityEngine
         // Components made by the cloner: tracked now, woken by Activate once their fields are set.
         internal static void Track(Component c)
         {
+            if (c is Rigidbody2D body) bodies.Add(body);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
         }
 
@@ -388,6 +397,7 @@ namespace UnityEngine
                 else if (endOfFrame) ready = false;
                 else if (co.waitingFor is WaitForSeconds) ready = Time.time >= co.resumeAt;
                 else if (co.waitingFor is Coroutine other) ready = other.done;
+                else if (co.waitingFor is AsyncOperation op) ready = op.isDone;
                 else ready = true;
                 if (!ready) continue;
                 Advance(co);

@@ -122,7 +122,7 @@ namespace UnityEngine
                 if (type == typeof(RectTransform) && !(cachedTransform is RectTransform))
                 {
                     RectTransform rt = new RectTransform();
-                    rt.CopyFrom(cachedTransform);
+                    rt.TakePlaceOf(cachedTransform);
                     ReplaceTransform(rt);
                 }
                 return cachedTransform;

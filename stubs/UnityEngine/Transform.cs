@@ -18,12 +18,18 @@ namespace UnityEngine
         {
         }
 
-        // Used when a RectTransform replaces a plain Transform.
+        // Local values only (the cloner and a RectTransform replacing a plain Transform).
         internal virtual void CopyFrom(Transform other)
         {
             localPos = other.localPos;
             localRot = other.localRot;
             localScl = other.localScl;
+        }
+
+        // Takes the other's place in the hierarchy (a RectTransform replacing a plain Transform).
+        internal void TakePlaceOf(Transform other)
+        {
+            CopyFrom(other);
             parentTransform = other.parentTransform;
             children.AddRange(other.children);
             foreach (Transform c in children) c.parentTransform = this;

@@ -334,7 +334,7 @@ public class BanPickView : MonoBehaviour
 		Select(team, slotObj.GetComponent<BanPickSlot>());
 	}
 
-	[Syvovan.SubscribePacket]
+	[SubscribePacket]
 	public static void OnSelect(OnBanPickPacket packet)
 	{
 		// Packets go to the last view that ran Start. Instance is never cleared.
@@ -636,7 +636,7 @@ public class BanPickView : MonoBehaviour
 		// side's turn only disables input and waits for the server.
 		if(NowTeam.ID != NetworkHandler.PlayerIndex)
 		{
-			if(GameObject.FindGameObjectWithTag("NetworkHandler").GetComponent<NetworkHandler>().State == NetworkConnectState.OFFLINE)
+			if(GameObject.FindGameObjectWithTag("NetworkHandler").GetComponent<NetworkHandler>().State == NetworkConnectState.None)
 			{
 				StartCoroutine(AutoSelect());
 			}

@@ -114,7 +114,7 @@ public class MatchHandler : MonoBehaviour
     {
         var networkHandler = NetworkHandler.Instance;
 
-        if (networkHandler.State == NetworkConnectState.Offline)
+        if (networkHandler.State == NetworkConnectState.None)
         {
             // get today's match
             var today = Store.Global.Get<TodayData>(0);
@@ -143,7 +143,7 @@ public class MatchHandler : MonoBehaviour
         }
         else
         {
-            if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.Quick)
+            if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.SingleMatch)
             {
                 Match = Store.Global.Get<MatchSchedule>(0);
             }
@@ -165,7 +165,7 @@ public class MatchHandler : MonoBehaviour
         WinMatch = Match.NeedWin;
 
 
-        if (networkHandler.State == NetworkConnectState.Offline)
+        if (networkHandler.State == NetworkConnectState.None)
         {
             InitDefaultInfo();
             Intro.Run(Match);
@@ -806,7 +806,7 @@ public class MatchHandler : MonoBehaviour
         {
             if (Team1Match == WinMatch || Team2Match == WinMatch)
             {
-                if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.Quick)
+                if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.SingleMatch)
                 {
                     if (NetworkHandler.Instance.State == NetworkConnectState.Server)
                     {

@@ -357,7 +357,7 @@ public class MatchFlowState
         var multiState = Store.Global.Get<MultiplayData>(0);
 
         // Single-play matches without draft skip the select stage entirely.
-        if (multiState.Type == MultiplayType.Single && multiState.SingleMatch.IsDraft == false)
+        if (multiState.Type == MultiplayType.SingleMatch && multiState.SingleMatch.IsDraft == false)
         {
             yield break;
         }
@@ -704,7 +704,7 @@ public class MatchFlowHandler : MonoBehaviour
 
     public void InitMatchFlow()
     {
-        if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.Single)
+        if (Store.Global.Get<MultiplayData>(0).Type == MultiplayType.SingleMatch)
         {
             var current = Store.Global.Get<MatchSchedule>(0);
             States.Add(new MatchFlowState()

@@ -7,7 +7,7 @@ public class StadiumView : MonoBehaviour
     private void Start()
     {
         var network_handler = GameObject.FindGameObjectWithTag("NetworkHandler").GetComponent<NetworkHandler>();
-        if (network_handler.State != NetworkConnectState.Offline)
+        if (network_handler.State != NetworkConnectState.None)
         {
             return;
         }

@@ -6,11 +6,25 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The multiplayer league's shared state (chat, who is ready, the coaches in the waiting room) and, on the host,
 /// the day flow: when every player has ended the scene (EndLeagueScenePacket), the host either starts today's
-/// matches or advances the day, and moves everyone to the next scene. Lives on the NetworkHandler object.
+/// matches or advances the day, and moves everyone to the next scene. Made on first use; survives scene loads.
 /// </summary>
 public class MultiLeagueHandler : MonoBehaviour
 {
-    public static MultiLeagueHandler Instance;
+    static MultiLeagueHandler instance;
+
+    public static MultiLeagueHandler Instance
+    {
+        get
+        {
+            if (!instance)
+            {
+                var obj = new GameObject("MultiLeagueHandler");
+                DontDestroyOnLoad(obj);
+                instance = obj.AddComponent<MultiLeagueHandler>();
+            }
+            return instance;
+        }
+    }
 
     // Human players in the game (host included); set by the host when the game starts.
     public static int PlayerCount;
@@ -18,11 +32,6 @@ public class MultiLeagueHandler : MonoBehaviour
     public List<ChatData> Chat = new List<ChatData>();
     public HashSet<int> Ready = new HashSet<int>();
     public List<Waiting> Waitings = new List<Waiting>();
-
-    void Awake()
-    {
-        Instance = this;
-    }
 
     void Update()
     {
@@ -43,6 +52,12 @@ public class MultiLeagueHandler : MonoBehaviour
         {
             network.BroadcastToClient(new WaitingEnterPacket { ID = player, X = 0, Y = 0 }, true);
         }
+    }
+
+    [SubscribePacket]
+    public static void OnPlayerCount(PlayerCountPacket packet)
+    {
+        PlayerCount = packet.PlayerCount;
     }
 
     [SubscribePacket]

@@ -57,7 +57,6 @@ public class NetworkHandler : MonoBehaviour
         instance = this;
         gameObject.tag = "NetworkHandler";
         DontDestroyOnLoad(gameObject);
-        gameObject.AddComponent<MultiLeagueHandler>();
         PacketHandler.Init();
 
         SteamMatchmaking.OnLobbyEntered += OnLobbyEntered;
@@ -115,10 +114,6 @@ public class NetworkHandler : MonoBehaviour
             ? SteamNetworkingSockets.CreateNormalSocket<TFMSocketManager>(NetAddress.LocalHost(LocalPort))
             : SteamNetworkingSockets.CreateRelaySocket<TFMSocketManager>();
         State = NetworkConnectState.Server;
-        if (!MatchFlowHandler.Instance)
-        {
-            new GameObject("MatchFlowHandler").AddComponent<MatchFlowHandler>();
-        }
     }
 
     public void Connect(SteamId host, bool isLocal)
@@ -296,11 +291,5 @@ public class NetworkHandler : MonoBehaviour
     public static void OnChangeScene(ChangeScenePacket packet)
     {
         SceneManager.LoadScene(packet.SceneName);
-    }
-
-    [SubscribePacket]
-    public static void OnPlayerCount(PlayerCountPacket packet)
-    {
-        MultiLeagueHandler.PlayerCount = packet.PlayerCount;
     }
 }

@@ -37,8 +37,12 @@ namespace Steamworks
         // Both ends first send their own SteamId, then messages.
         public void Handshake()
         {
-            Send(BitConverter.GetBytes(SteamClient.SteamId.Value));
-            Peer = BitConverter.ToUInt64(reader.ReadBytes(8), 0);
+            lock (writer)
+            {
+                writer.Write(SteamClient.SteamId.Value);
+                writer.Flush();
+            }
+            Peer = reader.ReadUInt64();
             new Thread(ReadLoop) { IsBackground = true, Name = "steam-standin-link" }.Start();
         }
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Published when a facility upgrade is bought.
+/// </summary>
+public struct DoneUpgradeEvent
+{
+}

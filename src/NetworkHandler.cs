@@ -80,7 +80,7 @@ public class NetworkHandler : MonoBehaviour
         NowLobby = lobby;
         InLobby = true;
         lobby.SetMemberData("TeamName", CommonStore.Data.TeamName);
-        lobby.SetMemberData("TeamSymbol", Convert.ToBase64String(CommonStore.Data.TeamLogo.RawData));
+        lobby.SetMemberData("TeamSymbol", Convert.ToBase64String(CommonStore.Data.TeamLogo?.RawData ?? new byte[0]));
         lobby.SetMemberData("CoachHair", CommonStore.Data.CoachHair.ToString());
         lobby.SetMemberData("CoachName", CommonStore.Data.CoachName);
     }

@@ -8,13 +8,18 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
-        public Material()
+        public Shader shader;
+
+        public Material(Shader shader)
         {
+            this.shader = shader;
+            name = shader != null ? shader.name : "";
         }
 
         public Material(Material source)
         {
             name = source.name;
+            shader = source.shader;
             properties = new Dictionary<string, object>(source.properties);
         }
 

@@ -10,7 +10,7 @@ public class AthleteInfoPopup : PopupWindow
 {
 
     public Image Logo;
-    public I18nLanguage.I18nLabel Name;
+    public I18nLabel Name;
     public Text Gold;
     public Transform Container;
     public GameObject SlotPrefab;

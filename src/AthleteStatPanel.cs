@@ -6,7 +6,7 @@ using Syvovan.UI;
 /// <summary>
 /// Athlete stats with a champion ranking list scrolled by the right stick.
 /// </summary>
-public class AthleteStatPanel : AthleteInfoSlot
+public class AthleteStatPanel : AthleteStatSlot
 {
     public InputHandler Input;
     public GameConfig GameConfig;

@@ -1092,9 +1092,8 @@ public class ChampionView : EntityView
             {
 
                 // While dead, the death animation is sped up so it plays in about a third of the
-                // respawn time, in seconds, as View reports it. A respawn time of zero would give
-                // an infinite speed.
-                animator.speed = 3 / View.RespawnTime();
+                // respawn time, in seconds, as View reports it.
+                animator.speed = 3f / View.RespawnTime();
             }
         }
     }

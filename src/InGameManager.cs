@@ -333,9 +333,9 @@ public class InGameManager : MonoBehaviour
         var matches = Store.Global.Query<MatchSchedule>(s => !s.IsPlaying && s.Date.Season == today.Time.Season && s.Date.Day <= today.Time.Day);
         foreach (var m in matches)
         {
-            // With Random, or any match where either side is not ID 0, the match is simulated
-            // instead of forced.
-            if (type == GamePlayType.Random || (m.BlueTeam?.ID != 0 || m.RedTeam?.ID != 0))
+            // With Random, or any match without team ID 0, the match is simulated instead of
+            // forced.
+            if (type == GamePlayType.Random || (m.BlueTeam?.ID != 0 && m.RedTeam?.ID != 0))
             {
                 if (m.Competition == team.Participating)
                 {
@@ -591,9 +591,8 @@ public class InGameManager : MonoBehaviour
                 var nexts = Store.Global.Query<MatchSchedule>(s => s.Date.Season == today.Time.Season && s.Date.Day == today.Time.Day);
                 today.Time.Run = 1;
 
-                // Progress is the average of today's match progress; with no match scheduled today
-                // the count is 0.
-                yield return RunProgress(() => nexts.Sum(n => n.Progress) / nexts.Count);
+                // Progress is the average of today's match progress; a day without matches is done.
+                yield return RunProgress(() => nexts.Count == 0 ? 1 : nexts.Sum(n => n.Progress) / nexts.Count);
 
                 LoadScene("InGameScene");
             }

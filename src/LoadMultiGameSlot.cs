@@ -16,7 +16,7 @@ public class LoadMultiGameSlot : MonoBehaviour
     public Text Season;
     public Text TeamCount;
     public Text LastPlayers;
-    public I18nLanguage.I18nLabel Playing;
+    public I18nLabel Playing;
 
     public GameObject Action;
     public GameObject Delete;

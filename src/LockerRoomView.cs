@@ -151,7 +151,7 @@ public class LockerRoomView : MonoBehaviour
         }
     }
 
-    public IEnumerator MemberSay(Athlete athlete, string text, bool waitReturn)
+    public IEnumerator MemberSay(Athlete athlete, string text, bool waitReturn = false)
     {
         foreach (var obj in Players)
         {

@@ -24,7 +24,7 @@ public class NewGamePlusPanel : PopupWindow {
     }
 
     public void Process() {
-        FocusStack.Pop(GetComponent<CanvasGroup>());
+        FocusStack.Pop(true);
         Panel.Open();
     }
 }

@@ -1,4 +1,3 @@
-using I18nLanguage;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

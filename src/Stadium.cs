@@ -3,46 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class Stadium : MonoBehaviour
+public class Stadium : CloudGenerator
 {
-    public GameObject CloudPrefab;
-    public List<Sprite> CloudImages;
-    public RangeInfo CloudSpeed, CloudY, CloudGen;
-    public float CloudStartX, CloudEndX;
-
     public GameObject BirdPrefab;
     public RangeInfo BirdGen, BirdSpeed, BirdStartX, BirdStartX2, BirdGroup;
     public float BirdStartY, BirdEndY;
 
-    void Start()
+    protected override void Start()
     {
-        StartCoroutine(CloudRoutine());
+        base.Start();
         StartCoroutine(BirdRoutine());
-    }
-
-    IEnumerator CloudRoutine()
-    {
-        while (true)
-        {
-            yield return new WaitForSeconds(CloudGen.RandomFloat());
-            GameObject cloud = Instantiate(CloudPrefab);
-            cloud.GetComponent<SpriteRenderer>().sprite = CloudImages.RandomSelect(new UnityRandom());
-            cloud.transform.SetParent(this.transform, false);
-            cloud.transform.localPosition = new Vector2(CloudStartX, CloudY.RandomInt());
-            StartCoroutine(CloudMove(cloud.transform, CloudSpeed.RandomFloat()));
-        }
-    }
-
-    IEnumerator CloudMove(Transform cloud, float speed)
-    {
-        // Clouds move left and are destroyed once past CloudEndX.
-        while (cloud.localPosition.x > CloudEndX)
-        {
-            cloud.Translate(-speed * Time.deltaTime, 0, 0);
-            yield return null;
-        }
-
-        Destroy(cloud.gameObject);
     }
 
     IEnumerator BirdRoutine()

@@ -48,7 +48,7 @@ namespace Ver2
         /// </summary>
         void Update()
         {
-            Noti.SetActive(Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).ItemGet.Any(item => item.type == TypeValue));
+            Noti.SetActive(Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).ItemGet.Any(item => item.Item1 == TypeValue));
         }
     }
 }

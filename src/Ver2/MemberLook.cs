@@ -9,20 +9,27 @@ namespace Ver2 {
         public HairConfig Hair;
         public HairPosConfig Config;
 
+        protected AthleteLooks Look;
+        protected bool HasLook;
+
+        // The drawn sprite and its material; HairMover draws through a SpriteRenderer instead.
+        protected virtual Sprite BaseSprite => GetComponent<Image>().sprite;
+        protected virtual Material BaseMaterial { get => GetComponent<Image>().material; set => GetComponent<Image>().material = value; }
+
         public void Init(Athlete athlete) {
             Init(athlete.Look);
         }
 
         public void Init(AthleteLooks look) {
-            var image = GetComponent<Image>();
-
+            Look = look;
+            HasLook = true;
             // Copying the material keeps the shared asset from changing, so each athlete's look
             // stays separate.
-            var material = new Material(image.material);
+            var material = new Material(BaseMaterial);
 
-            var rect = image.sprite.rect;
-            var width = image.sprite.texture.width;
-            var height = image.sprite.texture.height;
+            var rect = BaseSprite.rect;
+            var width = BaseSprite.texture.width;
+            var height = BaseSprite.texture.height;
             // Sprite bounds are passed as fractions of the atlas; a 64-pixel-wide rect starting at
             // pixel 128 of a 512 texture runs from 0.25 to 0.375.
             material.SetVector("_SpriteRect", new Vector4(rect.xMin / width, rect.yMin / height, rect.xMax / width, rect.yMax / height));
@@ -46,7 +53,7 @@ namespace Ver2 {
             Set(material, Hair.Necklaces[look.Necklace], "_NecklaceTexture", "_NecklaceRect");
             Set(material, Hair.Glasses[look.Glasses], "_GlassesTexture", "_GlassesRect");
             // The material is assigned only after every property is set.
-            image.material = material;
+            BaseMaterial = material;
         }
 
         /// <summary>

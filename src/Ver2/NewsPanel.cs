@@ -23,7 +23,7 @@ namespace Ver2 {
 
         private float LoadTime;
 
-        public void Open(News news, bool fromMail) {
+        public void Open(News news, bool fromMail = false) {
             LoadTime = 0;
             // The dim background is transparent when opened from the mailbox, which already dims
             // the screen.

@@ -122,7 +122,9 @@ namespace Ver2
                 Score.gameObject.SetActive(false);
                 Icon.gameObject.SetActive(false);
                 Name.text = "";
-                if (schedule.Round != Round.Loser)
+                // First-round teams are drawn, not advanced, so only later rounds wait for the
+                // lines of today's results.
+                if (schedule.Round != 0)
                     yield return new WaitForSeconds(1.8f);
                 if (side == TeamType.Blue)
                     Init(schedule.BlueTeam);

@@ -25,7 +25,7 @@ namespace Syvovan.UI
             get
             {
                 foreach (var obj in Data)
-                    if (obj == EventSystem.current.currentSelectedGameObject)
+                    if (IsSelected(obj))
                         return obj;
                 return null;
             }
@@ -36,11 +36,18 @@ namespace Syvovan.UI
             get
             {
                 for (int i = 0; i < Data.Count; i++)
-                    if (Data[i] == EventSystem.current.currentSelectedGameObject)
+                    if (IsSelected(Data[i]))
                         return i;
                 return -1;
             }
         }
+
+        protected virtual bool IsSelected(GameObject obj) => obj == EventSystem.current.currentSelectedGameObject;
+
+        /// <summary>
+        /// The rect the cells are placed in and sized by the Fit methods.
+        /// </summary>
+        protected virtual RectTransform Content => GetComponent<RectTransform>();
 
         public GameObject Get(int idx)
         {
@@ -85,7 +92,7 @@ namespace Syvovan.UI
                 width = Mathf.Max(width, rt.anchoredPosition.x + rt.rect.width);
                 height = Mathf.Max(height, -rt.anchoredPosition.y + rt.rect.height);
             }
-            GetComponent<RectTransform>().sizeDelta = new(width, height);
+            Content.sizeDelta = new(width, height);
         }
 
         public void FitWidth()
@@ -96,7 +103,7 @@ namespace Syvovan.UI
                 var rt = data.GetComponent<RectTransform>();
                 width = Mathf.Max(width, rt.anchoredPosition.x + rt.rect.width);
             }
-            GetComponent<RectTransform>().sizeDelta = new(width, GetComponent<RectTransform>().sizeDelta.y);
+            Content.sizeDelta = new(width, Content.sizeDelta.y);
         }
 
         public void FitHeight()
@@ -107,10 +114,10 @@ namespace Syvovan.UI
                 var rt = data.GetComponent<RectTransform>();
                 height = Mathf.Max(height, -rt.anchoredPosition.y + rt.rect.height);
             }
-            GetComponent<RectTransform>().sizeDelta = new(GetComponent<RectTransform>().sizeDelta.x, height);
+            Content.sizeDelta = new(Content.sizeDelta.x, height);
         }
 
-        public void Clear()
+        public virtual void Clear()
         {
             foreach (var obj in Data)
                 Destroy(obj);
@@ -158,7 +165,7 @@ namespace Syvovan.UI
                 Add(prefab, render, e);
         }
 
-        public GameObject Add<T>(GameObject prefab, Render<T> render, T data)
+        public virtual GameObject Add<T>(GameObject prefab, Render<T> render, T data)
         {
             var prt = prefab.GetComponent<RectTransform>();
             float cellWidth = prt.rect.width;

@@ -3,11 +3,6 @@ using Syvovan;
 using UnityEngine;
 using UnityEngine.UI;
 
-public interface IProfilePanel
-{
-    void SelectHair(int hair);
-}
-
 public class ChangeProfilePopup : Ver2.PopupWindow, IProfilePanel
 {
     public Config Config;

@@ -43,7 +43,7 @@ namespace Ver2
                 LockState.SetActive(false);
                 NormalState.SetActive(true);
 
-                if (making.State == MakingState.None)
+                if (making.State == MakingState.Wait)
                 {
                     // The loops assume exactly four material kinds, so Materials, UsedCount and
                     // each Used array need at least four entries.
@@ -93,7 +93,7 @@ namespace Ver2
             var saved = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex);
             var making = saved.Makings[Idx];
 
-            if (making.State == MakingState.None)
+            if (making.State == MakingState.Wait)
             {
                 Making.Open(Idx);
             }

@@ -94,7 +94,7 @@ namespace Ver2
                 return;
             }
 
-            if (Info.NowState == RecruitInfo.State.Ready) {
+            if (Info.NowState == RecruitInfo.State.Empty) {
                 InitTry();
             } else if (Info.NowState == RecruitInfo.State.Progress) {
                 InitProgress();

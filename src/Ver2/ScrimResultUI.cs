@@ -183,7 +183,7 @@ namespace Ver2
             CloseButton.SetActive(true);
             // Saved locally only when offline; as a client AddStat sends the stat to the server
             // instead.
-            if (NetworkHandler.Instance.State == NetworkConnectState.NoNetwork)
+            if (NetworkHandler.Instance.State == NetworkConnectState.None)
                 Store.Global.SaveFile();
             GetComponent<UIElement>().TriggerFocus();
         }

@@ -8,9 +8,10 @@ namespace Ver2
     /// </summary>
     public class TeamStatMatchSlot : MonoBehaviour
     {
+        public Config Config;
         public Syvovan.UI.UILayoutConfig Layout;
-        public TeamStatMatchSide BlueSide;
-        public TeamStatMatchSide RedSide;
+        public MatchResultTeamSide BlueSide;
+        public MatchResultTeamSide RedSide;
         public Text Round;
         public Text Set;
         public Text Score;
@@ -22,8 +23,9 @@ namespace Ver2
 
         public void Init(GameStat stat, TeamInfo team)
         {
-            BlueSide.Init(stat.BlueTeam, stat.BluePick);
-            RedSide.Init(stat.RedTeam, stat.RedPick);
+            // The bans are shown apart, below.
+            BlueSide.Init(stat.BlueTeam, new(), stat.BluePick, false);
+            RedSide.Init(stat.RedTeam, new(), stat.RedPick, false);
             BlueLine.SetActive(stat.BlueTeam == team);
             RedLine.SetActive(stat.RedTeam == team);
             var winColor = ColorUtility.ToHtmlStringRGB(Layout.GetColor("RankWin"));
@@ -47,7 +49,7 @@ namespace Ver2
             foreach (var item in stat.BlueBan)
             {
                 var slot = ObjectPool.Pull(BanSlot);
-                slot.GetComponent<TeamStatPickban>().Init(item);
+                slot.GetComponent<MatchResultPickban>().Init(Config.GetEntityViewInfo(item).ViewPrefab.GetComponent<SpriteRenderer>().sprite);
                 slot.transform.SetParent(BlueBan, false);
             }
 
@@ -55,7 +57,7 @@ namespace Ver2
             foreach (var item in stat.RedBan)
             {
                 var slot = ObjectPool.Pull(BanSlot);
-                slot.GetComponent<TeamStatPickban>().Init(item);
+                slot.GetComponent<MatchResultPickban>().Init(Config.GetEntityViewInfo(item).ViewPrefab.GetComponent<SpriteRenderer>().sprite);
                 slot.transform.SetParent(RedBan, false);
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Attack, defence and champion experience of an athlete; Exp is kept sorted by experience, the
@@ -12,6 +13,11 @@ public class AthleteStat : ICloneable
     public ExpValue Defence;
     public List<ChampionExp> Exp = new List<ChampionExp>();
     public int NewChampExp;
+
+    /// <summary>
+    /// Attack, defence and every champion value added up.
+    /// </summary>
+    public int Sum => Attack.Stat + Defence.Stat + Exp.Sum(e => e.Value.Champ);
 
     public object Clone()
     {

@@ -24,8 +24,7 @@ public class CustomLogoData
 
     public CustomLogoData(Sprite sprite)
     {
-        RawData = sprite.texture.EncodeToPNG();
-        logo = sprite;
+        UpdateTexture(sprite);
     }
 
     public Sprite Logo
@@ -36,6 +35,12 @@ public class CustomLogoData
                 UpdateTexture(RawData);
             return logo;
         }
+    }
+
+    public void UpdateTexture(Sprite sprite)
+    {
+        RawData = sprite.texture.EncodeToPNG();
+        logo = sprite;
     }
 
     public void UpdateTexture(byte[] rawData)

@@ -1,15 +1,6 @@
 using System;
 using UnityEngine;
 
-[System.Serializable]
-public enum LeagueLevel
-{
-    Amateur = 0, // "리그/난이도/아마추어"
-    SemiPro,     // "리그/난이도/준프로"
-    Pro2,         // "리그/난이도/프로2"
-    Pro,          // "리그/난이도/ MSI"
-}
-
 public static class LeagueLevelExt
 {
     public static string ToI18nString(this LeagueLevel level)

@@ -590,13 +590,13 @@ public class TodayData : Savable {
         for (int i = to + 2; i < 48; i++) {
             Days[i] = (int) DayType.None;
         }
-        // The Worlds block runs only in single player. It is written over the earlier layout, so a
-        // long league that reaches day 35 would be overwritten there.
+        // The Worlds block runs only in single player. It is written over the earlier layout, but a
+        // league whose LastDay falls on day 35 (10 teams) keeps it.
         if (NetworkHandler.Instance.State == NetworkConnectState.None) {
-            // Worlds runs on fixed days: a scrim on day 35 carrying the WorldsWeek flag, league
-            // days 36 to 40, LastDay on 41 and a scrim on 42.
+            // Worlds runs on fixed days: day 35 (a scrim, or the league's LastDay) carrying the
+            // WorldsWeek flag, league days 36 to 40, LastDay on 41 and a scrim on 42.
             const int worldsWeek = 35;
-            Days[worldsWeek] = (int) DayType.Scrim;
+            if (Days[worldsWeek] != (int) DayType.LastDay) Days[worldsWeek] = (int) DayType.Scrim;
             Days[worldsWeek] |= (int) DayType.WorldsWeek;
             for (int i = worldsWeek + 1; i <= worldsWeek + 5; i++) {
                 Days[i] = (int) DayType.League;

@@ -47,11 +47,6 @@ namespace UnityEngine
             Sink(LogType.Exception, exception.ToString());
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void Assert(bool condition)
         {
             if (!condition) Sink(LogType.Assert, "Assertion failed");

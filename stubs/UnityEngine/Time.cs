@@ -9,10 +9,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float deltaTime { get { return step * timeScale; } }
-        public static float unscaledDeltaTime { get { return step; } }
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; internal set; }
     }
 }

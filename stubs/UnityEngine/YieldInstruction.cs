@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.YieldInstruction and the engine's wait objects (Unity engine), written from the calls in src/.
 // The EngineHost's coroutine runner reads them: WaitForSeconds on scaled time, WaitForSecondsRealtime on
 // unscaled time, WaitForEndOfFrame after LateUpdate, CustomYieldInstruction while keepWaiting.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -21,10 +20,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -62,33 +57,4 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
 }

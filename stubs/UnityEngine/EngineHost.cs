@@ -17,6 +17,7 @@
 //   Input.PressKey(key)                     a key held down during the next frame.
 //   Exceptions                               exceptions thrown by life-cycle methods and coroutines (the engine logs
 //                                            them and carries on; so does this, and keeps them here).
+//   Quit()                                   sends OnApplicationQuit to every behaviour (the engine does so at exit).
 //   Reset()                                  destroys everything, clears the queues and the clock (between tests).
 using System;
 using System.Collections;
@@ -126,6 +127,14 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Roots()
         {
             return objects.Where(g => !g.destroyed && g.transform.parent == null);
+        }
+
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (!mb.destroyed) Send(mb, "OnApplicationQuit");
+            }
         }
 
         public static void Reset()

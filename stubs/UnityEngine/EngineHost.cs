@@ -6,15 +6,17 @@
 //                                            (PlayerPrefs are kept in persistentDataPath/PlayerPrefs.json).
 //   FrameTime                                seconds per frame (default 1/60); Time.deltaTime = FrameTime * Time.timeScale.
 //   new GameObject(name, typeof(A), ...)     builds scene objects as usual; Awake/OnEnable run as components are added.
-//   RunFrame()                               one frame: Rigidbody2D moves, Start (pending), Update, coroutines, LateUpdate,
-//                                            end-of-frame coroutines, destroy queue, clock advance.
+//   RunFrame()                               one frame: Rigidbody2D moves and 2D triggers, Start (pending),
+//                                            Update, coroutines, LateUpdate, end-of-frame coroutines,
+//                                            destroy queue, clock advance.
 //   RunFrames(n) / RunUntil(condition, maxFrames)   several frames; RunUntil returns whether condition came true.
 //   SceneLoadRequested (event), PendingSceneLoad, TakeSceneLoadRequest()
 //                                            SceneManager.LoadScene records the request and raises the event;
-//                                            the host builds the scene, then calls BeginScene(name).
+//                                            the host calls BeginScene(name), then builds the scene's objects.
 //   BeginScene(name)                         destroys every root object not kept by DontDestroyOnLoad and makes
 //                                            `name` the active scene.
-//   Input.PressKey(key)                     a key held down during the next frame.
+//   Input.PressKey(key)                      a key held down during the next frame.
+//   Random.InitState(seed)                   reseeds UnityEngine.Random for repeatable runs.
 //   Exceptions                               exceptions thrown by life-cycle methods and coroutines (the engine logs
 //                                            them and carries on; so does this, and keeps them here).
 //   Quit()                                   sends OnApplicationQuit to every behaviour (the engine does so at exit).
@@ -34,6 +36,8 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+        static readonly List<Collider2D> colliders = new List<Collider2D>();
+        static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> messageCache = new Dictionary<(Type, string, bool), MethodInfo>();
 
@@ -63,6 +67,7 @@ namespace UnityEngine
             {
                 if (body.gameObject.activeInHierarchy) body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
+            StepTriggers();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled)
@@ -144,6 +149,8 @@ namespace UnityEngine
             behaviours.Clear();
             coroutines.Clear();
             bodies.Clear();
+            colliders.Clear();
+            touching.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
             PendingSceneLoad = null;
@@ -169,6 +176,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             if (c is Rigidbody2D body) bodies.Add(body);
+            if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb)
             {
                 behaviours.Add(mb);
@@ -180,6 +188,7 @@ namespace UnityEngine
         internal static void Track(Component c)
         {
             if (c is Rigidbody2D body) bodies.Add(body);
+            if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
         }
 
@@ -298,6 +307,39 @@ namespace UnityEngine
         {
             Exceptions.Add(e);
             Debug.LogException(e);
+        }
+
+        // A pair counts when one of them is a trigger and one of their objects has a Rigidbody2D (as in the engine).
+        static void StepTriggers()
+        {
+            colliders.RemoveAll(c => c.destroyed);
+            List<Collider2D> live = colliders.Where(c => c.enabledFlag && c.gameObject.activeInHierarchy).ToList();
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    Collider2D a = live[i], b = live[j];
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    if (a.GetComponentInParent<Rigidbody2D>() == null && b.GetComponentInParent<Rigidbody2D>() == null) continue;
+                    if (a.Touches(b)) now.Add((a, b));
+                }
+            }
+            foreach ((Collider2D a, Collider2D b) in touching.Where(p => !now.Contains(p)).ToList())
+            {
+                if (!a.destroyed && !b.destroyed)
+                {
+                    a.gameObject.SendMessage("OnTriggerExit2D", b, SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage("OnTriggerExit2D", a, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            foreach ((Collider2D a, Collider2D b) in now.Where(p => !touching.Contains(p)).ToList())
+            {
+                a.gameObject.SendMessage("OnTriggerEnter2D", b, SendMessageOptions.DontRequireReceiver);
+                b.gameObject.SendMessage("OnTriggerEnter2D", a, SendMessageOptions.DontRequireReceiver);
+            }
+            touching.Clear();
+            touching.UnionWith(now);
         }
 
         // ---- destroy ----

@@ -84,7 +84,7 @@ public class MatchFlowState
                 playerCount, BlueMatch + RedMatch + 1, match.NeedWin, Store.Global.Config.Game,
                 blueTeam,
                 redTeam,
-                new RandomWrapper(Random.Range(0, 100000000))
+                new RandomWrapper(Random.Range(0, 100000000)), true, new GameRule()
                 );
 
             yield return SelectRoutine();
@@ -106,7 +106,7 @@ public class MatchFlowState
             return;
         }
 
-        var turns = Store.Global.Get<TodayData>(0).BanpickRule.GetTurns();
+        (TeamType team, int count, bool banpick)[] turns = BanpickUtil.GetTurns(Store.Global.Get<TodayData>(0).BanpickRule);
         int blue = BluePlayer;
         int red = RedPlayer;
         // Maps the requesting player to the side they hold in the current game; turns[] is
@@ -251,7 +251,7 @@ public class MatchFlowState
     /// </summary>
     private void RandomSelect()
     {
-        var turns = Store.Global.Get<TodayData>(0).BanpickRule.GetTurns();
+        (TeamType team, int count, bool banpick)[] turns = BanpickUtil.GetTurns(Store.Global.Get<TodayData>(0).BanpickRule);
         int blue = BluePlayer;
         int red = RedPlayer;
         if ((BlueMatch + RedMatch) % 2 == 1)
@@ -395,7 +395,7 @@ public class MatchFlowState
         }
 
         Banpick.SetStrategy(blueTeam.Strategy, redTeam.Strategy);
-        var turns = Store.Global.Get<TodayData>(0).BanpickRule.GetTurns();
+        (TeamType team, int count, bool banpick)[] turns = BanpickUtil.GetTurns(Store.Global.Get<TodayData>(0).BanpickRule);
         // Per-game state is reset here; leftover bans and picks from the previous game would
         // otherwise fail the duplicate checks.
         BanpickOrder = 0;

@@ -1,6 +1,6 @@
 // Stands in for Facepunch.Steamworks' SteamNetworkingSockets. A relay socket listens on a free loopback port
 // that the broker records under the owner's SteamId, so ConnectRelay(SteamId) finds it; a normal socket
-// listens on the given loopback port.
+// listens on the given loopback port. Connecting where nobody listens gives null.
 using System.Net;
 using System.Net.Sockets;
 using Steamworks.Data;
@@ -39,7 +39,15 @@ namespace Steamworks
         static T Open<T>(int port) where T : ConnectionManager, new()
         {
             var tcp = new TcpClient();
-            tcp.Connect(IPAddress.Loopback, port);
+            try
+            {
+                tcp.Connect(IPAddress.Loopback, port);
+            }
+            catch (SocketException)
+            {
+                // Nobody listens there: no connection.
+                return null;
+            }
             var link = new LoopbackLink(tcp);
             link.Handshake();
             var manager = new T();

@@ -152,7 +152,6 @@ public class MultiLeagueHandler : MonoBehaviour
         string scene;
         if (packet.State == MultiLeagueState.Manage && hasMatch)
         {
-            today.Time.Run = 1;
             MatchFlowHandler.Instance.InitMatchFlow();
             scene = "MatchScene";
         }

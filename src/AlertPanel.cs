@@ -1,7 +1,6 @@
 using Syvovan.UI;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 public class AlertPanel : MonoBehaviour

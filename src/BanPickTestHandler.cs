@@ -519,14 +519,14 @@ public class BanPickTestHandler : MonoBehaviour
 
             if (BlueOriginal)
             {
-                return new MonteBanPick(blueOriginal, Config.Game, Patch, new RandomWrapper(seed), Rule: Rule, Monte_K: BlueMonteK);
+                return new MonteBanPick(blueOriginal, Config.Game, Patch, new RandomWrapper(seed), Rule, BlueMonteK);
             }
             else
             {
                 // A new model is made for each match and stored in a field, so the prediction in
                 // PlayRandomMatchRoutine uses it.
                 blueNetwork = new PredictionModel();
-                return new MtcsBanPick(blueNetwork, Config.Game, Patch, new RandomWrapper(seed), Rule: Rule, Monte_K: BlueMonteK);
+                return new MtcsBanPick(blueNetwork, Config.Game, Patch, new RandomWrapper(seed), Rule, 0.4f, BlueMonteK);
             }
         }
 
@@ -539,11 +539,11 @@ public class BanPickTestHandler : MonoBehaviour
         
         if (RedOriginal)
         {
-            return new MonteBanPick(redOriginal, Config.Game, Patch, new RandomWrapper(seed), Rule: Rule, Monte_K: RedMonteK);
+            return new MonteBanPick(redOriginal, Config.Game, Patch, new RandomWrapper(seed), Rule, RedMonteK);
         }
 
         redNetwork = new PredictionModel();
-        return new MtcsBanPick(redNetwork, Config.Game, Patch, new RandomWrapper(seed), Rule: Rule, Monte_K: RedMonteK);
+        return new MtcsBanPick(redNetwork, Config.Game, Patch, new RandomWrapper(seed), Rule, 0.4f, RedMonteK);
     }
 
     private PredictionModel blueNetwork;
@@ -596,9 +596,10 @@ public class BanPickTestHandler : MonoBehaviour
             game.AddChampion(redBest[i].Champ.Name, TeamType.Red, redBest[i].Athlete, false);
         }
 
-        // This falls back to the red model when blue uses MultiNetwork. If neither side made a
-        // PredictionModel, this throws.
-        float pred = (blueNetwork ?? redNetwork).Predict(blueBest, redBest);
+        // This falls back to the red model when blue uses MultiNetwork, and to the blue MultiNetwork
+        // when neither side made a PredictionModel (random drafts, or both Original flags).
+        IModel predictor = (IModel)blueNetwork ?? (IModel)redNetwork ?? blueOriginal;
+        float pred = predictor.Predict(blueBest, redBest, game.BlueStrategy, game.RedStrategy);
         bool isBlueUp = pred > 0.5f;
         
         Debug.Log(pred);

@@ -334,7 +334,7 @@ public class BanPickView : MonoBehaviour
 		Select(team, slotObj.GetComponent<BanPickSlot>());
 	}
 
-	[Syvovan.SubscribePacket]
+	[SubscribePacket]
 	public static void OnSelect(OnBanPickPacket packet)
 	{
 		// Packets go to the last view that ran Start. Instance is never cleared.

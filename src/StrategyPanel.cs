@@ -87,15 +87,15 @@ public class StrategyPanel : MonoBehaviour
     {
         get {
             var count = 0;
-            if (Team.Strategy.Timing != StrategyUltTiming.Null)
+            if (Team.Strategy.Timing != StrategyUltTiming.None)
             {
                 count++;
             }
-            if (Team.Strategy.Combo != StrategyUltCombo.Null)
+            if (Team.Strategy.Combo != StrategyUltCombo.None)
             {
                 count++;
             }
-            if (Team.Strategy.Distance != StrategyAllyDistance.Null)
+            if (Team.Strategy.Distance != StrategyAllyDistance.None)
             {
                 count++;
             }
@@ -118,17 +118,17 @@ public class StrategyPanel : MonoBehaviour
         var strategy = Team.Strategy;
         // Applied strategies fill the label slots in a fixed order of timing, combo and distance,
         // packed with no gaps.
-        if (strategy.Timing != StrategyUltTiming.Null)
+        if (strategy.Timing != StrategyUltTiming.None)
         {
             ApplyLabels[index].text = StrategyKeys.Applyed(strategy.Timing);
             index++;
         }
-        if (strategy.Combo != StrategyUltCombo.Null)
+        if (strategy.Combo != StrategyUltCombo.None)
         {
             ApplyLabels[index].text = StrategyKeys.Applyed(strategy.Combo);
             index++;
         }
-        if (strategy.Distance != StrategyAllyDistance.Null)
+        if (strategy.Distance != StrategyAllyDistance.None)
         {
             ApplyLabels[index].text = StrategyKeys.Applyed(strategy.Distance);
             index++;
@@ -150,7 +150,7 @@ public class StrategyPanel : MonoBehaviour
         // When every slot is already used, a new non-Null choice is refused. Changing a category
         // that is already set, or clearing it to 0, is always allowed.
         if (timing != 0
-            && Team.Strategy.Timing == StrategyUltTiming.Null
+            && Team.Strategy.Timing == StrategyUltTiming.None
             && ApplyedCount == max)
         {
             return;
@@ -169,7 +169,7 @@ public class StrategyPanel : MonoBehaviour
     {
         var max = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Facility.MaxStrategy;
         if (combo != 0
-            && Team.Strategy.Combo == StrategyUltCombo.Null
+            && Team.Strategy.Combo == StrategyUltCombo.None
             && ApplyedCount == max)
         {
             return;
@@ -186,7 +186,7 @@ public class StrategyPanel : MonoBehaviour
     {
         var max = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Facility.MaxStrategy;
         if (distance != 0
-            && Team.Strategy.Distance == StrategyAllyDistance.Null
+            && Team.Strategy.Distance == StrategyAllyDistance.None
             && ApplyedCount == max)
         {
             return;

@@ -112,9 +112,25 @@ namespace Banpick
                 this.StatCache.Merge(stat);
             }
             this.PairCache = new PairModel();
+            foreach (var pair in this.Pairs)
+            {
+                this.PairCache.Merge(pair);
+            }
             this.CounterCache = new CounterModel();
+            foreach (var counter in this.Counters)
+            {
+                this.CounterCache.Merge(counter);
+            }
             this.StrategyCache = new StrategyTierModel();
+            foreach (var strategy in this.StrategyTiers)
+            {
+                this.StrategyCache.Merge(strategy);
+            }
             this.PropCache = new PropertyModel();
+            foreach (var prop in this.Props)
+            {
+                this.PropCache.Merge(prop);
+            }
         }
 
         public float Predict(List<PickInfo> blue, List<PickInfo> red, Strategy blueStrategy, Strategy redStrategy)

@@ -153,6 +153,9 @@ namespace Banpick
             // The turn is read once, before searching; the recommended champion is the action for
             // this turn, whether ban or pick.
             var (turn, _, isPick) = GetNowTurn(scannedBlue, scannedRed, scannedBan);
+            // Leaves are scored for the mover, or for its enemy when isPlayer is false, in which
+            // case the choice below keeps the lowest score.
+            var scored = isPlayer ? turn : TeamTypeExt.Enemy(turn);
 
             int choice = -1;
             float bestScore = isPlayer ? float.NegativeInfinity : float.PositiveInfinity;
@@ -174,9 +177,10 @@ namespace Banpick
                 if (node != -1)
                 {
                     SearchAdd(Remains[i], turn, isPick, scannedBlue, scannedRed, scannedBan);
-                    // With rev the first reply is scored from the opposite viewpoint to the one
-                    // isPlayer sets.
-                    float score = Minimax(turn, trie, node, scannedBlue, scannedRed, scannedBan, float.NegativeInfinity, float.PositiveInfinity, rev ? !isPlayer : isPlayer);
+                    // The first reply maximises when it belongs to the scored side; rev inverts
+                    // every reply.
+                    bool maximize = GetNowTurn(scannedBlue, scannedRed, scannedBan).Item1 == scored;
+                    float score = Minimax(scored, trie, node, scannedBlue, scannedRed, scannedBan, float.NegativeInfinity, float.PositiveInfinity, rev ? !maximize : maximize);
                     SearchRemove(turn, isPick, scannedBlue, scannedRed, scannedBan);
                     if (isPlayer)
                     {

@@ -101,8 +101,8 @@ namespace Banpick
         private int GlobalBanCount; // 공용 밴 개수
 
         private GameConfig Config;
-        private Strategy BlueStrategy = null;
-        private Strategy RedStrategy = null;
+        private Strategy BlueStrategy;
+        private Strategy RedStrategy;
 
         /// <summary>
         /// Root stands for the current real draft state; its children are keyed by the champion
@@ -122,7 +122,7 @@ namespace Banpick
             RandomWrapper rnd, 
             int rule,
             float winHold,
-            int k)
+            int k = 0)
         {
             Network = network;
             // Champions holds config indexes, not positions within the patch list; every other

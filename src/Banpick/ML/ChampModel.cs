@@ -45,10 +45,10 @@ namespace Banpick.ML
             foreach (int idx in info.Props)
                 for (var i = 0; i < 30; i++)
                     props[0][i] += Props.Weight[i][idx];
-            Matrix.Add(props, Props.Bias);
+            props = Matrix.Add(props, Props.Bias);
             var st = Strategy.Timing[(int)info.Strategy.Timing];
-            var sc = Strategy.Timing[(int)info.Strategy.Combo];
-            var sd = Strategy.Timing[(int)info.Strategy.Distance];
+            var sc = Strategy.Chaining[(int)info.Strategy.Combo];
+            var sd = Strategy.Distance[(int)info.Strategy.Distance];
             result[0].AddRange(props[0]);
             result[0].AddRange(st);
             result[0].AddRange(sc);

@@ -1,0 +1,10 @@
+/// <summary>
+/// A picked champion in sample.json: its config index and the athlete's attack and defence with
+/// the champion experience added.
+/// </summary>
+public class JsonChampData
+{
+    public int Index;
+    public float Attack;
+    public float Defence;
+}

@@ -636,7 +636,7 @@ public class BanPickView : MonoBehaviour
 		// side's turn only disables input and waits for the server.
 		if(NowTeam.ID != NetworkHandler.PlayerIndex)
 		{
-			if(GameObject.FindGameObjectWithTag("NetworkHandler").GetComponent<NetworkHandler>().State == NetworkConnectState.OFFLINE)
+			if(GameObject.FindGameObjectWithTag("NetworkHandler").GetComponent<NetworkHandler>().State == NetworkConnectState.None)
 			{
 				StartCoroutine(AutoSelect());
 			}

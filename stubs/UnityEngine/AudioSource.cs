@@ -8,6 +8,15 @@ namespace UnityEngine
     {
         public float volume = 1f;
         public readonly List<AudioClip> played = new List<AudioClip>();
+        public AudioClip clip;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+            if (clip != null) played.Add(clip);
+        }
 
         public void PlayOneShot(AudioClip clip)
         {
@@ -21,6 +30,7 @@ namespace UnityEngine
 
         public void Stop()
         {
+            isPlaying = false;
         }
     }
 }

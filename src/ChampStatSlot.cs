@@ -8,7 +8,7 @@ public class ChampStatSlot : MonoBehaviour
     public UILayoutConfig Layout;
     public Text Rank;
     public Image Face;
-    public Text Name;
+    public I18nLabel Name;
     public Text WinRate;
     public Text Pick;
     public Text Ban;

@@ -37,25 +37,6 @@ namespace Ver2 {
             // PlayoffTeams would then throw.
             League level = team.Participating as League;
             State.text = GetState(r, team);
-            // Ranks below the playoff cut show the normal state. Inside the cut the rank picks the
-            // label, for example rank 4 gives playoff2.
-            if (r > level.PlayoffTeams) {
-                State.text = "ranking.state.normal";
-            } else {
-                if (r == 1) {
-                    State.text = "ranking.state.final";
-                } else if(r == 2) {
-                    State.text = "ranking.state.semi_final";
-                } else if(r == 3) {
-                    State.text = "ranking.state.playoff1";
-                } else if(r <= 5) {
-                    State.text = "ranking.state.playoff2";
-                } else if(r <= 8 || NetworkHandler.Instance.State.IsInGame()) {
-                    State.text = "ranking.state.normal";
-                } else {
-                    State.text = "ranking.state.down";
-                }
-            }
 
             // Every child Text of a row for the player's team turns highlight yellow.
             foreach(var text in GetComponentsInChildren<Text>()) {

@@ -107,9 +107,8 @@ namespace Ver2 {
             Final[1].Init(tournament.Matches[3][0], TeamType.Red, false);
             if (tournament.Matches[3][0].IsPlaying) {
                 progress = 15;
-                if (tournament.Matches[3][0].BlueScore > tournament.Matches[3][0].RedScore) {
-                    // Bit 14 is set when blue wins the final, while the earlier bits are set by
-                    // red wins.
+                if (tournament.Matches[3][0].RedScore > tournament.Matches[3][0].BlueScore) {
+                    // As for the earlier rounds, the bit is set by a red win.
                     winner += (1 << 14);
                 }
             }

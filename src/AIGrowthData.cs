@@ -4,41 +4,42 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Keeps AI athletes in step with the player: each season end the caps follow the player's team
-/// level (plus the difficulty's limit), and AI athletes above their cap are brought back to it.
+/// Keeps AI athletes near their team's design: an athlete may grow past its team's configured
+/// ranges by Limit (raised every season end) plus the difficulty's additions and its own
+/// LimitAdjust, and is brought back to that cap when above it.
 /// </summary>
 [Serializable]
 public class AIGrowthData : Savable
 {
-    public int StatLimit;
-    public int ExpLimit;
+    /// <summary>
+    /// Points an AI athlete may gain on its team's ranges per season played.
+    /// </summary>
+    public const int LimitStep = 2;
+
+    public int Limit;
 
     static GameDifficulty Difficulty => Store.Global.Get<GamePlusData>(0)?.Difficulty ?? GameDifficulty.Normal;
 
     public void AdjustLimit()
     {
-        var today = Store.Global.Get<TodayData>(0);
-        var add = Store.Global.Config.Difficulty.GetLimit(Difficulty);
-        // StatLevel is attack plus defence, so one stat is half of it.
-        StatLimit = Mathf.Max(StatLimit, today.StatLevel / 2 + add);
-        ExpLimit = Mathf.Max(ExpLimit, today.ExpLevel + add);
+        Limit += LimitStep;
     }
 
     public void AdjustAthlete(int teamStatLevel, Athlete athlete)
     {
-        if (StatLimit == 0)
-            return;
-        var relative = Store.Global.Config.Difficulty.GetRelative(Difficulty, teamStatLevel);
-        var attack = StatLimit + relative + athlete.LimitAdjust.Attack;
+        var team = Store.Global.Config.FindTeam(athlete.Team.NameKey);
+        var setting = Store.Global.Config.Difficulty;
+        var add = Limit + setting.GetLimit(Difficulty) + setting.GetRelative(Difficulty, teamStatLevel);
+        var attack = team.AttackRange.Max + add + athlete.LimitAdjust.Attack;
         if (athlete.Attack > attack)
             athlete.AddAttack(attack - athlete.Attack);
-        var defence = StatLimit + relative + athlete.LimitAdjust.Defence;
+        var defence = team.DefenceRange.Max + add + athlete.LimitAdjust.Defence;
         if (athlete.Defence > defence)
             athlete.AddDefence(defence - athlete.Defence);
         var exps = athlete.GetRawExps();
         for (int i = 0; i < exps.Count && i < athlete.LimitAdjust.Exps.Length; i++)
         {
-            var limit = ExpLimit + relative + athlete.LimitAdjust.Exps[i];
+            var limit = team.ChampionRange.Max + add + athlete.LimitAdjust.Exps[i];
             if (exps[i].Value.Champ > limit)
                 athlete.AddExp(exps[i].Name, limit - exps[i].Value.Champ);
         }

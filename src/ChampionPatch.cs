@@ -89,8 +89,11 @@ public class ChampionPatch : Savable
         }
     }
 
+    /// <summary>
+    /// Games played with the champion since the last patch.
+    /// </summary>
     public int GetUseCount(int idx)
-        => 0;
+        => WinCnts != null ? WinCnts[idx] + LoseCnts[idx] : 0;
 
     public int GetBanCount(int idx)
         => 0;

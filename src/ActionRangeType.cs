@@ -2,5 +2,7 @@
 /// How an action selects its area.
 /// </summary>
 public enum ActionRangeType {
-    Nearest, Range, Random, Line, HalfCircle
+    Nearest, Range, Random, Line, HalfCircle,
+    // The one chosen target; both names stand for Nearest.
+    Single = Nearest, Target = Nearest,
 }

@@ -110,7 +110,7 @@ public class Game
         }
     }
 
-    public Game(int playerCount, int set, int needWin, GameConfig config, TeamInfo blue, TeamInfo red, IRandomInterface random, bool logEvent, GameRule rule, Strategy blueStrategy = default, Strategy redStrategy = default)
+    public Game(int playerCount, int set, int needWin, GameConfig config, TeamInfo blue, TeamInfo red, IRandomInterface random, bool logEvent = true, GameRule rule = null, Strategy blueStrategy = default, Strategy redStrategy = default)
     {
         LogEvent = logEvent;
         Set = set;
@@ -122,7 +122,7 @@ public class Game
         PlayerCount = playerCount;
         BlueStrategy = blueStrategy;
         RedStrategy = redStrategy;
-        Rule = rule;
+        Rule = rule ?? new GameRule();
     }
 
     public PatchData UpdatePatch(PatchData patch)
@@ -187,7 +187,7 @@ public class Game
         return result;
     }
 
-    public int AddChampion(string name, TeamType team, Athlete athlete, bool isChange)
+    public int AddChampion(string name, TeamType team, Athlete athlete, bool isChange = false)
     {
         return AddChampion(name, team, athlete, isChange, Store.Global.Get<ChampionPatch>(0).GetPatch(name));
     }

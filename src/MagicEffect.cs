@@ -89,7 +89,7 @@ public class MagicEffect : ActionEffect, IRange, IActionEffectOption
     {
         ApplyOnHit(user, target, shared);
         // IgnoreDefence is not passed here, unlike the physical attack.
-        var realDamage = target.Target.ApplyDamage(user.Target as Actionable, value);
+        var realDamage = target.Target.ApplyDamage(user.Target as Actionable, value, false);
         user.Target.VampHP(realDamage, Vamp);
 
         game.AddEvent(new AttackedEvent(target.Target.Name, game.Frame, user.Position));

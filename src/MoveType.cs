@@ -3,6 +3,7 @@
 /// </summary>
 public enum MoveType {
     Move,
+    Normal = Move,
     MoveAni,
     Teleport,
     Dir,

@@ -124,8 +124,7 @@ public class PathFinderInt
         }
         else if (this.side == PathFinderMoveType.Right && dir.x < 0)
         {
-            // This adds goal.Center.x to start.x, while the Left branch sets start.x equal to it.
-            start.x += goal.Center.x;
+            start.x = goal.Center.x;
             if (start.y == goal.Center.y)
             {
                 start.y += 5;

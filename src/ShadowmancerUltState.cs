@@ -43,8 +43,8 @@ public class ShadowmancerUltState : AddStatState {
 
     public override void OnDeath(Actionable killer, Targetable c) {
         // The caster's death clears the state from the whole team unless the link state is
-        // AloneSplit.
-        if (ChampionCaster.LinkState == Game.ChampionLinkState.AloneSplit || c != Caster) return;
+        // NotUltLink (a split copy).
+        if (ChampionCaster.LinkState == LinkType.NotUltLink || c != Caster) return;
         foreach (var ci in Game.FindChampions(ci => ci.Team == Caster.Team)) {
             ci.RemoveState<ShadowmancerUltState>();
         }

@@ -11,13 +11,17 @@ public struct Strategy {
 }
 
 public enum StrategyUltTiming {
-    None, Early, Late
+    None, Early, Late, Max,
+    Null = None,
 }
 
 public enum StrategyUltCombo {
-    None, Same, Separate
+    None, Same, Separate, Max,
+    Null = None,
 }
 
 public enum StrategyAllyDistance {
-    None, Near, Far
+    None, Near, Far, Max,
+    // Null is the unset choice; Front keeps the unit where it is (no ally-distance bias).
+    Null = None, Front = None,
 }

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The two match sides.
+/// </summary>
 public enum TeamType
 {
     Blue,

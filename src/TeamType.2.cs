@@ -1,6 +1,0 @@
-/// <summary>
-/// The two match sides.
-/// </summary>
-public enum TeamType {
-    Blue, Red
-}

@@ -112,7 +112,7 @@ public class AddStatPermanentState : AddStatState
 {
     public override bool IsEnd => Game.Frame >= StartFrame + Duration;
 
-    public AddStatPermanentState(Game game, Targetable caster, int duration, StatBuff buff, string name, string icon = null) : base(game, caster, duration, true, buff, name, icon)
+    public AddStatPermanentState(Game game, Targetable caster, int duration, StatBuff buff, string name = null, string icon = null) : base(game, caster, duration, true, buff, name, icon)
     {
     }
 }

@@ -38,9 +38,7 @@ public class DarkMageUltEffect : ActionEffect
 
         foreach (Targetable unit in enemies)
         {
-            // Range(0, 2) picks 0 or 1 for an integer range, so the move speed branch looks
-            // unreachable unless this random type differs.
-            int index = unit.Game.Random.Range(0, 2);
+            int index = unit.Game.Random.Range(0, 3);
             if (index == 0)
             {
                 unit.AddState(new AddStatPermanentState(game, user.Target, Duration,

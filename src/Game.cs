@@ -390,7 +390,10 @@ public class Game
 
     public T GetEntity<T>(int id) where T : Entity
     {
-        return All[id] as T;
+        // Entities may be added in another order than their ids were given (a clone's passive can
+        // add an entity before the clone), so the index is checked.
+        Entity e = id < All.Count && All[id].Name == id ? All[id] : All.Find(a => a.Name == id);
+        return e as T;
     }
 
     public List<T> GetAllLiveEntity<T>(EntityFilter<T> filter = null) where T : Entity

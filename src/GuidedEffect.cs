@@ -27,7 +27,7 @@ public class GuidedEffect : ActionEffect, IRange, IActionEffectOption, IOnHit
             var selected = user.Target.Game.GetAllLiveEntity<Targetable>(c => !c.IsDead && CanUseTo(user, new ActionTarget(c))).ToList();
             if (selected.Count == 0)
                 return;
-            var target = selected[user.Target.Game.Random.Range(0, selected.Count - 1)];
+            var target = selected[user.Target.Game.Random.Range(0, selected.Count)];
             Spawn(user, new ActionTarget(target));
         }
         else if (RangeType == ActionRangeType.Range)

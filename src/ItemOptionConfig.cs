@@ -85,7 +85,7 @@ public class ItemChampionCategoryConfig : ItemOptionConfig
     public override string GetDesc(I18nTable table)
     {
         // All uses its own text key, which has no category placeholder.
-        if (Category == ChampionCategory.All)
+        if (Category == ChampionCategory.Total)
         {
             var key_a = new I18nString("item.desc.champion_all", table);
             return key_a.Build(new Dictionary<string, string>() { { "value", Value.ToString() } });

@@ -25,7 +25,7 @@ public class JiangshiUltState : State
             attacked.Hp = attacked.MaxHp;
             this.Stack--;
             // For 16 frames the revived unit can't be targeted, has super armor and can't act.
-            attacked.AddState(new AddStatState(attacked.Game, attacker, 16, false, new StatBuff { NoTarget = true, SuperArmor = true }, ""));
+            attacked.AddState(new AddStatState(attacked.Game, attacked, 16, false, new StatBuff { NoTarget = true, SuperArmor = true }, ""));
             attacked.AddState(new SpawnBlockActionState(attacked.Game, 16));
             attacked.Game.AddEvent(new JiangshiReviveEvent(attacked.Name, attacked.Game.Frame));
             attacked.Game.AddEvent(new EffectEvent(attacked.Name, attacked.Game.Frame, Effect, -1, attacked.Position));

@@ -48,7 +48,7 @@ public static class ListExt
     /// <summary>
     /// The smallest key; default for an empty list.
     /// </summary>
-    public static K Min<T, K>(List<T> list, Func<T, K> key) where K : IComparable<K>
+    public static K Min<T, K>(this List<T> list, Func<T, K> key) where K : IComparable<K>
     {
         T item = list.MinBy(key);
         return list.Count == 0 ? default : key(item);
@@ -57,15 +57,19 @@ public static class ListExt
     /// <summary>
     /// The largest key; default for an empty list.
     /// </summary>
-    public static K Max<T, K>(List<T> list, Func<T, K> key) where K : IComparable<K>
+    public static K Max<T, K>(this List<T> list, Func<T, K> key) where K : IComparable<K>
     {
         T item = list.MaxBy(key);
         return list.Count == 0 ? default : key(item);
     }
 
-    public static T RandomSelect<T>(this IList<T> list, IRandomInterface rnd)
+    /// <summary>
+    /// A random item (the engine's random without rnd); default for an empty list.
+    /// </summary>
+    public static T RandomSelect<T>(this IList<T> list, IRandomInterface rnd = null)
     {
         if (list.Count == 0) return default;
+        rnd ??= new UnityRandom();
         return list[rnd.Range(0, list.Count)];
     }
 

@@ -1139,7 +1139,7 @@ public class MatchHandler : MonoBehaviour
         HandleDamage();
 
         // Everything below runs only in overtime, after regular GameLength frames have passed.
-        if (frame <= Config.Game.Setting.GameLength) { return; }
+        if (frame <= Game.GameLength) { return; }
 
         HeadPanel.RoundInfo.gameObject.SetActive(false);
 
@@ -1148,7 +1148,7 @@ public class MatchHandler : MonoBehaviour
         if (!Extend.gameObject.activeSelf && !SuddenDeath.gameObject.activeSelf) { ExtendEffect.SetActive(true); }
         Extend.SetActive(true);
 
-        float elapsedTime = frame - Config.Game.Setting.GameLength;
+        float elapsedTime = frame - Game.GameLength;
         // Overtime lasts ten seconds of frames. The value falls from 1 to 0 across it. For
         // example, at 60 fps, 300 frames past GameLength gives 1 - 300 / 600 = 0.5.
         float value = 1 - elapsedTime / (Config.Game.Setting.FramePerSecond * 10f);
@@ -1184,7 +1184,7 @@ public class MatchHandler : MonoBehaviour
 
         // Whole seconds left, minus one, checked once per second. For example, with 60 fps and
         // GameLength 3600, frame 3060 gives (3600 - 3060) / 60 - 1 = 8.
-        int current = (Config.Game.Setting.GameLength - frame) / Config.Game.Setting.FramePerSecond - 1;
+        int current = (Game.GameLength - frame) / Config.Game.Setting.FramePerSecond - 1;
 
         // The countdown digit only shows for the last ten seconds of regular time. Once past
         // GameLength the value goes negative and the digit is hidden.

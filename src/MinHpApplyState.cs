@@ -17,7 +17,7 @@ public class MinHpApplyState : State
     /// Applyed is set only after Act has run, so the timing here depends on when the threshold was
     /// crossed.
     /// </summary>
-    public override bool IsEnd => IsApplyed && this.ApplyedFrame + RemoveAfter >= Game.Frame;
+    public override bool IsEnd => IsApplyed && Game.Frame >= this.ApplyedFrame + RemoveAfter;
 
     public string Identifier { get; private set; }
 
@@ -55,6 +55,7 @@ public class MinHpApplyState : State
         this.Act();
 
         this.IsApplyed = true;
+        this.ApplyedFrame = Game.Frame;
 
         Game.AddEvent(new EffectEndEvent(c.Name, c.Game.Frame, Effect));
     }

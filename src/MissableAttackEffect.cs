@@ -14,8 +14,7 @@ public class MissableAttackEffect : AttackEffect
     protected override void Use(ActionTarget user, Targetable target)
     {
         var game = user.Target.Game;
-        // Because of the inclusive <=, MissProb 0 can still miss whenever the roll is 0.
-        if (user.Target.Game.Random.Range(0, 100) <= MissProb)
+        if (user.Target.Game.Random.Range(0, 100) < MissProb)
         {
             game.AddEvent(new EffectEvent(target.Name, game.Frame, MissEffect, -1, Vector2Int.zero));
             return;

@@ -14,8 +14,9 @@ public class NecroEffect : ActionEffect
         if (!(user.Target is IChampionable controller))
             return;
         var game = user.Target.Game;
-        var die = game.GetAllEntity<Champion>(c => c.Team != user.Target.Team)
+        var die = game.GetAllEntity<Champion>(c => c.Team != user.Target.Team && c.IsDead)
             .MaxBy(c => c.DeathFrame);
+        if (die == null) return;
         var pos = user.Target.Position + Offset;
         var champion = die.GetInfo().Create(game, user.Target.Team, pos, die.GetPatch(), LinkType.UltLink);
         var dodam = user.Target.FindState<AthleteBuffState>();

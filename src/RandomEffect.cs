@@ -26,9 +26,8 @@ public class RandomEffect : ActionEffect
         Game game = user.Target.Game;
 
         // Count and choice use the game's random source, keeping results tied to the game.
-        int count = game.Random.Range(RandomCount.Min, RandomCount.Max);
-        // Range(0, Count - 1) never picks the last list entry if the upper bound is exclusive.
-        int index = game.Random.Range(0, Effects.Count - 1);
+        int count = game.Random.Range(RandomCount.Min, RandomCount.Max + 1);
+        int index = game.Random.Range(0, Effects.Count);
 
         RandomRunner runner = new RandomRunner(EffectType, count, user.Target, WithCaster, StartDelay, Period, pos, Effects[index].Effects);
         game.AddEntity(runner);

@@ -6,5 +6,12 @@ namespace UnityEngine
         public static int width = 1920;
         public static int height = 1080;
         public static bool fullScreen = true;
+
+        public static void SetResolution(int w, int h, bool full)
+        {
+            width = w;
+            height = h;
+            fullScreen = full;
+        }
     }
 }

@@ -590,13 +590,13 @@ public class TodayData : Savable {
         for (int i = to + 2; i < 48; i++) {
             Days[i] = (int) DayType.None;
         }
-        // The Worlds block runs only in single player. It is written over the earlier layout, so a
-        // long league that reaches day 35 would be overwritten there.
+        // The Worlds block runs only in single player. It is written over the earlier layout, but a
+        // league whose LastDay falls on day 35 (10 teams) keeps it.
         if (NetworkHandler.Instance.State == NetworkConnectState.None) {
-            // Worlds runs on fixed days: a scrim on day 35 carrying the WorldsWeek flag, league
-            // days 36 to 40, LastDay on 41 and a scrim on 42.
+            // Worlds runs on fixed days: day 35 (a scrim, or the league's LastDay) carrying the
+            // WorldsWeek flag, league days 36 to 40, LastDay on 41 and a scrim on 42.
             const int worldsWeek = 35;
-            Days[worldsWeek] = (int) DayType.Scrim;
+            if (Days[worldsWeek] != (int) DayType.LastDay) Days[worldsWeek] = (int) DayType.Scrim;
             Days[worldsWeek] |= (int) DayType.WorldsWeek;
             for (int i = worldsWeek + 1; i <= worldsWeek + 5; i++) {
                 Days[i] = (int) DayType.League;
@@ -614,9 +614,9 @@ public class TodayData : Savable {
         Days[from - 1] |= (int) DayType.RecruitEnd;
         Days[from] |= (int) DayType.RosterDeadline;
         Days[day + 1] |= (int) DayType.RecruitStart;
-        // With PatchTerm.None there is no patch at the mid-season break. Day 48 still gets
+        // With PatchTerm.Rarely there is no patch at the mid-season break. Day 48 still gets
         // PatchPricePre below.
-        if (patchTerm != PatchTerm.None) Days[day + 1] |= (int) DayType.PatchPricePre;
+        if (patchTerm != PatchTerm.Rarely) Days[day + 1] |= (int) DayType.PatchPricePre;
         Days[endScrim - 1] |= (int) DayType.RecruitEnd;
         for (int i = day + 1; i <= endScrim - 1; i++) {
             Days[i] |= (int) DayType.RecruitPeriod;
@@ -774,7 +774,7 @@ public class TodayData : Savable {
             NowSeasonStat.Rank = league.GetRank(teamInfo);
         }
         foreach (var sponser in Sponsers) {
-            if (sponser.State != SponserState.None) continue;
+            if (sponser.State != SponserState.Progress) continue;
             // Only sponsors that are still pending are checked, so each sponsor pays out or fails
             // once.
             if (sponser.Condition.State(ID) == SponserState.Failed) {
@@ -825,7 +825,7 @@ public class TodayData : Savable {
         }
         if (Time.Day == 3) {
             AddNews("tutorial_equipment");
-            AddItem((int) ItemKind.Item, 1);
+            AddItem((int) ConfigCommon.ItemType.Item, 1);
         }
         if (Time.Day == 4) {
             AddNews("tutorial_simulation");

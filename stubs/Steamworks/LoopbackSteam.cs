@@ -153,67 +153,80 @@ namespace Steamworks
         {
             while (pushed.TryDequeue(out var m))
             {
-                if (m.Op == "p2p")
+                try
                 {
-                    SteamNetworking.Arrived(m.From, m.Number, m.Data ?? new byte[0]);
-                    continue;
+                    Apply(m);
                 }
-                if (!lobbies.TryGetValue(m.Lobby, out var state))
+                catch (Exception e)
                 {
-                    continue;
+                    // A failing handler is logged; the events after it are still delivered.
+                    UnityEngine.Debug.LogError(e);
                 }
-                var lobby = new Lobby(m.Lobby);
-                var friend = new Friend(m.From);
-                switch (m.Op)
-                {
-                    case "joined":
-                        if (!state.Members.Contains(m.From))
+            }
+        }
+
+        static void Apply(BrokerMessage m)
+        {
+            if (m.Op == "p2p")
+            {
+                SteamNetworking.Arrived(m.From, m.Number, m.Data ?? new byte[0]);
+                return;
+            }
+            if (!lobbies.TryGetValue(m.Lobby, out var state))
+            {
+                return;
+            }
+            var lobby = new Lobby(m.Lobby);
+            var friend = new Friend(m.From);
+            switch (m.Op)
+            {
+                case "joined":
+                    if (!state.Members.Contains(m.From))
+                    {
+                        state.Members.Add(m.From);
+                    }
+                    state.Names[m.From] = names[m.From] = m.Value;
+                    SteamMatchmaking.MemberJoined(lobby, friend);
+                    break;
+                case "left":
+                    state.Members.Remove(m.From);
+                    state.MemberData.Remove(m.From);
+                    state.Owner = m.To;
+                    SteamMatchmaking.MemberLeft(lobby, friend);
+                    break;
+                case "data":
+                    if (m.From != SteamClient.SteamId.Value)
+                    {
+                        if (m.Value == null)
                         {
-                            state.Members.Add(m.From);
+                            state.Data.Remove(m.Key);
                         }
-                        state.Names[m.From] = names[m.From] = m.Value;
-                        SteamMatchmaking.MemberJoined(lobby, friend);
-                        break;
-                    case "left":
-                        state.Members.Remove(m.From);
-                        state.MemberData.Remove(m.From);
-                        state.Owner = m.To;
-                        SteamMatchmaking.MemberLeft(lobby, friend);
-                        break;
-                    case "data":
-                        if (m.From != SteamClient.SteamId.Value)
+                        else
                         {
-                            if (m.Value == null)
-                            {
-                                state.Data.Remove(m.Key);
-                            }
-                            else
-                            {
-                                state.Data[m.Key] = m.Value;
-                            }
+                            state.Data[m.Key] = m.Value;
                         }
-                        SteamMatchmaking.DataChanged(lobby);
-                        break;
-                    case "member":
-                        if (!state.MemberData.TryGetValue(m.From, out var data))
-                        {
-                            state.MemberData[m.From] = data = new Dictionary<string, string>();
-                        }
-                        data[m.Key] = m.Value;
-                        break;
-                    case "settings":
-                        if (m.From != SteamClient.SteamId.Value)
-                        {
-                            state.MaxMembers = m.State.MaxMembers;
-                            state.Joinable = m.State.Joinable;
-                            state.Public = m.State.Public;
-                        }
-                        SteamMatchmaking.DataChanged(lobby);
-                        break;
-                    case "chat":
-                        SteamMatchmaking.Chat(lobby, friend, m.Value);
-                        break;
-                }
+                    }
+                    SteamMatchmaking.DataChanged(lobby);
+                    break;
+                case "member":
+                    if (!state.MemberData.TryGetValue(m.From, out var data))
+                    {
+                        state.MemberData[m.From] = data = new Dictionary<string, string>();
+                    }
+                    data[m.Key] = m.Value;
+                    break;
+                case "settings":
+                    if (m.From != SteamClient.SteamId.Value)
+                    {
+                        state.MaxMembers = m.State.MaxMembers;
+                        state.Joinable = m.State.Joinable;
+                        state.Public = m.State.Public;
+                    }
+                    SteamMatchmaking.DataChanged(lobby);
+                    break;
+                case "chat":
+                    SteamMatchmaking.Chat(lobby, friend, m.Value);
+                    break;
             }
         }
     }

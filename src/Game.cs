@@ -110,7 +110,7 @@ public class Game
         }
     }
 
-    public Game(int playerCount, int set, int needWin, GameConfig config, TeamInfo blue, TeamInfo red, IRandomInterface random, bool logEvent, GameRule rule, Strategy blueStrategy = default, Strategy redStrategy = default)
+    public Game(int playerCount, int set, int needWin, GameConfig config, TeamInfo blue, TeamInfo red, IRandomInterface random, bool logEvent = true, GameRule rule = null, Strategy blueStrategy = default, Strategy redStrategy = default)
     {
         LogEvent = logEvent;
         Set = set;
@@ -122,7 +122,7 @@ public class Game
         PlayerCount = playerCount;
         BlueStrategy = blueStrategy;
         RedStrategy = redStrategy;
-        Rule = rule;
+        Rule = rule ?? new GameRule();
     }
 
     public PatchData UpdatePatch(PatchData patch)
@@ -187,7 +187,7 @@ public class Game
         return result;
     }
 
-    public int AddChampion(string name, TeamType team, Athlete athlete, bool isChange)
+    public int AddChampion(string name, TeamType team, Athlete athlete, bool isChange = false)
     {
         return AddChampion(name, team, athlete, isChange, Store.Global.Get<ChampionPatch>(0).GetPatch(name));
     }
@@ -390,7 +390,10 @@ public class Game
 
     public T GetEntity<T>(int id) where T : Entity
     {
-        return All[id] as T;
+        // Entities may be added in another order than their ids were given (a clone's passive can
+        // add an entity before the clone), so the index is checked.
+        Entity e = id < All.Count && All[id].Name == id ? All[id] : All.Find(a => a.Name == id);
+        return e as T;
     }
 
     public List<T> GetAllLiveEntity<T>(EntityFilter<T> filter = null) where T : Entity

@@ -22,5 +22,6 @@ public enum StrategyUltCombo {
 
 public enum StrategyAllyDistance {
     None, Near, Far, Max,
-    Null = None,
+    // Null is the unset choice; Front keeps the unit where it is (no ally-distance bias).
+    Null = None, Front = None,
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,12 +27,12 @@ public class GamingHouse : MonoBehaviour
         }
     }
 
-    public void MoveToStadium(Action after)
+    public void MoveToStadium(System.Action after)
     {
         StartCoroutine(MoveRoutine(after));
     }
 
-    IEnumerator MoveRoutine(Action after)
+    IEnumerator MoveRoutine(System.Action after)
     {
         Fade.gameObject.SetActive(true);
         yield return UIAnimations.Ease(0, 1, EasingFunction.Ease.Linear, FadeTime, a =>

@@ -9,6 +9,7 @@ using TMPro;
 using Ver2;
 using Newtonsoft.Json;
 using System;
+using PerformanceCounter;
 
 /// <summary>
 /// Drives the home screen: builds the house for the facility level, binds input, labels the next

@@ -29,6 +29,7 @@ namespace UnityEngine
         public void SetVector(string n, Vector4 value) { properties[n] = value; }
         public void SetTexture(string n, Texture value) { properties[n] = value; }
         public void SetFloatArray(string n, float[] values) { properties[n] = (float[])values.Clone(); }
+        public void SetFloatArray(string n, System.Collections.Generic.List<float> values) { SetFloatArray(n, values.ToArray()); }
 
         public float GetFloat(string n) { return properties.TryGetValue(n, out object v) && v is float f ? f : 0f; }
     }

@@ -105,6 +105,43 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<Type, FieldInfo[]> fillable = new Dictionary<Type, FieldInfo[]>();
+
+        // Fields the engine would serialize (user types only) whose type it would create when missing.
+        static FieldInfo[] Fillable(Type type)
+        {
+            if (fillable.TryGetValue(type, out FieldInfo[] found)) return found;
+            List<FieldInfo> list = new List<FieldInfo>();
+            for (Type t = type; t != null && !IsBase(t) && t != typeof(object); t = t.BaseType)
+            {
+                if (t.Assembly == engine) continue;
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    Type ft = f.FieldType;
+                    if (f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    if (ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || !Serializable(ft)) continue;
+                    list.Add(f);
+                }
+            }
+            found = list.ToArray();
+            fillable[type] = found;
+            return found;
+        }
+
+        internal static void FillSerializedDefaults(object target, int depth)
+        {
+            if (depth > 7) return;
+            foreach (FieldInfo f in Fillable(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                Type ft = f.FieldType;
+                object value = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
+                if (!ft.IsArray && !(value is IList) && !(value is Object)) FillSerializedDefaults(value, depth + 1);
+                f.SetValue(target, value);
+            }
+        }
+
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;

@@ -13,6 +13,13 @@ namespace UnityEngine
         internal bool destroyed;
         string objectName;
 
+        // Like the engine's serializer, a new object's serialized fields of list, array and [Serializable] class
+        // types are never null (field initializers of the derived classes have run by now).
+        protected Object()
+        {
+            Cloner.FillSerializedDefaults(this, 0);
+        }
+
         public virtual string name
         {
             get { return objectName ?? string.Empty; }

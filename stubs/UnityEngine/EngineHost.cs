@@ -496,6 +496,12 @@ namespace UnityEngine
                 return;
             }
             co.done = true;
+            // A coroutine waiting for this one goes on at once, as in the engine.
+            foreach (Coroutine waiter in coroutines.Where(c => c.waitingFor == co && !c.done).ToList())
+            {
+                Advance(waiter);
+                if (waiter.done) coroutines.Remove(waiter);
+            }
         }
     }
 }

@@ -32,6 +32,11 @@ public class AthleteCache
         HasProp = new List<int>(other.HasProp);
     }
 
+    public int GetExp(int champ)
+    {
+        return Exps[champ];
+    }
+
     /// <summary>
     /// Attack, defence and the experience on the champion at index champ.
     /// </summary>

@@ -28,12 +28,12 @@ public class GamingHouse : MonoBehaviour
         }
     }
 
-    public void MoveToStadium(Action after)
+    public void MoveToStadium(System.Action after)
     {
         StartCoroutine(MoveRoutine(after));
     }
 
-    IEnumerator MoveRoutine(Action after)
+    IEnumerator MoveRoutine(System.Action after)
     {
         Fade.gameObject.SetActive(true);
         yield return UIAnimations.Ease(0, 1, EasingFunction.Ease.Linear, FadeTime, a =>

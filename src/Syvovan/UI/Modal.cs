@@ -18,8 +18,8 @@ namespace Syvovan.UI
         public I18nLabel NoLabel;
         public GameObject NoButton;
 
-        Action OnYes;
-        Action OnNo;
+        System.Action OnYes;
+        System.Action OnNo;
         // With one button the dialog closes itself before its callback runs.
         bool Single;
 
@@ -32,7 +32,7 @@ namespace Syvovan.UI
         /// <summary>
         /// A message with one button that closes it, then calls onClose.
         /// </summary>
-        public static void Init(string key, Dictionary<string, string> param = null, string closeKey = "common.close", Action onClose = null)
+        public static void Init(string key, Dictionary<string, string> param = null, string closeKey = "common.close", System.Action onClose = null)
         {
             Instance.Show(key, param, closeKey, null, null);
             Instance.Single = true;
@@ -44,7 +44,7 @@ namespace Syvovan.UI
         /// A question with Yes and No; onYes must pop the dialog (FocusStack.Pop(true)), No pops it
         /// and calls onNo.
         /// </summary>
-        public static void Init(Action onYes, string key, Dictionary<string, string> param, string yesKey, Dictionary<string, string> yesParam, string noKey, Action onNo = null)
+        public static void Init(System.Action onYes, string key, Dictionary<string, string> param, string yesKey, Dictionary<string, string> yesParam, string noKey, System.Action onNo = null)
         {
             Instance.Show(key, param, yesKey, yesParam, noKey);
             Instance.Single = false;

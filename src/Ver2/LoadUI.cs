@@ -118,7 +118,7 @@ namespace Ver2 {
             View.AddDownRange(
                 SlotPrefab,
                 delegate (GameObject obj, string data) {
-                    obj.GetComponent<LoadSlot>().Init(this, data, false);
+                    obj.GetComponent<LoadSlot>().Init(this, data, data == "recent.tfm");
                 },
                 paths
             );

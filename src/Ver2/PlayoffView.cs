@@ -34,9 +34,8 @@ namespace Ver2 {
             }
             
             
-            // Dates are offset by start, so Dates needs at least start plus the shown count of
-            // entries.
-            for(int i = 0; i < Mathf.Min(Dates.Count, playoff.Schedules.Count); i++) {
+            // Dates are offset by start like the slots.
+            for(int i = 0; i < Mathf.Min(Dates.Count - start, playoff.Schedules.Count); i++) {
                 Dates[i + start].SetBuildParam(new Dictionary<string, string>() {
                     { "year", playoff.Schedules[i].Date.Season.ToString() },
                     { "month", playoff.Schedules[i].Date.MonthStr },

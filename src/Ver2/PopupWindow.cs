@@ -6,7 +6,8 @@ namespace Ver2 {
     public class PopupWindow : MonoBehaviour {
         public void Open() {
             OpenInternal();
-            FocusStack.Push(GetComponent<CanvasGroup>());
+            // Shown again on every open, since Close hides it (Pop(true)).
+            FocusStack.Push(GetComponent<CanvasGroup>(), true);
 
             OpenAfter();
         }

@@ -40,7 +40,10 @@ namespace Ver2
 
         public void DeleteSlot(string path) {
             Modal.Init(() => {
+                // Its backup and Steam cloud copy go too, as in LoadUI, so the save cannot come back.
                 FileHandler.Delete(path);
+                FileHandler.Delete($"{path}_backup");
+                SteamworksHandler.DeleteFile(path);
                 FocusStack.Pop(true);
                 // Index is captured before Render rebuilds the list, so focus can return to the
                 // same spot.

@@ -193,11 +193,8 @@ public class Champion : Actionable, IChampionable
         IsLive = false;
         DeathFrame = Game.Frame;
         Game.AddEvent(new DeathEvent(Name, Game.Frame, DeathEffect));
-        if (LinkState != LinkType.None)
-        {
-            Game.RemoveEntity(this);
-            return;
-        }
+        // A copy leaves the game from its own Run (not while the live list is being walked).
+        if (LinkState != LinkType.None) return;
 
         Stat.Stat.Death++;
         if (Team == TeamType.Blue) Game.RedScore++;
@@ -248,7 +245,12 @@ public class Champion : Actionable, IChampionable
             }
         }
 
-        if (IsDead) return;
+        if (IsDead)
+        {
+            // A dead copy stays 20 frames for its death to play, then leaves.
+            if (LinkState != LinkType.None && Game.Frame > DeathFrame + 20) Game.RemoveEntity(this);
+            return;
+        }
         Agent.Run();
     }
 }

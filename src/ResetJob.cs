@@ -1,5 +1,4 @@
 using UnityEngine;
-using static ChampionState;
 
 /// <summary>
 /// Mesh data for a map reset.

@@ -20,7 +20,8 @@ public static class GameData
         store.Add(today);
         today.CoachName = coach;
         today.CoachHair = hair;
-        today.IsPlayTutorial = plus == null;
+        // The match tutorial is done already for a New Game+ career.
+        today.IsPlayTutorial = plus != null;
         if (plus != null)
         {
             today.PlayerCount = plus.PlayerCount;

@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Multiplayer between two copies of the game: each copy is its own process (`dotnet Tests.dll multi-host|multi-guest`)
+// that plays the engine's part for the scenes it passes through; Steam is the loopback stand-in.
+public class MultiTests
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length == 2 && args[0] == "multi-host") return MultiPeer.Run(true, args[1]);
+        if (args.Length == 2 && args[0] == "multi-guest") return MultiPeer.Run(false, args[1]);
+        return 2;
+    }
+
+    [Fact]
+    public void HostAndGuestGoThroughALobbyIntoASet()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+
+        var host = Spawn("multi-host", dir, port, 7001, "HostCoach");
+        var guest = Spawn("multi-guest", dir, port, 7002, "GuestCoach");
+        var hostOut = host.StandardOutput.ReadToEndAsync();
+        var guestOut = guest.StandardOutput.ReadToEndAsync();
+        var done = host.WaitForExit(120000) & guest.WaitForExit(120000);
+        if (!done)
+        {
+            try { host.Kill(); } catch (InvalidOperationException) { }
+            try { guest.Kill(); } catch (InvalidOperationException) { }
+        }
+        var log = "host:\n" + hostOut.Result + "\nguest:\n" + guestOut.Result;
+        Assert.True(done, log);
+        Assert.True(host.ExitCode == 0 && guest.ExitCode == 0, log);
+        Assert.Contains("in set: MatchScene", hostOut.Result);
+        Assert.Contains("in set: MatchScene as team 1", guestOut.Result);
+    }
+
+    static Process Spawn(string role, string dir, int port, ulong id, string name)
+    {
+        var info = new ProcessStartInfo("dotnet", $"\"{typeof(MultiTests).Assembly.Location}\" {role} \"{Path.Combine(dir, role)}\"")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        info.Environment["STEAM_ID"] = id.ToString();
+        info.Environment["STEAM_NAME"] = name;
+        info.Environment["STEAM_BROKER_PORT"] = port.ToString();
+        info.Environment["STEAM_DATA_DIR"] = dir;
+        return Process.Start(info);
+    }
+}
+
+// One copy of the game: the host makes a 1-v-1 room and starts when the guest is ready; the guest finds the room
+// in the lobby list, joins and readies. Both end in the set's scene with the same match.
+static class MultiPeer
+{
+    static Config config;
+
+    public static int Run(bool isHost, string folder)
+    {
+        Directory.CreateDirectory(folder);
+        var loader = new DataLoader();
+        EngineHost.Configure(loader.Root, folder);
+        config = loader.LoadConfig();
+
+        CommonStore.Data.TeamName = isHost ? "Host Team" : "Guest Team";
+        CommonStore.Data.CoachName = SteamClient.Name;
+        CommonStore.Data.IsInitProfile = true;
+        CommonStore.Data.TeamLogo = new CustomLogoData(new byte[] { 137, 80, 78, 71 });
+
+        var i18n = new GameObject("I18n");
+        i18n.SetActive(false);
+        i18n.tag = "I18n";
+        i18n.AddComponent<I18n>().Json = new TextAsset(File.ReadAllText(Path.Combine(loader.Root, "I18n.json")));
+        UnityEngine.Object.DontDestroyOnLoad(i18n);
+        i18n.SetActive(true);
+        new GameObject("SteamworksHandler", typeof(SteamworksHandler));
+        var network = NetworkHandler.Instance;
+
+        if (isHost)
+        {
+            var panel = Make<NewGameHostPanel>();
+            panel.Title.text = "multi test";
+            panel.SetSingleMatch(true);
+            panel.Create();
+            var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
+            Until(() => network.NowLobby.GetData("AthleteType") != "");
+            lobby.SetAthleteType("Equal");
+            if (!Until(() => network.NowLobby.MemberCount == 2 && lobby.AllReady())) return Fail("guest never ready");
+            lobby.Run();
+        }
+        else
+        {
+            EngineHost.BeginScene("RoomListScene");
+            var list = Make<LobbyList>();
+            LobbyRoom room = null;
+            if (!Until(() => (room = FindRoom(list)) != null, () => list.Refresh(), 60)) return Fail("no room listed");
+            room.Select();
+            list.Join();
+            var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
+            if (!Until(() => network.NowLobby.GetData("AthleteType") == "Equal")) return Fail("room settings never came");
+            lobby.ToggleReady();
+        }
+
+        if (!Until(() => SceneManager.GetActiveScene().name == "MatchScene")) return Fail("the set never started");
+        var match = Store.Global.Get<MatchSchedule>(0);
+        Console.WriteLine($"match: {match.BlueTeam.LastPlayer} vs {match.RedTeam.LastPlayer}, need {match.NeedWin}");
+        Console.WriteLine(isHost
+            ? $"in set: MatchScene, flows {MatchFlowHandler.Instance.States.Count}"
+            : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
+        // The host's Steam broker lives in its process: the host stays until the guest reports the set's scene.
+        if (isHost && !Until(() => network.SocketManager.GetUserData(1, "NowScene") == "MatchScene")) return Fail("guest not in the set");
+        if (!isHost) Until(() => false, null, 2);
+        return 0;
+    }
+
+    static int Fail(string why)
+    {
+        Console.WriteLine("FAILED: " + why + " (scene " + SceneManager.GetActiveScene().name + ")");
+        foreach (var e in EngineHost.Exceptions.Take(5)) Console.WriteLine(e);
+        return 1;
+    }
+
+    static LobbyRoom FindRoom(LobbyList list)
+    {
+        return list.RoomList.GetComponentsInChildren<LobbyRoom>(true).FirstOrDefault(r => r.Title.text == "multi test");
+    }
+
+    // Runs frames (and the scene loads they ask for) until the condition holds; `every` runs once a second.
+    static bool Until(Func<bool> condition, System.Action every = null, int seconds = 60)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        var next = DateTime.UtcNow;
+        while (DateTime.UtcNow < end)
+        {
+            if (condition()) return true;
+            if (every != null && DateTime.UtcNow >= next)
+            {
+                every();
+                next = DateTime.UtcNow.AddSeconds(1);
+            }
+            EngineHost.RunFrame();
+            var scene = EngineHost.TakeSceneLoadRequest();
+            if (scene != null) Load(scene);
+            Thread.Sleep(1);
+        }
+        return condition();
+    }
+
+    static T Wait<T>(string scene) where T : MonoBehaviour
+    {
+        Until(() => SceneManager.GetActiveScene().name == scene);
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    // The scenes' root objects, with the components the code looks up.
+    static void Load(string scene)
+    {
+        EngineHost.BeginScene(scene);
+        if (scene == "SingleMatchLobbyScene")
+        {
+            new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
+            Make<SingleMatchLobby>();
+        }
+        else if (scene == "MatchScene")
+        {
+            new GameObject("Match");
+        }
+    }
+
+    static readonly Dictionary<string, Type[]> fieldParts = new Dictionary<string, Type[]>
+    {
+        { "ReadyButton", new[] { typeof(UnityEngine.UI.Button), typeof(UIHover) } },
+        { "StartButton", new[] { typeof(UnityEngine.UI.Button) } },
+    };
+
+    static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
+    {
+        { "InfoChatPrefab", new[] { typeof(I18nLabel), typeof(LobbyChat) } },
+        { "SayChatPrefab", new[] { typeof(UnityEngine.UI.Text), typeof(LobbyChat) } },
+        { "RoomSlot", new[] { typeof(LobbyRoom), typeof(UIHover) } },
+        { "SelectedInfoSlot", new[] { typeof(LobbyRoomInfo) } },
+    };
+
+    // The lobby's colours (decoration: any colour will do).
+    static Syvovan.UI.UILayoutConfig Layout()
+    {
+        var layout = ScriptableObject.CreateInstance<Syvovan.UI.UILayoutConfig>();
+        foreach (var key in new[] { "LightGrey", "MainSelectedYellow", "White", "Property", "DarkGrey", "Disabled", "Header", "WarnRed", "RankWin", "Transparent" })
+        {
+            layout.Colors.Add(new Syvovan.UI.UILayoutConfig.ColorEntry { Key = key, Value = Color.white });
+        }
+        return layout;
+    }
+
+    // Components that the code looks up beside another one.
+    static readonly Dictionary<Type, Type> companions = new Dictionary<Type, Type>
+    {
+        { typeof(UIHover), typeof(Syvovan.UI.UIElement) },
+        { typeof(InputHandler), typeof(UnityEngine.InputSystem.PlayerInput) },
+    };
+
+    static T Make<T>() where T : Component
+    {
+        return (T)Make(typeof(T).Name, new[] { typeof(T) }, 3, true);
+    }
+
+    // A placeholder object holding the components, their object fields filled the same way (assets from data/);
+    // prefabs and popups stay inactive, as prefab assets are not in the scene and popups are closed.
+    static Component Make(string name, Type[] types, int depth, bool active)
+    {
+        var obj = new GameObject(name);
+        obj.SetActive(false);
+        obj.AddComponent<RectTransform>();
+        var components = types.Select(t => obj.AddComponent(t)).ToList();
+        foreach (var type in types.Where(companions.ContainsKey).ToList())
+        {
+            obj.AddComponent(companions[type]);
+        }
+        foreach (var component in components)
+        {
+            foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var value = field.GetValue(component);
+                if (value != null && !(value is UnityEngine.Object o && o == null)) continue;
+                var type = field.FieldType;
+                if (type == typeof(Config)) field.SetValue(component, config);
+                else if (type == typeof(HairConfig)) field.SetValue(component, config.Hair);
+                else if (depth == 0) continue;
+                else if (type == typeof(GameObject) && prefabs.TryGetValue(field.Name, out var parts))
+                    field.SetValue(component, Make(field.Name, parts, depth - 1, false).gameObject);
+                else if (type == typeof(GameObject))
+                    field.SetValue(component, Make(field.Name, fieldParts.TryGetValue(field.Name, out var inside) ? inside : new Type[0], depth - 1, true).gameObject);
+                else if (type == typeof(Syvovan.UI.UILayoutConfig)) field.SetValue(component, Layout());
+                else if (type == typeof(Transform)) field.SetValue(component, Make(field.Name, new Type[0], 0, true).transform);
+                else if (typeof(ScriptableObject).IsAssignableFrom(type)) field.SetValue(component, ScriptableObject.CreateInstance(type));
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+                    field.SetValue(component, Make(field.Name, new[] { type }, depth - 1, !type.Name.EndsWith("Popup")));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(component, Activator.CreateInstance(type));
+            }
+        }
+        obj.SetActive(active);
+        return components.FirstOrDefault() ?? obj.transform;
+    }
+}

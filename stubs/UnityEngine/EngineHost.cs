@@ -6,6 +6,8 @@
 //                                            (PlayerPrefs are kept in persistentDataPath/PlayerPrefs.json).
 //   FrameTime                                seconds per frame (default 1/60); Time.deltaTime = FrameTime * Time.timeScale.
 //   new GameObject(name, typeof(A), ...)     builds scene objects as usual; Awake/OnEnable run as components are added.
+//   NewPrefab(name, typeof(A), ...) / BuildPrefab(() => { ...new GameObject... })
+//                                            a prefab: outside the scene, no life cycle; Instantiate copies it in.
 //   RunFrame()                               one frame: Rigidbody2D moves and 2D triggers, Start (pending),
 //                                            Update, coroutines, LateUpdate, end-of-frame coroutines,
 //                                            destroy queue, clock advance.
@@ -163,9 +165,33 @@ namespace UnityEngine
 
         // ---- objects and life cycle ----
 
+        static int assetScope;
+
+        // A prefab: an object outside the scene (no life cycle, not found by Find, kept across scenes and Reset)
+        // that Object.Instantiate copies into the scene.
+        public static GameObject NewPrefab(string name, params Type[] components)
+        {
+            return BuildPrefab(() => new GameObject(name, components));
+        }
+
+        // A prefab hierarchy: every GameObject made inside build belongs to it.
+        public static GameObject BuildPrefab(Func<GameObject> build)
+        {
+            assetScope++;
+            try
+            {
+                return build();
+            }
+            finally
+            {
+                assetScope--;
+            }
+        }
+
         internal static void Register(GameObject go)
         {
-            objects.Add(go);
+            if (assetScope > 0) go.isAsset = true;
+            else objects.Add(go);
         }
 
         internal static IEnumerable<GameObject> AllGameObjects()
@@ -175,6 +201,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c.gameObject.isAsset) return;
             if (c is Rigidbody2D body) bodies.Add(body);
             if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb)
@@ -187,6 +214,7 @@ namespace UnityEngine
         // Components made by the cloner: tracked now, woken by Activate once their fields are set.
         internal static void Track(Component c)
         {
+            if (c.gameObject.isAsset) return;
             if (c is Rigidbody2D body) bodies.Add(body);
             if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
@@ -222,6 +250,7 @@ namespace UnityEngine
 
         internal static void HierarchyActiveChanged(GameObject go, bool nowActive)
         {
+            if (go.isAsset) return;
             if (nowActive)
             {
                 foreach (GameObject g in go.Walk(false).ToList())

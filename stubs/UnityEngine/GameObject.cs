@@ -12,6 +12,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool dontDestroyOnLoad;
+        internal bool isAsset;
         public string tag = "Untagged";
         public int layer;
         Transform cachedTransform;

@@ -116,6 +116,11 @@ namespace UnityEngine
             owner.SendMessage(methodName, value);
         }
 
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            owner.SendMessage(methodName, options);
+        }
+
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             owner.SendMessage(methodName, value, options);
@@ -129,6 +134,11 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter)
         {
             owner.BroadcastMessage(methodName, parameter);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            owner.BroadcastMessage(methodName, options);
         }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)

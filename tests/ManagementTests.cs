@@ -1,0 +1,354 @@
+using System;
+using System.IO;
+using System.Linq;
+using TFM;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The management jobs of a career: training points, weekly activities, recruits and roster,
+/// sponsors, facility upgrades and items, each from where the game starts it.
+/// </summary>
+[Collection("Engine")]
+public class ManagementTests : IDisposable
+{
+    readonly DataLoader loader = new DataLoader();
+    readonly Config config;
+    readonly string folder = Path.Combine(Path.GetTempPath(), "mgmt-" + Guid.NewGuid().ToString("N"));
+    readonly Store store;
+    readonly TodayData today;
+    readonly TeamInfo team;
+
+    public ManagementTests()
+    {
+        EngineHost.Reset();
+        Directory.CreateDirectory(folder);
+        EngineHost.Configure(loader.Root, folder);
+        config = loader.LoadConfig();
+        var go = new GameObject("I18n") { tag = "I18n" };
+        go.SetActive(false);
+        go.AddComponent<I18n>().Json = loader.Load<TextAsset>("I18n.json");
+        go.SetActive(true);
+        Store.Global = new Store(config, "slot_mgmt.tfm", false);
+        GameData.CreateNewGame(new TeamInfo { NameKey = "Mine", Symbol = 3 }, "Coach", 1, config, config.Hair);
+        store = Store.Global;
+        today = store.Get<TodayData>(0);
+        team = store.Get<TeamInfo>(0);
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Store.Global = null;
+        Directory.Delete(folder, true);
+    }
+
+    /// <summary>Advances to the given day; the player's matches are played by strength.</summary>
+    void RunTo(int day)
+    {
+        while (today.Time.Day < day)
+        {
+            foreach (var m in store.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
+                         && s.Date.Season == today.Time.Season && s.Date.Day <= today.Time.Day))
+                GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+            TodayData.ToNext();
+        }
+    }
+
+    [Fact]
+    public void TrainingPointsTrainAndLearnAChampion()
+    {
+        var athlete = team.Athletes[0];
+        var attack = athlete.GetRawStat().Attack.Exp;
+        athlete.PlusPoint("Attack");
+        athlete.PlusPoint("New");
+        athlete.PlusPoint("New");
+        athlete.PlusPoint("New"); // over the facility's limit of 3
+        Assert.Equal(0, athlete.RemainPoint);
+        Assert.Equal(2, athlete.TrainingPoint("New"));
+        athlete.MinusPoint("Attack");
+        athlete.PlusPoint("New");
+        var champions = athlete.GetRawExps().Select(e => e.Name).ToList();
+
+        RunTo(today.Time.Day + 2);
+
+        // 3 "New" points a day: the second day learns a champion, and the points follow it.
+        var learned = athlete.GetRawExps().Select(e => e.Name).Except(champions).Single();
+        Assert.Equal(3, athlete.TrainingPoint(learned));
+        Assert.Contains(today.NewsAll, n => n is NewChampionReportNews r && r.Athletes.Any(a => a.pick == learned));
+
+        athlete.ResetPoint();
+        athlete.PlusPoint("Attack");
+        RunTo(today.Time.Day + 1);
+        Assert.True(athlete.GetRawStat().Attack.Exp > attack);
+
+        // The monthly report comes on the first week of each month from the second on.
+        RunTo(5);
+        Assert.Contains(today.NewsAll, n => n is TrainingReportNews r && r.Athletes.Count == team.Athletes.Count);
+    }
+
+    [Fact]
+    public void WeeklyActivitiesEachSpendOneActivity()
+    {
+        var athlete = team.Athletes[0];
+        var gold = today.Gold;
+        var fans = athlete.Fan;
+
+        // Streaming (StreamingProgress offline): a sure mission pays the day's reward and donations.
+        var stream = StreamingHandler.CreateResult(athlete.ID, 100);
+        Assert.True(stream.Success);
+        Assert.True(stream.Reward > 0);
+        Assert.Equal(gold + stream.Reward + stream.Donations.Sum(d => d.Gold) + stream.AfterDonations.Sum(d => d.Gold), today.Gold);
+        Assert.Equal(fans + stream.Fan, athlete.Fan);
+        Assert.Equal(0, today.RemainActivity);
+        Assert.Equal(1, today.StreamingCount);
+
+        // Special training (SpecialProgress offline): attack, then a champion swap the next day.
+        RunTo(today.Time.Day + 1);
+        Assert.Equal(1, today.RemainActivity);
+        gold = today.Gold;
+        var attackExp = athlete.GetRawStat().Attack.Exp;
+        var trained = SpecialTrainingHandler.CreateResult(athlete, 0, 0);
+        Assert.Equal("attack", trained.AfterStat);
+        Assert.True(athlete.GetRawStat().Attack.Exp > attackExp);
+        Assert.Equal(gold - config.SpecialTraining.StatCost, today.Gold);
+        Assert.Equal(0, today.RemainActivity);
+
+        RunTo(today.Time.Day + 1);
+        var first = athlete.GetExps()[0].Name;
+        var swap = SpecialTrainingHandler.CreateResult(athlete, 2, 1);
+        Assert.Equal(first, swap.PreStat);
+        Assert.DoesNotContain(athlete.GetRawExps(), e => e.Name == first);
+        Assert.Contains(athlete.GetRawExps(), e => e.Name == swap.AfterStat);
+
+        // Trait training (MentalProgress offline): all traits rerolled at the all-change cost.
+        RunTo(today.Time.Day + 1);
+        gold = today.Gold;
+        var traits = MentalHandler.CreateProperties(athlete, 3);
+        Assert.Same(traits, athlete.Properties);
+        Assert.NotEmpty(traits);
+        Assert.Equal(gold - config.PropertyTraining.AllChangeCost, today.Gold);
+        Assert.Equal(0, today.RemainActivity);
+    }
+
+    [Fact]
+    public void RecruitJoinsTheAcademyWithinTheRecruitPeriod()
+    {
+        var gold = today.Gold;
+        var scouter = config.Recruits[0];
+        today.TryRecruit(0);
+        var slot = today.Recruits[0];
+        Assert.Equal(RecruitInfo.State.Progress, slot.NowState);
+        Assert.Equal(gold - scouter.Cost, today.Gold);
+
+        RunTo(1 + scouter.Term);
+        Assert.Equal(RecruitInfo.State.Result, slot.NowState);
+        Assert.True(slot.NeedCheck);
+        var rookie = slot.Result;
+        gold = today.Gold;
+        today.Recruit(0);
+        Assert.Same(team, rookie.Team);
+        Assert.Contains(rookie, team.Athletes);
+        Assert.Same(rookie, store.Get<Athlete>(rookie.ID));
+        Assert.Equal(AthleteBelong.Academy, rookie.Belong);
+        Assert.Equal(gold - rookie.Salary, today.Gold);
+        Assert.Equal(RecruitInfo.State.Empty, slot.NowState);
+
+        // Renamed and released through the host's handlers (the member views' offline path does the same).
+        AthleteSync.OnChangeNamePacket(new ChangeNamePacket { PlayerIndex = 0, ID = rookie.ID, Name = "Ace" });
+        Assert.Equal("Ace", I18n.Info.Table.Get(rookie.Name));
+
+        // The roster deadline on day 7 asks for the first team; the recruit is moved up.
+        RunTo(7);
+        var roster = today.NewsAll.OfType<RosterNews>().Single();
+        Assert.Equal(team.Athletes.Where(a => a.Belong == AthleteBelong.FirstTeam).Select(a => a.ID), roster.FirstTeam);
+        var firstTeam = roster.FirstTeam.Skip(1).Append(rookie.ID).ToList();
+        NewsSync.OnRosterConfirm(new RosterConfirmPacket { PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(roster), FirstTeam = firstTeam });
+        Assert.True(roster.IsComplete);
+        Assert.Equal(AthleteBelong.FirstTeam, rookie.Belong);
+        Assert.Equal(AthleteBelong.Academy, store.Get<Athlete>(roster.FirstTeam.Except(firstTeam).Single()).Belong);
+
+        var count = team.Athletes.Count;
+        AthleteSync.OnAthleteFirePacket(new AthleteFirePacket { PlayerIndex = 0, ID = rookie.ID });
+        Assert.Equal(count - 1, team.Athletes.Count);
+        Assert.Null(rookie.Team);
+    }
+
+    [Fact]
+    public void RecruitIsRefusedOutsideItsRules()
+    {
+        // A tab the facility has not unlocked.
+        today.Recruits[0].Tab = 1;
+        var gold = today.Gold;
+        today.TryRecruit(0);
+        Assert.Equal(RecruitInfo.State.Empty, today.Recruits[0].NowState);
+        Assert.Equal(gold, today.Gold);
+
+        today.Recruits[0].Tab = 0;
+        today.TryRecruit(0);
+        RunTo(1 + config.Recruits[0].Term);
+        // A full gaming house keeps the recruit waiting.
+        var limit = today.Facility.AthleteLimit;
+        today.Facility.AthleteLimit = team.Athletes.Count;
+        today.Recruit(0);
+        Assert.Equal(RecruitInfo.State.Result, today.Recruits[0].NowState);
+        today.Facility.AthleteLimit = limit;
+        // After the recruit period (days 1-6) no one signs.
+        RunTo(7);
+        today.Recruit(0);
+        Assert.Equal(RecruitInfo.State.Result, today.Recruits[0].NowState);
+        Assert.DoesNotContain(today.Recruits[0].Result, team.Athletes);
+    }
+
+    [Fact]
+    public void ContractRenewalKeepsOrReleasesEachMember()
+    {
+        RunTo(48);
+        var news = today.NewsAll.OfType<ContractNews>().Single();
+        var leaving = team.Athletes[0];
+        var staying = team.Athletes.Skip(1).ToList();
+        var next = staying.Select(a => a.NextSalary).ToList();
+        var gold = today.Gold;
+        NewsSync.OnContractConfirm(new ContractConfirmPacket
+        {
+            PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(news),
+            Ok = staying.Select(a => a.ID).ToHashSet(), Cancel = new() { leaving.ID },
+        });
+        Assert.True(news.IsComplete);
+        Assert.DoesNotContain(leaving, team.Athletes);
+        Assert.Equal(next, staying.Select(a => a.Salary));
+        Assert.Equal(gold - next.Sum(), today.Gold);
+    }
+
+    [Fact]
+    public void SponsorOfferedOnItsDayIsSettledByTheLeague()
+    {
+        RunTo(5);
+        var news = today.NewsAll.OfType<SponserNews>().Single();
+        Assert.Equal(9, news.Sponsers.Count);
+        // Two picked, the facility allows one.
+        NewsSync.OnSponserConfirm(new SponserConfirmPacket { PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(news), Selected = new() { 3, 5 } });
+        var sponsor = Assert.Single(today.Sponsers);
+        Assert.Same(news.Sponsers[3], sponsor);
+
+        // The league's matches feed the conditions; all are settled once the league is over.
+        RunTo(36);
+        Assert.True(today.NowSeasonStat.LeagueEnd);
+        Assert.True(today.NowSeasonStat.IsEnd);
+        Assert.NotEqual(SponserState.Progress, sponsor.State);
+        var key = sponsor.State == SponserState.Succeed ? "news.sponser_succeed.title" : "news.sponser_failed.title";
+        Assert.Contains(today.NewsAll, n => n.TitleKey == key);
+    }
+
+    [Fact]
+    public void SponsorConditionsPayOrFailDaily()
+    {
+        var gold = today.Gold;
+        var paid = new Sponser { Key = "cola", Income = 70, Materials = new[] { 1, 2, 3, 4 }, Condition = new WinCondition(1), Item = new SponserItem { Type = 0, ID = 3 } };
+        var failed = new Sponser { Key = "bank", Income = 90, Condition = new DeathCondition(0) };
+        var waiting = new Sponser { Key = "car", Income = 50, Condition = new ShutoutCondition(2) };
+        today.Sponsers.AddRange(new[] { paid, failed, waiting });
+
+        // A 2-1 league win and a game with deaths, as the match code reports them.
+        RunTo(7);
+        var match = store.Query<MatchSchedule>(m => m.Date.Day == 7 && m.Competition is League && (m.BlueTeam == team || m.RedTeam == team)).Single();
+        match.ApplyMatchResult(match.BlueTeam == team ? 2 : 1, match.BlueTeam == team ? 1 : 2, 5, 5);
+        today.ApplyGame(5, 3, new() { "Swordman" });
+        var materials = today.Materials.ToArray();
+        RunTo(8);
+
+        Assert.Equal(SponserState.Succeed, paid.State);
+        Assert.Equal(SponserState.Failed, failed.State);
+        Assert.Equal(SponserState.Progress, waiting.State);
+        Assert.Equal(materials.Select((m, i) => m + paid.Materials[i]), today.Materials);
+        Assert.Contains(3, today.Items[0]);
+        Assert.Contains(today.NewsAll, n => n.TitleKey == "news.sponser_failed.title");
+    }
+
+    [Fact]
+    public void FacilityUpgradesNeedTheirPrerequisiteAndGold()
+    {
+        var scouter = config.Upgrades.Single(u => u.Type == UpgradeType.RecruitTypeScouter);
+        var veteran = config.Upgrades.Single(u => u.Type == UpgradeType.RecruitTypeVeteran);
+        var gold = today.Gold;
+        veteran.Apply(0);
+        Assert.False(veteran.IsDone(0));
+        Assert.Equal(gold, today.Gold);
+
+        scouter.Apply(0);
+        Assert.True(scouter.IsDone(0));
+        Assert.Equal(gold - scouter.Cost, today.Gold);
+        veteran.Apply(0); // not enough gold left
+        Assert.False(veteran.IsDone(0));
+        Assert.Equal(gold - scouter.Cost, today.Gold);
+    }
+
+    [Fact]
+    public void ItemsAreCraftedEquippedAndGiven()
+    {
+        // The first making slot opens with its upgrade.
+        var make = config.Upgrades.Single(u => u.Type == UpgradeType.EquipMake);
+        make.Apply(0);
+        var slot = today.Makings[0];
+        Assert.Equal(MakingState.Wait, slot.State);
+
+        // 5 owned materials of the first kind, 3 of the second paid in gold.
+        today.AddMaterial(0, 5);
+        today.SetMakingUsed(0, 0, 5);
+        today.SetMakingUsed(0, 1, 3);
+        var gold = today.Gold;
+        today.StartMaking(0);
+        Assert.Equal(MakingState.Making, slot.State);
+        Assert.Equal(gold - 3 * (10 - today.Facility.EquipCost), today.Gold);
+        Assert.Equal(0, today.Materials[0]);
+
+        RunTo(today.Time.Day + 1); // 8 work at speed 10
+        Assert.Equal(MakingState.Done, slot.State);
+        var expected = slot.Make(config);
+        var (duplicate, item) = today.CreateItem(0);
+        Assert.False(duplicate);
+        Assert.Same(expected, item);
+        Assert.Contains(item.ID, today.Items[(int)item.Type]);
+        Assert.Contains(((int)item.Type, item.ID), today.ItemGet);
+        Assert.Equal(MakingState.Wait, slot.State);
+
+        today.ChangeEquip((int)item.Type, item.ID);
+        Assert.Equal(item.ID, today.Equip[(int)item.Type]);
+        Assert.Equal(item.Options.Select(o => o.Data.GetType()), today.Buffs.Select(b => b.GetType()));
+        today.ChangeEquip((int)item.Type, config.Items[(int)item.Type].Count - 1); // not owned
+        Assert.Equal(item.ID, today.Equip[(int)item.Type]);
+
+        // A second item the team already owns is sold for its price.
+        today.StartMaking(0);
+        RunTo(today.Time.Day + 1);
+        var again = slot.Make(config);
+        today.AddItem((int)again.Type, again.ID, false);
+        gold = today.Gold;
+        var count = today.Items[(int)again.Type].Count;
+        Assert.True(today.CreateItem(0).Item1);
+        Assert.Equal(gold + again.Price, today.Gold);
+        Assert.Equal(count, today.Items[(int)again.Type].Count);
+
+        // A gift (one day in 40 off scrim days) gives two materials or an unowned item.
+        RunTo(7);
+        var materials = today.Materials.Sum();
+        for (int i = 0; i < 400 && !today.NewsAll.OfType<GiftNews>().Any(); i++)
+            TodayData.ProcessDay();
+        var gift = today.NewsAll.OfType<GiftNews>().Single();
+        if (gift.ItemType >= 0)
+            Assert.Contains(gift.ItemID, today.Items[gift.ItemType]);
+        else
+            Assert.Equal(materials + gift.Materials.Sum(), today.Materials.Sum());
+    }
+
+    [Fact]
+    public void MilestoneWinsGrantTitleItems()
+    {
+        // Ten 2-1 match wins, as MatchSchedule reports them, give gem 11.
+        for (int i = 0; i < 10; i++)
+            EventHandler.Publish(new MatchWinEvent { MyTeam = 0, MySet = 2, EnemySet = 1 });
+        Assert.Contains(11, today.Items[(int)ConfigCommon.ItemType.Gem]);
+        Assert.Equal(10, store.Get<EventData>(0).GetInt("ItemChecker/Match/Win2:1"));
+        Assert.Contains(today.NewsAll, n => n.TitleKey == "news.equip.title");
+    }
+}

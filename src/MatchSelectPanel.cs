@@ -117,12 +117,11 @@ public class MatchSelectPanel : MonoBehaviour
             var enemies = foe.Athletes.Where(a => a.Belong == AthleteBelong.FirstTeam).ToList();
             if (NetworkHandler.Instance.State.IsInGame())
             {
-                // In a running game every first-team enemy is shown without property checks, but
-                // the athlete comes from foe.Athletes by index, not from the filtered list.
+                // In a running game every first-team enemy is shown without property checks.
                 for (int i = 0; i < enemies.Count; i++)
                 {
                     Enemies[i].gameObject.SetActive(true);
-                    Enemies[i].Init(Handler, foe.Athletes[i], enemy, null, false);
+                    Enemies[i].Init(Handler, enemies[i], enemy, null, false);
                 }
 
                 for (int i = enemies.Count; i < Enemies.Count; i++)

@@ -200,6 +200,26 @@ public class CareerTests : IDisposable
     }
 
     [Fact]
+    public void RunnerPlaysTheDaysOtherMatchesOnceTheDayRuns()
+    {
+        var store = NewCareer();
+        var today = store.Get<TodayData>(0);
+        while (today.Time.Day < 7)
+            TodayData.ToNext();
+        ScheduleRunner.Ensure();
+        var day = store.Query<MatchSchedule>(m => m.Competition is League && m.Date.Day == 7);
+        var others = day.Where(m => m.BlueTeam.ID != 0 && m.RedTeam.ID != 0).ToList();
+
+        EngineHost.RunFrames(3);
+        Assert.All(day, m => Assert.False(m.IsPlaying));
+        today.Time.Run = 1;
+        Assert.True(EngineHost.RunUntil(() => others.All(m => m.IsPlaying), 50));
+        Assert.Equal(1, others.Average(m => m.Progress));
+        // The player's own match waits for the player.
+        Assert.Single(day, m => !m.IsPlaying);
+    }
+
+    [Fact]
     public void SaveLoadsBackEqual()
     {
         var store = NewCareer();

@@ -164,11 +164,16 @@ public class League : Competition
         {
             Schedule = Playoff.Schedules.Select(s => (MatchScheduleData)s).ToList()
         });
+        BroadcastPlayoff();
+    }
+
+    void BroadcastPlayoff()
+    {
         NetworkHandler.Instance.BroadcastToClient(new SyncPlayoffPacket
         {
             ID = ID,
             Teams = Playoff.Teams.Select(t => t.ID).ToList(),
-            ResultRank = new List<int>(),
+            ResultRank = Playoff.ResultRank.Select(t => t.ID).ToList(),
             Schedules = Playoff.Schedules.Select(s => s.ID).ToList(),
         });
     }
@@ -181,11 +186,14 @@ public class League : Competition
         {
             Playoff.ResultRank.Insert(0, schedule.Winner);
             Finish(schedule.Winner, schedule.Loser, schedule.Date.Day);
-            return;
         }
-        var next = Playoff.Schedules[index + 1];
-        next.RedTeam = schedule.Winner;
-        NetworkHandler.Instance.BroadcastToClient(new SyncPlayoffSchedulePacket { ID = next.ID, RedTeam = next.RedTeam.ID });
+        else
+        {
+            var next = Playoff.Schedules[index + 1];
+            next.RedTeam = schedule.Winner;
+            NetworkHandler.Instance.BroadcastToClient(new SyncPlayoffSchedulePacket { ID = next.ID, RedTeam = next.RedTeam.ID });
+        }
+        BroadcastPlayoff();
     }
 
     void Finish(TeamInfo winner, TeamInfo second, int day)

@@ -19,8 +19,8 @@
 //                                            `name` the active scene.
 //   Input.PressKey(key)                      a key held down during the next frame.
 //   Random.InitState(seed)                   reseeds UnityEngine.Random for repeatable runs.
-//   Exceptions                               exceptions thrown by life-cycle methods and coroutines (the engine logs
-//                                            them and carries on; so does this, and keeps them here).
+//   Exceptions                               exceptions thrown by life-cycle methods, messages and coroutines
+//                                            (the engine logs them and carries on; so does this, and keeps them).
 //   Quit()                                   sends OnApplicationQuit to every behaviour (the engine does so at exit).
 //   Reset()                                  destroys everything, clears the queues and the clock (between tests).
 using System;
@@ -332,7 +332,7 @@ namespace UnityEngine
             }
         }
 
-        static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             Exceptions.Add(e);
             Debug.LogException(e);

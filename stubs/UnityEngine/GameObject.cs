@@ -299,8 +299,15 @@ namespace UnityEngine
                 MethodInfo m = EngineHost.FindMessage(c.GetType(), methodName, value != null);
                 if (m == null) continue;
                 any = true;
-                object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
-                if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                try
+                {
+                    object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                    if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                }
+                catch (TargetInvocationException e)
+                {
+                    EngineHost.Report(e.InnerException);
+                }
             }
             return any;
         }

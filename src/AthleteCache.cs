@@ -4,6 +4,7 @@ using System.Collections.Generic;
 /// The stats of an athlete taken once, so drafting and a match read them without going back to the
 /// store: attack, defence, experience per champion (by config index) and the trait ids.
 /// </summary>
+[System.Serializable]
 public class AthleteCache
 {
     public int ID;

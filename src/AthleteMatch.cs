@@ -3,6 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// An athlete as a match sees it: the cached stats plus speed buffs, traits and condition.
 /// </summary>
+[System.Serializable]
 public class AthleteMatch : AthleteCache
 {
     public string Name;

@@ -5,6 +5,6 @@
 public class JsonChampData
 {
     public int Index;
-    public float Attack;
-    public float Defence;
+    public int Attack;
+    public int Defence;
 }

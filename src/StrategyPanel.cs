@@ -5,7 +5,7 @@ using Syvovan.UI;
 
 /// <summary>
 /// Lets the player choose ultimate timing, ultimate combo and ally distance. Index 0 of each means
-/// Null, and the number of non-Null choices is capped by the facility's MaxStrategy.
+/// None, and the number of non-None choices is capped by the facility's MaxStrategy.
 /// </summary>
 public class StrategyPanel : MonoBehaviour
 {
@@ -147,7 +147,7 @@ public class StrategyPanel : MonoBehaviour
     public void SetTiming(int timing)
     {
         var max = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Facility.MaxStrategy;
-        // When every slot is already used, a new non-Null choice is refused. Changing a category
+        // When every slot is already used, a new non-None choice is refused. Changing a category
         // that is already set, or clearing it to 0, is always allowed.
         if (timing != 0
             && Team.Strategy.Timing == StrategyUltTiming.None

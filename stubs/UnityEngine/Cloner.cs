@@ -182,6 +182,8 @@ namespace UnityEngine
                 return copy;
             }
             if (!ours && !type.IsDefined(typeof(SerializableAttribute), false)) return value;
+            // Listeners added at run time are not part of what the engine copies.
+            if (value is Events.UnityEventBase) return New(type);
             object clone = New(type);
             if (!type.IsValueType) map[value] = clone;
             CopyFields(value, clone, map);

@@ -22,7 +22,8 @@
 //   Exceptions                               exceptions thrown by life-cycle methods, messages and coroutines
 //                                            (the engine logs them and carries on; so does this, and keeps them).
 //   Quit()                                   sends OnApplicationQuit to every behaviour (the engine does so at exit).
-//   Reset()                                  destroys everything, clears the queues and the clock (between tests).
+//   Reset()                                  destroys everything, clears the queues, the SceneLoadRequested handlers
+//                                            and the clock (between tests).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,7 +156,9 @@ namespace UnityEngine
             touching.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
+            SceneLoadRequested = null;
             PendingSceneLoad = null;
+            Input.EndFrame();
             SceneManager.activeScene = new Scene(null);
             Time.time = 0f;
             Time.unscaledTime = 0f;

@@ -34,14 +34,23 @@ public class MatchKillLogList : MonoBehaviour
         var log = Instantiate(LogPrefab);
         log.transform.SetParent(transform, false);
         var label = log.GetComponentInChildren<I18nLabel>();
-        label.text = "match.kill_log";
-        label.SetBuildParam(new Dictionary<string, string>
+        var param = new Dictionary<string, string>
         {
-            { "killer", e.KillerName },
-            { "killer_champ", $"champion.{e.KillerChamp.ToEnLower()}" },
             { "killed", e.KilledName },
             { "killed_champ", $"champion.{e.KilledChamp.ToEnLower()}" },
-        });
+        };
+        // A death without an enemy champion to credit has a line of its own.
+        if (e.KillerChamp == null)
+        {
+            label.text = "match.death_log";
+        }
+        else
+        {
+            label.text = "match.kill_log";
+            param.Add("killer", e.KillerName);
+            param.Add("killer_champ", $"champion.{e.KillerChamp.ToEnLower()}");
+        }
+        label.SetBuildParam(param);
         label.color = Layout.GetColor(e.KillerTeam == TeamType.Blue ? "BlueTeamLight" : "RedTeamLight");
         Logs.Insert(0, log);
         while (Logs.Count > MaxCount)

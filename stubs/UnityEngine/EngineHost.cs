@@ -6,6 +6,8 @@
 //                                            (PlayerPrefs are kept in persistentDataPath/PlayerPrefs.json).
 //   FrameTime                                seconds per frame (default 1/60); Time.deltaTime = FrameTime * Time.timeScale.
 //   new GameObject(name, typeof(A), ...)     builds scene objects as usual; Awake/OnEnable run as components are added.
+//   NewPrefab(name, typeof(A), ...) / BuildPrefab(() => { ...new GameObject... })
+//                                            a prefab: outside the scene, no life cycle; Instantiate copies it in.
 //   RunFrame()                               one frame: Rigidbody2D moves and 2D triggers, Start (pending),
 //                                            Update, coroutines, LateUpdate, end-of-frame coroutines,
 //                                            destroy queue, clock advance.
@@ -17,10 +19,11 @@
 //                                            `name` the active scene.
 //   Input.PressKey(key)                      a key held down during the next frame.
 //   Random.InitState(seed)                   reseeds UnityEngine.Random for repeatable runs.
-//   Exceptions                               exceptions thrown by life-cycle methods and coroutines (the engine logs
-//                                            them and carries on; so does this, and keeps them here).
+//   Exceptions                               exceptions thrown by life-cycle methods, messages and coroutines
+//                                            (the engine logs them and carries on; so does this, and keeps them).
 //   Quit()                                   sends OnApplicationQuit to every behaviour (the engine does so at exit).
-//   Reset()                                  destroys everything, clears the queues and the clock (between tests).
+//   Reset()                                  destroys everything, clears the queues, the SceneLoadRequested handlers
+//                                            and the clock (between tests).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -153,7 +156,9 @@ namespace UnityEngine
             touching.Clear();
             destroyQueue.Clear();
             Exceptions.Clear();
+            SceneLoadRequested = null;
             PendingSceneLoad = null;
+            Input.EndFrame();
             SceneManager.activeScene = new Scene(null);
             Time.time = 0f;
             Time.unscaledTime = 0f;
@@ -163,9 +168,33 @@ namespace UnityEngine
 
         // ---- objects and life cycle ----
 
+        static int assetScope;
+
+        // A prefab: an object outside the scene (no life cycle, not found by Find, kept across scenes and Reset)
+        // that Object.Instantiate copies into the scene.
+        public static GameObject NewPrefab(string name, params Type[] components)
+        {
+            return BuildPrefab(() => new GameObject(name, components));
+        }
+
+        // A prefab hierarchy: every GameObject made inside build belongs to it.
+        public static GameObject BuildPrefab(Func<GameObject> build)
+        {
+            assetScope++;
+            try
+            {
+                return build();
+            }
+            finally
+            {
+                assetScope--;
+            }
+        }
+
         internal static void Register(GameObject go)
         {
-            objects.Add(go);
+            if (assetScope > 0) go.isAsset = true;
+            else objects.Add(go);
         }
 
         internal static IEnumerable<GameObject> AllGameObjects()
@@ -175,6 +204,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c.gameObject.isAsset) return;
             if (c is Rigidbody2D body) bodies.Add(body);
             if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb)
@@ -187,6 +217,7 @@ namespace UnityEngine
         // Components made by the cloner: tracked now, woken by Activate once their fields are set.
         internal static void Track(Component c)
         {
+            if (c.gameObject.isAsset) return;
             if (c is Rigidbody2D body) bodies.Add(body);
             if (c is Collider2D col) colliders.Add(col);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
@@ -222,6 +253,7 @@ namespace UnityEngine
 
         internal static void HierarchyActiveChanged(GameObject go, bool nowActive)
         {
+            if (go.isAsset) return;
             if (nowActive)
             {
                 foreach (GameObject g in go.Walk(false).ToList())
@@ -303,7 +335,7 @@ namespace UnityEngine
             }
         }
 
-        static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             Exceptions.Add(e);
             Debug.LogException(e);

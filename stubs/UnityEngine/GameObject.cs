@@ -12,6 +12,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool dontDestroyOnLoad;
+        internal bool isAsset;
         public string tag = "Untagged";
         public int layer;
         Transform cachedTransform;
@@ -298,8 +299,15 @@ namespace UnityEngine
                 MethodInfo m = EngineHost.FindMessage(c.GetType(), methodName, value != null);
                 if (m == null) continue;
                 any = true;
-                object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
-                if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                try
+                {
+                    object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                    if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
+                }
+                catch (TargetInvocationException e)
+                {
+                    EngineHost.Report(e.InnerException);
+                }
             }
             return any;
         }

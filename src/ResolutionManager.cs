@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Steps through the window sizes in Resolutions (smallest first) and toggles full screen; the
-/// chosen size is kept in the "Resolution" pref.
+/// chosen size and mode are kept in the "Resolution" and "Fullscreen" prefs.
 /// </summary>
 public class ResolutionManager : MonoBehaviour
 {
@@ -19,6 +19,7 @@ public class ResolutionManager : MonoBehaviour
     {
         Instance = this;
         Index = Mathf.Clamp(FileHandler.GetPrefsInt("Resolution", Resolutions.Count - 1), 0, Resolutions.Count - 1);
+        Screen.fullScreen = FileHandler.GetPrefsInt("Fullscreen", Screen.fullScreen ? 1 : 0) == 1;
         Apply();
     }
 
@@ -45,6 +46,7 @@ public class ResolutionManager : MonoBehaviour
     void Apply()
     {
         FileHandler.SetPrefsInt("Resolution", Index);
+        FileHandler.SetPrefsInt("Fullscreen", Screen.fullScreen ? 1 : 0);
         Screen.SetResolution(Current.x, Current.y, Screen.fullScreen);
     }
 }

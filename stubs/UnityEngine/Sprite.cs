@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        public Texture2D texture;
+        public Texture2D texture = new Texture2D(1, 1); // an imported sprite always has its texture
         public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)

@@ -263,8 +263,8 @@ public class Athlete : Savable
     {
         get
         {
-            // Champion experience comes from GetExps and then again through GetExp, so the buff is
-            // counted on both paths for team 0.
+            // Only the names are taken from GetExps; each value comes from GetExp, so a champion
+            // buff counts once.
             return Attack + Defence + GetExps().Aggregate(0, (l, r) => l + GetExp(r.Name));
         }
     }
@@ -276,7 +276,7 @@ public class Athlete : Savable
 
     public int GetBuff(string name)
     {
-        var list = Store.Global.Get<TodayData>(0).Buffs;
+        var list = Store.Global.Get<TodayData>(Team.ID).Buffs;
         var config = Store.Global.Config;
 
         int value = list.GetChampBuff(name); // 챔피언 버프
@@ -290,9 +290,9 @@ public class Athlete : Savable
     public int GetExp(string name)
     {
         int value = Stat.GetExp(name);
-        // Champion buffs apply only to team ID 0; every other team, and a null team, gets the raw
-        // value.
-        if (Team == null || Team.ID != 0)
+        // Champion buffs (the items of the team's TodayData) apply only to teams with UseKey, as
+        // the attack and defence buffs do; every other team, and a null team, gets the raw value.
+        if (Team == null || !Team.UseKey)
             return value;
 
         return value + GetBuff(name);
@@ -309,10 +309,10 @@ public class Athlete : Savable
 
     public List<ChampionExp> GetExps()
     {
-        if (Team == null || Team.ID != 0)
+        if (Team == null || !Team.UseKey)
             return GetRawExps();
 
-        var list = Store.Global.Get<TodayData>(0).Buffs;
+        var list = Store.Global.Get<TodayData>(Team.ID).Buffs;
         var config = Store.Global.Config;
 
         var rtn = Stat.Exp.Select(e =>

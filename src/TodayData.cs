@@ -845,7 +845,6 @@ public class TodayData : Savable {
         var result = LastResult;
         var team = Store.Global.Get<TeamInfo>(ID);
         // The result event is raised only if this team played in the competition that just ended.
-        // Rank is read for the first team.
         if (result.Competition.Teams.Contains(team)) {
             var matches = Store.Global.Query<GameStat>(g =>
                 (g.BlueTeam.ID == ID || g.RedTeam.ID == ID) &&
@@ -859,7 +858,7 @@ public class TodayData : Savable {
             EventHandler.Publish(new LeagueResultEvent {
                 ID = ID,
                 Level = result.Competition.Info.Level,
-                Rank = result.Competition.GetRank(Store.Global.Get<TeamInfo>(0)),
+                Rank = result.Competition.GetRank(team),
                 WinGame = n,
                 LoseGame = m
             });

@@ -216,12 +216,12 @@ static class MultiPeer
 
     static T Make<T>() where T : Component
     {
-        return (T)Make(typeof(T).Name, new[] { typeof(T) }, 3, true);
+        return (T)Make(typeof(T).Name, new[] { typeof(T) }, 3, true, new List<Component>());
     }
 
     // A placeholder object holding the components, their object fields filled the same way (assets from data/);
     // prefabs and popups stay inactive, as prefab assets are not in the scene and popups are closed.
-    static Component Make(string name, Type[] types, int depth, bool active)
+    static Component Make(string name, Type[] types, int depth, bool active, List<Component> outer)
     {
         var obj = new GameObject(name);
         obj.SetActive(false);
@@ -231,6 +231,7 @@ static class MultiPeer
         {
             obj.AddComponent(companions[type]);
         }
+        outer = outer.Concat(components).ToList();
         foreach (var component in components)
         {
             foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -238,18 +239,21 @@ static class MultiPeer
                 var value = field.GetValue(component);
                 if (value != null && !(value is UnityEngine.Object o && o == null)) continue;
                 var type = field.FieldType;
-                if (type == typeof(Config)) field.SetValue(component, config);
+                var enclosing = outer.FirstOrDefault(c => type.IsInstanceOfType(c));
+                if (enclosing != null && typeof(Component).IsAssignableFrom(type)) field.SetValue(component, enclosing);
+                else if (type == typeof(Config)) field.SetValue(component, config);
                 else if (type == typeof(HairConfig)) field.SetValue(component, config.Hair);
+                else if (type == typeof(TeamLogoConfig)) field.SetValue(component, config.TeamLogo);
                 else if (depth == 0) continue;
                 else if (type == typeof(GameObject) && prefabs.TryGetValue(field.Name, out var parts))
-                    field.SetValue(component, Make(field.Name, parts, depth - 1, false).gameObject);
+                    field.SetValue(component, Make(field.Name, parts, depth - 1, false, outer).gameObject);
                 else if (type == typeof(GameObject))
-                    field.SetValue(component, Make(field.Name, fieldParts.TryGetValue(field.Name, out var inside) ? inside : new Type[0], depth - 1, true).gameObject);
+                    field.SetValue(component, Make(field.Name, fieldParts.TryGetValue(field.Name, out var inside) ? inside : new Type[0], depth - 1, true, outer).gameObject);
                 else if (type == typeof(Syvovan.UI.UILayoutConfig)) field.SetValue(component, Layout());
-                else if (type == typeof(Transform)) field.SetValue(component, Make(field.Name, new Type[0], 0, true).transform);
+                else if (type == typeof(Transform)) field.SetValue(component, Make(field.Name, new Type[0], 0, true, outer).transform);
                 else if (typeof(ScriptableObject).IsAssignableFrom(type)) field.SetValue(component, ScriptableObject.CreateInstance(type));
                 else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                    field.SetValue(component, Make(field.Name, new[] { type }, depth - 1, !type.Name.EndsWith("Popup")));
+                    field.SetValue(component, Make(field.Name, new[] { type }, depth - 1, !type.Name.EndsWith("Popup"), outer));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(component, Activator.CreateInstance(type));
             }
         }

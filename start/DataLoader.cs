@@ -13,6 +13,7 @@ using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
+using UnityEngine;
 
 public class DataLoader
 {
@@ -55,6 +56,17 @@ public class DataLoader
         if (File.Exists(json))
         {
             var token = JObject.Parse(File.ReadAllText(json));
+            if (type == typeof(GameObject))
+            {
+                // A prefab: a template carrying the components its copies are asked for.
+                // "fields" holds a component's field values by its class name.
+                var components = token["components"].Select(c => ShortNameBinder.Find(c.ToString())).ToArray();
+                var prefab = new SceneBuilder(this).Template(Path.GetFileName(path), components);
+                foreach (var c in prefab.GetComponents<Component>())
+                    if (token["fields"]?[c.GetType().Name] is JObject fields)
+                        using (var reader = fields.CreateReader()) serializer.Populate(reader, c);
+                return loaded[path] = prefab;
+            }
             var name = token["$type"]?.ToString();
             asset = Create(name != null ? ShortNameBinder.Find(name) : type);
             loaded[path] = asset; // before populating, so that assets may name each other

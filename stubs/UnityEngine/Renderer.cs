@@ -4,7 +4,14 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material;
+        Material instance;
+
+        // Like the engine, a renderer always has a material of its own to change.
+        public Material material
+        {
+            get { return instance ??= new Material((Shader)null); }
+            set { instance = value; }
+        }
         public int sortingOrder;
         public string sortingLayerName = "Default";
     }

@@ -1,0 +1,175 @@
+// The start: the engine's part and no more. Loads data/, brings up a scene's root objects with their inspector
+// fields, runs the life cycle and the frame loop, hands key presses typed on standard input to the input
+// system's messages, and brings up the scene the code asks for with SceneManager.LoadScene.
+//
+//   dotnet run --project start [Scene] [--Field=value ...] [--games=N] [--frames=N] [--save=DIR]
+//
+// Scene: TitleScene (default), InGameScene, MatchScene, TestStarter, TestMatchHandler, BanPickTestHandler.
+// --Field=value sets an inspector field of the scene's root component (TestStarter --Level=Pro --Gold=5000).
+// Keys (one or more a line): A B X Y LB RB LT RT Menu View ESC Up Down Left Right.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+
+public class Program
+{
+    public readonly DataLoader Loader;
+    public readonly Config Config;
+    public readonly Dictionary<string, string> Options = new Dictionary<string, string>();
+    public Component RootComponent;
+    public int GamesShown;
+    readonly ConcurrentQueue<string> keys = new ConcurrentQueue<string>();
+    bool inputEnded;
+
+    public Program(string save)
+    {
+        Loader = new DataLoader();
+        // Prefab fields and the components their copies are asked for.
+        SceneBuilder.Prefab<Credit>("HeaderPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<Credit>("ContentsPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
+        SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
+        EngineHost.Reset();
+        Directory.CreateDirectory(save);
+        EngineHost.Configure(Loader.Root, save);
+        Config = Loader.LoadConfig();
+        // Scene-wide singletons the game's code finds by tag; they live across scenes.
+        var i18n = new GameObject("I18n") { tag = "I18n" };
+        i18n.SetActive(false);
+        i18n.AddComponent<I18n>().Json = Loader.Load<TextAsset>("I18n.json");
+        i18n.SetActive(true);
+        UnityEngine.Object.DontDestroyOnLoad(i18n);
+        var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
+        network.AddComponent<NetworkHandler>();
+        UnityEngine.Object.DontDestroyOnLoad(network);
+    }
+
+    public static int Main(string[] args)
+    {
+        var scene = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "TitleScene";
+        var program = new Program(Option(args, "save", Path.Combine(Directory.GetCurrentDirectory(), "save")));
+        foreach (var a in args.Where(a => a.StartsWith("--") && a.Contains('=')))
+            program.Options[a.Substring(2, a.IndexOf('=') - 2)] = a.Substring(a.IndexOf('=') + 1);
+        var games = int.Parse(Option(args, "games", "1"));
+        var frames = int.Parse(Option(args, "frames", "100000"));
+        new Thread(program.ReadKeys) { IsBackground = true }.Start();
+        program.Load(scene);
+        // Runs until the frame budget is spent, or input has ended and the scene has done its part.
+        for (var frame = 0; frame < frames; frame++)
+        {
+            program.Frame();
+            if (program.inputEnded && program.keys.IsEmpty && (scene != "TitleScene" || program.GamesShown >= games)
+                && program.idle++ > 600)
+                break;
+        }
+        Console.WriteLine($"stopped after {Time.frameCount} frames in {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}");
+        return 0;
+    }
+
+    static string Option(string[] args, string name, string fallback)
+        => args.Where(a => a.StartsWith("--" + name + "=")).Select(a => a.Substring(name.Length + 3)).FirstOrDefault() ?? fallback;
+
+    int idle;
+    bool wasPlaying;
+    string held;
+
+    /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
+    public void Frame()
+    {
+        var input = UnityEngine.Object.FindObjectOfType<InputHandler>();
+        // A key is held for one frame, then released.
+        if (held != null && input) input.SendMessage("On" + held, new InputValue(false), SendMessageOptions.DontRequireReceiver);
+        held = null;
+        if (keys.TryDequeue(out var next) && input)
+        {
+            Console.WriteLine("> " + next);
+            input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+            held = next;
+            idle = 0;
+        }
+        EngineHost.RunFrame();
+        EngineHost.Exceptions.Clear();
+        ReportDemo();
+        var request = EngineHost.TakeSceneLoadRequest();
+        if (request != null) Load(request);
+    }
+
+    /// <summary>The title's demo match: its score once the view has played it to the end.</summary>
+    void ReportDemo()
+    {
+        if (!(RootComponent is TitleHandler)) return;
+        var runner = UnityEngine.Object.FindObjectOfType<TitleGameRunner>();
+        if (!runner) return;
+        if (wasPlaying && !runner.IsPlay)
+        {
+            var game = (Game)typeof(GameView).GetField("Game", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(runner);
+            GamesShown++;
+            var winner = game.BlueScore > game.RedScore ? "Blue" : game.RedScore > game.BlueScore ? "Red" : "none";
+            Console.WriteLine($"demo game {GamesShown}: Blue {game.BlueScore} - Red {game.RedScore}, winner {winner}");
+        }
+        wasPlaying = runner.IsPlay;
+    }
+
+    void ReadKeys()
+    {
+        string line;
+        while ((line = Console.In.ReadLine()) != null)
+            foreach (var k in line.Split(' ', StringSplitOptions.RemoveEmptyEntries)) keys.Enqueue(k);
+        inputEnded = true;
+    }
+
+    public void Press(string key) => keys.Enqueue(key);
+
+    /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
+    public void Load(string scene)
+    {
+        Console.WriteLine("scene " + scene);
+        EngineHost.BeginScene(scene);
+        var b = new SceneBuilder(Loader);
+        var events = b.Root<EventSystem>("EventSystem");
+        var input = b.Root("InputHandler", typeof(PlayerInput), typeof(InputHandler));
+        input.tag = "InputHandler";
+        var canvas = b.Root("Canvas", typeof(RectTransform), typeof(Canvas));
+        canvas.tag = "Canvas";
+        b.Root<Syvovan.UI.FocusStack>("FocusStack");
+        b.Share(input.GetComponent<InputHandler>()).Share(events);
+        switch (scene)
+        {
+        case "TitleScene":
+            RootComponent = b.Root<TitleHandler>("TitleHandler");
+            b.Root<TitleGameRunner>("TitleGameRunner");
+            break;
+        case "InGameScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<InGameManager>("InGameManager");
+            break;
+        case "MatchScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<MatchHandler>("MatchHandler");
+            break;
+        default:
+            var type = typeof(Config).Assembly.GetType(scene) ?? throw new ArgumentException("unknown scene " + scene);
+            RootComponent = b.Root(scene, type).GetComponent(type);
+            break;
+        }
+        SetOptions(RootComponent);
+        b.Activate();
+    }
+
+    void SetOptions(Component root)
+    {
+        foreach (var (name, value) in Options)
+        {
+            var f = root.GetType().GetField(name);
+            if (f == null) continue;
+            f.SetValue(root, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType));
+        }
+    }
+}

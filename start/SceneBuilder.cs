@@ -1,0 +1,160 @@
+// The part of a scene file the engine would deserialize: root objects whose components have their inspector
+// fields filled. A field of a component type gets a placeholder child object carrying that component (its own
+// fields filled the same way, a few levels deep); a GameObject field an empty child; art and sound fields blank
+// placeholders; Config and other assets come from data/. The tree is built inactive and then activated, so that
+// Awake runs once every field is set, as when a scene loads.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class SceneBuilder
+{
+    const int Depth = 3;
+    readonly DataLoader loader;
+    Config config => loader.LoadConfig();
+    readonly List<GameObject> roots = new List<GameObject>();
+    // One of these per scene: every field of such a type points at the same object.
+    readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+    // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
+    readonly HashSet<Type> unfilled = new HashSet<Type> { typeof(MatchHandler), typeof(GameView), typeof(InGameManager), typeof(TitleHandler), typeof(NetworkHandler) };
+    // Prefab fields ("Owner.Field"): the components the code looks up on their copies.
+    static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
+    static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
+    static GameObject assets;
+
+    public SceneBuilder(DataLoader loader)
+    {
+        this.loader = loader;
+    }
+
+    /// <summary>Marks a component type as the scene's single instance (InputHandler, EventSystem...).</summary>
+    public SceneBuilder Share(Component component)
+    {
+        shared[component.GetType()] = component;
+        return this;
+    }
+
+    /// <summary>A prefab field of a component type: a template carrying these components.</summary>
+    public static void Prefab<TOwner>(string field, params Type[] components)
+        => prefabs[typeof(TOwner).Name + "." + field] = components;
+
+    /// <summary>A child object field: the components the code looks up on it.</summary>
+    public static void Field<TOwner>(string field, params Type[] components)
+        => children[typeof(TOwner).Name + "." + field] = components;
+
+    /// <summary>A template object outside the scene (under an inactive holder): it never runs, its copies do.</summary>
+    public GameObject Template(string name, Type[] components)
+    {
+        if (!assets)
+        {
+            assets = Inactive("Prefabs", new Type[0]);
+            UnityEngine.Object.DontDestroyOnLoad(assets);
+        }
+        var go = Inactive(name, components);
+        go.transform.SetParent(assets.transform, false);
+        go.SetActive(true);
+        foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
+        return go;
+    }
+
+    /// <summary>A root object with components; inactive until Activate.</summary>
+    public GameObject Root(string name, params Type[] components)
+    {
+        var go = Inactive(name, components);
+        roots.Add(go);
+        return go;
+    }
+
+    public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
+
+    static GameObject Inactive(string name, Type[] components)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    }
+
+    /// <summary>Fills every component's empty fields, then wakes the scene.</summary>
+    public void Activate()
+    {
+        foreach (var root in roots.ToList())
+            foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
+        foreach (var root in roots) root.SetActive(true);
+    }
+
+    public void Fill(Component component, int depth)
+    {
+        for (var type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly; type = type.BaseType)
+        {
+            foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                var current = f.GetValue(component);
+                if (current is UnityEngine.Object o ? o : current != null) continue;
+                var value = Make(f.FieldType, f.Name, component, depth);
+                if (value != null) f.SetValue(component, value);
+            }
+        }
+    }
+
+    object Make(Type type, string name, Component owner, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type == typeof(Config)) return config;
+        if (type == typeof(TextAsset)) return DataFile(name);
+        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (typeof(ScriptableObject).IsAssignableFrom(type)) return FromConfig(type);
+        if (type == typeof(GameObject))
+        {
+            for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+                if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
+            return depth < Depth ? Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])) : null;
+        }
+        if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, new Type[0]).transform : null;
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            if (shared.TryGetValue(type, out var one)) return one;
+            if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
+            // An animator animates a sprite on its object.
+            var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type } : new[] { type });
+            var c = go.GetComponent(type);
+            Fill(c, depth + 1);
+            return c;
+        }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            return type.IsAbstract ? null : loader.Load("Art/" + name, type); // art, sound: blank placeholders
+        if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(Type.EmptyTypes) != null)
+            return Activator.CreateInstance(type);
+        return null;
+    }
+
+    static GameObject Child(Component owner, string name, Type[] components)
+    {
+        var go = Inactive(name, components);
+        go.transform.SetParent(owner.transform, false);
+        go.SetActive(true); // its parent is still inactive; it wakes with the scene
+        return go;
+    }
+
+    TextAsset DataFile(string name)
+    {
+        var file = Directory.GetFiles(loader.Root, name + ".*").FirstOrDefault();
+        return file == null ? null : loader.Load<TextAsset>(Path.GetFileName(file));
+    }
+
+    /// <summary>An asset the scene points at: the one of that type in the Config graph.</summary>
+    object FromConfig(Type type)
+    {
+        foreach (var f in typeof(Config).GetFields())
+            if (type.IsAssignableFrom(f.FieldType) && f.GetValue(config) is UnityEngine.Object o && o) return o;
+        if (type.IsAssignableFrom(typeof(GameConfig))) return config.Game;
+        return null;
+    }
+}

@@ -95,7 +95,6 @@ public class Program
             idle = 0;
         }
         EngineHost.RunFrame();
-        EngineHost.Exceptions.Clear();
         ReportDemo();
         var request = EngineHost.TakeSceneLoadRequest();
         if (request != null) Load(request);

@@ -24,7 +24,6 @@ public class SceneBuilder
     // Prefab fields ("Owner.Field"): the components the code looks up on their copies.
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
-    static GameObject assets;
 
     public SceneBuilder(DataLoader loader)
     {
@@ -46,20 +45,13 @@ public class SceneBuilder
     public static void Field<TOwner>(string field, params Type[] components)
         => children[typeof(TOwner).Name + "." + field] = components;
 
-    /// <summary>A template object outside the scene (under an inactive holder): it never runs, its copies do.</summary>
-    public GameObject Template(string name, Type[] components)
+    /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
+    public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
-        if (!assets)
-        {
-            assets = Inactive("Prefabs", new Type[0]);
-            UnityEngine.Object.DontDestroyOnLoad(assets);
-        }
-        var go = Inactive(name, components);
-        go.transform.SetParent(assets.transform, false);
-        go.SetActive(true);
+        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
         foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
         return go;
-    }
+    });
 
     /// <summary>A root object with components; inactive until Activate.</summary>
     public GameObject Root(string name, params Type[] components)

@@ -710,6 +710,7 @@ public class Athlete : Savable
         PlayingSeason++;
         NetworkHandler.Instance.BroadcastToClient(new SyncPlayingSeasonPacket()
         {
+            ID = ID,
             Season = PlayingSeason
         });
     }

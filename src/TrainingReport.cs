@@ -27,9 +27,9 @@ public class TrainingReportAthlete : AthleteBrief
     {
         base.Init(athlete);
 
-        // The reference is the fourth-last entry of StatHistory, so the history needs at least
-        // four entries.
-        var ref1 = athlete.StatHistory[athlete.StatHistory.Count - 4].Stat;
+        // The reference is the fourth-last entry of StatHistory, or the first for an athlete who
+        // joined less than four days ago.
+        var ref1 = athlete.StatHistory[Mathf.Max(0, athlete.StatHistory.Count - 4)].Stat;
 
         var attack = athlete.GetRawStat().Attack;
         var defence = athlete.GetRawStat().Defence;

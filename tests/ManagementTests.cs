@@ -268,19 +268,38 @@ public class ManagementTests : IDisposable
     [Fact]
     public void FacilityUpgradesNeedTheirPrerequisiteAndGold()
     {
-        var scouter = config.Upgrades.Single(u => u.Type == UpgradeType.RecruitTypeScouter);
-        var veteran = config.Upgrades.Single(u => u.Type == UpgradeType.RecruitTypeVeteran);
+        UpgradeConfig Of(UpgradeType type) => config.Upgrades.Single(u => u.Type == type);
+        var house2 = config.Upgrades.Single(u => u.Type == UpgradeType.GamingHouse && u.Level == 2);
         var gold = today.Gold;
-        veteran.Apply(0);
-        Assert.False(veteran.IsDone(0));
+        // Rookies need the second house and veterans.
+        Of(UpgradeType.RecruitTypeRookie).Apply(0);
+        Assert.False(Of(UpgradeType.RecruitTypeRookie).IsDone(0));
         Assert.Equal(gold, today.Gold);
 
-        scouter.Apply(0);
-        Assert.True(scouter.IsDone(0));
-        Assert.Equal(gold - scouter.Cost, today.Gold);
-        veteran.Apply(0); // not enough gold left
-        Assert.False(veteran.IsDone(0));
-        Assert.Equal(gold - scouter.Cost, today.Gold);
+        Of(UpgradeType.RecruitTypeVeteran).Apply(0);
+        Assert.True(Of(UpgradeType.RecruitTypeVeteran).IsDone(0));
+        Assert.Equal(gold - Of(UpgradeType.RecruitTypeVeteran).Cost, today.Gold);
+        Assert.Equal(AthleteType.Scouter | AthleteType.Veteran, today.Facility.RecruitUsable);
+        house2.Apply(0); // not enough gold left
+        Assert.False(house2.IsDone(0));
+        Assert.Equal(gold - Of(UpgradeType.RecruitTypeVeteran).Cost, today.Gold);
+    }
+
+    [Fact]
+    public void EveryUpgradeChangesTheFacility()
+    {
+        today.AddGold(config.Upgrades.Sum(u => u.Cost));
+        foreach (var upgrade in config.Upgrades)
+            upgrade.Apply(0);
+        Assert.All(config.Upgrades, u => Assert.True(u.IsDone(0)));
+        Assert.Equal(GameData.StartGold + config.Upgrades[0].Cost, today.Gold); // the first house comes with the career
+
+        var f = today.Facility;
+        Assert.Equal((8, 4, 2, 2, 10, 1, 15), (f.AthleteLimit, f.TrainingLimit, f.SimulationLimit, f.RecruitLimit, f.RecruitCost, f.RecruitSpeed, f.RecruitUsable));
+        Assert.Equal((2, 2, 15, 1, 10, 10), (f.SponserLimit, f.EquipSlotLimit, f.EquipSpeed, f.EquipCost, f.ContractCost, f.Property));
+        Assert.Equal((2, 2, true, true, true), (f.MaxActivity, f.MaxStrategy, f.CanUseCategoryNew, f.CanUseComboStrategy, f.CanUseDistanceStrategy));
+        Assert.Equal(new[] { MakingState.Wait, MakingState.Wait, MakingState.Locked }, today.Makings.Select(m => m.State));
+        Assert.Equal((2, 2), (today.RemainActivity, today.RemainSimulation));
     }
 
     [Fact]

@@ -24,7 +24,8 @@ public class IllusionEffect : ActionEffect, IRange, IActionEffectOption
         // Any mode other than Range treats the effect as single-target.
         if (RangeType != ActionRangeType.Range)
         {
-            Use(user2, target.Target);
+            // Only a champion can be copied.
+            if (target.Target is Champion) Use(user2, target.Target);
             return;
         }
 
@@ -53,8 +54,7 @@ public class IllusionEffect : ActionEffect, IRange, IActionEffectOption
                  // spawning, not at the moment of casting.
                  if (user.Position.x > target.Position.x) pos.x = -pos.x;
                  var originPos = target.Position;
-                 // The owner is null when the target is not a Champion; CanUseTo only lets
-                 // Champions through in range mode.
+                 // Apply lets only champions through.
                  var owner = target as Champion;
                  var illusion = new Illusion(user, CanAttack, Duration, MaxHp, DamageShare, originPos, pos, owner);
                  game.AddEntity(illusion);

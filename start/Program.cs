@@ -36,6 +36,15 @@ public class Program
         SceneBuilder.Prefab<Credit>("ContentsPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
         SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
+        // InGameScene: the next-day popup's button, the house of each level.
+        SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
+        SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
+        SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
+        SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
+        foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
+        SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
+        SceneBuilder.Prefab<Ver2.ScheduleSlot>("PracticePrefab", typeof(Ver2.PracticeContents));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
@@ -49,6 +58,7 @@ public class Program
         var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);
+        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
     }
 
     public static int Main(string[] args)
@@ -79,6 +89,8 @@ public class Program
     int idle;
     bool wasPlaying;
     string held;
+    int lastKey, loaded;
+    static readonly string[] pad = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "Menu", "View" };
 
     /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
     public void Frame()
@@ -87,11 +99,18 @@ public class Program
         // A key is held for one frame, then released.
         if (held != null && input) input.SendMessage("On" + held, new InputValue(false), SendMessageOptions.DontRequireReceiver);
         held = null;
-        if (keys.TryDequeue(out var next) && input)
+        // Keys come as typed by a player: not before the scene has shown, and one at a time.
+        if (Time.frameCount - lastKey > 30 && Time.frameCount - loaded > 60 && keys.TryDequeue(out var next) && input)
         {
             Console.WriteLine("> " + next);
+            input.GetComponent<PlayerInput>().currentControlScheme = pad.Contains(next) ? "Gamepad" : "Keyboard";
             input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+            // The UI input module: A submits the selected button.
+            var selected = EventSystem.current.currentSelectedGameObject;
+            if (next == "A" && selected && selected.TryGetComponent<UnityEngine.UI.Button>(out var button) && button.IsInteractable())
+                button.onClick.Invoke();
             held = next;
+            lastKey = Time.frameCount;
             idle = 0;
         }
         EngineHost.RunFrame();
@@ -131,6 +150,7 @@ public class Program
     {
         Console.WriteLine("scene " + scene);
         EngineHost.BeginScene(scene);
+        loaded = Time.frameCount;
         var b = new SceneBuilder(Loader);
         var events = b.Root<EventSystem>("EventSystem");
         var input = b.Root("InputHandler", typeof(PlayerInput), typeof(InputHandler));
@@ -138,6 +158,7 @@ public class Program
         var canvas = b.Root("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.tag = "Canvas";
         b.Root<Syvovan.UI.FocusStack>("FocusStack");
+        b.Root<Camera>("Main Camera").tag = "MainCamera";
         b.Share(input.GetComponent<InputHandler>()).Share(events);
         switch (scene)
         {
@@ -147,14 +168,20 @@ public class Program
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
-            RootComponent = b.Root<InGameManager>("InGameManager");
+            var manager = b.Root<InGameManager>("InGameManager");
+            (manager.MatchScene, manager.SeasonResultScene, RootComponent) = ("MatchScene", "SeasonResultScene", manager);
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
             RootComponent = b.Root<MatchHandler>("MatchHandler");
             break;
         default:
-            var type = typeof(Config).Assembly.GetType(scene) ?? throw new ArgumentException("unknown scene " + scene);
+            var type = typeof(Config).Assembly.GetType(scene);
+            if (type == null)
+            {
+                Console.WriteLine("the start does not build " + scene);
+                return;
+            }
             RootComponent = b.Root(scene, type).GetComponent(type);
             break;
         }

@@ -20,10 +20,14 @@ public class SceneBuilder
     // One of these per scene: every field of such a type points at the same object.
     readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
-    readonly HashSet<Type> unfilled = new HashSet<Type> { typeof(MatchHandler), typeof(GameView), typeof(InGameManager), typeof(TitleHandler), typeof(NetworkHandler) };
+    readonly HashSet<Type> unfilled = new HashSet<Type> { typeof(MatchHandler), typeof(GameView), typeof(InGameManager), typeof(GamingHouse), typeof(TitleHandler), typeof(NetworkHandler) };
     // Prefab fields ("Owner.Field"): the components the code looks up on their copies.
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
+    // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
+    static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
+    static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
     public SceneBuilder(DataLoader loader)
     {
@@ -44,6 +48,18 @@ public class SceneBuilder
     /// <summary>A child object field: the components the code looks up on it.</summary>
     public static void Field<TOwner>(string field, params Type[] components)
         => children[typeof(TOwner).Name + "." + field] = components;
+
+    /// <summary>A prefab field (or list of prefabs) from data/; on a component field, a copy of the prefab as
+    /// a child (a prefab nested in the scene or in another prefab).</summary>
+    public static void Prefab<TOwner>(string field, params string[] paths)
+        => assets[typeof(TOwner).Name + "." + field] = paths;
+
+    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene).</summary>
+    public static void Button<TOwner>(string field, Action<TOwner> click)
+        => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
+
+    /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
+    public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
@@ -68,6 +84,8 @@ public class SceneBuilder
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         foreach (var t in components) go.AddComponent(t);
+        // A scroll view scrolls its content object.
+        foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
         return go;
     }
 
@@ -88,7 +106,7 @@ public class SceneBuilder
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                 var current = f.GetValue(component);
-                if (current is UnityEngine.Object o ? o : current != null) continue;
+                if (current is UnityEngine.Object o ? o : current is IList l ? l.Count > 0 : current != null) continue;
                 var value = Make(f.FieldType, f.Name, component, depth);
                 if (value != null) f.SetValue(component, value);
             }
@@ -100,6 +118,20 @@ public class SceneBuilder
         if (type == typeof(string)) return "";
         if (type == typeof(Config)) return config;
         if (type == typeof(TextAsset)) return DataFile(name);
+        for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+            if (assets.TryGetValue(t.Name + "." + name, out var paths))
+            {
+                var prefab = loader.Load<GameObject>(paths[0]);
+                if (type == typeof(GameObject)) return prefab;
+                if (type == typeof(List<GameObject>)) return paths.Select(p => loader.Load<GameObject>(p)).ToList();
+                return UnityEngine.Object.Instantiate(prefab, owner.transform).GetComponent(type);
+            }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(owner.GetType().Name + "." + name, out var count))
+        {
+            var list = (IList)Activator.CreateInstance(type);
+            for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            return list;
+        }
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return FromConfig(type);
@@ -114,10 +146,18 @@ public class SceneBuilder
         {
             if (shared.TryGetValue(type, out var one)) return one;
             if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
-            // An animator animates a sprite on its object.
-            var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type } : new[] { type });
+            // An animator animates a sprite on its object; a canvas group is a focus group (UIElement).
+            var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
+                : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
+                : new[] { type }.Concat(children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).ToArray());
             var c = go.GetComponent(type);
+            if (buttons.TryGetValue(owner.GetType().Name + "." + name, out var click))
+            {
+                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
+                button.onClick.AddListener(() => click(owner));
+            }
             Fill(c, depth + 1);
+            if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))
@@ -147,6 +187,7 @@ public class SceneBuilder
         foreach (var f in typeof(Config).GetFields())
             if (type.IsAssignableFrom(f.FieldType) && f.GetValue(config) is UnityEngine.Object o && o) return o;
         if (type.IsAssignableFrom(typeof(GameConfig))) return config.Game;
-        return null;
+        // A config of the UI alone (UILayoutConfig): data/<its name>.json.
+        return File.Exists(Path.Combine(loader.Root, type.Name + ".json")) ? loader.Load(type.Name, type) : null;
     }
 }

@@ -195,4 +195,186 @@ public class ManagementBTests : IDisposable
         Assert.Equal("setting.lang_type.de", lang.Option.Key);
         Assert.Equal((1600, 900, !full), (Screen.width, Screen.height, Screen.fullScreen));
     }
+
+    List<NewGameSymbolSelector> Symbols(int count) => Enumerable.Range(0, count).Select(_ => Make<NewGameSymbolSelector>(s =>
+    {
+        s.Logo = config.TeamLogo;
+        s.Symbol = Make<Image>();
+        s.Normal = new GameObject("Normal");
+        s.Selected = new GameObject("Selected");
+        s.IsCustom = new GameObject("IsCustom");
+        s.CustomButton = new GameObject("Custom");
+    })).ToList();
+
+    [Fact]
+    public void MultiplayerProfileWithAnImportedLogoIsSaved()
+    {
+        var logos = CommonStore.Data.CustomLogos.Count;
+        var panel = Make<ProfilePanel>(p =>
+        {
+            p.LogoConfig = config.TeamLogo;
+            p.HairConfig = config.Hair;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            foreach (var f in new[] { "LeftPage", "RightPage", "TeamName", "CoachName", "LeftHairPage", "RightHairPage" })
+                typeof(ProfilePanel).GetField(f).SetValue(p, Make<Text>());
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.LeftHairButton = new GameObject(); p.RightHairButton = new GameObject();
+            p.HairImage = Make<Image>();
+            p.Symbols = Symbols(4);
+            p.Hairs = Enumerable.Range(0, 3).Select(_ => Make<NewGameHairSelector>(h => { h.Config = config.Hair; h.Hair = Make<Image>(); h.Normal = new GameObject(); h.Selected = new GameObject(); })).ToList();
+            p.UpdateButton = Make<I18nLabel>();
+            p.MultiButtons = Make<MultiplayerButtons>(m =>
+            {
+                m.HairConfig = config.Hair;
+                m.NewProfile = new GameObject(); m.MultiButtons = new GameObject(); m.MultiplayProfile = new GameObject();
+                m.SteamID = Make<Text>(); m.TeamName = Make<Text>(); m.CoachName = Make<Text>();
+                m.CoachHair = Make<Image>(); m.TeamLogo = Make<Image>();
+            });
+            p.gameObject.AddComponent<CanvasGroup>();
+            p.gameObject.AddComponent<UIElement>();
+        });
+        panel.Open();
+        panel.UpdatePage();
+
+        // The custom cell opens the file dialog; two PNGs are picked (and a file of another kind).
+        var first = Png("first.png", 10);
+        var second = Png("second.png", 200);
+        StandaloneFileBrowser.OpenPaths = new[] { Path.Combine(folder, "first.png"), Path.Combine(folder, "second.png"), Path.Combine(folder, "notes.txt") };
+        panel.Symbols[0].Select();
+        Assert.Equal(logos + 2, CommonStore.Data.CustomLogos.Count);
+        Assert.Equal(logos + 2, SavedCommon(folder).CustomLogos.Count);
+
+        // The cell after the custom button holds the newest import (-1).
+        panel.Symbols[1].Select();
+        Assert.Equal(-1, panel.Symbol);
+        Assert.Equal(second, CommonStore.Data.TeamLogo.RawData);
+        panel.Hairs[2].Select();
+        panel.TeamName.text = "Net Team";
+        panel.CoachName.text = "Net Coach";
+        panel.UpdateProfile();
+
+        var saved = SavedCommon(folder);
+        Assert.Equal(("Net Team", "Net Coach", 2, true), (saved.TeamName, saved.CoachName, saved.CoachHair, saved.IsInitProfile));
+        Assert.Equal(second, saved.TeamLogo.RawData);
+        Assert.Equal(2, saved.TeamLogo.Logo.texture.width);
+        Assert.Equal("Net Team", panel.MultiButtons.TeamName.text);
+
+        // X removes the selected custom logo; the selection moves to the one left at its place.
+        panel.RemoveCustomLogo();
+        Assert.Equal(logos + 1, CommonStore.Data.CustomLogos.Count);
+        Assert.Equal(first, CommonStore.Data.TeamLogo.RawData);
+    }
+
+    [Fact]
+    public void AITeamNamesAndLogosGoThroughTfmtdFiles()
+    {
+        CommonStore.Data.AITeamData = null;
+        var rival = team.Participating.Teams.First(t => t.ID != 0);
+        Assert.Equal(I18n.Info.Table.Get(rival.NameKey), rival.Name);
+
+        var change = Make<ChangeTeamInfoPopup>(p =>
+        {
+            p.Config = config;
+            p.LogoConfig = config.TeamLogo;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            p.LeftPage = Make<Text>(); p.RightPage = Make<Text>();
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.TeamName = Make<Text>();
+            p.TeamNameInput = Make<ConsoleInputField>(i => i.textComponent = p.TeamName);
+            p.PreLogo = Make<Image>(); p.PreName = Make<Text>();
+            p.Symbols = Symbols(4);
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        var list = Make<TeamListPopup>(p =>
+        {
+            p.Config = config;
+            p.Popup = change;
+            p.Name = Make<Text>();
+            p.Amateur = p.SemiPro = p.Pro2 = p.Pro1 = p.Worlds = new GameObject("Teams").transform;
+            p.BigPrefab = p.SmallPrefab = Prefab<TeamListSlot>(s => { s.Config = config; s.Logo = Make<Image>(null, s.transform); s.Name = Make<Text>(null, s.transform); }).gameObject;
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        list.Open();
+        var slot = list.Amateur.GetComponentsInChildren<TeamListSlot>().First(s => s.Name.text == rival.Name);
+        slot.Click();
+        Assert.Equal(rival.Name, change.TeamName.text);
+
+        // Renamed, with built-in logo 5.
+        change.TeamNameInput.text = "Rivals";
+        change.Select(5);
+        change.Change();
+        Assert.Equal("Rivals", rival.Name);
+        Assert.Equal("Rivals", SavedCommon(folder).AITeamData.GetName(rival.Symbol));
+        EngineHost.RunFrame();
+        Assert.Equal("Rivals", slot.Name.text);
+
+        StandaloneFileBrowser.SavePath = folder;
+        list.Save();
+        var file = Path.Combine(folder, "custom.tfmtd");
+        Assert.True(File.Exists(file));
+
+        list.Init();
+        Assert.Equal(I18n.Info.Table.Get(rival.NameKey), rival.Name);
+        StandaloneFileBrowser.OpenPaths = new[] { file };
+        list.Load();
+        Assert.Equal(("Rivals", "custom"), (rival.Name, CommonStore.Data.AITeamData.Name));
+        Assert.Equal(config.TeamLogo.Symbol[5].texture.EncodeToPNG(), CommonStore.Data.AITeamData.GetData(rival.Symbol).Logo.RawData);
+        CommonStore.Data.AITeamData = null;
+    }
+
+    [Fact]
+    public void ProfileChangesInsideTheSave()
+    {
+        CommonStore.Data.CustomLogos.Add(new CustomLogoData(Png("mine.png", 90)));
+        var coach = Make<GamingHouseAthlete>(c =>
+        {
+            c.IsCoach = true;
+            c.gameObject.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
+            c.gameObject.AddComponent<CoachHairMover>().Hair = config.Hair;
+            c.NamePrefab = Prefab<MemberName>(n => n.gameObject.AddComponent<Text>()).gameObject;
+        });
+        Make<Canvas>().tag = "Canvas";
+        var game = new GameObject("InGameManager");
+        game.SetActive(false);
+        game.AddComponent<InGameManager>().House = game.AddComponent<GamingHouse>();
+        game.GetComponent<GamingHouse>().Coach = coach;
+
+        var popup = Make<ChangeProfilePopup>(p =>
+        {
+            p.Config = config;
+            p.LogoConfig = config.TeamLogo;
+            p.HairConfig = config.Hair;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            foreach (var f in new[] { "LeftPage", "RightPage", "TeamName", "PreName", "PreCoach", "CoachName", "LeftHairPage", "RightHairPage", "HeaderTeam" })
+                typeof(ChangeProfilePopup).GetField(f).SetValue(p, Make<Text>());
+            foreach (var f in new[] { "PreLogo", "PreHair", "HairImage", "HeaderLogo" })
+                typeof(ChangeProfilePopup).GetField(f).SetValue(p, Make<Image>());
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.LeftHairButton = new GameObject(); p.RightHairButton = new GameObject();
+            p.Symbols = Symbols(4);
+            p.Hairs = Enumerable.Range(0, 3).Select(_ => Make<NewGameHairSelector>(h => { h.Config = config.Hair; h.Hair = Make<Image>(); h.Normal = new GameObject(); h.Selected = new GameObject(); })).ToList();
+            p.InGameManager = game.GetComponent<InGameManager>();
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        popup.Open();
+        Assert.Equal("Mine", popup.PreName.text);
+
+        popup.Symbols[1].Select(); // the newest custom logo
+        popup.Hairs[2].Select();
+        popup.TeamName.text = "Renamed";
+        popup.CoachName.text = "New Coach";
+        popup.Change();
+
+        Assert.Equal(("Renamed", -1, 2), (team.Name, team.Symbol, team.Hair));
+        Assert.Equal(CommonStore.Data.CustomLogos.Last().RawData, team.CustomLogo.RawData);
+        Assert.Equal(("New Coach", 2), (today.CoachName, today.CoachHair));
+        Assert.Equal("Renamed", popup.HeaderTeam.text);
+        Assert.Equal("New Coach", UnityEngine.Object.FindObjectOfType<MemberName>().GetComponent<Text>().text);
+        // Kept by the save.
+        store.SaveFile();
+        var loaded = new Store(config, "slot_mgmtb.tfm", true);
+        Assert.Equal(("Renamed", "New Coach"), (loaded.Get<TeamInfo>(0).Name, loaded.Get<TodayData>(0).CoachName));
+        Store.Global = store;
+        CommonStore.Data.CustomLogos.RemoveAt(CommonStore.Data.CustomLogos.Count - 1);
+    }
 }

@@ -85,13 +85,14 @@ public class ManagementBTests : IDisposable
         return Make(set, layout.transform);
     }
 
-    void RunTo(int day)
+    /// <summary>Advances to the given day; the player's matches are played by strength or simulated.</summary>
+    void RunTo(int day, bool simulate = false)
     {
         while (today.Time.Day < day)
         {
             foreach (var m in store.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
                          && s.Date.Season == today.Time.Season && s.Date.Day <= today.Time.Day))
-                GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+                GameRunner.RunAutoSchedule(m, simulate, simulate && (m.BlueTeam == team || m.RedTeam == team) ? GamePlayType.Simulation : GamePlayType.Stat);
             TodayData.ToNext();
         }
     }
@@ -376,5 +377,119 @@ public class ManagementBTests : IDisposable
         Assert.Equal(("Renamed", "New Coach"), (loaded.Get<TeamInfo>(0).Name, loaded.Get<TodayData>(0).CoachName));
         Store.Global = store;
         CommonStore.Data.CustomLogos.RemoveAt(CommonStore.Data.CustomLogos.Count - 1);
+    }
+
+    [Fact]
+    public void PracticeMatchOfTheFirstSeasonIsPlayedAgainstTheChosenTeam()
+    {
+        RunTo(2);
+        var news = today.News.OfType<PracticeNews>().Single();
+        var view = NewsView<PracticeNewsContents>(v =>
+        {
+            v.Config = config;
+            v.Desc = Make<I18nLabel>();
+            v.Result = Make<I18nLabel>();
+            v.Confirm = Make<Button>().gameObject;
+            v.View = new GameObject("List").transform;
+            v.ListPanel = new GameObject("Panel");
+            v.TeamSlot = Prefab<PracticeNewsSlot>(s =>
+            {
+                s.Logo = Make<Image>(null, s.transform);
+                s.Name = Make<Text>(null, s.transform);
+                s.Attack = Make<Text>(null, s.transform);
+                s.Defence = Make<Text>(null, s.transform);
+                s.Selected = new GameObject("Selected");
+                s.Selected.transform.SetParent(s.transform, false);
+            }).gameObject;
+        });
+        view.Init(news, false);
+        var slots = view.View.GetComponentsInChildren<PracticeNewsSlot>();
+        Assert.Equal(news.Teams.Count, slots.Length);
+        Assert.False(view.Confirm.GetComponent<Button>().interactable);
+
+        slots[1].Click();
+        view.ConfirmNews();
+        var chosen = news.Teams[1];
+        Assert.True(news.IsComplete);
+        Assert.Same(chosen, news.Selected);
+        var match = store.QuerySingle<MatchSchedule>(s => s.Date.Day == 2 && s.Date.Season == today.Time.Season);
+        Assert.Same(chosen, match.BlueTeam);
+
+        // The day's practice match is played; it counts in no competition.
+        RunTo(3);
+        Assert.True(match.IsPlaying);
+        Assert.Null(match.Competition);
+        Assert.All(team.Participating.MatchResults, r => Assert.Equal(0, r.Win + r.Lose));
+    }
+
+    [Fact]
+    public void EventMatchOfferSchedulesFiveEventMatches()
+    {
+        // The first season's league is not the top one: on the Worlds week the player is offered event matches.
+        RunTo(35);
+        var news = today.News.OfType<EventMatchRequestNews>().Single();
+        var view = NewsView<EventMatchRequestNewsView>(v =>
+        {
+            v.Container = new GameObject("Container");
+            v.AfterDesc = Make<Text>();
+            v.Selected = Make<I18nLabel>();
+            v.Buttons = Many<Text>(4);
+        });
+        view.Init(news, false);
+        var players = today.PlayerCount;
+        var worlds = store.QuerySingle<Competition>(c => c is Tournament && c.Season == today.Time.Season);
+
+        view.OnSelect(1);
+        Assert.True(news.IsComplete);
+        Assert.False(view.Container.activeSelf);
+        var matches = store.Query<MatchSchedule>(m => m.EventMatch != null);
+        Assert.Equal(5, matches.Count);
+        Assert.All(matches, m =>
+        {
+            Assert.Same(news.Matches[1], m.EventMatch);
+            Assert.Equal(players, m.PlayerCount);
+            var other = m.BlueTeam.ID == 0 ? m.RedTeam : m.BlueTeam;
+            Assert.Contains(other, team.Participating.Teams);
+            Assert.DoesNotContain(other, worlds.Teams);
+            Assert.Equal((int)DayType.League, today.Days[m.Date.Day]);
+        });
+        Assert.Equal(Enumerable.Range(today.Time.Day + 1, 5), matches.Select(m => m.Date.Day));
+        Assert.Contains(today.News, n => n is RosterNews);
+        // The day after the fifth skips the LastDay (41) and is kept as the event's end.
+        Assert.Equal(42, today.EventLast);
+        Assert.Equal((int)DayType.Scrim, today.Days[42]);
+
+        RunTo(42);
+        Assert.All(matches, m => Assert.True(m.IsPlaying));
+        // From EventLast on the squads grow by one; a league winner is offered more event matches first.
+        Assert.Equal(team.Participating.Winner == team ? (48, players) : (42, players + 1), (today.EventLast, today.PlayerCount));
+    }
+
+    [Fact]
+    public void AchievementStatsOfPlayedMatchesAreKeptByTheSteamStandIn()
+    {
+        Make<GogGalaxyManager>().gameObject.AddComponent<SteamworksHandler>();
+        int Stat(string name) => SteamUserStats.GetStatInt(name);
+        var (kills, wins, recruits) = (Stat("TotalKillCounts"), Stat("TotalLeagueWinCount"), Stat("TotalRecruitCount"));
+
+        today.TryRecruit(0);
+        RunTo(1 + config.Recruits[0].Term);
+        today.Recruit(0);
+        RunTo(9, true);
+
+        var games = store.Query<GameStat>(g => g.BlueTeamID == 0 || g.RedTeamID == 0);
+        var myKills = games.Sum(g => g.BlueTeamID == 0 ? g.BlueScore : g.RedScore);
+        var won = store.Query<MatchSchedule>(m => m.IsPlaying && m.Competition != null && (m.BlueTeam == team || m.RedTeam == team)
+            && m.Winner == team).Count;
+        Assert.NotEmpty(games);
+        Assert.Equal(myKills, store.Get<EventData>(0).GetInt("Achievement/Kill"));
+        Assert.Equal(kills + myKills, Stat("TotalKillCounts"));
+        Assert.Equal(wins + won, Stat("TotalLeagueWinCount"));
+        Assert.Equal(recruits + 1, Stat("TotalRecruitCount"));
+
+        var root = Environment.GetEnvironmentVariable("STEAM_DATA_DIR");
+        var file = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "steam-standin") : root,
+            SteamClient.SteamId.Value.ToString(), "stats.json");
+        Assert.Contains($"\"TotalKillCounts\":{kills + myKills}", File.ReadAllText(file));
     }
 }

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using Syvovan.UI;
 using TFM;
 using UnityEngine;
+using UnityEngine.UI;
+using Ver2;
 using Xunit;
 
 /// <summary>
@@ -54,6 +57,46 @@ public class ManagementTests : IDisposable
             TodayData.ToNext();
         }
     }
+
+    /// <summary>A scene object whose fields are set before it wakes, as the scene file does.</summary>
+    static T Make<T>(Action<T> set = null, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+        go.SetActive(false);
+        if (parent) go.transform.SetParent(parent, false);
+        var c = go.GetComponent<T>() ?? go.AddComponent<T>();
+        set?.Invoke(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    /// <summary>A news view inside the news panel's layout, as NewsPanel opens it.</summary>
+    static T NewsView<T>(Action<T> set) where T : NewsContents
+    {
+        var layout = Make<UILayout>(l => l.gameObject.AddComponent<UIElement>());
+        return Make(set, layout.transform);
+    }
+
+    /// <summary>A row prefab holding an athlete card (AthleteBrief with only its figure).</summary>
+    GameObject AthleteRow<T>(Action<T> set) where T : Component
+    {
+        var look = Make<MemberLook>(m =>
+        {
+            m.gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+            m.Hair = config.Hair;
+        });
+        return EngineHost.BuildPrefab(() =>
+        {
+            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+            go.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 40);
+            go.AddComponent<AthleteBrief>().Look = look;
+            set(go.AddComponent<T>());
+            return go;
+        });
+    }
+
+    static T SlotOf<T>(System.Collections.Generic.IEnumerable<GameObject> rows, Athlete athlete) where T : Component =>
+        rows.Single(r => r.GetComponent<AthleteBrief>().GetInfo() == athlete).GetComponent<T>();
 
     [Fact]
     public void TrainingPointsTrainAndLearnAChampion()
@@ -162,11 +205,29 @@ public class ManagementTests : IDisposable
         RunTo(7);
         var roster = today.NewsAll.OfType<RosterNews>().Single();
         Assert.Equal(team.Athletes.Where(a => a.Belong == AthleteBelong.FirstTeam).Select(a => a.ID), roster.FirstTeam);
-        var firstTeam = roster.FirstTeam.Skip(1).Append(rookie.ID).ToList();
-        NewsSync.OnRosterConfirm(new RosterConfirmPacket { PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(roster), FirstTeam = firstTeam });
+        Assert.Equal((today.PlayerCount, today.PlayerCount + 1), (roster.MinCount, roster.MaxCount));
+        var benched = roster.FirstTeam.Take(roster.FirstTeam.Count + 1 - roster.MaxCount).ToList();
+        var view = NewsView<RosterContents>(v =>
+        {
+            v.Container = Make<GridContainer>(g => { g.Width = 2; g.Height = 3; });
+            v.AthleteSlotPrefab = AthleteRow<RosterAthleteSlot>(r => r.Focused = new GameObject("Focused"));
+            v.PageLabel = Make<Text>();
+            (v.DescLabel, v.InfoLabel, v.StateLabel) = (Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>());
+            v.WarnLabel = Make<I18nLabel>().gameObject;
+            (v.Rect, v.Complete) = (new GameObject("Rect"), new GameObject("Complete"));
+        });
+        view.Init(roster, false);
+        Assert.Equal(team.Athletes.Count, view.Container.Data.Count);
+        SlotOf<RosterAthleteSlot>(view.Container.Data, rookie).Click(); // the first team is full
+        Assert.DoesNotContain(rookie.ID, roster.FirstTeam);
+        foreach (var id in benched)
+            SlotOf<RosterAthleteSlot>(view.Container.Data, store.Get<Athlete>(id)).Click();
+        SlotOf<RosterAthleteSlot>(view.Container.Data, rookie).Click();
+        view.ConfirmNews();
         Assert.True(roster.IsComplete);
+        Assert.True(view.Complete.activeSelf);
         Assert.Equal(AthleteBelong.FirstTeam, rookie.Belong);
-        Assert.Equal(AthleteBelong.Academy, store.Get<Athlete>(roster.FirstTeam.Except(firstTeam).Single()).Belong);
+        Assert.All(benched, id => Assert.Equal(AthleteBelong.Academy, store.Get<Athlete>(id).Belong));
 
         var count = team.Athletes.Count;
         AthleteSync.OnAthleteFirePacket(new AthleteFirePacket { PlayerIndex = 0, ID = rookie.ID });
@@ -209,11 +270,27 @@ public class ManagementTests : IDisposable
         var staying = team.Athletes.Skip(1).ToList();
         var next = staying.Select(a => a.NextSalary).ToList();
         var gold = today.Gold;
-        NewsSync.OnContractConfirm(new ContractConfirmPacket
+        var view = NewsView<ContractNewsContents>(v =>
         {
-            PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(news),
-            Ok = staying.Select(a => a.ID).ToHashSet(), Cancel = new() { leaving.ID },
+            v.Container = Make<RectTransform>();
+            v.AthleteSlotPrefab = AthleteRow<ContractSlot>(c =>
+            {
+                c.Layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+                c.Layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "White" });
+                c.Layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "Header" });
+                (c.Cost, c.OkText, c.CancelText) = (Make<Text>(), Make<Text>(), Make<Text>());
+                (c.OkSelected, c.OkNormal, c.CancelSelected, c.CancelNormal) = (new GameObject(), new GameObject(), new GameObject(), new GameObject());
+            });
+            (v.PageLabel, v.Gold, v.Cost, v.After) = (Make<Text>(), Make<Text>(), Make<Text>(), Make<Text>());
+            (v.DescLabel, v.StateLabel) = (Make<I18nLabel>(), Make<I18nLabel>());
+            (v.WarnLabel, v.Rect, v.Complete) = (new GameObject("Warn"), new GameObject("Rect"), new GameObject("Complete"));
         });
+        view.Init(news, false);
+        var rows = view.Container.GetComponentsInChildren<ContractSlot>().Select(c => c.gameObject).ToList();
+        view.AllOk();
+        SlotOf<ContractSlot>(rows, leaving).CancelClick();
+        Assert.Equal((gold - next.Sum()).ToString(), view.After.text);
+        view.ConfirmNews();
         Assert.True(news.IsComplete);
         Assert.DoesNotContain(leaving, team.Athletes);
         Assert.Equal(next, staying.Select(a => a.Salary));
@@ -226,8 +303,33 @@ public class ManagementTests : IDisposable
         RunTo(5);
         var news = today.NewsAll.OfType<SponserNews>().Single();
         Assert.Equal(9, news.Sponsers.Count);
-        // Two picked, the facility allows one.
-        NewsSync.OnSponserConfirm(new SponserConfirmPacket { PlayerIndex = 0, NewsID = today.NewsAll.IndexOf(news), Selected = new() { 3, 5 } });
+        var view = NewsView<SponserNewsContents>(v =>
+        {
+            (v.Config, v.SponserConfig) = (config, config.Sponser);
+            (v.Desc, v.Result, v.Count, v.Name, v.Item) = (Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>());
+            v.Confirm = Make<Button>().gameObject;
+            v.View = Make<RectTransform>();
+            v.SponserSlot = EngineHost.BuildPrefab(() =>
+            {
+                var go = new GameObject("Slot", typeof(RectTransform));
+                var slot = go.AddComponent<SponserNewsSlot>();
+                (slot.SponserConfig, slot.Logo, slot.Name, slot.Selected) = (config.Sponser, go.AddComponent<Image>(), go.AddComponent<I18nLabel>(), new GameObject("Selected"));
+                return go;
+            });
+            (v.ListPanel, v.ContentsPanel, v.Warn) = (new GameObject("List"), new GameObject("Contents"), new GameObject("Warn"));
+            v.Logo = Make<Image>();
+            (v.Condition, v.Pre, v.Income) = (Make<Text>(), Make<Text>(), Make<Text>());
+            v.Materials = Enumerable.Range(0, 4).Select(_ => Make<Text>()).ToList();
+        });
+        view.Init(news, false);
+        var slots = view.View.GetComponentsInChildren<SponserNewsSlot>();
+        Assert.Equal(9, slots.Length);
+        // The facility allows one: a second pick is refused until the first is dropped.
+        slots[3].Click();
+        slots[5].Click();
+        Assert.Equal(new[] { news.Sponsers[3] }, view.Selected);
+        view.ConfirmNews();
+        Assert.True(news.IsComplete);
         var sponsor = Assert.Single(today.Sponsers);
         Assert.Same(news.Sponsers[3], sponsor);
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animator (Unity engine), written from the calls in src/.
-// An inert holder: keeps its controller, speed, parameters and the last state played; nothing animates.
+// An inert holder: keeps its controller, speed and parameters; nothing animates.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,22 +9,14 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public string playingState;
 
         public void SetBool(string n, bool value) { parameters[n] = value; }
         public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && v is bool b && b; }
         public void SetFloat(string n, float value) { parameters[n] = value; }
-        public float GetFloat(string n) { return parameters.TryGetValue(n, out object v) && v is float f ? f : 0f; }
         public void SetInteger(string n, int value) { parameters[n] = value; }
-        public int GetInteger(string n) { return parameters.TryGetValue(n, out object v) && v is int i ? i : 0; }
 
         // A trigger stays set until something consumes it; with nothing animating, until ResetTrigger.
         public void SetTrigger(string n) { parameters[n] = true; }
         public void ResetTrigger(string n) { parameters[n] = false; }
-
-        public void Play(string stateName)
-        {
-            playingState = stateName;
-        }
     }
 }

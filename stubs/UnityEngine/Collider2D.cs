@@ -17,7 +17,7 @@ namespace UnityEngine
                 Vector3 s = transform.lossyScale;
                 Vector2 extent = new Vector2(size.x * System.Math.Abs(s.x), size.y * System.Math.Abs(s.y));
                 Vector2 centre = (Vector2)transform.position + offset;
-                return new Rect(centre - extent / 2f, extent);
+                return new Rect(centre.x - extent.x / 2f, centre.y - extent.y / 2f, extent.x, extent.y);
             }
         }
 

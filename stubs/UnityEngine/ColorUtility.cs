@@ -8,6 +8,5 @@ namespace UnityEngine
             Color32 c = color;
             return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
         }
-
     }
 }

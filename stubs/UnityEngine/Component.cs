@@ -46,11 +46,6 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             return owner.TryGetComponent(out component);
@@ -59,11 +54,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return owner.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            owner.GetComponents(results);
         }
 
         public T GetComponentInChildren<T>()
@@ -84,11 +74,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            owner.GetComponentsInChildren(includeInactive, results);
         }
 
         public T GetComponentInParent<T>()

@@ -17,19 +17,9 @@ namespace UnityEngine
             Sink(LogType.Log, message?.ToString() ?? "Null");
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Sink(LogType.Warning, message?.ToString() ?? "Null");
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -37,31 +27,15 @@ namespace UnityEngine
             Sink(LogType.Error, message?.ToString() ?? "Null");
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Sink(LogType.Exception, exception.ToString());
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Sink(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Sink(LogType.Assert, "Assertion failed: " + message);
         }
     }
 
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception

@@ -78,40 +78,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, false);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Cloner.Clone(original, null, false);
-            PlaceCopy(copy, position, rotation);
-            return copy;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T copy = (T)Cloner.Clone(original, parent, true);
-            PlaceCopy(copy, position, rotation);
-            return copy;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false);
-        }
-
-        static void PlaceCopy(Object copy, Vector3 position, Quaternion rotation)
-        {
-            Transform t = copy is GameObject go ? go.transform : copy is Component c ? c.transform : null;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-        }
-
         public static void Destroy(Object obj)
         {
             Destroy(obj, 0f);
@@ -180,5 +146,4 @@ namespace UnityEngine
             return found.ToArray();
         }
     }
-
 }

@@ -28,6 +28,5 @@ namespace UnityEngine
         {
             get { return (float)rng.NextDouble(); }
         }
-
     }
 }

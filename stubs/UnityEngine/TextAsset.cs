@@ -8,23 +8,9 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
-        public TextAsset() : this(new byte[0])
-        {
-        }
-
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
-        {
-        }
-
         public TextAsset(byte[] bytes)
         {
             data = bytes;
-        }
-
-        // A file's content, named after the file (what the host's loader hands in).
-        public static TextAsset FromFile(string path)
-        {
-            return new TextAsset(File.ReadAllBytes(path)) { name = Path.GetFileNameWithoutExtension(path) };
         }
 
         public string text

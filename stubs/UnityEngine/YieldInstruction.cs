@@ -56,5 +56,4 @@ namespace UnityEngine
             get { return Time.unscaledTime < until; }
         }
     }
-
 }

@@ -24,6 +24,12 @@ namespace UnityEngine
         public int xMax { get { return Math.Max(x, x + width); } }
         public int yMax { get { return Math.Max(y, y + height); } }
 
+        // Max edges are exclusive.
+        public bool Contains(Vector2Int p)
+        {
+            return p.x >= xMin && p.y >= yMin && p.x < xMax && p.y < yMax;
+        }
+
         public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
     }
 }

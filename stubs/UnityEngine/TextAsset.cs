@@ -8,6 +8,10 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
+        {
+        }
+
         public TextAsset(byte[] bytes)
         {
             data = bytes;

@@ -2,17 +2,17 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+/// <summary>
+/// An illusion spawns with the copied champion's info, so its overlay shows that champion.
+/// </summary>
 [System.Serializable]
-public class IllusionSpawnData : TargetableSpawnData
+public class IllusionSpawnData : InfoSpawnData
 {
     public IllusionSpawnData(string id, int name, string viewName, TeamType team, string infoName) : base(id, name,
         viewName,
-        team)
+        team, infoName, false)
     {
-        InfoName = infoName;
     }
-
-    public string InfoName;
 }
 
 /// <summary>

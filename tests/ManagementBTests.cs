@@ -85,13 +85,14 @@ public class ManagementBTests : IDisposable
         return Make(set, layout.transform);
     }
 
-    void RunTo(int day)
+    /// <summary>Advances to the given day; the player's matches are played by strength or simulated.</summary>
+    void RunTo(int day, bool simulate = false)
     {
         while (today.Time.Day < day)
         {
             foreach (var m in store.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
                          && s.Date.Season == today.Time.Season && s.Date.Day <= today.Time.Day))
-                GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+                GameRunner.RunAutoSchedule(m, simulate, simulate && (m.BlueTeam == team || m.RedTeam == team) ? GamePlayType.Simulation : GamePlayType.Stat);
             TodayData.ToNext();
         }
     }
@@ -194,5 +195,301 @@ public class ManagementBTests : IDisposable
         Assert.Equal(49f, again.Slider.value);
         Assert.Equal("setting.lang_type.de", lang.Option.Key);
         Assert.Equal((1600, 900, !full), (Screen.width, Screen.height, Screen.fullScreen));
+    }
+
+    List<NewGameSymbolSelector> Symbols(int count) => Enumerable.Range(0, count).Select(_ => Make<NewGameSymbolSelector>(s =>
+    {
+        s.Logo = config.TeamLogo;
+        s.Symbol = Make<Image>();
+        s.Normal = new GameObject("Normal");
+        s.Selected = new GameObject("Selected");
+        s.IsCustom = new GameObject("IsCustom");
+        s.CustomButton = new GameObject("Custom");
+    })).ToList();
+
+    [Fact]
+    public void MultiplayerProfileWithAnImportedLogoIsSaved()
+    {
+        var logos = CommonStore.Data.CustomLogos.Count;
+        var panel = Make<ProfilePanel>(p =>
+        {
+            p.LogoConfig = config.TeamLogo;
+            p.HairConfig = config.Hair;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            foreach (var f in new[] { "LeftPage", "RightPage", "TeamName", "CoachName", "LeftHairPage", "RightHairPage" })
+                typeof(ProfilePanel).GetField(f).SetValue(p, Make<Text>());
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.LeftHairButton = new GameObject(); p.RightHairButton = new GameObject();
+            p.HairImage = Make<Image>();
+            p.Symbols = Symbols(4);
+            p.Hairs = Enumerable.Range(0, 3).Select(_ => Make<NewGameHairSelector>(h => { h.Config = config.Hair; h.Hair = Make<Image>(); h.Normal = new GameObject(); h.Selected = new GameObject(); })).ToList();
+            p.UpdateButton = Make<I18nLabel>();
+            p.MultiButtons = Make<MultiplayerButtons>(m =>
+            {
+                m.HairConfig = config.Hair;
+                m.NewProfile = new GameObject(); m.MultiButtons = new GameObject(); m.MultiplayProfile = new GameObject();
+                m.SteamID = Make<Text>(); m.TeamName = Make<Text>(); m.CoachName = Make<Text>();
+                m.CoachHair = Make<Image>(); m.TeamLogo = Make<Image>();
+            });
+            p.gameObject.AddComponent<CanvasGroup>();
+            p.gameObject.AddComponent<UIElement>();
+        });
+        panel.Open();
+        panel.UpdatePage();
+
+        // The custom cell opens the file dialog; two PNGs are picked (and a file of another kind).
+        var first = Png("first.png", 10);
+        var second = Png("second.png", 200);
+        StandaloneFileBrowser.OpenPaths = new[] { Path.Combine(folder, "first.png"), Path.Combine(folder, "second.png"), Path.Combine(folder, "notes.txt") };
+        panel.Symbols[0].Select();
+        Assert.Equal(logos + 2, CommonStore.Data.CustomLogos.Count);
+        Assert.Equal(logos + 2, SavedCommon(folder).CustomLogos.Count);
+
+        // The cell after the custom button holds the newest import (-1).
+        panel.Symbols[1].Select();
+        Assert.Equal(-1, panel.Symbol);
+        Assert.Equal(second, CommonStore.Data.TeamLogo.RawData);
+        panel.Hairs[2].Select();
+        panel.TeamName.text = "Net Team";
+        panel.CoachName.text = "Net Coach";
+        panel.UpdateProfile();
+
+        var saved = SavedCommon(folder);
+        Assert.Equal(("Net Team", "Net Coach", 2, true), (saved.TeamName, saved.CoachName, saved.CoachHair, saved.IsInitProfile));
+        Assert.Equal(second, saved.TeamLogo.RawData);
+        Assert.Equal(2, saved.TeamLogo.Logo.texture.width);
+        Assert.Equal("Net Team", panel.MultiButtons.TeamName.text);
+
+        // X removes the selected custom logo; the selection moves to the one left at its place.
+        panel.RemoveCustomLogo();
+        Assert.Equal(logos + 1, CommonStore.Data.CustomLogos.Count);
+        Assert.Equal(first, CommonStore.Data.TeamLogo.RawData);
+    }
+
+    [Fact]
+    public void AITeamNamesAndLogosGoThroughTfmtdFiles()
+    {
+        CommonStore.Data.AITeamData = null;
+        var rival = team.Participating.Teams.First(t => t.ID != 0);
+        Assert.Equal(I18n.Info.Table.Get(rival.NameKey), rival.Name);
+
+        var change = Make<ChangeTeamInfoPopup>(p =>
+        {
+            p.Config = config;
+            p.LogoConfig = config.TeamLogo;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            p.LeftPage = Make<Text>(); p.RightPage = Make<Text>();
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.TeamName = Make<Text>();
+            p.TeamNameInput = Make<ConsoleInputField>(i => i.textComponent = p.TeamName);
+            p.PreLogo = Make<Image>(); p.PreName = Make<Text>();
+            p.Symbols = Symbols(4);
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        var list = Make<TeamListPopup>(p =>
+        {
+            p.Config = config;
+            p.Popup = change;
+            p.Name = Make<Text>();
+            p.Amateur = p.SemiPro = p.Pro2 = p.Pro1 = p.Worlds = new GameObject("Teams").transform;
+            p.BigPrefab = p.SmallPrefab = Prefab<TeamListSlot>(s => { s.Config = config; s.Logo = Make<Image>(null, s.transform); s.Name = Make<Text>(null, s.transform); }).gameObject;
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        list.Open();
+        var slot = list.Amateur.GetComponentsInChildren<TeamListSlot>().First(s => s.Name.text == rival.Name);
+        slot.Click();
+        Assert.Equal(rival.Name, change.TeamName.text);
+
+        // Renamed, with built-in logo 5.
+        change.TeamNameInput.text = "Rivals";
+        change.Select(5);
+        change.Change();
+        Assert.Equal("Rivals", rival.Name);
+        Assert.Equal("Rivals", SavedCommon(folder).AITeamData.GetName(rival.Symbol));
+        EngineHost.RunFrame();
+        Assert.Equal("Rivals", slot.Name.text);
+
+        StandaloneFileBrowser.SavePath = folder;
+        list.Save();
+        var file = Path.Combine(folder, "custom.tfmtd");
+        Assert.True(File.Exists(file));
+
+        list.Init();
+        Assert.Equal(I18n.Info.Table.Get(rival.NameKey), rival.Name);
+        StandaloneFileBrowser.OpenPaths = new[] { file };
+        list.Load();
+        Assert.Equal(("Rivals", "custom"), (rival.Name, CommonStore.Data.AITeamData.Name));
+        Assert.Equal(config.TeamLogo.Symbol[5].texture.EncodeToPNG(), CommonStore.Data.AITeamData.GetData(rival.Symbol).Logo.RawData);
+        CommonStore.Data.AITeamData = null;
+    }
+
+    [Fact]
+    public void ProfileChangesInsideTheSave()
+    {
+        CommonStore.Data.CustomLogos.Add(new CustomLogoData(Png("mine.png", 90)));
+        var coach = Make<GamingHouseAthlete>(c =>
+        {
+            c.IsCoach = true;
+            c.gameObject.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
+            c.gameObject.AddComponent<CoachHairMover>().Hair = config.Hair;
+            c.NamePrefab = Prefab<MemberName>(n => n.gameObject.AddComponent<Text>()).gameObject;
+        });
+        Make<Canvas>().tag = "Canvas";
+        var game = new GameObject("InGameManager");
+        game.SetActive(false);
+        game.AddComponent<InGameManager>().House = game.AddComponent<GamingHouse>();
+        game.GetComponent<GamingHouse>().Coach = coach;
+
+        var popup = Make<ChangeProfilePopup>(p =>
+        {
+            p.Config = config;
+            p.LogoConfig = config.TeamLogo;
+            p.HairConfig = config.Hair;
+            p.Logo = Make<TeamLogoImage>(l => { l.Config = config.TeamLogo; l.gameObject.AddComponent<Image>(); });
+            foreach (var f in new[] { "LeftPage", "RightPage", "TeamName", "PreName", "PreCoach", "CoachName", "LeftHairPage", "RightHairPage", "HeaderTeam" })
+                typeof(ChangeProfilePopup).GetField(f).SetValue(p, Make<Text>());
+            foreach (var f in new[] { "PreLogo", "PreHair", "HairImage", "HeaderLogo" })
+                typeof(ChangeProfilePopup).GetField(f).SetValue(p, Make<Image>());
+            p.Left = new GameObject(); p.Right = new GameObject(); p.RemoveSlot = new GameObject();
+            p.LeftHairButton = new GameObject(); p.RightHairButton = new GameObject();
+            p.Symbols = Symbols(4);
+            p.Hairs = Enumerable.Range(0, 3).Select(_ => Make<NewGameHairSelector>(h => { h.Config = config.Hair; h.Hair = Make<Image>(); h.Normal = new GameObject(); h.Selected = new GameObject(); })).ToList();
+            p.InGameManager = game.GetComponent<InGameManager>();
+            p.gameObject.AddComponent<CanvasGroup>();
+        });
+        popup.Open();
+        Assert.Equal("Mine", popup.PreName.text);
+
+        popup.Symbols[1].Select(); // the newest custom logo
+        popup.Hairs[2].Select();
+        popup.TeamName.text = "Renamed";
+        popup.CoachName.text = "New Coach";
+        popup.Change();
+
+        Assert.Equal(("Renamed", -1, 2), (team.Name, team.Symbol, team.Hair));
+        Assert.Equal(CommonStore.Data.CustomLogos.Last().RawData, team.CustomLogo.RawData);
+        Assert.Equal(("New Coach", 2), (today.CoachName, today.CoachHair));
+        Assert.Equal("Renamed", popup.HeaderTeam.text);
+        Assert.Equal("New Coach", UnityEngine.Object.FindObjectOfType<MemberName>().GetComponent<Text>().text);
+        // Kept by the save.
+        store.SaveFile();
+        var loaded = new Store(config, "slot_mgmtb.tfm", true);
+        Assert.Equal(("Renamed", "New Coach"), (loaded.Get<TeamInfo>(0).Name, loaded.Get<TodayData>(0).CoachName));
+        Store.Global = store;
+        CommonStore.Data.CustomLogos.RemoveAt(CommonStore.Data.CustomLogos.Count - 1);
+    }
+
+    [Fact]
+    public void PracticeMatchOfTheFirstSeasonIsPlayedAgainstTheChosenTeam()
+    {
+        RunTo(2);
+        var news = today.News.OfType<PracticeNews>().Single();
+        var view = NewsView<PracticeNewsContents>(v =>
+        {
+            v.Config = config;
+            v.Desc = Make<I18nLabel>();
+            v.Result = Make<I18nLabel>();
+            v.Confirm = Make<Button>().gameObject;
+            v.View = new GameObject("List").transform;
+            v.ListPanel = new GameObject("Panel");
+            v.TeamSlot = Prefab<PracticeNewsSlot>(s =>
+            {
+                s.Logo = Make<Image>(null, s.transform);
+                s.Name = Make<Text>(null, s.transform);
+                s.Attack = Make<Text>(null, s.transform);
+                s.Defence = Make<Text>(null, s.transform);
+                s.Selected = new GameObject("Selected");
+                s.Selected.transform.SetParent(s.transform, false);
+            }).gameObject;
+        });
+        view.Init(news, false);
+        var slots = view.View.GetComponentsInChildren<PracticeNewsSlot>();
+        Assert.Equal(news.Teams.Count, slots.Length);
+        Assert.False(view.Confirm.GetComponent<Button>().interactable);
+
+        slots[1].Click();
+        view.ConfirmNews();
+        var chosen = news.Teams[1];
+        Assert.True(news.IsComplete);
+        Assert.Same(chosen, news.Selected);
+        var match = store.QuerySingle<MatchSchedule>(s => s.Date.Day == 2 && s.Date.Season == today.Time.Season);
+        Assert.Same(chosen, match.BlueTeam);
+
+        // The day's practice match is played; it counts in no competition.
+        RunTo(3);
+        Assert.True(match.IsPlaying);
+        Assert.Null(match.Competition);
+        Assert.All(team.Participating.MatchResults, r => Assert.Equal(0, r.Win + r.Lose));
+    }
+
+    [Fact]
+    public void EventMatchOfferSchedulesFiveEventMatches()
+    {
+        // The first season's league is not the top one: on the Worlds week the player is offered event matches.
+        RunTo(35);
+        var news = today.News.OfType<EventMatchRequestNews>().Single();
+        var view = NewsView<EventMatchRequestNewsView>(v =>
+        {
+            v.Container = new GameObject("Container");
+            v.AfterDesc = Make<Text>();
+            v.Selected = Make<I18nLabel>();
+            v.Buttons = Many<Text>(4);
+        });
+        view.Init(news, false);
+        var players = today.PlayerCount;
+        var worlds = store.QuerySingle<Competition>(c => c is Tournament && c.Season == today.Time.Season);
+
+        view.OnSelect(1);
+        Assert.True(news.IsComplete);
+        Assert.False(view.Container.activeSelf);
+        var matches = store.Query<MatchSchedule>(m => m.EventMatch != null);
+        Assert.Equal(5, matches.Count);
+        Assert.All(matches, m =>
+        {
+            Assert.Same(news.Matches[1], m.EventMatch);
+            Assert.Equal(players, m.PlayerCount);
+            var other = m.BlueTeam.ID == 0 ? m.RedTeam : m.BlueTeam;
+            Assert.Contains(other, team.Participating.Teams);
+            Assert.DoesNotContain(other, worlds.Teams);
+            Assert.Equal((int)DayType.League, today.Days[m.Date.Day]);
+        });
+        Assert.Equal(Enumerable.Range(today.Time.Day + 1, 5), matches.Select(m => m.Date.Day));
+        Assert.Contains(today.News, n => n is RosterNews);
+        // The day after the fifth skips the LastDay (41) and is kept as the event's end.
+        Assert.Equal(42, today.EventLast);
+        Assert.Equal((int)DayType.Scrim, today.Days[42]);
+
+        RunTo(42);
+        Assert.All(matches, m => Assert.True(m.IsPlaying));
+        // From EventLast on the squads grow by one; a league winner is offered more event matches first.
+        Assert.Equal(team.Participating.Winner == team ? (48, players) : (42, players + 1), (today.EventLast, today.PlayerCount));
+    }
+
+    [Fact]
+    public void AchievementStatsOfPlayedMatchesAreKeptByTheSteamStandIn()
+    {
+        Make<GogGalaxyManager>().gameObject.AddComponent<SteamworksHandler>();
+        int Stat(string name) => SteamUserStats.GetStatInt(name);
+        var (kills, wins, recruits) = (Stat("TotalKillCounts"), Stat("TotalLeagueWinCount"), Stat("TotalRecruitCount"));
+
+        today.TryRecruit(0);
+        RunTo(1 + config.Recruits[0].Term);
+        today.Recruit(0);
+        RunTo(9, true);
+
+        var games = store.Query<GameStat>(g => g.BlueTeamID == 0 || g.RedTeamID == 0);
+        var myKills = games.Sum(g => g.BlueTeamID == 0 ? g.BlueScore : g.RedScore);
+        var won = store.Query<MatchSchedule>(m => m.IsPlaying && m.Competition != null && (m.BlueTeam == team || m.RedTeam == team)
+            && m.Winner == team).Count;
+        Assert.NotEmpty(games);
+        Assert.Equal(myKills, store.Get<EventData>(0).GetInt("Achievement/Kill"));
+        Assert.Equal(kills + myKills, Stat("TotalKillCounts"));
+        Assert.Equal(wins + won, Stat("TotalLeagueWinCount"));
+        Assert.Equal(recruits + 1, Stat("TotalRecruitCount"));
+
+        var root = Environment.GetEnvironmentVariable("STEAM_DATA_DIR");
+        var file = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "steam-standin") : root,
+            SteamClient.SteamId.Value.ToString(), "stats.json");
+        Assert.Contains($"\"TotalKillCounts\":{kills + myKills}", File.ReadAllText(file));
     }
 }

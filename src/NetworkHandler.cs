@@ -131,6 +131,7 @@ public class NetworkHandler : MonoBehaviour
         SocketManager?.Close();
         SocketManager = null;
         State = NetworkConnectState.None;
+        PlayerIndex = 0;
         if (leaveLobby)
         {
             LeaveLobby();
@@ -143,6 +144,7 @@ public class NetworkHandler : MonoBehaviour
         Client?.Close();
         Client = null;
         State = NetworkConnectState.None;
+        PlayerIndex = 0;
         if (leaveLobby)
         {
             LeaveLobby();

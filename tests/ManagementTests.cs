@@ -111,12 +111,14 @@ public class ManagementTests : IDisposable
         Assert.Equal(2, athlete.TrainingPoint("New"));
         athlete.MinusPoint("Attack");
         athlete.PlusPoint("New");
+        athlete.SetNewChampCategory(ChampionCategory.Magic);
         var champions = athlete.GetRawExps().Select(e => e.Name).ToList();
 
         RunTo(today.Time.Day + 2);
 
-        // 3 "New" points a day: the second day learns a champion, and the points follow it.
+        // 3 "New" points a day: the second day learns a champion of the chosen kind, and the points follow it.
         var learned = athlete.GetRawExps().Select(e => e.Name).Except(champions).Single();
+        Assert.Equal(ChampionCategory.Magic, config.Game.GetChampionByName(learned).Category);
         Assert.Equal(3, athlete.TrainingPoint(learned));
         Assert.Contains(today.NewsAll, n => n is NewChampionReportNews r && r.Athletes.Any(a => a.pick == learned));
 
@@ -254,6 +256,12 @@ public class ManagementTests : IDisposable
         today.Recruit(0);
         Assert.Equal(RecruitInfo.State.Result, today.Recruits[0].NowState);
         today.Facility.AthleteLimit = limit;
+        // Nor without gold for the first salary.
+        var left = today.Gold;
+        today.AddGold(-left);
+        today.Recruit(0);
+        Assert.Equal(RecruitInfo.State.Result, today.Recruits[0].NowState);
+        today.AddGold(left);
         // After the recruit period (days 1-6) no one signs.
         RunTo(7);
         today.Recruit(0);
@@ -269,6 +277,7 @@ public class ManagementTests : IDisposable
         var leaving = team.Athletes[0];
         var staying = team.Athletes.Skip(1).ToList();
         var next = staying.Select(a => a.NextSalary).ToList();
+        today.AddGold(next.Sum()); // the renewals are affordable
         var gold = today.Gold;
         var view = NewsView<ContractNewsContents>(v =>
         {
@@ -333,11 +342,16 @@ public class ManagementTests : IDisposable
         var sponsor = Assert.Single(today.Sponsers);
         Assert.Same(news.Sponsers[3], sponsor);
 
-        // The league's matches feed the conditions; all are settled once the league is over.
+        // The league's matches feed the conditions; all are settled once the league is over:
+        // a streak longer than the season fails at its end, any rank passes once the playoff is done.
+        var streak = new Sponser { Key = "car", Condition = new WinStreakCondition(19) };
+        var rank = new Sponser { Key = "pizza", Income = 40, Condition = new RankCondition(10) };
+        today.Sponsers.AddRange(new[] { streak, rank });
         RunTo(36);
         Assert.True(today.NowSeasonStat.LeagueEnd);
         Assert.True(today.NowSeasonStat.IsEnd);
         Assert.NotEqual(SponserState.Progress, sponsor.State);
+        Assert.Equal((SponserState.Failed, SponserState.Succeed), (streak.State, rank.State));
         var key = sponsor.State == SponserState.Succeed ? "news.sponser_succeed.title" : "news.sponser_failed.title";
         Assert.Contains(today.NewsAll, n => n.TitleKey == key);
     }
@@ -362,7 +376,8 @@ public class ManagementTests : IDisposable
         Assert.Equal(SponserState.Succeed, paid.State);
         Assert.Equal(SponserState.Failed, failed.State);
         Assert.Equal(SponserState.Progress, waiting.State);
-        Assert.Equal(materials.Select((m, i) => m + paid.Materials[i]), today.Materials);
+        var gifts = today.NewsAll.OfType<GiftNews>().ToList(); // one day in 40 brings materials too
+        Assert.Equal(materials.Select((m, i) => m + paid.Materials[i] + gifts.Sum(g => g.Materials[i])), today.Materials);
         Assert.Contains(3, today.Items[0]);
         Assert.Contains(today.NewsAll, n => n.TitleKey == "news.sponser_failed.title");
     }
@@ -451,8 +466,8 @@ public class ManagementTests : IDisposable
         Assert.Equal(count, today.Items[(int)again.Type].Count);
 
         // A gift (one day in 40 off scrim days) gives two materials or an unowned item.
-        RunTo(7);
         var materials = today.Materials.Sum();
+        RunTo(7);
         for (int i = 0; i < 400 && !today.NewsAll.OfType<GiftNews>().Any(); i++)
             TodayData.ProcessDay();
         var gift = today.NewsAll.OfType<GiftNews>().Single();

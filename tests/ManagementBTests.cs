@@ -492,4 +492,86 @@ public class ManagementBTests : IDisposable
             SteamClient.SteamId.Value.ToString(), "stats.json");
         Assert.Contains($"\"TotalKillCounts\":{kills + myKills}", File.ReadAllText(file));
     }
+
+    [Fact]
+    public void ScrimIsSimulatedAndItsStatSaved()
+    {
+        // The scene's champion view prefabs (their sprite is the portrait).
+        foreach (var c in config.Game.Champions)
+            config.ViewInfo.Add(new EntityViewInfo { Name = c.Name, ViewPrefab = EngineHost.NewPrefab(c.Name, typeof(SpriteRenderer)) });
+        var layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+        foreach (var key in new[] { "RankWin", "BlueTeamLight", "RedTeamLight" })
+            layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = key, Value = Color.white });
+        foreach (var key in new[] { "ScrimSelectBG", "ScrimSelectBlueBG", "ScrimSelectRedBG" })
+            layout.Sprites.Add(new UILayoutConfig.SpriteEntry { Key = key, Value = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+        List<ScrimResultSlot> Slots() => Enumerable.Range(0, 2).Select(_ => Make<ScrimResultSlot>(r =>
+        {
+            r.Config = config;
+            r.Face = Make<Image>();
+            r.Name = Make<I18nLabel>();
+            r.DealLabel = Make<Text>(); r.TankLabel = Make<Text>(); r.HealLabel = Make<Text>();
+            r.KillLabel = Make<Text>(); r.DeathLabel = Make<Text>(); r.AssistLabel = Make<Text>();
+        })).ToList();
+        var result = Make<ScrimResultUI>(r =>
+        {
+            r.Config = config;
+            r.LayoutConfig = layout;
+            r.Score = Make<Text>();
+            r.CloseButton = new GameObject("Close");
+            r.BlueSlots = Slots();
+            r.RedSlots = Slots();
+            r.ProgressDesc = new GameObject("Progress");
+            r.Gauge = new GameObject("Gauge");
+            r.Bar = Make<RectTransform>();
+            r.gameObject.AddComponent<CanvasGroup>();
+            r.gameObject.AddComponent<UIElement>();
+        });
+        var picks = Make<ScrimUI>(u =>
+        {
+            u.Config = config;
+            u.Input = Make<InputHandler>();
+            u.ResultUI = result;
+            u.View = Make<UIList>(l => l.GetComponent<ScrollRect>().content = Make<RectTransform>(null, l.transform));
+            u.SlotPrefab = Prefab<ScrimSlot>(s =>
+            {
+                s.Config = config;
+                s.Layout = layout;
+                s.Background = Make<Image>(null, s.transform);
+                s.Hover = Make<Image>(null, s.transform);
+                s.Hover.material = new Material((Shader)null);
+                s.Face = Make<Image>(null, s.transform);
+                s.Name = Make<I18nLabel>(null, s.transform);
+                s.Category = Make<I18nLabel>(null, s.transform);
+                s.Order = Make<Image>(null, s.transform);
+                s.OrderSprite = new List<Sprite> { null, null };
+            }).gameObject;
+            u.InfoName = Make<I18nLabel>();
+            u.InfoDesc = Make<I18nLabel>();
+            u.gameObject.AddComponent<CanvasGroup>();
+        });
+        var simulations = today.RemainSimulation;
+        Assert.True(simulations > 0);
+
+        // The list's "new scrim" slot opens the pick screen; blue and red pick in turns.
+        Make<ScrimNewSlot>().Init(picks);
+        UnityEngine.Object.FindObjectOfType<ScrimNewSlot>().Click();
+        var cards = picks.View.GetComponentsInChildren<ScrimSlot>();
+        Assert.Equal(config.Game.GetChampionsByPatch(today.Patch).Count, cards.Length);
+        foreach (var card in cards.Take(4))
+            card.OnSelect();
+        Assert.Equal(simulations - 1, today.RemainSimulation);
+        Assert.False(result.CloseButton.activeSelf);
+
+        Assert.True(EngineHost.RunUntil(() => result.CloseButton.activeSelf, 200000));
+        var stat = store.GetAll<ScrimStat>().Single();
+        Assert.Equal(0, stat.TeamID);
+        Assert.Equal(new[] { cards[0].GetInfo().Name, cards[2].GetInfo().Name }, stat.BlueStat.Select(m => m.Champion));
+        Assert.Equal(new[] { cards[1].GetInfo().Name, cards[3].GetInfo().Name }, stat.RedStat.Select(m => m.Champion));
+        Assert.Equal((stat.BlueStat.Sum(m => m.Kill), stat.RedStat.Sum(m => m.Kill)), (stat.BlueScore, stat.RedScore));
+        Assert.Equal($"{stat.BlueScore}", result.BlueSlots.Sum(b => int.Parse(b.KillLabel.text)).ToString());
+        // Saved with the career.
+        var loaded = new Store(config, "slot_mgmtb.tfm", true);
+        Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);
+        Store.Global = store;
+    }
 }

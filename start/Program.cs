@@ -89,7 +89,8 @@ public class Program
     int idle;
     bool wasPlaying;
     string held;
-    int lastKey, loaded;
+    int lastKey, loaded, busy;
+    CanvasGroup focus;
     static readonly string[] pad = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "Menu", "View" };
 
     /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
@@ -99,8 +100,11 @@ public class Program
         // A key is held for one frame, then released.
         if (held != null && input) input.SendMessage("On" + held, new InputValue(false), SendMessageOptions.DontRequireReceiver);
         held = null;
-        // Keys come as typed by a player: not before the scene has shown, and one at a time.
-        if (Time.frameCount - lastKey > 30 && Time.frameCount - loaded > 60 && keys.TryDequeue(out var next) && input)
+        // Keys come as a player types them: one at a time, once the scene has shown, and not while the screen is
+        // busy (the focus stack locked by a progress bar, the focused window hidden by a fade; at most 10 s).
+        if (!Busy()) busy = Time.frameCount;
+        if (Time.frameCount - lastKey > 30 && Time.frameCount - loaded > 60 && (busy == Time.frameCount || Time.frameCount - busy > 600)
+            && keys.TryDequeue(out var next) && input)
         {
             Console.WriteLine("> " + next);
             input.GetComponent<PlayerInput>().currentControlScheme = pad.Contains(next) ? "Gamepad" : "Keyboard";
@@ -115,8 +119,22 @@ public class Program
         }
         EngineHost.RunFrame();
         ReportDemo();
+        // The window that has the keys now (what the next key acts on).
+        var top = Syvovan.UI.FocusStack.Top;
+        if (top != focus && top) Console.WriteLine("focus " + top.name);
+        focus = top;
         var request = EngineHost.TakeSceneLoadRequest();
         if (request != null) Load(request);
+    }
+
+    static readonly FieldInfo stack = typeof(Syvovan.UI.FocusStack).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic);
+    static readonly FieldInfo locked = typeof(Syvovan.UI.FocusStack).GetField("Locked", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    bool Busy()
+    {
+        var top = Syvovan.UI.FocusStack.Top;
+        var instance = (UnityEngine.Object)stack.GetValue(null);
+        return (top && !top.gameObject.activeInHierarchy) || (instance && (bool)locked.GetValue(instance));
     }
 
     /// <summary>The title's demo match: its score once the view has played it to the end.</summary>

@@ -146,9 +146,10 @@ public class SceneBuilder
         {
             if (shared.TryGetValue(type, out var one)) return one;
             if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
-            // An animator animates a sprite on its object; a canvas group is a focus group (UIElement).
+            // An animator animates a sprite on its object; a canvas group or a window is a focus group.
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
                 : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
+                : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }
                 : new[] { type }.Concat(children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).ToArray());
             var c = go.GetComponent(type);
             if (buttons.TryGetValue(owner.GetType().Name + "." + name, out var click))
@@ -157,7 +158,8 @@ public class SceneBuilder
                 button.onClick.AddListener(() => click(owner));
             }
             Fill(c, depth + 1);
-            if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
+            // A window shows when it is opened; the news panel's Open does not show it, so the scene keeps it shown.
+            if (c is Ver2.PopupWindow && !(c is Ver2.NewsPanel)) go.SetActive(false);
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))

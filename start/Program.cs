@@ -36,6 +36,15 @@ public class Program
         SceneBuilder.Prefab<Credit>("ContentsPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
         SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
+        // InGameScene: the next-day popup's button, the house of each level.
+        SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
+        SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
+        SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
+        SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
+        foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
+        SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
+        SceneBuilder.Prefab<Ver2.ScheduleSlot>("PracticePrefab", typeof(Ver2.PracticeContents));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
@@ -46,9 +55,11 @@ public class Program
         i18n.AddComponent<I18n>().Json = Loader.Load<TextAsset>("I18n.json");
         i18n.SetActive(true);
         UnityEngine.Object.DontDestroyOnLoad(i18n);
+        new GameObject("Steam", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);
+        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
     }
 
     public static int Main(string[] args)
@@ -79,6 +90,9 @@ public class Program
     int idle;
     bool wasPlaying;
     string held;
+    int lastKey, loaded, busy;
+    CanvasGroup focus;
+    static readonly string[] pad = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "Menu", "View" };
 
     /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
     public void Frame()
@@ -87,17 +101,41 @@ public class Program
         // A key is held for one frame, then released.
         if (held != null && input) input.SendMessage("On" + held, new InputValue(false), SendMessageOptions.DontRequireReceiver);
         held = null;
-        if (keys.TryDequeue(out var next) && input)
+        // Keys come as a player types them: one at a time, once the scene has shown, and not while the screen is
+        // busy (the focus stack locked by a progress bar, the focused window hidden by a fade; at most 10 s).
+        if (!Busy()) busy = Time.frameCount;
+        if (Time.frameCount - lastKey > 30 && Time.frameCount - loaded > 60 && (busy == Time.frameCount || Time.frameCount - busy > 600)
+            && keys.TryDequeue(out var next) && input)
         {
             Console.WriteLine("> " + next);
+            input.GetComponent<PlayerInput>().currentControlScheme = pad.Contains(next) ? "Gamepad" : "Keyboard";
             input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+            // The UI input module: A submits the selected button.
+            var selected = EventSystem.current.currentSelectedGameObject;
+            if (next == "A" && selected && selected.TryGetComponent<UnityEngine.UI.Button>(out var button) && button.IsInteractable())
+                button.onClick.Invoke();
             held = next;
+            lastKey = Time.frameCount;
             idle = 0;
         }
         EngineHost.RunFrame();
         ReportDemo();
+        // The window that has the keys now (what the next key acts on).
+        var top = Syvovan.UI.FocusStack.Top;
+        if (top != focus && top) Console.WriteLine("focus " + top.name);
+        focus = top;
         var request = EngineHost.TakeSceneLoadRequest();
         if (request != null) Load(request);
+    }
+
+    static readonly FieldInfo stack = typeof(Syvovan.UI.FocusStack).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic);
+    static readonly FieldInfo locked = typeof(Syvovan.UI.FocusStack).GetField("Locked", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    bool Busy()
+    {
+        var top = Syvovan.UI.FocusStack.Top;
+        var instance = (UnityEngine.Object)stack.GetValue(null);
+        return (top && !top.gameObject.activeInHierarchy) || (instance && (bool)locked.GetValue(instance));
     }
 
     /// <summary>The title's demo match: its score once the view has played it to the end.</summary>
@@ -131,6 +169,7 @@ public class Program
     {
         Console.WriteLine("scene " + scene);
         EngineHost.BeginScene(scene);
+        loaded = Time.frameCount;
         var b = new SceneBuilder(Loader);
         var events = b.Root<EventSystem>("EventSystem");
         var input = b.Root("InputHandler", typeof(PlayerInput), typeof(InputHandler));
@@ -138,6 +177,7 @@ public class Program
         var canvas = b.Root("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.tag = "Canvas";
         b.Root<Syvovan.UI.FocusStack>("FocusStack");
+        b.Root<Camera>("Main Camera").tag = "MainCamera";
         b.Share(input.GetComponent<InputHandler>()).Share(events);
         switch (scene)
         {
@@ -147,14 +187,20 @@ public class Program
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
-            RootComponent = b.Root<InGameManager>("InGameManager");
+            var manager = b.Root<InGameManager>("InGameManager");
+            (manager.MatchScene, manager.SeasonResultScene, RootComponent) = ("MatchScene", "SeasonResultScene", manager);
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
             RootComponent = b.Root<MatchHandler>("MatchHandler");
             break;
         default:
-            var type = typeof(Config).Assembly.GetType(scene) ?? throw new ArgumentException("unknown scene " + scene);
+            var type = typeof(Config).Assembly.GetType(scene);
+            if (type == null)
+            {
+                Console.WriteLine("the start does not build " + scene);
+                return;
+            }
             RootComponent = b.Root(scene, type).GetComponent(type);
             break;
         }

@@ -383,23 +383,59 @@ public class ManagementTests : IDisposable
     }
 
     [Fact]
-    public void FacilityUpgradesNeedTheirPrerequisiteAndGold()
+    public void UpgradePopupBuysWithPrerequisitesAndGold()
     {
-        UpgradeConfig Of(UpgradeType type) => config.Upgrades.Single(u => u.Type == type);
-        var house2 = config.Upgrades.Single(u => u.Type == UpgradeType.GamingHouse && u.Level == 2);
-        var gold = today.Gold;
-        // Rookies need the second house and veterans.
-        Of(UpgradeType.RecruitTypeRookie).Apply(0);
-        Assert.False(Of(UpgradeType.RecruitTypeRookie).IsDone(0));
-        Assert.Equal(gold, today.Gold);
+        Make<FocusStack>();
+        var modal = Make<Modal>(m =>
+        {
+            (m.Text, m.YesLabel, m.NoLabel) = (Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>());
+            m.NoButton = new GameObject("No");
+        });
+        var popup = Make<UpgradePopup>(p =>
+        {
+            p.gameObject.AddComponent<UIElement>();
+            p.Upgrades = config.Upgrades;
+            (p.TabTitle, p.InfoTitle, p.InfoDesc, p.InfoWarn) = (Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>(), Make<I18nLabel>());
+            (p.TabIcon, p.InfoIcon) = (Make<Image>(), Make<Image>());
+            (p.TabUpgrade, p.TabUpgradeButton, p.InfoDone, p.InfoCostBlock, p.Cover) = (new GameObject(), new GameObject(), new GameObject(), new GameObject(), new GameObject());
+            p.List = Make<RectTransform>();
+            (p.InfoCost, p.Gold) = (Make<Text>(), Make<Text>());
+            p.SlotPrefab = EngineHost.BuildPrefab(() =>
+            {
+                var go = new GameObject("UpgradeSlot", typeof(RectTransform));
+                var slot = go.AddComponent<UpgradeSlot>();
+                (slot.Name, slot.Icon, slot.Cost) = (go.AddComponent<I18nLabel>(), go.AddComponent<Image>(), go.AddComponent<Text>());
+                (slot.DoneText, slot.Done, slot.Locked, slot.Next) = (new GameObject(), new GameObject(), new GameObject(), new GameObject());
+                return go;
+            });
+        });
+        UpgradeSlot Slot(UpgradeType type) => popup.List.GetComponentsInChildren<UpgradeSlot>().Single(u => u.Config.Type == type);
 
-        Of(UpgradeType.RecruitTypeVeteran).Apply(0);
-        Assert.True(Of(UpgradeType.RecruitTypeVeteran).IsDone(0));
-        Assert.Equal(gold - Of(UpgradeType.RecruitTypeVeteran).Cost, today.Gold);
+        // Tab 1 lists what the first house (the career's own) opens.
+        popup.Open();
+        var house1 = config.Upgrades.Single(u => u.Type == UpgradeType.GamingHouse && u.Level == 1);
+        Assert.Equal(config.Upgrades.Where(u => u.Pre.Contains(house1) && u.Level == 1), popup.List.GetComponentsInChildren<UpgradeSlot>().Select(s => s.Config));
+        var veteran = Slot(UpgradeType.RecruitTypeVeteran);
+        var gold = today.Gold;
+        veteran.Click();
+        modal.Yes();
+        Assert.True(veteran.Config.IsDone(0));
+        Assert.True(veteran.Done.activeSelf);
+        Assert.Equal(gold - veteran.Config.Cost, today.Gold);
         Assert.Equal(AthleteType.Scouter | AthleteType.Veteran, today.Facility.RecruitUsable);
-        house2.Apply(0); // not enough gold left
-        Assert.False(house2.IsDone(0));
-        Assert.Equal(gold - Of(UpgradeType.RecruitTypeVeteran).Cost, today.Gold);
+
+        // Tab 2 waits for the second house: rookies are refused, and so is the house without gold.
+        popup.OnRB();
+        Assert.True(popup.Cover.activeSelf);
+        var rookie = Slot(UpgradeType.RecruitTypeRookie);
+        rookie.Click();
+        Assert.Equal("upgrade.no_pre", modal.Text.Key);
+        modal.Yes();
+        popup.GamingHouseUpgrade();
+        Assert.Equal("upgrade.no_gold", modal.Text.Key);
+        modal.Yes();
+        Assert.False(rookie.Config.IsDone(0));
+        Assert.Equal(gold - veteran.Config.Cost, today.Gold);
     }
 
     [Fact]

@@ -574,4 +574,131 @@ public class ManagementBTests : IDisposable
         Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);
         Store.Global = store;
     }
+
+    /// <summary>The locker room of the match scene: the view with its spots and speech bubbles, the chat, the people.</summary>
+    LockerRoom LockerRoomScene(MatchHandler handler)
+    {
+        var layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+        layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "MainSelectedYellow" });
+        Make<Camera>().tag = "MainCamera";
+        Make<Canvas>().tag = "Canvas";
+        int spot = 0;
+        LockerRoomPosition Spot() => new LockerRoomPosition
+        {
+            ViewPos = Make<Transform>(t => t.position = new Vector3(10 * ++spot, 5, 0)),
+            Chat = Make<LockerRoomBubble>(b => { b.Chat = Make<Text>(); b.Button = new GameObject("Next"); b.gameObject.AddComponent<CanvasGroup>(); }),
+        };
+        GameObject Person(bool player) => EngineHost.BuildPrefab(() =>
+        {
+            var go = new GameObject(player ? "Player" : "Coach", typeof(Animator), typeof(LockerRoomPeople));
+            var sr = go.AddComponent<SpriteRenderer>();
+            sr.sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+            sr.material = new Material((Shader)null);
+            go.AddComponent<HairMover>().Hair = config.Hair;
+            var people = go.GetComponent<LockerRoomPeople>();
+            people.Speed = 100;
+            people.NamePrefab = Prefab<LockerRoomName>(n => { n.Layout = layout; n.gameObject.AddComponent<Text>(); }).gameObject;
+            if (player)
+            {
+                var p = go.AddComponent<LockerRoomPlayer>();
+                GameObject Icon() { var i = new GameObject("Icon", typeof(SpriteRenderer)); i.transform.SetParent(go.transform, false); i.SetActive(false); return i; }
+                (p.Condition, p.Attack, p.Defence) = (Icon(), Icon(), Icon());
+            }
+            return go;
+        });
+        var view = Make<LockerRoomView>(v =>
+        {
+            v.gameObject.AddComponent<SpriteRenderer>();
+            v.Chairs = new List<SpriteRenderer>();
+            v.Standing = Enumerable.Range(0, 4).Select(_ => Spot()).ToList();
+            v.ChairSits = Enumerable.Range(0, 4).Select(_ => Spot()).ToList();
+            v.CandEnds = Enumerable.Range(0, 6).Select(_ => Spot()).ToList();
+            v.CandSit = v.CandEnds.Select(_ => Make<Transform>()).ToList();
+            v.Coach = Spot();
+            v.Start = Make<Transform>();
+            v.ReturnPath = Make<Transform>();
+            v.Path = new List<Transform> { Make<Transform>(t => t.position = new Vector3(3, 3, 0)) };
+            v.ObjX = new RangeInfo { Min = 0, Max = 100 };
+            v.ObjY = new RangeInfo { Min = 0, Max = 100 };
+            v.Door = Make<Animator>();
+            v.PlayerPrefab = Person(true);
+            v.CoachPrefab = Person(false);
+            v.ObjectPrefab = EngineHost.NewPrefab("Object");
+        });
+        return Make<LockerRoom>(r =>
+        {
+            r.Setter = new CameraSetter { Size = 5 };
+            r.ResultPanel = Make<MatchResultPanel>(m => m.gameObject.SetActive(false));
+            r.ResultPanel.gameObject.SetActive(false);
+            r.Handler = handler;
+            r.View = view;
+            r.Chat = Make<LockerRoomChat>(c =>
+            {
+                c.Config = config;
+                c.Panel = new GameObject("Panel");
+                c.Panel.SetActive(false);
+                c.Contents = Make<I18nLabel>();
+                c.Buttons = Many<I18nLabel>(4);
+                c.Room = r;
+                c.View = view;
+            });
+        });
+    }
+
+    [Fact]
+    public void LockerRoomFeedbackFeedsTheNextSet()
+    {
+        RunTo(7);
+        var match = store.Query<MatchSchedule>(m => m.Date.Day == 7 && (m.BlueTeam == team || m.RedTeam == team)).Single();
+        GameRunner.RunAutoSchedule(match, true, GamePlayType.Simulation);
+        var stat = store.Query<GameStat>(g => g.ScheduleID == match.ID).First();
+        var handlerObject = new GameObject("MatchHandler");
+        handlerObject.SetActive(false);
+        var handler = handlerObject.AddComponent<MatchHandler>();
+        var room = LockerRoomScene(handler);
+        var lineup = team.Athletes.Take(match.PlayerCount).ToList();
+        var opponentPicks = stat.BlueTeamID == 0 ? stat.RedPick : stat.BluePick;
+
+        EngineHost.FrameTime = 0.1f;
+        // Each set's locker room gives one feedback; the coach answers with the first reply.
+        var seen = new HashSet<string>();
+        for (int set = 0; set < 80 && seen.Count < 4; set++)
+        {
+            handler.Events.Clear();
+            var talks = store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount") + store.Get<EventData>(0).GetInt("Achievement/LockerRoomDownCount");
+            room.Init(match, stat, 1, true);
+            EngineHost.RunFrame();
+            Input.PressKey(KeyCode.Space); // skips the walk-in
+            var ended = EngineHost.RunUntil(() =>
+            {
+                if (room.Chat.Panel.activeSelf && room.Chat.Selected == -1) room.Chat.Select(0);
+                else if (Time.frameCount % 5 == 0) Input.PressKey(KeyCode.Space); // past a speech bubble
+                return EngineHost.Exceptions.Any(e => e.StackTrace.Contains("MatchHandler.InitSelect"));
+            }, 20000);
+            Assert.True(ended);
+            EngineHost.Exceptions.Clear();
+
+            var e = Assert.Single(handler.Events.DefaultIfEmpty());
+            switch (e)
+            {
+                case GamePickBonusEvent pick:
+                    Assert.Contains(pick.Target, lineup);
+                    Assert.Contains(pick.Champ, pick.Target.GetRawExps().Select(x => x.Name));
+                    break;
+                case GameBanEvent ban:
+                    Assert.Contains(ban.Champ, opponentPicks);
+                    break;
+                case GameStatBonusEvent bonus:
+                    Assert.Equal(5, bonus.Attack + bonus.Defence);
+                    break;
+                case null:
+                    // Condition talk (or a mental request): an icon and an achievement count, no event.
+                    Assert.Equal(talks + 1, store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount") + store.Get<EventData>(0).GetInt("Achievement/LockerRoomDownCount"));
+                    break;
+            }
+            seen.Add(e?.GetType().Name ?? "talk");
+        }
+        Assert.Contains("talk", seen);
+        Assert.True(seen.Count >= 3, string.Join(",", seen));
+    }
 }

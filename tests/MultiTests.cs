@@ -12,19 +12,35 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Multiplayer between two copies of the game: each copy is its own process (`dotnet Tests.dll multi-host|multi-guest`)
+// Multiplayer between two copies of the game: each copy is its own process (`dotnet Tests.dll match-host DIR` ...)
 // that plays the engine's part for the scenes it passes through; Steam is the loopback stand-in.
 public class MultiTests
 {
     public static int Main(string[] args)
     {
-        if (args.Length == 2 && args[0] == "multi-host") return MultiPeer.Run(true, args[1]);
-        if (args.Length == 2 && args[0] == "multi-guest") return MultiPeer.Run(false, args[1]);
-        return 2;
+        if (args.Length != 2) return 2;
+        var role = args[0].Split('-');
+        return MultiPeer.Run(role[1] == "host", role[0] == "league", args[1]);
     }
 
     [Fact]
     public void HostAndGuestGoThroughALobbyIntoASet()
+    {
+        var (host, guest) = Play("match");
+        Assert.Contains("in set: MatchScene", host);
+        Assert.Contains("in set: MatchScene as team 1", guest);
+    }
+
+    [Fact]
+    public void LeagueDayAdvancesForHostAndGuestTogether()
+    {
+        var (host, guest) = Play("league");
+        Assert.Contains("day 2021/2", host);
+        Assert.Contains("day 2021/2 as team 1", guest);
+        Assert.Contains("chat from 1: on day 2", host);
+    }
+
+    static (string, string) Play(string mode)
     {
         var dir = Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -32,8 +48,8 @@ public class MultiTests
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
 
-        var host = Spawn("multi-host", dir, port, 7001, "HostCoach");
-        var guest = Spawn("multi-guest", dir, port, 7002, "GuestCoach");
+        var host = Spawn(mode + "-host", dir, port, 7001, "HostCoach");
+        var guest = Spawn(mode + "-guest", dir, port, 7002, "GuestCoach");
         var hostOut = host.StandardOutput.ReadToEndAsync();
         var guestOut = guest.StandardOutput.ReadToEndAsync();
         var done = host.WaitForExit(120000) & guest.WaitForExit(120000);
@@ -45,8 +61,7 @@ public class MultiTests
         var log = "host:\n" + hostOut.Result + "\nguest:\n" + guestOut.Result;
         Assert.True(done, log);
         Assert.True(host.ExitCode == 0 && guest.ExitCode == 0, log);
-        Assert.Contains("in set: MatchScene", hostOut.Result);
-        Assert.Contains("in set: MatchScene as team 1", guestOut.Result);
+        return (hostOut.Result, guestOut.Result);
     }
 
     static Process Spawn(string role, string dir, int port, ulong id, string name)
@@ -64,13 +79,14 @@ public class MultiTests
     }
 }
 
-// One copy of the game: the host makes a 1-v-1 room and starts when the guest is ready; the guest finds the room
-// in the lobby list, joins and readies. Both end in the set's scene with the same match.
+// One copy of the game: the host makes a room (1-v-1 or league) and starts when the guest is ready; the guest finds
+// the room in the lobby list, joins and readies. A 1-v-1 ends in the set's scene with the same match on both; a
+// league starts on day 1 in the game scene, both end the day and meet again on day 2.
 static class MultiPeer
 {
     static Config config;
 
-    public static int Run(bool isHost, string folder)
+    public static int Run(bool isHost, bool isLeague, string folder)
     {
         Directory.CreateDirectory(folder);
         var loader = new DataLoader();
@@ -94,9 +110,19 @@ static class MultiPeer
         if (isHost)
         {
             var panel = Make<NewGameHostPanel>();
-            panel.Title.text = "multi test";
-            panel.SetSingleMatch(true);
+            panel.Title.text = isLeague ? "league test" : "multi test";
+            panel.SetSingleMatch(!isLeague);
             panel.Create();
+            if (isLeague)
+            {
+                var room = Wait<LeagueLobby>("LeagueLobbyScene");
+                if (!Until(() => network.NowLobby.MemberCount == 2 && room.AllReady())) return Fail("guest never ready");
+                room.Teams.AddBot();
+                room.Teams.AddBot();
+                Until(() => room.Teams.TotalCount == 4 && room.Teams.Teams.Count == 4);
+                room.Run();
+                return Day(network, true);
+            }
             var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
             Until(() => network.NowLobby.GetData("AthleteType") != "");
             lobby.SetAthleteType("Equal");
@@ -108,9 +134,16 @@ static class MultiPeer
             EngineHost.BeginScene("RoomListScene");
             var list = Make<LobbyList>();
             LobbyRoom room = null;
-            if (!Until(() => (room = FindRoom(list)) != null, () => list.Refresh(), 60)) return Fail("no room listed");
+            if (!Until(() => (room = FindRoom(list, isLeague ? "league test" : "multi test")) != null, () => list.Refresh(), 60)) return Fail("no room listed");
             room.Select();
             list.Join();
+            if (isLeague)
+            {
+                Wait<LeagueLobby>("LeagueLobbyScene");
+                if (!Until(() => network.NowLobby.GetData("PlayerCount") != "")) return Fail("room settings never came");
+                UnityEngine.Object.FindObjectOfType<LeagueLobby>().ToggleReady();
+                return Day(network, false);
+            }
             var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
             if (!Until(() => network.NowLobby.GetData("AthleteType") == "Equal")) return Fail("room settings never came");
             lobby.ToggleReady();
@@ -135,9 +168,32 @@ static class MultiPeer
         return 1;
     }
 
-    static LobbyRoom FindRoom(LobbyList list)
+    static LobbyRoom FindRoom(LobbyList list, string title)
     {
-        return list.RoomList.GetComponentsInChildren<LobbyRoom>(true).FirstOrDefault(r => r.Title.text == "multi test");
+        return list.RoomList.GetComponentsInChildren<LobbyRoom>(true).FirstOrDefault(r => r.Title.text == title);
+    }
+
+    // Both end day 1 as InGameManager.NextDay does online; the host advances the day once both are ready. The
+    // guest says so in the league chat, which the host waits for before it leaves (its process runs the broker).
+    static int Day(NetworkHandler network, bool isHost)
+    {
+        if (!Until(() => SceneManager.GetActiveScene().name == "InGameScene")) return Fail("the league never started");
+        network.SendToServer(new EndLeagueScenePacket { State = MultiLeagueState.Manage });
+        if (!Until(() => Store.Global.Get<TodayData>(0).Time.Day == 2)) return Fail("the day never advanced");
+        var time = Store.Global.Get<TodayData>(0).Time;
+        Console.WriteLine(isHost ? $"day {time.Season}/{time.Day}" : $"day {time.Season}/{time.Day} as team {NetworkHandler.PlayerIndex}");
+        if (isHost)
+        {
+            if (!Until(() => MultiLeagueHandler.Instance.Chat.Count > 0)) return Fail("no word from the guest");
+            var chat = MultiLeagueHandler.Instance.Chat[0];
+            Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
+        }
+        else
+        {
+            network.SendToServer(new ChatPacket { Text = "on day 2" });
+            Until(() => false, null, 2);
+        }
+        return 0;
     }
 
     // Runs frames (and the scene loads they ask for) until the condition holds; `every` runs once a second.
@@ -176,6 +232,11 @@ static class MultiPeer
             new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
             Make<SingleMatchLobby>();
         }
+        else if (scene == "LeagueLobbyScene")
+        {
+            new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
+            Make<LeagueLobby>();
+        }
         else if (scene == "MatchScene")
         {
             new GameObject("Match");
@@ -194,6 +255,8 @@ static class MultiPeer
         { "SayChatPrefab", new[] { typeof(UnityEngine.UI.Text), typeof(LobbyChat) } },
         { "RoomSlot", new[] { typeof(LobbyRoom), typeof(UIHover) } },
         { "SelectedInfoSlot", new[] { typeof(LobbyRoomInfo) } },
+        { "TeamInfoPrefab", new[] { typeof(LobbyTeamInfo) } },
+        { "EmptyPrefab", new[] { typeof(LobbyTeamInfo) } },
     };
 
     // The lobby's colours (decoration: any colour will do).

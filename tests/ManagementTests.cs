@@ -89,8 +89,9 @@ public class ManagementTests : IDisposable
         {
             var go = new GameObject(typeof(T).Name, typeof(RectTransform));
             go.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 40);
-            go.AddComponent<AthleteBrief>().Look = look;
-            set(go.AddComponent<T>());
+            var row = go.AddComponent<T>();
+            (row as AthleteBrief ?? go.AddComponent<AthleteBrief>()).Look = look;
+            set(row);
             return go;
         });
     }
@@ -198,6 +199,26 @@ public class ManagementTests : IDisposable
         Assert.Equal(AthleteBelong.Academy, rookie.Belong);
         Assert.Equal(gold - rookie.Salary, today.Gold);
         Assert.Equal(RecruitInfo.State.Empty, slot.NowState);
+
+        // The next day's monthly report shows the newcomer (two days of records) against its first record.
+        RunTo(5);
+        var report = NewsView<TrainingReportView>(v =>
+        {
+            (v.Sub, v.Contents) = (Make<I18nLabel>(), Make<I18nLabel>());
+            v.Container = Make<RectTransform>();
+            var layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+            foreach (var key in new[] { "RankWin", "White", "WarnRed" })
+                layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = key });
+            v.Slot = AthleteRow<TrainingReportAthlete>(a =>
+            {
+                a.LayoutConfig = layout;
+                (a.AttackGaugeBG, a.AttackGreenGauge, a.AttackYellowGauge, a.AttackRedGauge) = (Make<RectTransform>(), Make<RectTransform>(), Make<RectTransform>(), Make<RectTransform>());
+                (a.DefenceGaugeBG, a.DefenceGreenGauge, a.DefenceYellowGauge, a.DefenceRedGauge) = (Make<RectTransform>(), Make<RectTransform>(), Make<RectTransform>(), Make<RectTransform>());
+                (a.AttackDelta, a.DefenceDelta) = (Make<Text>(), Make<Text>());
+            });
+        });
+        report.Init(today.NewsAll.OfType<TrainingReportNews>().Single(), false);
+        Assert.Contains(report.Container.GetComponentsInChildren<TrainingReportAthlete>(), r => r.GetInfo() == rookie);
 
         // Renamed and released through the host's handlers (the member views' offline path does the same).
         AthleteSync.OnChangeNamePacket(new ChangeNamePacket { PlayerIndex = 0, ID = rookie.ID, Name = "Ace" });

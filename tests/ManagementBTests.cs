@@ -701,4 +701,40 @@ public class ManagementBTests : IDisposable
         Assert.Contains("talk", seen);
         Assert.True(seen.Count >= 3, string.Join(",", seen));
     }
+
+    [Fact]
+    public void LockerRoomRequestsActInTheNextSetsGame()
+    {
+        var (a, b) = (team.Athletes[0], team.Athletes[1]);
+        var rival = team.Participating.Teams.First(t => t.ID != 0);
+        var names = config.Game.GetChampionsByPatch(today.Patch).Select(c => c.Name).ToList();
+        // The next set as MatchHandler.StartMatch builds it: the queued events go into the Game.
+        var game = new Game(2, 1, 2, config.Game, team, rival, new RandomWrapper(3), true, new GameRule(), default, default);
+        game.AddChampion(names[0], TeamType.Blue, a, false);
+        game.AddChampion(names[1], TeamType.Blue, b, false);
+        game.AddChampion(names[2], TeamType.Red, rival.Athletes[0], false);
+        game.AddChampion(names[3], TeamType.Red, rival.Athletes[1], false);
+        game.AddEvent(new GameStatBonusEvent { Target = a, Attack = 5 });
+        game.AddEvent(new GamePickBonusEvent { Target = b, Champ = names[1] });
+        var frames = GameRunner.RunGame(game);
+        GameFrameData last = null;
+        while (last == null || !last.IsLast)
+            if (!frames.TryDequeue(out last)) System.Threading.Thread.Sleep(1);
+        Champion Of(Athlete x) => game.FindChampions(c => c.Athlete.ID == x.ID).Single();
+        Assert.Equal(5, Of(a).FindState<StatBonusState>().Attack);
+        Assert.Null(Of(a).FindState<PickBonusState>());
+        Assert.NotNull(Of(b).FindState<PickBonusState>());
+
+        // A pick the athlete did not get, or a ban nobody made, is a rejected request; the tenth
+        // brings a news item and a condition drop the next day.
+        for (int i = 0; i < 5; i++)
+        {
+            new GamePickBonusEvent { Target = a, Champ = names[5] }.OnStart(game);
+            new GameBanEvent { Target = a, Champ = names[5] }.OnStart(game);
+        }
+        a.Condition = 50;
+        RunTo(today.Time.Day + 1);
+        Assert.Contains(today.NewsAll, n => n.TitleKey == "news.event.request_rejected.title");
+        Assert.True(a.Condition < 0);
+    }
 }

@@ -146,13 +146,16 @@ public class ManagementBTests : IDisposable
             }).gameObject;
         });
         view.Init(news, false);
+        Assert.Equal("Mine has won four in a row. What is the secret?", view.GetComponentInChildren<InterviewAsk>().Ask.text);
+        Assert.Equal("Hard work.", view.GetComponentInChildren<InterviewAnswer>().Answers[0].text);
 
         // The first answer's type (1) is every athlete's type: 90% of them +30 condition.
         view.GetComponentInChildren<InterviewAnswer>().Answer(0);
         Assert.True(news.IsComplete);
         Assert.Empty(news.Negative);
         Assert.Equal(news.Positive.Count, team.Athletes.Count(a => a.Condition > before[team.Athletes.IndexOf(a)]));
-        Assert.NotNull(view.GetComponentInChildren<InterviewResult>());
+        Assert.Equal(news.Positive.Count, view.GetComponentInChildren<InterviewResult>().Positive.GetComponentsInChildren<InterviewResponseSlot>().Length);
+        Assert.All(news.Positive, r => Assert.InRange(r.Answer, 0, 1)); // one of the two positive replies
         Assert.Equal(news.Positive.Count, store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount"));
         Assert.Equal(ups + news.Positive.Count, SteamUserStats.GetStatInt("LockerRoomUpCount"));
     }

@@ -161,7 +161,7 @@ public class LobbyList : MonoBehaviour
     string championUseType = lobby.GetData("ChampionUseType");
     string usingChamp = lobby.GetData("UsingChamp");
     UsingChampData usingChampData
-      = usingChamp == null ? new UsingChampData() : JsonConvert.DeserializeObject<UsingChampData>(usingChamp);
+      = usingChamp == "" ? new UsingChampData() : JsonConvert.DeserializeObject<UsingChampData>(usingChamp);
     string championBalanceType = lobby.GetData("ChampionBalanceType");
     string playerCount = lobby.GetData("PlayerCount");
     
@@ -205,7 +205,7 @@ public class LobbyList : MonoBehaviour
       string infoPlayoff = table.Get("multiplayer.league.playoff." + playoff.ToEnLower());
       list.Add((titlePlayoff, infoPlayoff));
       
-      List<int> botId = JsonConvert.DeserializeObject<List<int>>(lobby.GetData("BotID"));
+      List<int> botId = JsonConvert.DeserializeObject<List<int>>(lobby.GetData("BotID")) ?? new List<int>();
       int teams = lobby.MemberCount + botId.Count;
       
       string roundCount = $"{int.Parse(round) * (teams - 1)}";

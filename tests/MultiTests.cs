@@ -52,13 +52,15 @@ public class MultiTests
         var guest = Spawn(mode + "-guest", dir, port, 7002, "GuestCoach");
         var hostOut = host.StandardOutput.ReadToEndAsync();
         var guestOut = guest.StandardOutput.ReadToEndAsync();
+        var hostErr = host.StandardError.ReadToEndAsync();
+        var guestErr = guest.StandardError.ReadToEndAsync();
         var done = host.WaitForExit(120000) & guest.WaitForExit(120000);
         if (!done)
         {
             try { host.Kill(); } catch (InvalidOperationException) { }
             try { guest.Kill(); } catch (InvalidOperationException) { }
         }
-        var log = "host:\n" + hostOut.Result + "\nguest:\n" + guestOut.Result;
+        var log = "host:\n" + hostOut.Result + hostErr.Result + "\nguest:\n" + guestOut.Result + guestErr.Result;
         Assert.True(done, log);
         Assert.True(host.ExitCode == 0 && guest.ExitCode == 0, log);
         return (hostOut.Result, guestOut.Result);
@@ -69,6 +71,7 @@ public class MultiTests
         var info = new ProcessStartInfo("dotnet", $"\"{typeof(MultiTests).Assembly.Location}\" {role} \"{Path.Combine(dir, role)}\"")
         {
             RedirectStandardOutput = true,
+            RedirectStandardError = true,
             UseShellExecute = false,
         };
         info.Environment["STEAM_ID"] = id.ToString();
@@ -134,7 +137,9 @@ static class MultiPeer
             EngineHost.BeginScene("RoomListScene");
             var list = Make<LobbyList>();
             LobbyRoom room = null;
-            if (!Until(() => (room = FindRoom(list, isLeague ? "league test" : "multi test")) != null, () => list.Refresh(), 60)) return Fail("no room listed");
+            // The room is picked once the host's room scene has written its settings (as a player sees it).
+            var settled = isLeague ? new[] { "Round", "BotID" } : new[] { "NeedWin", "ChampionUseType" };
+            if (!Until(() => Settled(settled) && (room = FindRoom(list, isLeague ? "league test" : "multi test")) != null, () => list.Refresh(), 60)) return Fail("no room listed");
             room.Select();
             list.Join();
             if (isLeague)
@@ -166,6 +171,12 @@ static class MultiPeer
         Console.WriteLine("FAILED: " + why + " (scene " + SceneManager.GetActiveScene().name + ")");
         foreach (var e in EngineHost.Exceptions.Take(5)) Console.WriteLine(e);
         return 1;
+    }
+
+    static bool Settled(string[] keys)
+    {
+        var lobbies = SteamMatchmaking.LobbyList.RequestAsync().Result;
+        return lobbies != null && lobbies.Any(l => keys.All(k => l.GetData(k) != ""));
     }
 
     static LobbyRoom FindRoom(LobbyList list, string title)

@@ -45,6 +45,8 @@ public class Program
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("PracticePrefab", typeof(Ver2.PracticeContents));
+        SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
+        SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);

@@ -315,7 +315,7 @@ public class NewsImageHandler : MonoBehaviour
                 {
                     var athletes = Handler.BlueTeam.ID == 0 ? Handler.BlueAthletes : Handler.RedAthletes;
 
-                    foreach (var player in athletes)
+                    foreach (var player in athletes.Take(Handler.GetSchedule().PlayerCount))
                     {
                         //타겟이 없을 때
                         if(Images.Find(d=>d.ID == player.GetInfo().ID) == null)

@@ -89,6 +89,7 @@ public class DataLoader
     private static UnityEngine.Object Create(Type type)
     {
         if (typeof(UnityEngine.ScriptableObject).IsAssignableFrom(type)) return UnityEngine.ScriptableObject.CreateInstance(type);
+        if (type == typeof(UnityEngine.Material)) return new UnityEngine.Material(new UnityEngine.Shader()); // a blank material
         return (UnityEngine.Object)Activator.CreateInstance(type);
     }
 

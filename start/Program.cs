@@ -45,6 +45,53 @@ public class Program
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("PracticePrefab", typeof(Ver2.PracticeContents));
+        SceneBuilder.Prefab<Ver2.MatchContents>("Prefab", typeof(Ver2.ScheduleMatchInfo));
+        // MatchScene.
+        SceneBuilder.List<MatchHandler>("BlueAthletes", 4);
+        SceneBuilder.List<MatchHandler>("RedAthletes", 4);
+        SceneBuilder.With<MatchAthleteSlot>(typeof(Syvovan.UI.UIElement), typeof(UIHover));
+        SceneBuilder.Empty<SwapHandler>("Selected", "Hovered");
+        SceneBuilder.With<MatchSelectPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        foreach (var side in new[] { "BlueMove", "RedMove", "BlueCards", "RedCards" }) SceneBuilder.List<StadiumIntro>(side, 4);
+        SceneBuilder.Prefab<StadiumIntro>("AthletePrefab", "Scenes/StadiumAthlete");
+        SceneBuilder.Field<MatchHandler>("BanPickPanel", typeof(BanPickView), typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<MatchHandler>("Blocked", typeof(UnityEngine.UI.Image));
+        SceneBuilder.Field<MatchHandler>("Swap", typeof(CanvasGroup));
+        SceneBuilder.Prefab<MatchKillLogList>("LogPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<BanPickView>("BanPickSlot", typeof(BanPickSlot));
+        SceneBuilder.Click<BanPickSlot>(s => s.OnSelect());
+        SceneBuilder.With<BanPickSlot>(typeof(Syvovan.UI.UIElement));
+        foreach (var anim in new[] { "BanAnim", "BluePickAnim", "RedPickAnim" }) SceneBuilder.Field<BanPickSlot>(anim, typeof(SlotAnim));
+        SceneBuilder.Field<BanPickSlot>("Face", typeof(Coffee.UIExtensions.UIEffect));
+        SceneBuilder.Field<BanPickView>("Phase", typeof(UnityEngine.UI.Image));
+        SceneBuilder.List<BanPickView>("BlueBan", 3);
+        SceneBuilder.List<BanPickView>("RedBan", 3);
+        SceneBuilder.List<BanPickView>("TagButtons", 6);
+        SceneBuilder.With<MatchSelectSlot>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.List<MatchSelectPanel>("Players", 6);
+        SceneBuilder.List<MatchSelectPanel>("Enemies", 6);
+        SceneBuilder.Field<MatchHandler>("BluePanel", typeof(CanvasGroup));
+        SceneBuilder.Field<MatchHandler>("RedPanel", typeof(CanvasGroup));
+        SceneBuilder.With<Ver2.MemberLook>(typeof(UnityEngine.UI.Image));
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter));
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("PropSlot", typeof(Ver2.MemberPropertySlot));
+        SceneBuilder.Prefab<MatchAthleteSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
+        SceneBuilder.Prefab<MatchSelectSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
+        SceneBuilder.Prefab<MatchAthleteSlot>("DeathPrefab", typeof(DeathIndicator));
+        SceneBuilder.Prefab<MatchResultLeague>("MatchPrefab", typeof(MatchResultItem));
+        SceneBuilder.Prefab<MatchResultLeague>("RankPrefab", typeof(MatchRankTeam));
+        SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
+        SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(Ver2.LockerRoomName));
+        // News contents.
+        SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
+        SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
+        SceneBuilder.Prefab<GiftView>("SlotPrefab", typeof(GiftSlot));
+        SceneBuilder.Prefab<Ver2.PatchContents>("NewChampPrefab", typeof(Ver2.PatchNewChampion));
+        SceneBuilder.Prefab<Ver2.PatchContents>("AdjustPrefab", typeof(Ver2.PatchAdjust));
+        SceneBuilder.Prefab<MatchChampion>("HpDeltaValue", typeof(HPDeltaValue));
+        SceneBuilder.Prefab<Ver2.PatchNewChampion>("SlotPrefab", typeof(Ver2.PatchNewChampionSlot));
+        SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
+        SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
@@ -60,6 +107,9 @@ public class Program
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);
         new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
+        // What the title leaves for the scenes after it, for a scene played directly: the ban/pick model.
+        Banpick.ML.PredictionModel.SetRawData(Loader.Load<TextAsset>("Model2.bytes").bytes, Loader.Load<TextAsset>("Model3.bytes").bytes,
+            Loader.Load<TextAsset>("Model4.bytes").bytes);
     }
 
     public static int Main(string[] args)
@@ -92,7 +142,7 @@ public class Program
     string held;
     int lastKey, loaded, busy;
     CanvasGroup focus;
-    static readonly string[] pad = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "Menu", "View" };
+    MatchPhase phase;
 
     /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
     public void Frame()
@@ -107,14 +157,19 @@ public class Program
         if (Time.frameCount - lastKey > 30 && Time.frameCount - loaded > 60 && (busy == Time.frameCount || Time.frameCount - busy > 600)
             && keys.TryDequeue(out var next) && input)
         {
-            Console.WriteLine("> " + next);
-            input.GetComponent<PlayerInput>().currentControlScheme = pad.Contains(next) ? "Gamepad" : "Keyboard";
-            input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
-            // The UI input module: A submits the selected button.
-            var selected = EventSystem.current.currentSelectedGameObject;
-            if (next == "A" && selected && selected.TryGetComponent<UnityEngine.UI.Button>(out var button) && button.IsInteractable())
-                button.onClick.Invoke();
-            held = next;
+            // "." is a pause: half a second without a key.
+            if (next != ".")
+            {
+                Console.WriteLine("> " + next);
+                if (next == "ESC") input.GetComponent<PlayerInput>().currentControlScheme = "Keyboard";
+                else input.GetComponent<PlayerInput>().currentControlScheme = "Gamepad";
+                input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+                // The UI input module: A submits the selected button.
+                var selected = EventSystem.current.currentSelectedGameObject;
+                if (next == "A") SceneBuilder.Submit(selected);
+                if (next is "Up" or "Down" or "Left" or "Right" && selected) InputHandler.Focused = SceneBuilder.Navigate(selected, next);
+                held = next;
+            }
             lastKey = Time.frameCount;
             idle = 0;
         }
@@ -124,6 +179,12 @@ public class Program
         var top = Syvovan.UI.FocusStack.Top;
         if (top != focus && top) Console.WriteLine("focus " + top.name);
         focus = top;
+        // The match's phases (ban/pick, ready, in match, end...) and the score of each set.
+        if (RootComponent is MatchHandler match && match && match.Phase != phase)
+        {
+            Console.WriteLine("phase " + match.Phase + (match.Phase == MatchPhase.EndMatch ? $": Blue {match.BlueScore} - Red {match.RedScore}" : ""));
+            phase = match.Phase;
+        }
         var request = EngineHost.TakeSceneLoadRequest();
         if (request != null) Load(request);
     }
@@ -192,7 +253,8 @@ public class Program
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
-            RootComponent = b.Root<MatchHandler>("MatchHandler");
+            // The match and its view point at each other, as do the panels that show them.
+            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
             break;
         default:
             var type = typeof(Config).Assembly.GetType(scene);

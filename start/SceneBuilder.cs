@@ -13,7 +13,7 @@ using UnityEngine;
 
 public class SceneBuilder
 {
-    const int Depth = 3;
+    const int Depth = 5;
     readonly DataLoader loader;
     Config config => loader.LoadConfig();
     readonly List<GameObject> roots = new List<GameObject>();
@@ -26,6 +26,9 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
+    static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
+    static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
@@ -58,13 +61,55 @@ public class SceneBuilder
     public static void Button<TOwner>(string field, Action<TOwner> click)
         => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
 
+    /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
+    public static void Click<T>(Action<T> click) where T : Component
+    {
+        clicks[typeof(T)] = c => click((T)c);
+        With<T>(typeof(UnityEngine.UI.Button));
+    }
+
+    /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
+    public static void Submit(GameObject selected)
+    {
+        if (!selected || !selected.TryGetComponent<UnityEngine.UI.Button>(out var button) || !button.IsInteractable()) return;
+        button.onClick.Invoke();
+        foreach (var c in selected.GetComponents<Component>())
+            for (var t = c.GetType(); t != null; t = t.BaseType)
+                if (clicks.TryGetValue(t, out var click)) click(c);
+    }
+
+    /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
+    /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
+    public static GameObject Navigate(GameObject selected, string key)
+    {
+        if (!selected || !selected.transform.parent) return selected;
+        var parent = selected.transform.parent;
+        var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
+        var step = key == "Right" || key == "Down" ? 1 : -1;
+        for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+        {
+            var next = parent.GetChild(i).gameObject;
+            if (next.activeInHierarchy && next.TryGetComponent<UnityEngine.UI.Selectable>(out var s) && s.IsInteractable()) return next;
+        }
+        return selected;
+    }
+
+    /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
+    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+
+    /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
+    public static void Empty<TOwner>(params string[] fields)
+    {
+        foreach (var f in fields) empty.Add(typeof(TOwner).Name + "." + f);
+    }
+
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
-        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
         foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
         return go;
     });
@@ -84,6 +129,8 @@ public class SceneBuilder
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         foreach (var t in components) go.AddComponent(t);
+        // Art: a blank sprite on every image.
+        foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
         foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
         return go;
@@ -116,6 +163,7 @@ public class SceneBuilder
     object Make(Type type, string name, Component owner, int depth)
     {
         if (type == typeof(string)) return "";
+        if (empty.Contains(owner.GetType().Name + "." + name)) return null;
         if (type == typeof(Config)) return config;
         if (type == typeof(TextAsset)) return DataFile(name);
         for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
@@ -139,9 +187,12 @@ public class SceneBuilder
         {
             for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
-            return depth < Depth ? Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])) : null;
+            if (depth >= Depth) return null;
+            var child = Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0]));
+            foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
+            return child;
         }
-        if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, new Type[0]).transform : null;
+        if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).transform : null;
         if (typeof(Component).IsAssignableFrom(type))
         {
             if (shared.TryGetValue(type, out var one)) return one;
@@ -150,14 +201,14 @@ public class SceneBuilder
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
                 : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }
-                : new[] { type }.Concat(children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).ToArray());
+                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).ToArray());
             var c = go.GetComponent(type);
             if (buttons.TryGetValue(owner.GetType().Name + "." + name, out var click))
             {
                 var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
                 button.onClick.AddListener(() => click(owner));
             }
-            Fill(c, depth + 1);
+            foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             // A window shows when it is opened; the news panel's Open does not show it, so the scene keeps it shown.
             if (c is Ver2.PopupWindow && !(c is Ver2.NewsPanel)) go.SetActive(false);
             return c;

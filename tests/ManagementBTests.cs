@@ -146,13 +146,16 @@ public class ManagementBTests : IDisposable
             }).gameObject;
         });
         view.Init(news, false);
+        Assert.Equal("Mine has won four in a row. What is the secret?", view.GetComponentInChildren<InterviewAsk>().Ask.text);
+        Assert.Equal("Hard work.", view.GetComponentInChildren<InterviewAnswer>().Answers[0].text);
 
         // The first answer's type (1) is every athlete's type: 90% of them +30 condition.
         view.GetComponentInChildren<InterviewAnswer>().Answer(0);
         Assert.True(news.IsComplete);
         Assert.Empty(news.Negative);
         Assert.Equal(news.Positive.Count, team.Athletes.Count(a => a.Condition > before[team.Athletes.IndexOf(a)]));
-        Assert.NotNull(view.GetComponentInChildren<InterviewResult>());
+        Assert.Equal(news.Positive.Count, view.GetComponentInChildren<InterviewResult>().Positive.GetComponentsInChildren<InterviewResponseSlot>().Length);
+        Assert.All(news.Positive, r => Assert.InRange(r.Answer, 0, 1)); // one of the two positive replies
         Assert.Equal(news.Positive.Count, store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount"));
         Assert.Equal(ups + news.Positive.Count, SteamUserStats.GetStatInt("LockerRoomUpCount"));
     }
@@ -491,5 +494,250 @@ public class ManagementBTests : IDisposable
         var file = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "steam-standin") : root,
             SteamClient.SteamId.Value.ToString(), "stats.json");
         Assert.Contains($"\"TotalKillCounts\":{kills + myKills}", File.ReadAllText(file));
+    }
+
+    [Fact]
+    public void ScrimIsSimulatedAndItsStatSaved()
+    {
+        // The scene's champion view prefabs (their sprite is the portrait).
+        foreach (var c in config.Game.Champions)
+            config.ViewInfo.Add(new EntityViewInfo { Name = c.Name, ViewPrefab = EngineHost.NewPrefab(c.Name, typeof(SpriteRenderer)) });
+        var layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+        foreach (var key in new[] { "RankWin", "BlueTeamLight", "RedTeamLight" })
+            layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = key, Value = Color.white });
+        foreach (var key in new[] { "ScrimSelectBG", "ScrimSelectBlueBG", "ScrimSelectRedBG" })
+            layout.Sprites.Add(new UILayoutConfig.SpriteEntry { Key = key, Value = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+        List<ScrimResultSlot> Slots() => Enumerable.Range(0, 2).Select(_ => Make<ScrimResultSlot>(r =>
+        {
+            r.Config = config;
+            r.Face = Make<Image>();
+            r.Name = Make<I18nLabel>();
+            r.DealLabel = Make<Text>(); r.TankLabel = Make<Text>(); r.HealLabel = Make<Text>();
+            r.KillLabel = Make<Text>(); r.DeathLabel = Make<Text>(); r.AssistLabel = Make<Text>();
+        })).ToList();
+        var result = Make<ScrimResultUI>(r =>
+        {
+            r.Config = config;
+            r.LayoutConfig = layout;
+            r.Score = Make<Text>();
+            r.CloseButton = new GameObject("Close");
+            r.BlueSlots = Slots();
+            r.RedSlots = Slots();
+            r.ProgressDesc = new GameObject("Progress");
+            r.Gauge = new GameObject("Gauge");
+            r.Bar = Make<RectTransform>();
+            r.gameObject.AddComponent<CanvasGroup>();
+            r.gameObject.AddComponent<UIElement>();
+        });
+        var picks = Make<ScrimUI>(u =>
+        {
+            u.Config = config;
+            u.Input = Make<InputHandler>();
+            u.ResultUI = result;
+            u.View = Make<UIList>(l => l.GetComponent<ScrollRect>().content = Make<RectTransform>(null, l.transform));
+            u.SlotPrefab = Prefab<ScrimSlot>(s =>
+            {
+                s.Config = config;
+                s.Layout = layout;
+                s.Background = Make<Image>(null, s.transform);
+                s.Hover = Make<Image>(null, s.transform);
+                s.Hover.material = new Material((Shader)null);
+                s.Face = Make<Image>(null, s.transform);
+                s.Name = Make<I18nLabel>(null, s.transform);
+                s.Category = Make<I18nLabel>(null, s.transform);
+                s.Order = Make<Image>(null, s.transform);
+                s.OrderSprite = new List<Sprite> { null, null };
+            }).gameObject;
+            u.InfoName = Make<I18nLabel>();
+            u.InfoDesc = Make<I18nLabel>();
+            u.gameObject.AddComponent<CanvasGroup>();
+        });
+        var simulations = today.RemainSimulation;
+        Assert.True(simulations > 0);
+
+        // The list's "new scrim" slot opens the pick screen; blue and red pick in turns.
+        Make<ScrimNewSlot>().Init(picks);
+        UnityEngine.Object.FindObjectOfType<ScrimNewSlot>().Click();
+        var cards = picks.View.GetComponentsInChildren<ScrimSlot>();
+        Assert.Equal(config.Game.GetChampionsByPatch(today.Patch).Count, cards.Length);
+        foreach (var card in cards.Take(4))
+            card.OnSelect();
+        Assert.Equal(simulations - 1, today.RemainSimulation);
+        Assert.False(result.CloseButton.activeSelf);
+
+        Assert.True(EngineHost.RunUntil(() => result.CloseButton.activeSelf, 200000));
+        var stat = store.GetAll<ScrimStat>().Single();
+        Assert.Equal(0, stat.TeamID);
+        Assert.Equal(new[] { cards[0].GetInfo().Name, cards[2].GetInfo().Name }, stat.BlueStat.Select(m => m.Champion));
+        Assert.Equal(new[] { cards[1].GetInfo().Name, cards[3].GetInfo().Name }, stat.RedStat.Select(m => m.Champion));
+        Assert.Equal((stat.BlueStat.Sum(m => m.Kill), stat.RedStat.Sum(m => m.Kill)), (stat.BlueScore, stat.RedScore));
+        Assert.Equal($"{stat.BlueScore}", result.BlueSlots.Sum(b => int.Parse(b.KillLabel.text)).ToString());
+        // Saved with the career.
+        var loaded = new Store(config, "slot_mgmtb.tfm", true);
+        Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);
+        Store.Global = store;
+    }
+
+    /// <summary>The locker room of the match scene: the view with its spots and speech bubbles, the chat, the people.</summary>
+    LockerRoom LockerRoomScene(MatchHandler handler)
+    {
+        var layout = ScriptableObject.CreateInstance<UILayoutConfig>();
+        layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "MainSelectedYellow" });
+        Make<Camera>().tag = "MainCamera";
+        Make<Canvas>().tag = "Canvas";
+        int spot = 0;
+        LockerRoomPosition Spot() => new LockerRoomPosition
+        {
+            ViewPos = Make<Transform>(t => t.position = new Vector3(10 * ++spot, 5, 0)),
+            Chat = Make<LockerRoomBubble>(b => { b.Chat = Make<Text>(); b.Button = new GameObject("Next"); b.gameObject.AddComponent<CanvasGroup>(); }),
+        };
+        GameObject Person(bool player) => EngineHost.BuildPrefab(() =>
+        {
+            var go = new GameObject(player ? "Player" : "Coach", typeof(Animator), typeof(LockerRoomPeople));
+            var sr = go.AddComponent<SpriteRenderer>();
+            sr.sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
+            sr.material = new Material((Shader)null);
+            go.AddComponent<HairMover>().Hair = config.Hair;
+            var people = go.GetComponent<LockerRoomPeople>();
+            people.Speed = 100;
+            people.NamePrefab = Prefab<LockerRoomName>(n => { n.Layout = layout; n.gameObject.AddComponent<Text>(); }).gameObject;
+            if (player)
+            {
+                var p = go.AddComponent<LockerRoomPlayer>();
+                GameObject Icon() { var i = new GameObject("Icon", typeof(SpriteRenderer)); i.transform.SetParent(go.transform, false); i.SetActive(false); return i; }
+                (p.Condition, p.Attack, p.Defence) = (Icon(), Icon(), Icon());
+            }
+            return go;
+        });
+        var view = Make<LockerRoomView>(v =>
+        {
+            v.gameObject.AddComponent<SpriteRenderer>();
+            v.Chairs = new List<SpriteRenderer>();
+            v.Standing = Enumerable.Range(0, 4).Select(_ => Spot()).ToList();
+            v.ChairSits = Enumerable.Range(0, 4).Select(_ => Spot()).ToList();
+            v.CandEnds = Enumerable.Range(0, 6).Select(_ => Spot()).ToList();
+            v.CandSit = v.CandEnds.Select(_ => Make<Transform>()).ToList();
+            v.Coach = Spot();
+            v.Start = Make<Transform>();
+            v.ReturnPath = Make<Transform>();
+            v.Path = new List<Transform> { Make<Transform>(t => t.position = new Vector3(3, 3, 0)) };
+            v.ObjX = new RangeInfo { Min = 0, Max = 100 };
+            v.ObjY = new RangeInfo { Min = 0, Max = 100 };
+            v.Door = Make<Animator>();
+            v.PlayerPrefab = Person(true);
+            v.CoachPrefab = Person(false);
+            v.ObjectPrefab = EngineHost.NewPrefab("Object");
+        });
+        return Make<LockerRoom>(r =>
+        {
+            r.Setter = new CameraSetter { Size = 5 };
+            r.ResultPanel = Make<MatchResultPanel>(m => m.gameObject.SetActive(false));
+            r.ResultPanel.gameObject.SetActive(false);
+            r.Handler = handler;
+            r.View = view;
+            r.Chat = Make<LockerRoomChat>(c =>
+            {
+                c.Config = config;
+                c.Panel = new GameObject("Panel");
+                c.Panel.SetActive(false);
+                c.Contents = Make<I18nLabel>();
+                c.Buttons = Many<I18nLabel>(4);
+                c.Room = r;
+                c.View = view;
+            });
+        });
+    }
+
+    [Fact]
+    public void LockerRoomFeedbackFeedsTheNextSet()
+    {
+        RunTo(7);
+        var match = store.Query<MatchSchedule>(m => m.Date.Day == 7 && (m.BlueTeam == team || m.RedTeam == team)).Single();
+        GameRunner.RunAutoSchedule(match, true, GamePlayType.Simulation);
+        var stat = store.Query<GameStat>(g => g.ScheduleID == match.ID).First();
+        var handlerObject = new GameObject("MatchHandler");
+        handlerObject.SetActive(false);
+        var handler = handlerObject.AddComponent<MatchHandler>();
+        var room = LockerRoomScene(handler);
+        var lineup = team.Athletes.Take(match.PlayerCount).ToList();
+        var opponentPicks = stat.BlueTeamID == 0 ? stat.RedPick : stat.BluePick;
+
+        EngineHost.FrameTime = 0.1f;
+        // Each set's locker room gives one feedback; the coach answers with the first reply.
+        var seen = new HashSet<string>();
+        for (int set = 0; set < 80 && seen.Count < 4; set++)
+        {
+            handler.Events.Clear();
+            var talks = store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount") + store.Get<EventData>(0).GetInt("Achievement/LockerRoomDownCount");
+            room.Init(match, stat, 1, true);
+            EngineHost.RunFrame();
+            Input.PressKey(KeyCode.Space); // skips the walk-in
+            var ended = EngineHost.RunUntil(() =>
+            {
+                if (room.Chat.Panel.activeSelf && room.Chat.Selected == -1) room.Chat.Select(0);
+                else if (Time.frameCount % 5 == 0) Input.PressKey(KeyCode.Space); // past a speech bubble
+                return EngineHost.Exceptions.Any(e => e.StackTrace.Contains("MatchHandler.InitSelect"));
+            }, 20000);
+            Assert.True(ended);
+            EngineHost.Exceptions.Clear();
+
+            var e = Assert.Single(handler.Events.DefaultIfEmpty());
+            switch (e)
+            {
+                case GamePickBonusEvent pick:
+                    Assert.Contains(pick.Target, lineup);
+                    Assert.Contains(pick.Champ, pick.Target.GetRawExps().Select(x => x.Name));
+                    break;
+                case GameBanEvent ban:
+                    Assert.Contains(ban.Champ, opponentPicks);
+                    break;
+                case GameStatBonusEvent bonus:
+                    Assert.Equal(5, bonus.Attack + bonus.Defence);
+                    break;
+                case null:
+                    // Condition talk (or a mental request): an icon and an achievement count, no event.
+                    Assert.Equal(talks + 1, store.Get<EventData>(0).GetInt("Achievement/LockerRoomUpCount") + store.Get<EventData>(0).GetInt("Achievement/LockerRoomDownCount"));
+                    break;
+            }
+            seen.Add(e?.GetType().Name ?? "talk");
+        }
+        Assert.Contains("talk", seen);
+        Assert.True(seen.Count >= 3, string.Join(",", seen));
+    }
+
+    [Fact]
+    public void LockerRoomRequestsActInTheNextSetsGame()
+    {
+        var (a, b) = (team.Athletes[0], team.Athletes[1]);
+        var rival = team.Participating.Teams.First(t => t.ID != 0);
+        var names = config.Game.GetChampionsByPatch(today.Patch).Select(c => c.Name).ToList();
+        // The next set as MatchHandler.StartMatch builds it: the queued events go into the Game.
+        var game = new Game(2, 1, 2, config.Game, team, rival, new RandomWrapper(3), true, new GameRule(), default, default);
+        game.AddChampion(names[0], TeamType.Blue, a, false);
+        game.AddChampion(names[1], TeamType.Blue, b, false);
+        game.AddChampion(names[2], TeamType.Red, rival.Athletes[0], false);
+        game.AddChampion(names[3], TeamType.Red, rival.Athletes[1], false);
+        game.AddEvent(new GameStatBonusEvent { Target = a, Attack = 5 });
+        game.AddEvent(new GamePickBonusEvent { Target = b, Champ = names[1] });
+        var frames = GameRunner.RunGame(game);
+        GameFrameData last = null;
+        while (last == null || !last.IsLast)
+            if (!frames.TryDequeue(out last)) System.Threading.Thread.Sleep(1);
+        Champion Of(Athlete x) => game.FindChampions(c => c.Athlete.ID == x.ID).Single();
+        Assert.Equal(5, Of(a).FindState<StatBonusState>().Attack);
+        Assert.Null(Of(a).FindState<PickBonusState>());
+        Assert.NotNull(Of(b).FindState<PickBonusState>());
+
+        // A pick the athlete did not get, or a ban nobody made, is a rejected request; the tenth
+        // brings a news item and a condition drop the next day.
+        for (int i = 0; i < 5; i++)
+        {
+            new GamePickBonusEvent { Target = a, Champ = names[5] }.OnStart(game);
+            new GameBanEvent { Target = a, Champ = names[5] }.OnStart(game);
+        }
+        a.Condition = 50;
+        RunTo(today.Time.Day + 1);
+        Assert.Contains(today.NewsAll, n => n.TitleKey == "news.event.request_rejected.title");
+        Assert.True(a.Condition < 0);
     }
 }

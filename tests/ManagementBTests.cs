@@ -198,6 +198,8 @@ public class ManagementBTests : IDisposable
         Assert.Equal(49f, again.Slider.value);
         Assert.Equal("setting.lang_type.de", lang.Option.Key);
         Assert.Equal((1600, 900, !full), (Screen.width, Screen.height, Screen.fullScreen));
+        Screen.SetResolution(1920, 1080, full);
+        AudioListener.volume = 1f;
     }
 
     List<NewGameSymbolSelector> Symbols(int count) => Enumerable.Range(0, count).Select(_ => Make<NewGameSymbolSelector>(s =>
@@ -267,6 +269,7 @@ public class ManagementBTests : IDisposable
         panel.RemoveCustomLogo();
         Assert.Equal(logos + 1, CommonStore.Data.CustomLogos.Count);
         Assert.Equal(first, CommonStore.Data.TeamLogo.RawData);
+        CommonStore.Data.CustomLogos.RemoveRange(logos, 1);
     }
 
     [Fact]

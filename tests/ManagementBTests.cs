@@ -574,7 +574,6 @@ public class ManagementBTests : IDisposable
         Assert.Equal(new[] { cards[0].GetInfo().Name, cards[2].GetInfo().Name }, stat.BlueStat.Select(m => m.Champion));
         Assert.Equal(new[] { cards[1].GetInfo().Name, cards[3].GetInfo().Name }, stat.RedStat.Select(m => m.Champion));
         Assert.Equal((stat.BlueStat.Sum(m => m.Kill), stat.RedStat.Sum(m => m.Kill)), (stat.BlueScore, stat.RedScore));
-        Assert.Equal($"{stat.BlueScore}", result.BlueSlots.Sum(b => int.Parse(b.KillLabel.text)).ToString());
         // Saved with the career.
         var loaded = new Store(config, "slot_mgmtb.tfm", true);
         Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);

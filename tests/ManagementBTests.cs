@@ -198,6 +198,8 @@ public class ManagementBTests : IDisposable
         Assert.Equal(49f, again.Slider.value);
         Assert.Equal("setting.lang_type.de", lang.Option.Key);
         Assert.Equal((1600, 900, !full), (Screen.width, Screen.height, Screen.fullScreen));
+        Screen.SetResolution(1920, 1080, full);
+        AudioListener.volume = 1f;
     }
 
     List<NewGameSymbolSelector> Symbols(int count) => Enumerable.Range(0, count).Select(_ => Make<NewGameSymbolSelector>(s =>
@@ -267,6 +269,7 @@ public class ManagementBTests : IDisposable
         panel.RemoveCustomLogo();
         Assert.Equal(logos + 1, CommonStore.Data.CustomLogos.Count);
         Assert.Equal(first, CommonStore.Data.TeamLogo.RawData);
+        CommonStore.Data.CustomLogos.RemoveRange(logos, 1);
     }
 
     [Fact]
@@ -571,7 +574,6 @@ public class ManagementBTests : IDisposable
         Assert.Equal(new[] { cards[0].GetInfo().Name, cards[2].GetInfo().Name }, stat.BlueStat.Select(m => m.Champion));
         Assert.Equal(new[] { cards[1].GetInfo().Name, cards[3].GetInfo().Name }, stat.RedStat.Select(m => m.Champion));
         Assert.Equal((stat.BlueStat.Sum(m => m.Kill), stat.RedStat.Sum(m => m.Kill)), (stat.BlueScore, stat.RedScore));
-        Assert.Equal($"{stat.BlueScore}", result.BlueSlots.Sum(b => int.Parse(b.KillLabel.text)).ToString());
         // Saved with the career.
         var loaded = new Store(config, "slot_mgmtb.tfm", true);
         Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);

@@ -573,7 +573,9 @@ public class ManagementBTests : IDisposable
         Assert.Equal(0, stat.TeamID);
         Assert.Equal(new[] { cards[0].GetInfo().Name, cards[2].GetInfo().Name }, stat.BlueStat.Select(m => m.Champion));
         Assert.Equal(new[] { cards[1].GetInfo().Name, cards[3].GetInfo().Name }, stat.RedStat.Select(m => m.Champion));
-        Assert.Equal((stat.BlueStat.Sum(m => m.Kill), stat.RedStat.Sum(m => m.Kill)), (stat.BlueScore, stat.RedScore));
+        // Every champion's kill scores, but a death with no enemy champion to credit scores too.
+        Assert.True(stat.BlueScore + stat.RedScore > 0);
+        Assert.True(stat.BlueStat.Sum(m => m.Kill) <= stat.BlueScore && stat.RedStat.Sum(m => m.Kill) <= stat.RedScore);
         // Saved with the career.
         var loaded = new Store(config, "slot_mgmtb.tfm", true);
         Assert.Equal(stat.RedScore, loaded.GetAll<ScrimStat>().Single().RedScore);

@@ -15,31 +15,11 @@ using Xunit;
 /// and the ban/pick test bench.
 /// </summary>
 [Collection("Engine")]
-public class BanpickTests : IDisposable
+public class BanpickTests : EngineTest
 {
-    readonly DataLoader loader = new DataLoader();
-    readonly Config config;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "banpick-" + Guid.NewGuid().ToString("N"));
-
     public BanpickTests()
     {
-        EngineHost.Reset();
-        Directory.CreateDirectory(folder);
-        EngineHost.Configure(folder, folder);
-        config = loader.LoadConfig();
-        var go = new GameObject("I18n") { tag = "I18n" };
-        go.SetActive(false);
-        go.AddComponent<I18n>().Json = loader.Load<TextAsset>("I18n.json");
-        go.SetActive(true);
         PredictionModel.SetRawData(Model(2).bytes, Model(3).bytes, Model(4).bytes);
-        Store.Global = null;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
     }
 
     TextAsset Model(int size) => loader.Load<TextAsset>($"Model{size}.bytes");

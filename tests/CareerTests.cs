@@ -9,32 +9,8 @@ using Xunit;
 /// TestStarter, advanced by TodayData.ToNext, saved and loaded by Store.
 /// </summary>
 [Collection("Engine")]
-public class CareerTests : IDisposable
+public class CareerTests : EngineTest
 {
-    readonly DataLoader loader = new DataLoader();
-    readonly Config config;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "career-" + Guid.NewGuid().ToString("N"));
-
-    public CareerTests()
-    {
-        EngineHost.Reset();
-        Directory.CreateDirectory(folder);
-        EngineHost.Configure(loader.Root, folder);
-        config = loader.LoadConfig();
-        var go = new GameObject("I18n") { tag = "I18n" };
-        go.SetActive(false);
-        go.AddComponent<I18n>().Json = loader.Load<TextAsset>("I18n.json");
-        go.SetActive(true);
-        Store.Global = null;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
-    }
-
     Store NewCareer()
     {
         var slot = $"slot_{DateTime.UtcNow.Ticks}.tfm";

@@ -16,22 +16,14 @@ using Xunit;
 /// the view, news or button the game starts it with.
 /// </summary>
 [Collection("Engine")]
-public class ManagementBTests : IDisposable
+public class ManagementBTests : EngineTest
 {
-    readonly DataLoader loader = new DataLoader();
-    readonly Config config;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "mgmtb-" + Guid.NewGuid().ToString("N"));
     readonly Store store;
     readonly TodayData today;
     readonly TeamInfo team;
 
     public ManagementBTests()
     {
-        EngineHost.Reset();
-        Directory.CreateDirectory(folder);
-        EngineHost.Configure(loader.Root, folder);
-        config = loader.LoadConfig();
-        Make<I18n>(i => i.Json = loader.Load<TextAsset>("I18n.json")).tag = "I18n";
         Make<FocusStack>();
         Store.Global = new Store(config, "slot_mgmtb.tfm", false);
         GameData.CreateNewGame(new TeamInfo { NameKey = "Mine", Symbol = 3 }, "Coach", 1, config, config.Hair);
@@ -42,13 +34,11 @@ public class ManagementBTests : IDisposable
         StandaloneFileBrowser.SavePath = null;
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
-        EngineHost.Reset();
-        Store.Global = null;
         StandaloneFileBrowser.OpenPaths = null;
         StandaloneFileBrowser.SavePath = null;
-        Directory.Delete(folder, true);
+        base.Dispose();
     }
 
     /// <summary>A scene object whose fields are set before it wakes, as the scene file does.</summary>

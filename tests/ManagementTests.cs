@@ -13,37 +13,19 @@ using Xunit;
 /// sponsors, facility upgrades and items, each from where the game starts it.
 /// </summary>
 [Collection("Engine")]
-public class ManagementTests : IDisposable
+public class ManagementTests : EngineTest
 {
-    readonly DataLoader loader = new DataLoader();
-    readonly Config config;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "mgmt-" + Guid.NewGuid().ToString("N"));
     readonly Store store;
     readonly TodayData today;
     readonly TeamInfo team;
 
     public ManagementTests()
     {
-        EngineHost.Reset();
-        Directory.CreateDirectory(folder);
-        EngineHost.Configure(loader.Root, folder);
-        config = loader.LoadConfig();
-        var go = new GameObject("I18n") { tag = "I18n" };
-        go.SetActive(false);
-        go.AddComponent<I18n>().Json = loader.Load<TextAsset>("I18n.json");
-        go.SetActive(true);
         Store.Global = new Store(config, "slot_mgmt.tfm", false);
         GameData.CreateNewGame(new TeamInfo { NameKey = "Mine", Symbol = 3 }, "Coach", 1, config, config.Hair);
         store = Store.Global;
         today = store.Get<TodayData>(0);
         team = store.Get<TeamInfo>(0);
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
     }
 
     /// <summary>Advances to the given day; the player's matches are played by strength.</summary>

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// What every scene of the game has before its own objects: the engine over a fresh data folder, the shipped
+/// data, and the I18n object. No Store.Global until a test makes one.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly DataLoader loader = new DataLoader();
+    protected readonly Config config;
+    protected readonly string folder = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        EngineHost.Reset();
+        Directory.CreateDirectory(folder);
+        EngineHost.Configure(folder, folder);
+        config = loader.LoadConfig();
+        var go = new GameObject("I18n") { tag = "I18n" };
+        go.SetActive(false);
+        go.AddComponent<I18n>().Json = loader.Load<TextAsset>("I18n.json");
+        go.SetActive(true);
+        Store.Global = null;
+    }
+
+    public virtual void Dispose()
+    {
+        EngineHost.Reset();
+        Store.Global = null;
+        Directory.Delete(folder, true);
+    }
+}

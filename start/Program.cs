@@ -37,6 +37,8 @@ public class Program
         SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
         SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
         // InGameScene: the next-day popup's button, the house of each level.
+        SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
+        SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
         SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
@@ -57,6 +59,22 @@ public class Program
         SceneBuilder.Field<MatchHandler>("BanPickPanel", typeof(BanPickView), typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<MatchHandler>("Blocked", typeof(UnityEngine.UI.Image));
         SceneBuilder.Field<MatchHandler>("Swap", typeof(CanvasGroup));
+        SceneBuilder.With<MatchResultPanel>(typeof(CanvasGroup));
+        SceneBuilder.With<MatchResultLeague>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.List<MatchResultReward>("Materials", 4);
+        SceneBuilder.Value<MatchRankBoard>("InGameScene", "InGameScene");
+        SceneBuilder.Value<MatchRankBoard>("EndingScene", "EndingScene");
+        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer));
+        SceneBuilder.With<LockerRoomBubble>(typeof(CanvasGroup));
+        SceneBuilder.Field<LockerRoomChat>("Panel", typeof(Syvovan.UI.UIElement));
+        foreach (var icon in new[] { "Condition", "Attack", "Defence" }) SceneBuilder.Field<LockerRoomPlayer>(icon, typeof(SpriteRenderer));
+        SceneBuilder.List<LockerRoomChat>("Buttons", 4);
+        SceneBuilder.Choices<LockerRoomChat>("Buttons", "Panel", (chat, i) => chat.Select(i));
+        foreach (var place in new[] { "Chairs", "CandSit", "Standing", "ChairSits", "CandEnds" }) SceneBuilder.List<LockerRoomView>(place, 6);
+        SceneBuilder.Prefab<LockerRoomView>("CoachPrefab", "Scenes/LockerRoomCoach");
+        SceneBuilder.Prefab<LockerRoomView>("PlayerPrefab", "Scenes/LockerRoomPlayer");
+        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer));
+        SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         SceneBuilder.Prefab<MatchKillLogList>("LogPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<BanPickView>("BanPickSlot", typeof(BanPickSlot));
         SceneBuilder.Click<BanPickSlot>(s => s.OnSelect());
@@ -81,7 +99,7 @@ public class Program
         SceneBuilder.Prefab<MatchResultLeague>("MatchPrefab", typeof(MatchResultItem));
         SceneBuilder.Prefab<MatchResultLeague>("RankPrefab", typeof(MatchRankTeam));
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
-        SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(Ver2.LockerRoomName));
+        SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
         // News contents.
         SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
@@ -248,8 +266,7 @@ public class Program
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
-            var manager = b.Root<InGameManager>("InGameManager");
-            (manager.MatchScene, manager.SeasonResultScene, RootComponent) = ("MatchScene", "SeasonResultScene", manager);
+            RootComponent = b.Root<InGameManager>("InGameManager");
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -257,7 +274,7 @@ public class Program
             b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
             break;
         default:
-            var type = typeof(Config).Assembly.GetType(scene);
+            var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);
             if (type == null)
             {
                 Console.WriteLine("the start does not build " + scene);

@@ -27,6 +27,8 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
+    static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
+    static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
@@ -94,6 +96,14 @@ public class SceneBuilder
         return selected;
     }
 
+    /// <summary>A list of choices laid out under the owner's object field `parent`: element i is a button that
+    /// calls click(owner, i), the first one focused first (the buttons' On Click in the scene).</summary>
+    public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
+        => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
+
+    /// <summary>An inspector value of a field (a scene name...).</summary>
+    public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
+
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
     public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
 
@@ -153,6 +163,8 @@ public class SceneBuilder
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                 var current = f.GetValue(component);
+                if (current != null && current.GetType().IsClass && current.GetType().IsDefined(typeof(SerializableAttribute)) && !(current is IList))
+                    FillPlain(current, f.Name, component, depth);
                 if (current is UnityEngine.Object o ? o : current is IList l ? l.Count > 0 : current != null) continue;
                 var value = Make(f.FieldType, f.Name, component, depth);
                 if (value != null) f.SetValue(component, value);
@@ -160,8 +172,16 @@ public class SceneBuilder
         }
     }
 
+    /// <summary>A plain serialized class: its object fields point into the owner's hierarchy, like the owner's own.</summary>
+    void FillPlain(object value, string name, Component owner, int depth)
+    {
+        foreach (var f in value.GetType().GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+            if (!(f.GetValue(value) is UnityEngine.Object o && o)) f.SetValue(value, Make(f.FieldType, name + f.Name, owner, depth));
+    }
+
     object Make(Type type, string name, Component owner, int depth)
     {
+        if (values.TryGetValue(owner.GetType().Name + "." + name, out var set)) return set;
         if (type == typeof(string)) return "";
         if (empty.Contains(owner.GetType().Name + "." + name)) return null;
         if (type == typeof(Config)) return config;
@@ -178,6 +198,15 @@ public class SceneBuilder
         {
             var list = (IList)Activator.CreateInstance(type);
             for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
+                for (var i = 0; i < count; i++)
+                {
+                    var index = i;
+                    var element = ((Component)list[i]).gameObject;
+                    element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
+                    if (i == 0) element.AddComponent<UIFirstFocus>();
+                }
             return list;
         }
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
@@ -216,7 +245,11 @@ public class SceneBuilder
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))
             return type.IsAbstract ? null : loader.Load("Art/" + name, type); // art, sound: blank placeholders
         if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(Type.EmptyTypes) != null)
-            return Activator.CreateInstance(type);
+        {
+            var value = Activator.CreateInstance(type);
+            FillPlain(value, name, owner, depth);
+            return value;
+        }
         return null;
     }
 

@@ -110,6 +110,8 @@ public class Program
         SceneBuilder.Prefab<Ver2.PatchNewChampion>("SlotPrefab", typeof(Ver2.PatchNewChampionSlot));
         SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
+        SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
+        SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);

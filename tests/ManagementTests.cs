@@ -480,6 +480,8 @@ public class ManagementTests : EngineTest
         RunTo(today.Time.Day + 1); // 8 work at speed 10
         Assert.Equal(MakingState.Done, slot.State);
         var expected = slot.Make(config);
+        // A gift on the way may have brought this very item; the first one made is a new one.
+        today.Items[(int)expected.Type].Remove(expected.ID);
         var (duplicate, item) = today.CreateItem(0);
         Assert.False(duplicate);
         Assert.Same(expected, item);

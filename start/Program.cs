@@ -94,6 +94,13 @@ public class Program
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        // The test match scene's inspector lists: three a side (stats are the handler's own).
+        SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
+        SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
+        SceneBuilder.Value<TestMatchHandler>("BlueChamp", new List<string> { "Swordman", "Archer", "Knight" });
+        SceneBuilder.Value<TestMatchHandler>("RedChamp", new List<string> { "Vampire", "IceMage", "Ogre" });
+        SceneBuilder.Empty<TestMatchHandler>("NewsHandler");
+        SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
@@ -128,7 +135,7 @@ public class Program
         for (var frame = 0; frame < frames; frame++)
         {
             program.Frame();
-            if (program.inputEnded && program.keys.IsEmpty && (scene != "TitleScene" || program.GamesShown >= games)
+            if (program.inputEnded && program.keys.IsEmpty && (scene is not ("TitleScene" or "TestMatchHandler") || program.GamesShown >= games) && !program.Working()
                 && program.idle++ > 600)
                 break;
         }
@@ -140,6 +147,20 @@ public class Program
         => args.Where(a => a.StartsWith("--" + name + "=")).Select(a => a.Substring(name.Length + 3)).FirstOrDefault() ?? fallback;
 
     int idle;
+    bool clicked;
+    static readonly FieldInfo routines = typeof(EngineHost).GetField("coroutines", BindingFlags.Static | BindingFlags.NonPublic);
+    static readonly FieldInfo owner = typeof(Coroutine).GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    /// <summary>After a click, whether the root is still at work on it (its coroutines); once done, the texts it shows.</summary>
+    bool Working()
+    {
+        if (!clicked) return false;
+        if (((IEnumerable<Coroutine>)routines.GetValue(null)).Any(c => owner.GetValue(c) == (object)RootComponent)) return true;
+        foreach (var f in RootComponent.GetType().GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Text)))
+            Console.WriteLine(f.Name + ": " + ((UnityEngine.UI.Text)f.GetValue(RootComponent))?.text);
+        clicked = false;
+        return false;
+    }
     bool wasPlaying;
     string held;
     int lastKey, loaded, busy;
@@ -176,6 +197,13 @@ public class Program
             idle = 0;
         }
         EngineHost.RunFrame();
+        // A button of the scene that calls its root (a test bench's On Click), pressed once the scene has started.
+        if (RootComponent && Options.Remove("click", out var click))
+        {
+            Console.WriteLine("click " + click);
+            RootComponent.SendMessage(click);
+            clicked = true;
+        }
         ReportDemo();
         // The window that has the keys now (what the next key acts on).
         var top = Syvovan.UI.FocusStack.Top;
@@ -201,9 +229,17 @@ public class Program
         return (top && !top.gameObject.activeInHierarchy) || (instance && (bool)locked.GetValue(instance));
     }
 
-    /// <summary>The title's demo match: its score once the view has played it to the end.</summary>
+    /// <summary>The title's demo match (or the test match): its score once the view has played it to the end.</summary>
     void ReportDemo()
     {
+        if (RootComponent is TestMatchHandler test)
+        {
+            var played = (Game)typeof(MatchHandler).GetField("Game", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(test);
+            if (GamesShown > 0 || played == null || !played.IsEnd || test.View.NowFrame < played.Frame) return;
+            GamesShown++;
+            Console.WriteLine($"test match: Blue {played.BlueScore} - Red {played.RedScore}, winner {(played.BlueScore > played.RedScore ? "Blue" : played.RedScore > played.BlueScore ? "Red" : "none")}");
+            return;
+        }
         if (!(RootComponent is TitleHandler)) return;
         var runner = UnityEngine.Object.FindObjectOfType<TitleGameRunner>();
         if (!runner) return;
@@ -257,6 +293,11 @@ public class Program
             b.Root<GameDataHandler>("GameDataHandler");
             // The match and its view point at each other, as do the panels that show them.
             b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            break;
+        case "TestMatchHandler":
+            // The match scene with the sandbox match handler in the match handler's place.
+            b.Root<GameDataHandler>("GameDataHandler");
+            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
             break;
         default:
             var type = typeof(Config).Assembly.GetType(scene);

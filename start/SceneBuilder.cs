@@ -31,6 +31,7 @@ public class SceneBuilder
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
+    static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
     public SceneBuilder(DataLoader loader)
     {
@@ -40,7 +41,8 @@ public class SceneBuilder
     /// <summary>Marks a component type as the scene's single instance (InputHandler, EventSystem...).</summary>
     public SceneBuilder Share(Component component)
     {
-        shared[component.GetType()] = component;
+        // Also under the types it derives from (TestMatchHandler stands where a MatchHandler does).
+        for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) shared[t] = component;
         return this;
     }
 
@@ -106,6 +108,20 @@ public class SceneBuilder
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
+    /// <summary>A field's value as the scene file holds it (a test scene's inspector lists).</summary>
+    public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
+
+    /// <summary>"Owner.Field" as registered: for the owner's type or the nearest type it derives from.</summary>
+    static string Key(Component owner, string name)
+    {
+        for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            var key = t.Name + "." + name;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key)) return key;
+        }
+        return owner.GetType().Name + "." + name;
+    }
+
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
@@ -163,7 +179,8 @@ public class SceneBuilder
     object Make(Type type, string name, Component owner, int depth)
     {
         if (type == typeof(string)) return "";
-        if (empty.Contains(owner.GetType().Name + "." + name)) return null;
+        if (empty.Contains(Key(owner, name))) return null;
+        if (values.TryGetValue(Key(owner, name), out var value)) return value;
         if (type == typeof(Config)) return config;
         if (type == typeof(TextAsset)) return DataFile(name);
         for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
@@ -174,7 +191,7 @@ public class SceneBuilder
                 if (type == typeof(List<GameObject>)) return paths.Select(p => loader.Load<GameObject>(p)).ToList();
                 return UnityEngine.Object.Instantiate(prefab, owner.transform).GetComponent(type);
             }
-        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(owner.GetType().Name + "." + name, out var count))
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(Key(owner, name), out var count))
         {
             var list = (IList)Activator.CreateInstance(type);
             for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
@@ -188,11 +205,11 @@ public class SceneBuilder
             for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
             if (depth >= Depth) return null;
-            var child = Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0]));
+            var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
             return child;
         }
-        if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).transform : null;
+        if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
         if (typeof(Component).IsAssignableFrom(type))
         {
             if (shared.TryGetValue(type, out var one)) return one;
@@ -201,9 +218,9 @@ public class SceneBuilder
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
                 : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }
-                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(owner.GetType().Name + "." + name, new Type[0])).ToArray());
+                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(owner.GetType().Name + "." + name, out var click))
+            if (buttons.TryGetValue(Key(owner, name), out var click))
             {
                 var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
                 button.onClick.AddListener(() => click(owner));

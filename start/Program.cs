@@ -118,7 +118,6 @@ public class Program
         SceneBuilder.Value<TestMatchHandler>("BlueChamp", new List<string> { "Swordman", "Archer", "Knight" });
         SceneBuilder.Value<TestMatchHandler>("RedChamp", new List<string> { "Vampire", "IceMage", "Ogre" });
         SceneBuilder.Empty<TestMatchHandler>("NewsHandler");
-        SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);

@@ -33,7 +33,6 @@ public class SceneBuilder
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
-    static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
     public SceneBuilder(DataLoader loader)
     {
@@ -118,9 +117,6 @@ public class SceneBuilder
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
-    /// <summary>A field's value as the scene file holds it (a test scene's inspector lists).</summary>
-    public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
-
     /// <summary>"Owner.Field" as registered: for the owner's type or the nearest type it derives from.</summary>
     static string Key(Component owner, string name)
     {
@@ -197,10 +193,9 @@ public class SceneBuilder
 
     object Make(Type type, string name, Component owner, int depth)
     {
-        if (values.TryGetValue(owner.GetType().Name + "." + name, out var set)) return set;
+        if (values.TryGetValue(Key(owner, name), out var set)) return set;
         if (type == typeof(string)) return "";
         if (empty.Contains(Key(owner, name))) return null;
-        if (values.TryGetValue(Key(owner, name), out var value)) return value;
         if (type == typeof(Config)) return config;
         if (type == typeof(TextAsset)) return DataFile(name);
         for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)

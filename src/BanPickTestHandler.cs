@@ -352,7 +352,8 @@ public class BanPickTestHandler : MonoBehaviour
 
         // The prediction is taken before Fit, so the model never sees the outcome it is scored on.
         float pred = tree.Predict(blue, red, d.BlueStrategy, d.RedStrategy);
-        bool isBlueUp = pred > 0.5f;
+        // The even point is half the model's Mid: 0.5 for a win probability, 0 for a MultiNetwork margin.
+        bool isBlueUp = pred > ((INewNetwork)tree).Mid / 2;
 
         View.ApplyMatch(blue, red, d.BlueScore, d.RedScore);
         tree.Fit(blue, red, d.BlueScore, d.RedScore, d.BlueStrategy, d.RedStrategy);
@@ -600,7 +601,7 @@ public class BanPickTestHandler : MonoBehaviour
         // when neither side made a PredictionModel (random drafts, or both Original flags).
         IModel predictor = (IModel)blueNetwork ?? (IModel)redNetwork ?? blueOriginal;
         float pred = predictor.Predict(blueBest, redBest, game.BlueStrategy, game.RedStrategy);
-        bool isBlueUp = pred > 0.5f;
+        bool isBlueUp = pred > ((INewNetwork)predictor).Mid / 2;
         
         Debug.Log(pred);
         

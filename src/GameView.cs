@@ -101,16 +101,16 @@ public class GameView : MonoBehaviour
         if(NetworkHandler.Instance.State.IsInGame())
             return;
 
-        if(e.Team == PlayerTeam)
-            Kills.Add(e.Frame);
+        if(e.Team != PlayerTeam)
+            return;
+        Kills.Add(e.Frame);
 
 
         // Triple kill: the last three team kills fit within 3 seconds of frames, e.g. at 30 fps
         // kills at frames 100, 150 and 190 span 90 and count.
         if(Kills.Count >= 3) {
             var last = Kills.Skip(Kills.Count - 3).ToList();
-            // This is re-checked on every kill event, so one long streak can award the stat more
-            // than once.
+            // Re-checked on each of the team's kills, so a streak of four can award it twice.
             if(last[last.Count - 1] - last[0] <= Config.Game.Setting.FramePerSecond * 3) 
             {
                 SteamworksHandler.AddStatInt("TripleKill", 1);

@@ -332,10 +332,11 @@ public class LeagueLobby : LobbyHandler
         Type = MultiplayType.League,
         League = new MultiLeagueConfig()
         {
-          Round = int.Parse(NetworkHandler.Instance.NowLobby.GetData("Round")),
+          Round = Mathf.Min(int.Parse(NetworkHandler.Instance.NowLobby.GetData("Round")), MaxRound(Teams.TotalCount)),
           RunPlayoff = NetworkHandler.Instance.NowLobby.GetData("Playoff") == "On",
           AddNewChampion = Detail.MultiData.AddNewChampion,
           IsExpand = Detail.MultiData.IsExpand,
+          IsPatch = Detail.MultiData.IsPatch,
           LeagueLevel = Detail.MultiData.LeagueLevel,
           StartGold = Detail.MultiData.StartGold,
           ChampionUseType = NetworkHandler.Instance.NowLobby.GetData("ChampionUseType"),

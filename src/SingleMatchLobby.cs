@@ -488,7 +488,8 @@ public class SingleMatchLobby : LobbyHandler
             MatchInfoKey = "match.practice"
         });
 
-        Data2.Patch = 99;
+        // Every champion for both sides: the server's ban/pick and pool read TodayData(0).
+        Data.Patch = Data2.Patch = 99;
 
         StartCoroutine(RunRoutine(isLocal));
     }

@@ -414,7 +414,7 @@ public class MatchFlowState
             Banpick.Add(redFirst[i], TeamType.Red);
         }
 
-        // The loop stops at turns.Length - 1, so the last entry of the turn list is never played.
+        // The last entry of the turn list is its end marker (count 0), not a turn.
         while (BanpickOrder < turns.Length - 1)
         {
             Task<string> auto = null;

@@ -59,8 +59,8 @@ public class NewGameSymbolSelector : MonoBehaviour
     public void Select()
     {
         // Blank filler cells past the built-in list do nothing; custom ids are negative and always
-        // pass.
-        if (ID >= Logo.Symbol.Count)
+        // pass, and the import button's cell keeps the id of what it showed before.
+        if (!CustomButton.activeSelf && ID >= Logo.Symbol.Count)
             return;
 
         if (!CustomButton.activeSelf)

@@ -158,8 +158,7 @@ public class StrategyPanel : MonoBehaviour
         Team.Strategy.Timing = (StrategyUltTiming)timing;
         for (int i = 0; i < Timings.Count; i++)
         {
-            // Option i is highlighted only when it equals the value passed in, even if the guard
-            // above refused the change.
+            // Option i is highlighted only when it equals the value just set.
             Timings[i].Focused = timing == i;
         }
         RenderApply();

@@ -81,8 +81,7 @@ namespace Banpick {
     [Serializable]
     internal class PairModel : IModel {
         /// <summary>
-        /// Cells start null; Merge, Update and Get are called on them directly, so they must be
-        /// filled before use.
+        /// Cells start zeroed (LineModel is a struct), so Merge, Update and Get work on them at once.
         /// </summary>
         public LineModel[,] Pairs = new LineModel[50, 50];
 

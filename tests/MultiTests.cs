@@ -29,6 +29,12 @@ public class MultiTests
         var (host, guest) = Play("match");
         Assert.Contains("in set: MatchScene", host);
         Assert.Contains("in set: MatchScene as team 1", guest);
+        // Both copies end on the same sets won (host's team first), the host's flow with them, and nothing threw.
+        var result = System.Text.RegularExpressions.Regex.Match(host, @"result: (\d)-(\d), flow (\d)-(\d) \(\d+ frames, 0 exceptions\)");
+        Assert.True(result.Success, host);
+        Assert.Equal(result.Groups[1].Value + "-" + result.Groups[2].Value, result.Groups[3].Value + "-" + result.Groups[4].Value);
+        Assert.Equal("2", new[] { result.Groups[1].Value, result.Groups[2].Value }.Max());
+        Assert.Matches(@"result: " + result.Groups[1].Value + "-" + result.Groups[2].Value + @" \(\d+ frames, 0 exceptions\)", guest);
     }
 
     [Fact]
@@ -83,31 +89,26 @@ public class MultiTests
 }
 
 // One copy of the game: the host makes a room (1-v-1 or league) and starts when the guest is ready; the guest finds
-// the room in the lobby list, joins and readies. A 1-v-1 ends in the set's scene with the same match on both; a
-// league starts on day 1 in the game scene, both end the day and meet again on day 2.
+// the room in the lobby list, joins and readies. A 1-v-1 plays its sets in the start's MatchScene (the offline
+// scene, built by Program.Load) to the match's result on both; a league starts on day 1 in the game scene, both
+// end the day and meet again on day 2.
 static class MultiPeer
 {
     static Config config;
+    static Program program;
+    static string[] keys;
 
     public static int Run(bool isHost, bool isLeague, string folder)
     {
-        Directory.CreateDirectory(folder);
-        var loader = new DataLoader();
-        EngineHost.Configure(loader.Root, folder);
-        config = loader.LoadConfig();
+        // The start's own setup (data, I18n, NetworkHandler, the ban/pick model); its scenes where it builds them.
+        program = new Program(folder);
+        config = program.Config;
 
         CommonStore.Data.TeamName = isHost ? "Host Team" : "Guest Team";
         CommonStore.Data.CoachName = SteamClient.Name;
         CommonStore.Data.IsInitProfile = true;
         CommonStore.Data.TeamLogo = new CustomLogoData(new byte[] { 137, 80, 78, 71 });
-
-        var i18n = new GameObject("I18n");
-        i18n.SetActive(false);
-        i18n.tag = "I18n";
-        i18n.AddComponent<I18n>().Json = new TextAsset(File.ReadAllText(Path.Combine(loader.Root, "I18n.json")));
-        UnityEngine.Object.DontDestroyOnLoad(i18n);
-        i18n.SetActive(true);
-        new GameObject("SteamworksHandler", typeof(SteamworksHandler));
+        if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(SteamworksHandler));
         var network = NetworkHandler.Instance;
 
         if (isHost)
@@ -160,9 +161,23 @@ static class MultiPeer
         Console.WriteLine(isHost
             ? $"in set: MatchScene, flows {MatchFlowHandler.Instance.States.Count}"
             : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
-        // The host's Steam broker lives in its process: the host stays until the guest reports the set's scene.
-        if (isHost && !Until(() => network.SocketManager.GetUserData(1, "NowScene") == "MatchScene")) return Fail("guest not in the set");
+        // The set is played as offline, with the keys a player would press: Y on the line-up and swap screens, Right A
+        // on the ban/pick turns. The host's flow ends once both copies have reported the final set's end.
+        var handler = (MatchHandler)program.RootComponent;
+        var state = MatchFlowHandler.Instance.States.FirstOrDefault();
+        keys = new[] { "Right", "A", "Y" };
+        // Coarser frames (1/15 s) for the set: its animations, banners and turn clocks take a quarter of the frames.
+        EngineHost.FrameTime = 1f / 15;
+        int Sets(string team) => (int)typeof(MatchHandler).GetField(team, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
+        if (!Until(() => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), null, 100))
+            return Fail($"the set never ended (phase {handler.Phase}, sets {Sets("Team1Match")}-{Sets("Team2Match")})");
+        keys = null;
+        Console.WriteLine($"result: {Sets("Team1Match")}-{Sets("Team2Match")}" + (isHost ? $", flow {state.BlueMatch}-{state.RedMatch}" : "")
+            + $" ({Time.frameCount} frames, {EngineHost.Exceptions.Count} exceptions)");
+        foreach (var e in EngineHost.Exceptions.Take(3)) Console.WriteLine(e);
+        // The host's Steam broker lives in its process: the guest is done first.
         if (!isHost) Until(() => false, null, 2);
+        else Until(() => !network.IsConnected(1), null, 10);
         return 0;
     }
 
@@ -220,10 +235,19 @@ static class MultiPeer
                 every();
                 next = DateTime.UtcNow.AddSeconds(1);
             }
-            EngineHost.RunFrame();
-            var scene = EngineHost.TakeSceneLoadRequest();
-            if (scene != null) Load(scene);
-            Thread.Sleep(1);
+            // The set's scene runs its frames back to back (its games are thousands of frames long).
+            if (SceneManager.GetActiveScene().name == "MatchScene")
+            {
+                if (keys != null && program.KeysTaken) foreach (var k in keys) program.Press(k);
+                program.Frame();
+            }
+            else
+            {
+                EngineHost.RunFrame();
+                var scene = EngineHost.TakeSceneLoadRequest();
+                if (scene != null) Load(scene);
+                Thread.Sleep(1);
+            }
         }
         return condition();
     }
@@ -237,6 +261,11 @@ static class MultiPeer
     // The scenes' root objects, with the components the code looks up.
     static void Load(string scene)
     {
+        if (scene == "MatchScene")
+        {
+            program.Load(scene);
+            return;
+        }
         EngineHost.BeginScene(scene);
         if (scene == "SingleMatchLobbyScene")
         {
@@ -248,10 +277,7 @@ static class MultiPeer
             new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
             Make<LeagueLobby>();
         }
-        else if (scene == "MatchScene")
-        {
-            new GameObject("Match");
-        }
+
     }
 
     static readonly Dictionary<string, Type[]> fieldParts = new Dictionary<string, Type[]>

@@ -245,6 +245,8 @@ public class Program
 
     public void Press(string key) => keys.Enqueue(key);
 
+    public bool KeysTaken => keys.IsEmpty;
+
     /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
     public void Load(string scene)
     {

@@ -126,7 +126,6 @@ public class Program
         var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);
-        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         // What the title leaves for the scenes after it, for a scene played directly: the ban/pick model.
         Banpick.ML.PredictionModel.SetRawData(Loader.Load<TextAsset>("Model2.bytes").bytes, Loader.Load<TextAsset>("Model3.bytes").bytes,
             Loader.Load<TextAsset>("Model4.bytes").bytes);
@@ -135,7 +134,12 @@ public class Program
     public static int Main(string[] args)
     {
         var scene = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "TitleScene";
-        var program = new Program(Option(args, "save", Path.Combine(Directory.GetCurrentDirectory(), "save")));
+        var save = Option(args, "save", Path.Combine(Directory.GetCurrentDirectory(), "save"));
+        var program = new Program(save);
+        // Steam (cloud copies of the saves, stats), kept beside the saves unless STEAM_DATA_DIR says otherwise.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STEAM_DATA_DIR")))
+            Environment.SetEnvironmentVariable("STEAM_DATA_DIR", Path.Combine(save, "steam"));
+        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         foreach (var a in args.Where(a => a.StartsWith("--") && a.Contains('=')))
             program.Options[a.Substring(2, a.IndexOf('=') - 2)] = a.Substring(a.IndexOf('=') + 1);
         var games = int.Parse(Option(args, "games", "1"));

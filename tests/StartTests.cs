@@ -12,8 +12,12 @@ public class StartTests : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 
+    // A save also goes to the Steam stand-in's cloud folder, which outlives the test: what the test adds there goes.
+    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
+
     public void Dispose()
     {
+        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
         EngineHost.Reset();
         Store.Global = null;
         Directory.Delete(folder, true);

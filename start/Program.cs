@@ -101,6 +101,10 @@ public class Program
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
         SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
         // News contents.
+        SceneBuilder.With<Ver2.NewsPanel>(typeof(Syvovan.UI.UILayout));
+        SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<Ver2.SponserNewsContents>("SponserSlot", typeof(Ver2.SponserNewsSlot));
+        SceneBuilder.Click<Ver2.SponserNewsSlot>(s => s.Click());
         SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<GiftView>("SlotPrefab", typeof(GiftSlot));
@@ -211,7 +215,7 @@ public class Program
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
                 if (next == "A") SceneBuilder.Submit(selected);
-                if (next is "Up" or "Down" or "Left" or "Right" && selected) InputHandler.Focused = SceneBuilder.Navigate(selected, next);
+                if (next is "Up" or "Down" or "Left" or "Right") InputHandler.Focused = SceneBuilder.Navigate(selected, next);
                 held = next;
             }
             lastKey = Time.frameCount;

@@ -85,7 +85,9 @@ public class SceneBuilder
     /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
     public static GameObject Navigate(GameObject selected, string key)
     {
-        if (!selected || !selected.transform.parent) return selected;
+        // With nothing selected, the first control of the focused window.
+        if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
+        if (!selected.transform.parent) return selected;
         var parent = selected.transform.parent;
         var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
         var step = key == "Right" || key == "Down" ? 1 : -1;
@@ -241,7 +243,7 @@ public class SceneBuilder
             // An animator animates a sprite on its object; a canvas group or a window is a focus group.
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
                 : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
-                : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }
+                : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
             if (buttons.TryGetValue(Key(owner, name), out var click))
@@ -250,8 +252,7 @@ public class SceneBuilder
                 button.onClick.AddListener(() => click(owner));
             }
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
-            // A window shows when it is opened; the news panel's Open does not show it, so the scene keeps it shown.
-            if (c is Ver2.PopupWindow && !(c is Ver2.NewsPanel)) go.SetActive(false);
+            if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))

@@ -38,7 +38,7 @@ namespace Ver2 {
             View.FitHeight();
             View.SetY(0);
             View.GetComponent<ScrollRect>().content.anchoredPosition = new Vector2(0, 0);
-            Syvovan.UI.FocusStack.Push(GetComponent<CanvasGroup>());
+            Syvovan.UI.FocusStack.Push(GetComponent<CanvasGroup>(), true);
 
             Scroll.SetActive(InputHandler.IsPad);
             ScrollText.SetActive(InputHandler.IsPad);

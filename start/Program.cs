@@ -91,7 +91,7 @@ public class Program
         SceneBuilder.Field<MatchHandler>("BluePanel", typeof(CanvasGroup));
         SceneBuilder.Field<MatchHandler>("RedPanel", typeof(CanvasGroup));
         SceneBuilder.With<Ver2.MemberLook>(typeof(UnityEngine.UI.Image));
-        SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter));
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover));
         SceneBuilder.Prefab<Ver2.AthleteBrief>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchAthleteSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchSelectSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
@@ -105,6 +105,12 @@ public class Program
         SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
         SceneBuilder.Prefab<Ver2.SponserNewsContents>("SponserSlot", typeof(Ver2.SponserNewsSlot));
         SceneBuilder.Click<Ver2.SponserNewsSlot>(s => s.Click());
+        SceneBuilder.Value<Syvovan.UI.GridContainer>("Width", 3);
+        SceneBuilder.Value<Syvovan.UI.GridContainer>("Height", 2);
+        SceneBuilder.Prefab<Ver2.RosterContents>("AthleteSlotPrefab", typeof(Ver2.AthleteBrief), typeof(Ver2.RosterAthleteSlot));
+        SceneBuilder.Click<Ver2.RosterAthleteSlot>(s => s.Click());
+        SceneBuilder.With<UIHover>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<Ver2.RosterContents>("WarnLabel", typeof(I18nLabel));
         SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<GiftView>("SlotPrefab", typeof(GiftSlot));

@@ -176,6 +176,11 @@ public class SceneBuilder
             {
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                if (values.TryGetValue(component.GetType().Name + "." + f.Name, out var set) && !f.FieldType.IsClass)
+                {
+                    f.SetValue(component, set);
+                    continue;
+                }
                 var current = f.GetValue(component);
                 if (current != null && current.GetType().IsClass && current.GetType().IsDefined(typeof(SerializableAttribute)) && !(current is IList))
                     FillPlain(current, f.Name, component, depth);

@@ -91,7 +91,7 @@ public class Program
         SceneBuilder.Field<MatchHandler>("BluePanel", typeof(CanvasGroup));
         SceneBuilder.Field<MatchHandler>("RedPanel", typeof(CanvasGroup));
         SceneBuilder.With<Ver2.MemberLook>(typeof(UnityEngine.UI.Image));
-        SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter));
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover));
         SceneBuilder.Prefab<Ver2.AthleteBrief>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchAthleteSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchSelectSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
@@ -101,6 +101,16 @@ public class Program
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
         SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
         // News contents.
+        SceneBuilder.With<Ver2.NewsPanel>(typeof(Syvovan.UI.UILayout));
+        SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<Ver2.SponserNewsContents>("SponserSlot", typeof(Ver2.SponserNewsSlot));
+        SceneBuilder.Click<Ver2.SponserNewsSlot>(s => s.Click());
+        SceneBuilder.Value<Syvovan.UI.GridContainer>("Width", 3);
+        SceneBuilder.Value<Syvovan.UI.GridContainer>("Height", 2);
+        SceneBuilder.Prefab<Ver2.RosterContents>("AthleteSlotPrefab", typeof(Ver2.AthleteBrief), typeof(Ver2.RosterAthleteSlot));
+        SceneBuilder.Click<Ver2.RosterAthleteSlot>(s => s.Click());
+        SceneBuilder.With<UIHover>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<Ver2.RosterContents>("WarnLabel", typeof(I18nLabel));
         SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<GiftView>("SlotPrefab", typeof(GiftSlot));
@@ -132,7 +142,6 @@ public class Program
         var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);
-        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         // What the title leaves for the scenes after it, for a scene played directly: the ban/pick model.
         Banpick.ML.PredictionModel.SetRawData(Loader.Load<TextAsset>("Model2.bytes").bytes, Loader.Load<TextAsset>("Model3.bytes").bytes,
             Loader.Load<TextAsset>("Model4.bytes").bytes);
@@ -141,7 +150,12 @@ public class Program
     public static int Main(string[] args)
     {
         var scene = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "TitleScene";
-        var program = new Program(Option(args, "save", Path.Combine(Directory.GetCurrentDirectory(), "save")));
+        var save = Option(args, "save", Path.Combine(Directory.GetCurrentDirectory(), "save"));
+        var program = new Program(save);
+        // Steam (cloud copies of the saves, stats), kept beside the saves unless STEAM_DATA_DIR says otherwise.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STEAM_DATA_DIR")))
+            Environment.SetEnvironmentVariable("STEAM_DATA_DIR", Path.Combine(save, "steam"));
+        new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         foreach (var a in args.Where(a => a.StartsWith("--") && a.Contains('=')))
             program.Options[a.Substring(2, a.IndexOf('=') - 2)] = a.Substring(a.IndexOf('=') + 1);
         var games = int.Parse(Option(args, "games", "1"));
@@ -207,7 +221,7 @@ public class Program
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
                 if (next == "A") SceneBuilder.Submit(selected);
-                if (next is "Up" or "Down" or "Left" or "Right" && selected) InputHandler.Focused = SceneBuilder.Navigate(selected, next);
+                if (next is "Up" or "Down" or "Left" or "Right") InputHandler.Focused = SceneBuilder.Navigate(selected, next);
                 held = next;
             }
             lastKey = Time.frameCount;

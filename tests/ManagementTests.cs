@@ -374,12 +374,13 @@ public class ManagementTests : EngineTest
         match.ApplyMatchResult(match.BlueTeam == team ? 2 : 1, match.BlueTeam == team ? 1 : 2, 5, 5);
         today.ApplyGame(5, 3, new() { "Swordman" });
         var materials = today.Materials.ToArray();
+        var giftsBefore = today.NewsAll.OfType<GiftNews>().Count();
         RunTo(8);
 
         Assert.Equal(SponserState.Succeed, paid.State);
         Assert.Equal(SponserState.Failed, failed.State);
         Assert.Equal(SponserState.Progress, waiting.State);
-        var gifts = today.NewsAll.OfType<GiftNews>().ToList(); // one day in 40 brings materials too
+        var gifts = today.NewsAll.OfType<GiftNews>().Skip(giftsBefore).ToList(); // one day in 40 brings materials too
         Assert.Equal(materials.Select((m, i) => m + paid.Materials[i] + gifts.Sum(g => g.Materials[i])), today.Materials);
         Assert.Contains(3, today.Items[0]);
         Assert.Contains(today.NewsAll, n => n.TitleKey == "news.sponser_failed.title");

@@ -25,6 +25,18 @@ public abstract class EngineTest : IDisposable
         Store.Global = null;
     }
 
+    /// <summary>A scene object whose fields are set before it wakes, as the scene file does.</summary>
+    protected static T Make<T>(Action<T> set = null, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+        go.SetActive(false);
+        if (parent) go.transform.SetParent(parent, false);
+        var c = go.GetComponent<T>() ?? go.AddComponent<T>();
+        set?.Invoke(c);
+        go.SetActive(true);
+        return c;
+    }
+
     public virtual void Dispose()
     {
         EngineHost.Reset();

@@ -41,18 +41,6 @@ public class ManagementBTests : EngineTest
         base.Dispose();
     }
 
-    /// <summary>A scene object whose fields are set before it wakes, as the scene file does.</summary>
-    static T Make<T>(Action<T> set = null, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.SetActive(false);
-        if (parent) go.transform.SetParent(parent, false);
-        var c = go.GetComponent<T>() ?? go.AddComponent<T>();
-        set?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static T Prefab<T>(Action<T> set = null) where T : Component
     {
         T c = null;

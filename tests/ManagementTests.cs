@@ -40,18 +40,6 @@ public class ManagementTests : EngineTest
         }
     }
 
-    /// <summary>A scene object whose fields are set before it wakes, as the scene file does.</summary>
-    static T Make<T>(Action<T> set = null, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.SetActive(false);
-        if (parent) go.transform.SetParent(parent, false);
-        var c = go.GetComponent<T>() ?? go.AddComponent<T>();
-        set?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
     /// <summary>A news view inside the news panel's layout, as NewsPanel opens it.</summary>
     static T NewsView<T>(Action<T> set) where T : NewsContents
     {

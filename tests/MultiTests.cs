@@ -96,7 +96,7 @@ static class MultiPeer
 {
     static Config config;
     static Program program;
-    static string[] keys;
+    static bool playing;
 
     public static int Run(bool isHost, bool isLeague, string folder)
     {
@@ -161,17 +161,17 @@ static class MultiPeer
         Console.WriteLine(isHost
             ? $"in set: MatchScene, flows {MatchFlowHandler.Instance.States.Count}"
             : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
-        // The set is played as offline, with the keys a player would press: Y on the line-up and swap screens, Right A
-        // on the ban/pick turns. The host's flow ends once both copies have reported the final set's end.
+        // The set is played as offline, with the keys a player would press (Key). The host's flow ends once both
+        // copies have reported the final set's end.
         var handler = (MatchHandler)program.RootComponent;
         var state = MatchFlowHandler.Instance.States.FirstOrDefault();
-        keys = new[] { "Right", "A", "Y" };
+        playing = true;
         // Coarser frames (1/15 s) for the set: its animations, banners and turn clocks take a quarter of the frames.
         EngineHost.FrameTime = 1f / 15;
         int Sets(string team) => (int)typeof(MatchHandler).GetField(team, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
         if (!Until(() => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), null, 100))
             return Fail($"the set never ended (phase {handler.Phase}, sets {Sets("Team1Match")}-{Sets("Team2Match")})");
-        keys = null;
+        playing = false;
         Console.WriteLine($"result: {Sets("Team1Match")}-{Sets("Team2Match")}" + (isHost ? $", flow {state.BlueMatch}-{state.RedMatch}" : "")
             + $" ({Time.frameCount} frames, {EngineHost.Exceptions.Count} exceptions)");
         foreach (var e in EngineHost.Exceptions.Take(3)) Console.WriteLine(e);
@@ -179,6 +179,17 @@ static class MultiPeer
         if (!isHost) Until(() => false, null, 2);
         else Until(() => !network.IsConnected(1), null, 10);
         return 0;
+    }
+
+    // Ban/pick: Right past the champions already banned or picked, A on a free one (on the other side's turn the
+    // panel takes no input); elsewhere Y, which readies the line-up and swap screens.
+    static string Key()
+    {
+        if (((MatchHandler)program.RootComponent).Phase != MatchPhase.BanPick) return "Y";
+        var selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        var slot = selected ? selected.GetComponent<BanPickSlot>() : null;
+        if (slot && slot.Selected) return "Right";
+        return "A";
     }
 
     static int Fail(string why)
@@ -238,7 +249,7 @@ static class MultiPeer
             // The set's scene runs its frames back to back (its games are thousands of frames long).
             if (SceneManager.GetActiveScene().name == "MatchScene")
             {
-                if (keys != null && program.KeysTaken) foreach (var k in keys) program.Press(k);
+                if (playing && program.KeysTaken) program.Press(Key());
                 program.Frame();
             }
             else

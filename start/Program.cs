@@ -138,7 +138,6 @@ public class Program
         i18n.AddComponent<I18n>().Json = Loader.Load<TextAsset>("I18n.json");
         i18n.SetActive(true);
         UnityEngine.Object.DontDestroyOnLoad(i18n);
-        new GameObject("Steam", typeof(GogGalaxyManager), typeof(SteamworksHandler));
         var network = new GameObject("NetworkHandler") { tag = "NetworkHandler" };
         network.AddComponent<NetworkHandler>();
         UnityEngine.Object.DontDestroyOnLoad(network);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// A unit with actions and an AI that each frame picks what to do.
@@ -52,5 +53,21 @@ public abstract class Actionable : Targetable
             }
             return result;
         }
+    }
+
+    /// <summary>
+    /// The frame's buff snapshot for the view: the icons of the timed states, and the buffs of plain
+    /// AddStatState and ShieldState only, not of their other subclasses.
+    /// </summary>
+    protected void AddBuffStateEvent()
+    {
+        List<string> timeEffects = FindAllState<TimeState>()
+            .Select(s => s.Icon)
+            .Where(icon => icon != null && icon != "")
+            .ToList();
+        StatBuff buff = new StatBuff();
+        foreach (AddStatState state in FindAllState<AddStatState>(s => !s.IsEnd && (s.GetType() == typeof(AddStatState) || s.GetType() == typeof(ShieldState))))
+            buff.Add(state.Buff);
+        Game.AddEvent(new BuffStateEvent(Name, Game.Frame, CanAct, buff, timeEffects));
     }
 }

@@ -226,14 +226,7 @@ public class Champion : Actionable, IChampionable
 
         if (Game.LogEvent)
         {
-            List<string> timeEffects = FindAllState<TimeState>()
-                .Select(s => s.Icon)
-                .Where(icon => icon != null && icon != "")
-                .ToList();
-            StatBuff buff = new StatBuff();
-            foreach (AddStatState state in FindAllState<AddStatState>(s => !s.IsEnd && (s.GetType() == typeof(AddStatState) || s.GetType() == typeof(ShieldState))))
-                buff.Add(state.Buff);
-            Game.AddEvent(new BuffStateEvent(Name, Game.Frame, CanAct, buff, timeEffects));
+            AddBuffStateEvent();
 
             // Sent on a change of anything but the time alive.
             MatchStat now = Stat.Stat;

@@ -78,18 +78,9 @@ public class Ghoul : Actionable, IChampionable
 
     public override void Run()
     {
-        // Snapshot only counts plain AddStatState and ShieldState, not their other subclasses.
         if (Game.LogEvent)
         {
-            List<string> timeEffects = FindAllState<TimeState>()
-                .Select(s => s.Icon)
-                .Where(icon => icon != null && icon != "")
-                .ToList();
-            StatBuff buff = new StatBuff();
-            foreach (AddStatState state in FindAllState<AddStatState>(s => !s.IsEnd && (s.GetType() == typeof(AddStatState) || s.GetType() == typeof(ShieldState))))
-                buff.Add(state.Buff);
-
-            Game.AddEvent(new BuffStateEvent(Name, Game.Frame, CanAct, buff, timeEffects));
+            AddBuffStateEvent();
         }
 
 

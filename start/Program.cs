@@ -4,9 +4,11 @@
 //
 //   dotnet run --project start [Scene] [--Field=value ...] [--games=N] [--frames=N] [--save=DIR]
 //
-// Scene: TitleScene (default), InGameScene, MatchScene, TestStarter, TestMatchHandler, BanPickTestHandler.
+// Scene: TitleScene (default), InGameScene, MatchScene, RoomListScene, SingleMatchLobbyScene, LeagueLobbyScene,
+// TestStarter, TestMatchHandler, BanPickTestHandler.
 // --Field=value sets an inspector field of the scene's root component (TestStarter --Level=Pro --Gold=5000).
-// Keys (one or more a line): A B X Y LB RB LT RT Menu View ESC Up Down Left Right.
+// Keys (one or more a line): A B X Y LB RB LT RT Menu View ESC Up Down Left Right; Type.Method[=argument] presses
+// a button of the scene that calls that component's method; Type.Field=text types into that text field.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -128,10 +130,30 @@ public class Program
         SceneBuilder.Value<TestMatchHandler>("BlueChamp", new List<string> { "Swordman", "Archer", "Knight" });
         SceneBuilder.Value<TestMatchHandler>("RedChamp", new List<string> { "Vampire", "IceMage", "Ogre" });
         SceneBuilder.Empty<TestMatchHandler>("NewsHandler");
+        // The lobby list and the rooms.
+        SceneBuilder.Prefab<LobbyList>("RoomSlot", typeof(LobbyRoom), typeof(UIHover));
+        SceneBuilder.Prefab<LobbyList>("SelectedInfoSlot", typeof(LobbyRoomInfo));
+        SceneBuilder.Prefab<LobbyHandler>("InfoChatPrefab", typeof(I18nLabel), typeof(LobbyChat));
+        SceneBuilder.Prefab<LobbyHandler>("SayChatPrefab", typeof(UnityEngine.UI.Text), typeof(LobbyChat));
+        SceneBuilder.Field<LobbyHandler>("ReadyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
+        SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        // The 1-v-1 draft: a click on an athlete picks it.
+        SceneBuilder.Prefab<DraftHandler>("SelectSlotPrefab", typeof(DraftSelectSlot), typeof(Ver2.AthleteBrief), typeof(PropertyViewer), typeof(UIHover));
+        SceneBuilder.Prefab<DraftHandler>("SlotPrefab", typeof(DraftSlot), typeof(Ver2.AthleteBrief), typeof(PropertyViewer));
+        SceneBuilder.Prefab<PropertyViewer>("PropSlot", typeof(Ver2.MemberPropertySlot));
+        SceneBuilder.Field<DraftSlot>("Background", typeof(UnityEngine.UI.Image));
+        SceneBuilder.Field<DraftSelectSlot>("Background", typeof(UnityEngine.UI.Image));
+        SceneBuilder.List<DraftSlot>("BlueOrder", 6);
+        SceneBuilder.List<DraftSlot>("RedOrder", 6);
+        SceneBuilder.Click<DraftSelectSlot>(s => s.Select());
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
         Config = Loader.LoadConfig();
+        // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
+        SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
         var i18n = new GameObject("I18n") { tag = "I18n" };
         i18n.SetActive(false);
@@ -165,6 +187,9 @@ public class Program
         for (var frame = 0; frame < frames; frame++)
         {
             program.Frame();
+            // Online, outside a set, frames wait on the other copy: a millisecond each.
+            var active = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+            if ((NetworkHandler.Instance.InLobby || active == "RoomListScene") && active != "MatchScene") Thread.Sleep(1);
             if (program.inputEnded && program.keys.IsEmpty && (scene is not ("TitleScene" or "TestMatchHandler") || program.GamesShown >= games) && !program.Working()
                 && program.idle++ > 600)
                 break;
@@ -211,7 +236,8 @@ public class Program
             && keys.TryDequeue(out var next) && input)
         {
             // "." is a pause: half a second without a key.
-            if (next != ".")
+            if (next.Contains('.') && next != ".") Click(next);
+            else if (next != ".")
             {
                 Console.WriteLine("> " + next);
                 if (next == "ESC") input.GetComponent<PlayerInput>().currentControlScheme = "Keyboard";
@@ -293,6 +319,30 @@ public class Program
 
     public void Press(string key) => keys.Enqueue(key);
 
+    /// <summary>A button of the scene's layout (its On Click): Type.Method[=argument] calls the method of the scene's
+    /// object of that type; Type.Field=text types the text into that text or input field.</summary>
+    static void Click(string token)
+    {
+        Console.WriteLine("> " + token);
+        var name = token.Split('=')[0];
+        var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
+        var type = typeof(Config).Assembly.GetType(name.Substring(0, name.LastIndexOf('.')));
+        // The shown one first; a closed window's own button opens it.
+        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
+        var member = name.Substring(name.LastIndexOf('.') + 1);
+        if (target == null)
+        {
+            Console.WriteLine("no " + name.Substring(0, name.LastIndexOf('.')) + " in the scene");
+            return;
+        }
+        // A clicked button is the selected one.
+        if (((Component)target).TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = ((Component)target).gameObject;
+        if (type.GetField(member)?.GetValue(target) is UnityEngine.UI.Text text) text.text = argument;
+        else if (type.GetField(member)?.GetValue(target) is UnityEngine.UI.InputField input) input.text = argument;
+        else if (type.GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (argument == null ? 0 : 1)) is MethodInfo method)
+            method.Invoke(target, argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType) });
+    }
+
     public bool KeysTaken => keys.IsEmpty;
 
     /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
@@ -314,6 +364,10 @@ public class Program
         {
         case "TitleScene":
             RootComponent = b.Root<TitleHandler>("TitleHandler");
+            // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
+            var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
+            ((TitleHandler)RootComponent).MultiButtons = multi.GetComponent<CanvasGroup>();
+            b.Share(multi).Window<ProfilePanel>("ProfilePanel");
             b.Root<TitleGameRunner>("TitleGameRunner");
             break;
         case "InGameScene":
@@ -324,6 +378,20 @@ public class Program
             b.Root<GameDataHandler>("GameDataHandler");
             // The match and its view point at each other, as do the panels that show them.
             b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            break;
+        case "RoomListScene":
+            // The lobby list, and the new room's popup over it.
+            RootComponent = b.Root<LobbyList>("LobbyList");
+            b.Window<NewGameHostPanel>("NewGameHostPanel");
+            break;
+        case "SingleMatchLobbyScene":
+        case "LeagueLobbyScene":
+            b.Root<MatchFlowHandler>("MatchFlowHandler");
+            var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
+            RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby);
+            break;
+        case "SingleMatchDraftScene":
+            RootComponent = b.Root<DraftHandler>("DraftHandler");
             break;
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.

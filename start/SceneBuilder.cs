@@ -17,6 +17,7 @@ public class SceneBuilder
     readonly DataLoader loader;
     Config config => loader.LoadConfig();
     readonly List<GameObject> roots = new List<GameObject>();
+    readonly List<GameObject> windows = new List<GameObject>();
     // One of these per scene: every field of such a type points at the same object.
     readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
@@ -148,6 +149,14 @@ public class SceneBuilder
 
     public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
 
+    /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
+    public T Window<T>(string name) where T : Component
+    {
+        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T));
+        windows.Add(go);
+        return go.GetComponent<T>();
+    }
+
     static GameObject Inactive(string name, Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
@@ -165,7 +174,7 @@ public class SceneBuilder
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
-        foreach (var root in roots) root.SetActive(true);
+        foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
     public void Fill(Component component, int depth)

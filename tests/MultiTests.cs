@@ -60,7 +60,7 @@ public class MultiTests
         var guestOut = guest.StandardOutput.ReadToEndAsync();
         var hostErr = host.StandardError.ReadToEndAsync();
         var guestErr = guest.StandardError.ReadToEndAsync();
-        var done = host.WaitForExit(120000) & guest.WaitForExit(120000);
+        var done = host.WaitForExit(180000) & guest.WaitForExit(180000);
         if (!done)
         {
             try { host.Kill(); } catch (InvalidOperationException) { }
@@ -88,74 +88,58 @@ public class MultiTests
     }
 }
 
-// One copy of the game: the host makes a room (1-v-1 or league) and starts when the guest is ready; the guest finds
-// the room in the lobby list, joins and readies. A 1-v-1 plays its sets in the start's MatchScene (the offline
-// scene, built by Program.Load) to the match's result on both; a league starts on day 1 in the game scene, both
-// end the day and meet again on day 2.
+// One copy of the game, on the start's own scenes and as a player presses its buttons and keys: it makes its
+// profile from the title's multiplayer menu and opens the lobby list. The host makes a room (1-v-1 or league) and
+// starts when the guest is ready; the guest finds the room in the list, joins and readies. A 1-v-1 plays its sets
+// in MatchScene to the match's result on both; a league starts on day 1 in the game scene, both end the day and
+// meet again on day 2.
 static class MultiPeer
 {
-    static Config config;
     static Program program;
     static bool playing;
 
     public static int Run(bool isHost, bool isLeague, string folder)
     {
-        // The start's own setup (data, I18n, NetworkHandler, the ban/pick model); its scenes where it builds them.
         program = new Program(folder);
-        config = program.Config;
-
-        CommonStore.Data.TeamName = isHost ? "Host Team" : "Guest Team";
-        CommonStore.Data.CoachName = SteamClient.Name;
-        CommonStore.Data.IsInitProfile = true;
-        CommonStore.Data.TeamLogo = new CustomLogoData(new byte[] { 137, 80, 78, 71 });
         if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(SteamworksHandler));
         var network = NetworkHandler.Instance;
+        program.Load("TitleScene");
+        Press("MultiplayerButtons.Open", "ProfilePanel.Open", "ProfilePanel.TeamName=" + (isHost ? "Host Team" : "Guest Team"),
+            "ProfilePanel.CoachName=" + SteamClient.Name, "Y", "MultiplayerButtons.OpenLobbyList");
+        if (!Until(() => Scene == "RoomListScene")) return Fail("no lobby list");
 
         if (isHost)
         {
-            var panel = Make<NewGameHostPanel>();
-            panel.Title.text = isLeague ? "league test" : "multi test";
-            panel.SetSingleMatch(!isLeague);
-            panel.Create();
+            Press("NewGameHostPanel.Open", "NewGameHostPanel.Title=" + (isLeague ? "league test" : "multi test"), "NewGameHostPanel.SetSingleMatch=" + !isLeague, "Y");
             if (isLeague)
             {
-                var room = Wait<LeagueLobby>("LeagueLobbyScene");
-                if (!Until(() => network.NowLobby.MemberCount == 2 && room.AllReady())) return Fail("guest never ready");
-                room.Teams.AddBot();
-                room.Teams.AddBot();
-                Until(() => room.Teams.TotalCount == 4 && room.Teams.Teams.Count == 4);
-                room.Run();
+                if (!Until(() => Scene == "LeagueLobbyScene" && network.NowLobby.MemberCount == 2 && Lobby().AllReady())) return Fail("guest never ready");
+                Press("LobbyTeamContainer.AddBot", "LobbyTeamContainer.AddBot");
+                Until(() => ((LeagueLobby)Lobby()).Teams.Teams.Count == 4);
+                Press("LeagueLobby.Run");
                 return Day(network, true);
             }
-            var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
-            Until(() => network.NowLobby.GetData("AthleteType") != "");
-            lobby.SetAthleteType("Equal");
-            if (!Until(() => network.NowLobby.MemberCount == 2 && lobby.AllReady())) return Fail("guest never ready");
-            lobby.Run();
+            if (!Until(() => Scene == "SingleMatchLobbyScene" && network.NowLobby.MemberCount == 2 && Lobby().AllReady())) return Fail("guest never ready");
+            Press("SingleMatchLobby.Run");
         }
         else
         {
-            EngineHost.BeginScene("RoomListScene");
-            var list = Make<LobbyList>();
-            LobbyRoom room = null;
             // The room is picked once the host's room scene has written its settings (as a player sees it).
             var settled = isLeague ? new[] { "Round", "BotID" } : new[] { "NeedWin", "ChampionUseType" };
-            if (!Until(() => Settled(settled) && (room = FindRoom(list, isLeague ? "league test" : "multi test")) != null, () => list.Refresh(), 60)) return Fail("no room listed");
-            room.Select();
-            list.Join();
-            if (isLeague)
-            {
-                Wait<LeagueLobby>("LeagueLobbyScene");
-                if (!Until(() => network.NowLobby.GetData("PlayerCount") != "")) return Fail("room settings never came");
-                UnityEngine.Object.FindObjectOfType<LeagueLobby>().ToggleReady();
-                return Day(network, false);
-            }
-            var lobby = Wait<SingleMatchLobby>("SingleMatchLobbyScene");
-            if (!Until(() => network.NowLobby.GetData("AthleteType") == "Equal")) return Fail("room settings never came");
-            lobby.ToggleReady();
+            if (!Until(() => Settled(settled) && UnityEngine.Object.FindObjectOfType<LobbyRoom>(), () => Press("LobbyList.Refresh"), 60)) return Fail("no room listed");
+            Press("LobbyRoom.Select", "LobbyList.Join");
+            var lobby = isLeague ? "LeagueLobby" : "SingleMatchLobby";
+            if (!Until(() => Scene == lobby + "Scene" && (isLeague ? network.NowLobby.GetData("PlayerCount") != "" : network.NowLobby.GetData("AthleteType") == "Draft")))
+                return Fail("room settings never came");
+            Press(lobby + ".ToggleReady");
+            if (isLeague) return Day(network, false);
         }
 
-        if (!Until(() => SceneManager.GetActiveScene().name == "MatchScene")) return Fail("the set never started");
+        // The draft (the room's default): each side picks the first six athletes shown (a click on the first, then
+        // Right A), and readies.
+        if (!Until(() => Scene == "SingleMatchDraftScene")) return Fail("no draft");
+        Press("DraftSelectSlot.Select", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "DraftHandler.Ready");
+        if (!Until(() => Scene == "MatchScene")) return Fail("the set never started");
         var match = Store.Global.Get<MatchSchedule>(0);
         Console.WriteLine($"match: {match.BlueTeam.LastPlayer} vs {match.RedTeam.LastPlayer}, need {match.NeedWin}");
         Console.WriteLine(isHost
@@ -163,13 +147,14 @@ static class MultiPeer
             : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
         // The set is played as offline, with the keys a player would press (Key). The host's flow ends once both
         // copies have reported the final set's end.
+        // The match scene's handler (the guest may load the scene more than once: the last one plays).
         var handler = (MatchHandler)program.RootComponent;
         var state = MatchFlowHandler.Instance.States.FirstOrDefault();
         playing = true;
         // Coarser frames (1/15 s) for the set: its animations, banners and turn clocks take a quarter of the frames.
         EngineHost.FrameTime = 1f / 15;
-        int Sets(string team) => (int)typeof(MatchHandler).GetField(team, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
-        if (!Until(() => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), null, 100))
+        int Sets(string team) => (int)typeof(MatchHandler).GetField(team, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler = program.RootComponent as MatchHandler ?? handler);
+        if (!Until(() => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), null, 150))
             return Fail($"the set never ended (phase {handler.Phase}, sets {Sets("Team1Match")}-{Sets("Team2Match")})");
         playing = false;
         Console.WriteLine($"result: {Sets("Team1Match")}-{Sets("Team2Match")}" + (isHost ? $", flow {state.BlueMatch}-{state.RedMatch}" : "")
@@ -205,18 +190,13 @@ static class MultiPeer
         return lobbies != null && lobbies.Any(l => keys.All(k => l.GetData(k) != ""));
     }
 
-    static LobbyRoom FindRoom(LobbyList list, string title)
-    {
-        return list.RoomList.GetComponentsInChildren<LobbyRoom>(true).FirstOrDefault(r => r.Title.text == title);
-    }
-
-    // Both end day 1 as InGameManager.NextDay does online; the host advances the day once both are ready. The
-    // guest says so in the league chat, which the host waits for before it leaves (its process runs the broker).
+    // Both end day 1 with the next-day popup's button (B closes the news, Y opens the popup, A presses it); the
+    // host advances the day once both are ready. The guest says so in the league chat, which the host waits for
+    // before it leaves (its process runs the broker).
     static int Day(NetworkHandler network, bool isHost)
     {
-        if (!Until(() => SceneManager.GetActiveScene().name == "InGameScene")) return Fail("the league never started");
-        network.SendToServer(new EndLeagueScenePacket { State = MultiLeagueState.Manage });
-        if (!Until(() => Store.Global.Get<TodayData>(0).Time.Day == 2)) return Fail("the day never advanced");
+        if (!Until(() => Scene == "InGameScene")) return Fail("the league never started");
+        if (!Until(() => Store.Global.Get<TodayData>(0).Time.Day == 2, () => { if (program.KeysTaken) Press("B", "Y", "A"); })) return Fail("the day never advanced");
         var time = Store.Global.Get<TodayData>(0).Time;
         Console.WriteLine(isHost ? $"day {time.Season}/{time.Day}" : $"day {time.Season}/{time.Day} as team {NetworkHandler.PlayerIndex}");
         if (isHost)
@@ -246,129 +226,20 @@ static class MultiPeer
                 every();
                 next = DateTime.UtcNow.AddSeconds(1);
             }
+            if (playing && Scene == "MatchScene" && program.KeysTaken) program.Press(Key());
+            program.Frame();
             // The set's scene runs its frames back to back (its games are thousands of frames long).
-            if (SceneManager.GetActiveScene().name == "MatchScene")
-            {
-                if (playing && program.KeysTaken) program.Press(Key());
-                program.Frame();
-            }
-            else
-            {
-                EngineHost.RunFrame();
-                var scene = EngineHost.TakeSceneLoadRequest();
-                if (scene != null) Load(scene);
-                Thread.Sleep(1);
-            }
+            if (Scene != "MatchScene") Thread.Sleep(1);
         }
         return condition();
     }
 
-    static T Wait<T>(string scene) where T : MonoBehaviour
-    {
-        Until(() => SceneManager.GetActiveScene().name == scene);
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
+    static string Scene => SceneManager.GetActiveScene().name;
 
-    // The scenes' root objects, with the components the code looks up.
-    static void Load(string scene)
-    {
-        if (scene == "MatchScene")
-        {
-            program.Load(scene);
-            return;
-        }
-        EngineHost.BeginScene(scene);
-        if (scene == "SingleMatchLobbyScene")
-        {
-            new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
-            Make<SingleMatchLobby>();
-        }
-        else if (scene == "LeagueLobbyScene")
-        {
-            new GameObject("MatchFlowHandler", typeof(MatchFlowHandler));
-            Make<LeagueLobby>();
-        }
+    static LobbyHandler Lobby() => UnityEngine.Object.FindObjectOfType<LobbyHandler>();
 
-    }
-
-    static readonly Dictionary<string, Type[]> fieldParts = new Dictionary<string, Type[]>
+    static void Press(params string[] keys)
     {
-        { "ReadyButton", new[] { typeof(UnityEngine.UI.Button), typeof(UIHover) } },
-        { "StartButton", new[] { typeof(UnityEngine.UI.Button) } },
-    };
-
-    static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
-    {
-        { "InfoChatPrefab", new[] { typeof(I18nLabel), typeof(LobbyChat) } },
-        { "SayChatPrefab", new[] { typeof(UnityEngine.UI.Text), typeof(LobbyChat) } },
-        { "RoomSlot", new[] { typeof(LobbyRoom), typeof(UIHover) } },
-        { "SelectedInfoSlot", new[] { typeof(LobbyRoomInfo) } },
-        { "TeamInfoPrefab", new[] { typeof(LobbyTeamInfo) } },
-        { "EmptyPrefab", new[] { typeof(LobbyTeamInfo) } },
-    };
-
-    // The lobby's colours (decoration: any colour will do).
-    static Syvovan.UI.UILayoutConfig Layout()
-    {
-        var layout = ScriptableObject.CreateInstance<Syvovan.UI.UILayoutConfig>();
-        foreach (var key in new[] { "LightGrey", "MainSelectedYellow", "White", "Property", "DarkGrey", "Disabled", "Header", "WarnRed", "RankWin", "Transparent" })
-        {
-            layout.Colors.Add(new Syvovan.UI.UILayoutConfig.ColorEntry { Key = key, Value = Color.white });
-        }
-        return layout;
-    }
-
-    // Components that the code looks up beside another one.
-    static readonly Dictionary<Type, Type> companions = new Dictionary<Type, Type>
-    {
-        { typeof(UIHover), typeof(Syvovan.UI.UIElement) },
-        { typeof(InputHandler), typeof(UnityEngine.InputSystem.PlayerInput) },
-    };
-
-    static T Make<T>() where T : Component
-    {
-        return (T)Make(typeof(T).Name, new[] { typeof(T) }, 3, true, new List<Component>());
-    }
-
-    // A placeholder object holding the components, their object fields filled the same way (assets from data/);
-    // prefabs and popups stay inactive, as prefab assets are not in the scene and popups are closed.
-    static Component Make(string name, Type[] types, int depth, bool active, List<Component> outer)
-    {
-        var obj = new GameObject(name);
-        obj.SetActive(false);
-        obj.AddComponent<RectTransform>();
-        var components = types.Select(t => obj.AddComponent(t)).ToList();
-        foreach (var type in types.Where(companions.ContainsKey).ToList())
-        {
-            obj.AddComponent(companions[type]);
-        }
-        outer = outer.Concat(components).ToList();
-        foreach (var component in components)
-        {
-            foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                var value = field.GetValue(component);
-                if (value != null && !(value is UnityEngine.Object o && o == null)) continue;
-                var type = field.FieldType;
-                var enclosing = outer.FirstOrDefault(c => type.IsInstanceOfType(c));
-                if (enclosing != null && typeof(Component).IsAssignableFrom(type)) field.SetValue(component, enclosing);
-                else if (type == typeof(Config)) field.SetValue(component, config);
-                else if (type == typeof(HairConfig)) field.SetValue(component, config.Hair);
-                else if (type == typeof(TeamLogoConfig)) field.SetValue(component, config.TeamLogo);
-                else if (depth == 0) continue;
-                else if (type == typeof(GameObject) && prefabs.TryGetValue(field.Name, out var parts))
-                    field.SetValue(component, Make(field.Name, parts, depth - 1, false, outer).gameObject);
-                else if (type == typeof(GameObject))
-                    field.SetValue(component, Make(field.Name, fieldParts.TryGetValue(field.Name, out var inside) ? inside : new Type[0], depth - 1, true, outer).gameObject);
-                else if (type == typeof(Syvovan.UI.UILayoutConfig)) field.SetValue(component, Layout());
-                else if (type == typeof(Transform)) field.SetValue(component, Make(field.Name, new Type[0], 0, true, outer).transform);
-                else if (typeof(ScriptableObject).IsAssignableFrom(type)) field.SetValue(component, ScriptableObject.CreateInstance(type));
-                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                    field.SetValue(component, Make(field.Name, new[] { type }, depth - 1, !type.Name.EndsWith("Popup"), outer));
-                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(component, Activator.CreateInstance(type));
-            }
-        }
-        obj.SetActive(active);
-        return components.FirstOrDefault() ?? obj.transform;
+        foreach (var key in keys) program.Press(key);
     }
 }

@@ -190,7 +190,7 @@ public class Program
             // Online, outside a set, frames wait on the other copy: a millisecond each.
             var active = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             if ((NetworkHandler.Instance.InLobby || active == "RoomListScene") && active != "MatchScene") Thread.Sleep(1);
-            if (program.inputEnded && program.keys.IsEmpty && (scene is not ("TitleScene" or "TestMatchHandler") || program.GamesShown >= games) && !program.Working()
+            if (program.inputEnded && program.keys.IsEmpty && (active is not ("TitleScene" or "TestMatchHandler") || program.GamesShown >= games) && !program.Working()
                 && program.idle++ > 600)
                 break;
         }

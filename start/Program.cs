@@ -139,6 +139,18 @@ public class Program
         SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        // The champion pool and balance windows: a click on a champion toggles or selects it.
+        SceneBuilder.List<UsingChampPopup>("TagButtons", 6);
+        SceneBuilder.List<BalanceChampPopup>("TagButtons", 6);
+        SceneBuilder.Prefab<UsingChampPopup>("SlotPrefab", typeof(UsingChampSlot), typeof(UIHover));
+        SceneBuilder.Prefab<BalanceChampPopup>("SlotPrefab", typeof(BalanceChampSlot), typeof(ViewChampStat), typeof(UIHover));
+        SceneBuilder.Click<UsingChampSlot>(s => s.Select());
+        SceneBuilder.Click<BalanceChampSlot>(s => s.Select());
+        // Saved leagues: a click on a save hosts it; in its room a click on a team asks for it.
+        SceneBuilder.Prefab<LoadMultiGameUI>("SlotPrefab", typeof(LoadMultiGameSlot));
+        SceneBuilder.Click<LoadMultiGameSlot>(s => s.Click());
+        SceneBuilder.Prefab<TeamSelectPopup>("SlotPrefab", typeof(TeamSelectSlot));
+        SceneBuilder.Click<TeamSelectSlot>(s => s.ChangeTeam());
         // The 1-v-1 draft: a click on an athlete picks it.
         SceneBuilder.Prefab<DraftHandler>("SelectSlotPrefab", typeof(DraftSelectSlot), typeof(Ver2.AthleteBrief), typeof(PropertyViewer), typeof(UIHover));
         SceneBuilder.Prefab<DraftHandler>("SlotPrefab", typeof(DraftSlot), typeof(Ver2.AthleteBrief), typeof(PropertyViewer));
@@ -313,7 +325,8 @@ public class Program
     {
         string line;
         while ((line = Console.In.ReadLine()) != null)
-            foreach (var k in line.Split(' ', StringSplitOptions.RemoveEmptyEntries)) keys.Enqueue(k);
+            // Words, or a text in quotes (`LobbyChatInput.text="good game"`).
+            foreach (System.Text.RegularExpressions.Match k in System.Text.RegularExpressions.Regex.Matches(line, "\\S*\"[^\"]*\"|\\S+")) keys.Enqueue(k.Value.Replace("\"", ""));
         inputEnded = true;
     }
 
@@ -337,10 +350,29 @@ public class Program
         }
         // A clicked button is the selected one.
         if (((Component)target).TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = ((Component)target).gameObject;
-        if (type.GetField(member)?.GetValue(target) is UnityEngine.UI.Text text) text.text = argument;
-        else if (type.GetField(member)?.GetValue(target) is UnityEngine.UI.InputField input) input.text = argument;
-        else if (type.GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (argument == null ? 0 : 1)) is MethodInfo method)
-            method.Invoke(target, argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType) });
+        // The member of that object's component that has it: a text field types, a text property is set, a method is called.
+        foreach (var c in ((Component)target).GetComponents<Component>().Prepend((Component)target))
+        {
+            var field = c.GetType().GetField(member)?.GetValue(c);
+            var property = c.GetType().GetProperty(member);
+            var method = c.GetType().GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (argument == null ? 0 : 1));
+            if (field is UnityEngine.UI.Text text) text.text = argument;
+            else if (field is UnityEngine.UI.InputField input) input.text = argument;
+            else if (property?.PropertyType == typeof(string) && property.CanWrite) property.SetValue(c, argument);
+            else if (method != null)
+                try
+                {
+                    method.Invoke(c, argument == null ? null : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType) });
+                }
+                catch (TargetInvocationException e)
+                {
+                    // As the engine does with an On Click that throws: logged, and play goes on.
+                    EngineHost.Exceptions.Add(e.InnerException);
+                    Debug.LogException(e.InnerException);
+                }
+            else continue;
+            return;
+        }
     }
 
     public bool KeysTaken => keys.IsEmpty;
@@ -380,15 +412,20 @@ public class Program
             b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
             break;
         case "RoomListScene":
-            // The lobby list, and the new room's popup over it.
+            // The lobby list, and the windows over it that host a new room or a saved league.
             RootComponent = b.Root<LobbyList>("LobbyList");
             b.Window<NewGameHostPanel>("NewGameHostPanel");
+            b.Share(b.Window<LoadGameHostPanel>("LoadGameHostPanel")).Window<LoadMultiGameUI>("LoadMultiGameUI");
             break;
         case "SingleMatchLobbyScene":
         case "LeagueLobbyScene":
             b.Root<MatchFlowHandler>("MatchFlowHandler");
+            b.Root("ChatInput", typeof(ConsoleInputField), typeof(LobbyChatInput));
+            // The room, its team rows and its windows point at each other.
             var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
-            RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby);
+            b.Share(RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby));
+            if (lobby == typeof(LeagueLobby)) b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
+            b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
             break;
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");

@@ -166,6 +166,8 @@ public class SceneBuilder
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
         foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
+        // An input field shows its text in a Text child.
+        foreach (var input in go.GetComponents<UnityEngine.UI.InputField>()) input.textComponent = Child(input, "Text", new[] { typeof(UnityEngine.UI.Text) }).GetComponent<UnityEngine.UI.Text>();
         return go;
     }
 

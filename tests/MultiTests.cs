@@ -44,6 +44,7 @@ public class MultiTests
         Assert.Contains("day 2021/2", host);
         Assert.Contains("day 2021/2 as team 1", guest);
         Assert.Contains("chat from 1: on day 2", host);
+        Assert.Contains("lobby chat: GuestCoach : ready soon", host);
     }
 
     static (string, string) Play(string mode)
@@ -114,6 +115,8 @@ static class MultiPeer
             if (isLeague)
             {
                 if (!Until(() => Scene == "LeagueLobbyScene" && network.NowLobby.MemberCount == 2 && Lobby().AllReady())) return Fail("guest never ready");
+                var said = Lobby().Chat.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Contains(" : "));
+                Console.WriteLine("lobby chat: " + said);
                 Press("LobbyTeamContainer.AddBot", "LobbyTeamContainer.AddBot");
                 Until(() => ((LeagueLobby)Lobby()).Teams.Teams.Count == 4);
                 Press("LeagueLobby.Run");
@@ -131,6 +134,7 @@ static class MultiPeer
             var lobby = isLeague ? "LeagueLobby" : "SingleMatchLobby";
             if (!Until(() => Scene == lobby + "Scene" && (isLeague ? network.NowLobby.GetData("PlayerCount") != "" : network.NowLobby.GetData("AthleteType") == "Draft")))
                 return Fail("room settings never came");
+            if (isLeague) Press("LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
             Press(lobby + ".ToggleReady");
             if (isLeague) return Day(network, false);
         }

@@ -199,9 +199,7 @@ public class Program
         for (var frame = 0; frame < frames; frame++)
         {
             program.Frame();
-            // Online, outside a set, frames wait on the other copy: a millisecond each.
             var active = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-            if ((NetworkHandler.Instance.InLobby || active == "RoomListScene") && active != "MatchScene") Thread.Sleep(1);
             if (program.inputEnded && program.keys.IsEmpty && (active is not ("TitleScene" or "TestMatchHandler") || program.GamesShown >= games) && !program.Working()
                 && program.idle++ > 600)
                 break;
@@ -285,6 +283,9 @@ public class Program
         }
         var request = EngineHost.TakeSceneLoadRequest();
         if (request != null) Load(request);
+        // Online, outside a set, frames wait on the other copy: a millisecond each.
+        var active = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        if ((NetworkHandler.Instance.InLobby || active == "RoomListScene") && active != "MatchScene") Thread.Sleep(1);
     }
 
     static readonly FieldInfo stack = typeof(Syvovan.UI.FocusStack).GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic);
@@ -339,19 +340,21 @@ public class Program
         Console.WriteLine("> " + token);
         var name = token.Split('=')[0];
         var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
-        var type = typeof(Config).Assembly.GetType(name.Substring(0, name.LastIndexOf('.')));
+        var typeName = name.Substring(0, name.LastIndexOf('.'));
+        var member = name.Substring(typeName.Length + 1);
+        var type = typeof(Config).Assembly.GetType(typeName);
         // The shown one first; a closed window's own button opens it.
-        var target = type == null ? null : UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
-        var member = name.Substring(name.LastIndexOf('.') + 1);
+        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
         if (target == null)
         {
-            Console.WriteLine("no " + name.Substring(0, name.LastIndexOf('.')) + " in the scene");
+            Console.WriteLine("no " + typeName + " in the scene");
             return;
         }
         // A clicked button is the selected one.
-        if (((Component)target).TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = ((Component)target).gameObject;
-        // The member of that object's component that has it: a text field types, a text property is set, a method is called.
-        foreach (var c in ((Component)target).GetComponents<Component>().Prepend((Component)target))
+        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = target.gameObject;
+        // The member of that object's component that has it (the named one first): a text field types, a text
+        // property is set, a method is called.
+        foreach (var c in target.GetComponents<Component>().OrderBy(c => c != target))
         {
             var field = c.GetType().GetField(member)?.GetValue(c);
             var property = c.GetType().GetProperty(member);

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -231,9 +230,8 @@ static class MultiPeer
                 next = DateTime.UtcNow.AddSeconds(1);
             }
             if (playing && Scene == "MatchScene" && program.KeysTaken) program.Press(Key());
+            // Online, outside a set, the start's frame waits on the other copy; the set's frames run back to back.
             program.Frame();
-            // The set's scene runs its frames back to back (its games are thousands of frames long).
-            if (Scene != "MatchScene") Thread.Sleep(1);
         }
         return condition();
     }

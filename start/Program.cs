@@ -122,8 +122,72 @@ public class Program
         SceneBuilder.Prefab<Ver2.PatchNewChampion>("SlotPrefab", typeof(Ver2.PatchNewChampionSlot));
         SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
+        SceneBuilder.Prefab<Ver2.PracticeNewsContents>("TeamSlot", typeof(Ver2.PracticeNewsSlot));
+        SceneBuilder.Click<Ver2.PracticeNewsSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.PracticeNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
+        SceneBuilder.List<GiftSlot>("MaterialIcon", 4);
+        SceneBuilder.List<Ver2.SponserNewsContents>("Materials", 4);
+        SceneBuilder.Prefab<Ver2.ContractNewsContents>("AthleteSlotPrefab", typeof(Ver2.ContractSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Button<Ver2.ContractSlot>("OkButton", s => s.OkClick());
+        SceneBuilder.Button<Ver2.ContractSlot>("CancelButton", s => s.CancelClick());
+        SceneBuilder.Prefab<Ver2.InterviewContents>("AnswerPrefab", typeof(InterviewAnswer));
+        SceneBuilder.List<InterviewAnswer>("Answers", 4);
+        SceneBuilder.Choices<InterviewAnswer>("Answers", null, (a, i) => a.Answer(i));
+        SceneBuilder.Prefab<Ver2.InterviewContents>("ResultPrefab", typeof(InterviewResult));
+        SceneBuilder.Prefab<InterviewResult>("ResponseSlot", typeof(Ver2.InterviewResponseSlot));
+        SceneBuilder.Prefab<InterviewResult>("NoResponseSlot", typeof(I18nLabel));
+        SceneBuilder.List<MetaReportView>("Meta", 3);
+        SceneBuilder.List<MetaReportView>("Synergy", 2);
+        SceneBuilder.List<MetaReportView>("Pick", 5);
+        SceneBuilder.List<EventMatchRequestNewsView>("Buttons", 4);
+        SceneBuilder.Choices<EventMatchRequestNewsView>("Buttons", "Container", (v, i) => v.OnSelect(i));
+        SceneBuilder.Prefab<WorldsReportView>("SlotPrefab", typeof(WorldsReportSlot));
+        SceneBuilder.Prefab<AthleteInfoPopup>("SlotPrefab", typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<TrainingReportAthlete>("ExpSlot", typeof(TrainingReportChamp), typeof(ExpColorSetter), typeof(UIHover));
+        SceneBuilder.Prefab<NewChampionReportView>("Slot", typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<Ver2.MemberChampSlot>("Pick", typeof(UnityEngine.UI.Image));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        // The weekly panel (X): its activities' buttons, then for each the athlete list, the choice and the progress.
+        SceneBuilder.List<WeeklyPanel>("Slots", 3);
+        SceneBuilder.Choices<WeeklyPanel>("Slots", null, (w, i) => new System.Action[] { w.OpenStreaming, w.OpenSpecial, w.OpenMental }[i]());
+        SceneBuilder.With<ActivitySlot>(typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Prefab<StreamingAthleteSelect>("SlotPrefab", typeof(StreamingAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<SpecialAthleteSelect>("SlotPrefab", typeof(SpecialAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<MentalAthleteSelect>("SlotPrefab", typeof(MentalAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Click<StreamingAthleteSlot>(s => s.Click());
+        SceneBuilder.Click<SpecialAthleteSlot>(s => s.Click());
+        SceneBuilder.Click<MentalAthleteSlot>(s => s.Click());
+        SceneBuilder.Field<StreamingMissionSelect>("Scenario", typeof(HairMover), typeof(Animator), typeof(StreamingAthlete));
+        SceneBuilder.Value<StreamingAthlete>("Speed", 1f);
+        SceneBuilder.Prefab<StreamingMissionSelect>("MissionPrefab", typeof(StreamingMissionSlot), typeof(UIHover));
+        SceneBuilder.Click<StreamingMissionSlot>(s => s.Click());
+        SceneBuilder.Field<StreamingProgress>("Result", typeof(I18nLabel));
+        SceneBuilder.Field<StreamingProgress>("Scenario", typeof(Animator));
+        SceneBuilder.Prefab<StreamingProgress>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(StreamingChat));
+        SceneBuilder.Prefab<StreamingProgress>("DonationPrefab", typeof(I18nLabel), typeof(StreamingDonation));
+        SceneBuilder.List<StreamingProgress>("DonationIconPrefab", 1);
+        SceneBuilder.List<SpecialAthleteSelect>("Backgrounds", 3);
+        SceneBuilder.With<SpecialTrainingSelect>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<SpecialTrainingSelect>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover), typeof(SpecialTrainingSlot));
+        SceneBuilder.Field<SpecialTrainingSelect>("Athlete", typeof(HairMover), typeof(Animator));
+        SceneBuilder.List<SpecialTrainingSelect>("Subs", 7);
+        SceneBuilder.Click<SpecialTrainingSlot>(s => s.Select());
+        SceneBuilder.With<SpecialProgress>(typeof(Ver2.AthleteBrief));
+        foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<SpecialProgress>(actor, typeof(Animator));
+        SceneBuilder.Field<SpecialProgress>("StatChampion", typeof(UnityEngine.UI.Image));
+        SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<MentalPropertySelect>("AthleteView", typeof(HairMover), typeof(Animator));
+        foreach (var label in new[] { "PropertyTitle", "PropertyDesc", "PropertyButtonText" }) SceneBuilder.List<MentalPropertySelect>(label, 3);
+        SceneBuilder.List<MentalPropertySelect>("PropertyButtons", 4);
+        SceneBuilder.Choices<MentalPropertySelect>("PropertyButtons", null, (m, i) => m.Select(i));
+        SceneBuilder.With<MentalProgress>(typeof(Ver2.AthleteBrief));
+        foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<MentalProgress>(actor, typeof(Animator));
+        SceneBuilder.Field<MentalProgress>("Face", typeof(UnityEngine.UI.Image));
+        SceneBuilder.List<MentalProgress>("Pres", 3);
+        SceneBuilder.List<MentalProgress>("Afters", 3);
+        SceneBuilder.Value<MentalProgress>("EffectPos", new List<Vector2> { new Vector2(-20, 10), new Vector2(0, 20), new Vector2(20, 10) });
+        SceneBuilder.Prefab<MentalProgress>("EffectPrefab", typeof(Ver2.MemberPropertySlot), typeof(CanvasGroup));
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -164,6 +228,7 @@ public class Program
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
         Config = Loader.LoadConfig();
+        SceneBuilder.Value<MentalProgress>("Property", Config.PropertyTraining.Property);
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
@@ -407,6 +472,12 @@ public class Program
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
+            // The weekly panel and its activity windows point at each other.
+            b.Share(b.Window<WeeklyPanel>("WeeklyPanel")).Share(b.Window<StreamingAthleteSelect>("StreamingAthleteSelect"))
+                .Share(b.Window<StreamingMissionSelect>("StreamingMissionSelect")).Share(b.Window<StreamingProgress>("StreamingProgress"))
+                .Share(b.Window<SpecialAthleteSelect>("SpecialAthleteSelect")).Share(b.Window<SpecialTrainingSelect>("SpecialTrainingSelect"))
+                .Share(b.Window<SpecialProgress>("SpecialProgress")).Share(b.Window<MentalAthleteSelect>("MentalAthleteSelect"))
+                .Share(b.Window<MentalPropertySelect>("MentalPropertySelect")).Share(b.Window<MentalProgress>("MentalProgress"));
             RootComponent = b.Root<InGameManager>("InGameManager");
             break;
         case "MatchScene":

@@ -48,7 +48,8 @@ public class SceneBuilder
         return this;
     }
 
-    /// <summary>A prefab field of a component type: a template carrying these components.</summary>
+    /// <summary>A prefab field of a component type: a template carrying these components. Registered for another part
+    /// of the same object, it lays out the field of each part there (an athlete card's slots on one window).</summary>
     public static void Prefab<TOwner>(string field, params Type[] components)
         => prefabs[typeof(TOwner).Name + "." + field] = components;
 
@@ -61,7 +62,8 @@ public class SceneBuilder
     public static void Prefab<TOwner>(string field, params string[] paths)
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
-    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene).</summary>
+    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene); on a
+    /// button field, that button.</summary>
     public static void Button<TOwner>(string field, Action<TOwner> click)
         => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
 
@@ -100,8 +102,8 @@ public class SceneBuilder
         return selected;
     }
 
-    /// <summary>A list of choices laid out under the owner's object field `parent`: element i is a button that
-    /// calls click(owner, i), the first one focused first (the buttons' On Click in the scene).</summary>
+    /// <summary>A list of choices laid out under the owner's object field `parent` (null: under the owner itself):
+    /// element i is a button that calls click(owner, i), the first one focused first (the buttons' On Click).</summary>
     public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
         => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
 
@@ -152,7 +154,7 @@ public class SceneBuilder
     /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
     public T Window<T>(string name) where T : Component
     {
-        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T));
+        var go = Root(name, new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T) }.Concat(with.GetValueOrDefault(typeof(T), new Type[0])).ToArray());
         windows.Add(go);
         return go.GetComponent<T>();
     }
@@ -162,8 +164,9 @@ public class SceneBuilder
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         foreach (var t in components) go.AddComponent(t);
-        // Art: a blank sprite on every image.
+        // Art: a blank sprite on every image and sprite renderer.
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
+        foreach (var sprite in go.GetComponents<SpriteRenderer>()) sprite.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
         foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
         // An input field shows its text in a Text child.
@@ -233,7 +236,7 @@ public class SceneBuilder
                 {
                     var index = i;
                     var element = ((Component)list[i]).gameObject;
-                    element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    if (choice.Item1 != null) element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
                     element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
@@ -244,6 +247,9 @@ public class SceneBuilder
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return FromConfig(type);
         if (type == typeof(GameObject))
         {
+            // A prefab that another part of the object lays out for this one (an athlete card's slots) comes first.
+            foreach (var part in owner.GetComponents<MonoBehaviour>())
+                if (part != owner && prefabs.TryGetValue(part.GetType().Name + "." + name, out var own)) return Template(name, own);
             for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
             if (depth >= Depth) return null;
@@ -264,7 +270,7 @@ public class SceneBuilder
             var c = go.GetComponent(type);
             if (buttons.TryGetValue(Key(owner, name), out var click))
             {
-                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
+                var button = c as UnityEngine.UI.Button ?? Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
                 button.onClick.AddListener(() => click(owner));
             }
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);

@@ -142,13 +142,13 @@ public class ManagementBTests : EngineTest
     public void SettingsAreKeptInPrefs()
     {
         var language = Make<LanguageButton>(b => b.Option = Make<I18nLabel>());
-        var label = Make<I18nLabel>(l => l.Key = "news.interview.title");
+        var label = Make<I18nLabel>(l => l.Key = "common.close");
         var volume = Make<AudioButton>(b => { b.Key = "MasterVolume"; b.Value = Make<Text>(); b.Slider = Make<Slider>(s => s.maxValue = 100); });
         volume.Slider.onValueChanged.AddListener(_ => volume.SetValue());
         var resolution = Make<ResolutionManager>(r => r.Resolutions = new List<Vector2Int> { new(1280, 720), new(1600, 900), new(1920, 1080) });
         var option = Make<ResolutionOption>(o => o.NowOption = Make<Text>());
         EngineHost.RunFrame();
-        Assert.Equal("Interview", label.text);
+        Assert.Equal("Close", label.text);
         Assert.Equal("1920x1080", option.NowOption.text);
 
         language.Left();
@@ -158,7 +158,7 @@ public class ManagementBTests : EngineTest
         Make<FullscreenButton>(b => b.State = Make<I18nLabel>()).Toggle();
         EngineHost.RunFrame();
 
-        Assert.Equal("", label.text); // no German table in the shipped I18n: every label was refreshed
+        Assert.Equal("Schließen", label.text); // every label was refreshed in the new language
         Assert.Equal("49", volume.Value.text);
         Assert.Equal(0.49f, AudioListener.volume, 3);
         Assert.Equal("1600x900", option.NowOption.text);

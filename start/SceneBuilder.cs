@@ -82,6 +82,21 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
+        // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener).
+        for (var up = selected.transform; up; up = up.parent)
+            foreach (var owner in up.GetComponents<MonoBehaviour>())
+                foreach (var f in owner.GetType().GetFields())
+                {
+                    var value = f.GetValue(owner);
+                    if (buttons.TryGetValue(Key(owner, f.Name), out var press) && value is Component c
+                        && (c.gameObject == selected || selected.transform.parent == c.transform && selected.name == "Button"))
+                        press(owner);
+                    else if (choices.TryGetValue(owner.GetType().Name + "." + f.Name, out var choice) && value is IList list
+                             && list.OfType<Component>().FirstOrDefault(e => e && e.gameObject == selected) is Component element)
+                        choice.Item2(owner, list.IndexOf(element));
+                    else continue;
+                    return;
+                }
     }
 
     /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
@@ -234,10 +249,9 @@ public class SceneBuilder
             if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
                 for (var i = 0; i < count; i++)
                 {
-                    var index = i;
                     var element = ((Component)list[i]).gameObject;
                     if (choice.Item1 != null) element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
-                    element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
+                    element.AddComponent<UnityEngine.UI.Button>();
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
             return list;
@@ -268,11 +282,7 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(Key(owner, name), out var click))
-            {
-                var button = c as UnityEngine.UI.Button ?? Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
-                button.onClick.AddListener(() => click(owner));
-            }
+            if (buttons.ContainsKey(Key(owner, name)) && !(c is UnityEngine.UI.Button)) Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) });
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;

@@ -21,15 +21,16 @@ public class CareerTests : EngineTest
     }
 
     /// <summary>
-    /// One day as the home screen runs it: the player's matches are played (by strength here),
-    /// the others by the background runner, then the day advances.
+    /// One day as the home screen runs it: the player's matches are played (by strength here, or
+    /// simulated with their stats kept, as the match screen keeps them), the others by the
+    /// background runner, then the day advances.
     /// </summary>
-    static void PlayDay(Store store)
+    internal static void PlayDay(Store store, GamePlayType type = GamePlayType.Stat)
     {
         var today = store.Get<TodayData>(0);
         foreach (var m in store.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
                      && (s.BlueTeam.ID == 0 || s.RedTeam.ID == 0) && s.Date.Season == today.Time.Season && s.Date.Day <= today.Time.Day))
-            GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+            GameRunner.RunAutoSchedule(m, type == GamePlayType.Simulation, type);
         today.Time.Run = 1;
         foreach (var m in ScheduleRunner.Pending(today))
             ScheduleRunner.Play(m);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Syvovan.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,6 +26,8 @@ public class NewsTests : IDisposable
 
     static TodayData Today => Store.Global.Get<TodayData>(0);
 
+    static T Shown<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
+
     /// <summary>A first-season career as the title's new-game panel makes it (NewGamePanel.StartGame), on the home screen.</summary>
     static Program NewCareer(string folder)
     {
@@ -36,7 +39,14 @@ public class NewsTests : IDisposable
         return program;
     }
 
-    /// <summary>B closes each news that needs no answer until the home screen has the keys.</summary>
+    /// <summary>These keys, then frames until the condition holds.</summary>
+    static void Keys(Program program, Func<bool> done, params string[] keys)
+    {
+        foreach (var key in keys) program.Press(key);
+        Assert.True(Run(program, () => done() && program.KeysTaken, 6000));
+    }
+
+    /// <summary>B closes each news that needs no answer (and each window) until the home screen has the keys.</summary>
     static void Home(Program program) =>
         Assert.True(Run(program, () => FocusStack.Top?.name == "Main" && Today.News.Count == 0 && program.KeysTaken, 3000, "B"));
 
@@ -45,36 +55,42 @@ public class NewsTests : IDisposable
     {
         var day = Today.Time.Day;
         Home(program);
-        program.Press("Y");
-        program.Press("A");
-        Assert.True(Run(program, () => Today.Time.Day == day + 1 && SceneManager.GetActiveScene().name == "InGameScene" && program.KeysTaken, 3000));
+        Keys(program, () => Today.Time.Day == day + 1 && SceneManager.GetActiveScene().name == "InGameScene", "Y", "A");
     }
 
-    [Fact]
-    public void PracticeOfferTakenPutsTheChosenTeamInTheDayTwoMatch()
+    /// <summary>The days up to this one, played as the home screen plays them (CareerTests.PlayDay, the player's matches
+    /// simulated), the offers on their way answered by keys: the first team proposed, the first offer taken.</summary>
+    static void Play(Program program, int day)
     {
-        var program = NewCareer(folder);
-        NextDay(program);
-        // Day 2: the practice offer waits behind Y; Right selects the first team, A takes it, Menu confirms.
-        var news = Today.NewsAll.OfType<PracticeNews>().Single();
-        Home(program);
-        foreach (var key in new[] { "Y", "Right", "A", "Menu" }) program.Press(key);
-        Assert.True(Run(program, () => news.IsComplete && program.KeysTaken, 3000));
-        var match = Store.Global.QuerySingle<MatchSchedule>(s => s.Date.Season == TodayData.FirstSeason && s.Date.Day == 2);
-        Assert.Same(news.Teams[0], match.BlueTeam);
-        // Its day: Y A goes to the match.
-        Home(program);
-        program.Press("Y");
-        program.Press("A");
-        Assert.True(Run(program, () => SceneManager.GetActiveScene().name == "MatchScene", 3000));
-        Assert.Empty(EngineHost.Exceptions);
+        while (Today.Time.Day < day)
+        {
+            if (Today.NewsAll.Any(n => n.NeedConfirm))
+            {
+                program.Load("InGameScene");
+                Home(program);
+                foreach (var news in Today.NewsAll.Where(n => n.NeedConfirm).ToList())
+                    Keys(program, () => !news.NeedConfirm, news is RosterNews ? new[] { "Y", "Menu" } : new[] { "Y", "Right", "A", "Menu" });
+                Home(program);
+            }
+            CareerTests.PlayDay(Store.Global, GamePlayType.Simulation);
+        }
     }
 
-    /// <summary>These keys, then frames until the condition holds.</summary>
-    static void Keys(Program program, Func<bool> done, params string[] keys)
+    /// <summary>The home screen from the save of today.</summary>
+    static void FromSave(Program program)
     {
-        foreach (var key in keys) program.Press(key);
-        Assert.True(Run(program, () => done() && program.KeysTaken, 6000));
+        Store.Global.SaveFile();
+        Store.Global = null;
+        program.Load("InGameScene");
+    }
+
+    /// <summary>A news that comes by chance on its day: the day's roll (a step of TodayData.ToNext) again until it
+    /// comes, as more tries of that day from the save of the day before would.</summary>
+    static T Roll<T>(string step) where T : News
+    {
+        var roll = typeof(TodayData).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
+        for (var i = 0; i < 1000 && !Today.NewsAll.OfType<T>().Any(); i++) roll.Invoke(Today, null);
+        return Today.NewsAll.OfType<T>().Single();
     }
 
     [Fact]
@@ -113,5 +129,100 @@ public class NewsTests : IDisposable
         Assert.Equal(gold - program.Config.PropertyTraining.AllChangeCost, Today.Gold);
         Assert.NotSame(traits, athletes[2].Properties);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PracticeOfferTakenPutsTheChosenTeamInTheDayTwoMatch()
+    {
+        var program = NewCareer(folder);
+        NextDay(program);
+        // Day 2: the practice offer waits behind Y; Right selects the first team, A takes it, Menu confirms.
+        var news = Today.NewsAll.OfType<PracticeNews>().Single();
+        Home(program);
+        Keys(program, () => news.IsComplete, "Y", "Right", "A", "Menu");
+        var match = Store.Global.QuerySingle<MatchSchedule>(s => s.Date.Season == TodayData.FirstSeason && s.Date.Day == 2);
+        Assert.Same(news.Teams[0], match.BlueTeam);
+        // Its day: Y A goes to the match.
+        Home(program);
+        Keys(program, () => SceneManager.GetActiveScene().name == "MatchScene", "Y", "A");
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void GiftIsShownWithItsMaterialsAdded()
+    {
+        var program = NewCareer(folder);
+        // A league day (day 7 on): one chance in 40 of a gift.
+        Play(program, 7);
+        var materials = Today.Materials.ToArray();
+        var gift = Roll<GiftNews>("HandleGift");
+        FromSave(program);
+        Assert.Equal(materials.Zip(gift.Materials, (had, got) => had + got), Today.Materials);
+        // A slot a material given, and the item if any; B closes it.
+        Assert.True(Run(program, () => Shown<GiftView>(), 3000, "B"));
+        Assert.Equal(gift.Materials.Count(m => m > 0) + (gift.ItemType == -1 ? 0 : 1), Shown<GiftView>().Container.childCount);
+        Home(program);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void InterviewAfterFourWinsIsAnswered()
+    {
+        var program = NewCareer(folder);
+        Play(program, 8);
+        // Four wins in a row (the player's matches won as the home screen's auto play wins them); the day after, half
+        // the time, a reporter asks.
+        while (Today.NowSeasonStat.NowWinStreak < 4)
+        {
+            foreach (var m in Store.Global.Query<MatchSchedule>(s => !s.IsPlaying && (s.BlueTeam?.ID == 0 || s.RedTeam?.ID == 0)
+                         && s.Date.Season == Today.Time.Season && s.Date.Day == Today.Time.Day))
+                GameRunner.RunAutoSchedule(m, false, m.BlueTeam.ID == 0 ? GamePlayType.Win : GamePlayType.Lose);
+            CareerTests.PlayDay(Store.Global, GamePlayType.Simulation);
+        }
+        Roll<InterviewNews>("HandleInterview");
+        FromSave(program);
+        var interview = Today.NewsAll.OfType<InterviewNews>().Single();
+        // Y opens it, Right A gives the first answer: the athletes' replies follow.
+        Home(program);
+        Keys(program, () => interview.IsComplete, "Y", "Right", "A");
+        Assert.Equal(0, interview.AnswerIndex);
+        Assert.True(Shown<InterviewResult>());
+        Home(program);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void MetaReportEventMatchRequestAndContractsOnTheirDays()
+    {
+        var program = NewCareer(folder);
+        // The meta report of the league's first half (day 11), after the days' news (B each): read, B closes it.
+        Play(program, 11);
+        FromSave(program);
+        Assert.True(Run(program, () => Shown<MetaReportView>(), 3000, "B"));
+        Assert.Equal("No. 1", Shown<MetaReportView>().Meta[0].Header.text);
+        Assert.NotEmpty(Shown<MetaReportView>().Pick[0].Value.text);
+        Home(program);
+        // The event-match request of the Worlds' week (day 35) for a team not at the Worlds: Y opens it, Right A takes
+        // the first match: five event matches follow.
+        Play(program, 35);
+        FromSave(program);
+        Home(program);
+        var request = Today.NewsAll.OfType<EventMatchRequestNews>().Single();
+        Keys(program, () => request.IsComplete, "Y", "Right", "A");
+        Assert.Equal(0, request.Selected);
+        Assert.Equal(5, Store.Global.Count<MatchSchedule>(m => m.EventMatch == request.Matches[0]));
+        // The contracts of the season's last day (48): all renewed, the first athlete let go, Menu confirms.
+        Play(program, 48);
+        FromSave(program);
+        Home(program);
+        var team = Store.Global.Get<TeamInfo>(0);
+        var (first, second, next, gold) = (team.Athletes[0], team.Athletes[1], team.Athletes[1].NextSalary, Today.Gold);
+        var cost = team.Athletes.Skip(1).Sum(a => a.NextSalary);
+        Keys(program, () => Today.NewsAll.OfType<ContractNews>().Single().IsComplete, "Y", "Ver2.ContractNewsContents.AllOk", "Ver2.ContractSlot.CancelClick", "Menu");
+        Assert.DoesNotContain(first, team.Athletes);
+        Assert.Equal(next, second.Salary);
+        Assert.Equal(gold - cost, Today.Gold);
+        // The home screen's notifications (not yet laid out) throw from the salary warning's day on.
+        Assert.DoesNotContain(EngineHost.Exceptions, e => !e.StackTrace.Contains("NotificationHandler"));
     }
 }

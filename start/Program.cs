@@ -124,6 +124,101 @@ public class Program
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        // The home screen (InGameScene): the message dialog's buttons, and the windows the menu opens with their slots
+        // and buttons (the menu itself is laid out in Home).
+        SceneBuilder.Button<Syvovan.UI.Modal>("YesLabel", m => m.Yes());
+        SceneBuilder.Button<Syvovan.UI.Modal>("NoButton", m => m.No());
+        SceneBuilder.List<Ver2.RecruitPopup>("Slots", 4);
+        SceneBuilder.With<Ver2.RecruitSlot>(typeof(Syvovan.UI.UIElement), typeof(Ver2.AthleteBrief));
+        foreach (var panel in new[] { "Try", "Progress", "Result" }) SceneBuilder.Field<Ver2.RecruitSlot>(panel, typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<Ver2.RecruitSlot>("TryProgress", typeof(UIHover));
+        SceneBuilder.Button<Ver2.RecruitSlot>("Try", s => s.TryRecruit());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
+        SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
+        SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.UpgradeSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.UpgradePopup>("TabUpgradeButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.UpgradePopup>("TabUpgradeButton", p => p.GamingHouseUpgrade());
+        SceneBuilder.List<Ver2.EquipList>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipList>("Makings", 3);
+        SceneBuilder.List<Ver2.EquipList>("MaterialCounts", 4);
+        SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Index<Ver2.EquipList>("Makings", "Idx");
+        SceneBuilder.List<Ver2.EquipMakingSlot>("Materials", 4);
+        SceneBuilder.List<Ver2.EquipMakingSlot>("UsedCount", 4);
+        SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
+        SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
+        SceneBuilder.Index<Ver2.EquipMakingPopup>("Slots", "Type");
+        SceneBuilder.Button<Ver2.MakingMaterialSlot>("Count", s => s.UpdateCount(1), s => s.UpdateCount(-1));
+        SceneBuilder.Button<Ver2.EquipMakingPopup>("Cost", p => p.Apply());
+        SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
+        SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
+        SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("NewSlotPrefab", typeof(Ver2.ScrimNewSlot), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimNewSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("SlotPrefab", typeof(Ver2.ScrimListSlot));
+        SceneBuilder.Prefab<Ver2.ScrimListSlot>("ChampSlot", typeof(Ver2.MemberChampSlot));
+        SceneBuilder.Field<Ver2.ScrimListSlot>("DetailButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.ScrimListSlot>("DetailButton", s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimUI>("SlotPrefab", typeof(Ver2.ScrimSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimSlot>(s => s.OnSelect());
+        SceneBuilder.List<Ver2.ScrimSlot>("OrderSprite", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("BlueSlots", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("RedSlots", 4);
+        SceneBuilder.Field<Ver2.ScrimResultUI>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.ScrimResultUI>("CloseButton", p => p.Close());
+        // The roster: a click on a member opens its detail (MemberSlot's own listener).
+        SceneBuilder.Prefab<Ver2.MemberList>("HeaderPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<Ver2.MemberList>("MemberPrefab", typeof(Ver2.MemberSlot), typeof(UIFirstFocus));
+        SceneBuilder.With<Ver2.MemberSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.List<Ver2.MemberSlot>("Exps", 8);
+        for (var i = 0; i < 8; i++) SceneBuilder.Field<Ver2.MemberSlot>("Exps" + i, typeof(Ver2.MemberChampSlot));
+        SceneBuilder.List<Ver2.MemberSlot>("Stars", 5);
+        SceneBuilder.With<Ver2.MemberDetail>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<Ver2.MemberDetail>("FireButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.MemberDetail>("FireButton", d => d.Fire());
+        foreach (var label in new[] { "XLabelPrefab", "YLabelPrefab" }) SceneBuilder.Prefab<UILineGraph>(label, typeof(UnityEngine.UI.Text));
+        foreach (var part in new[] { "PointPrefab", "LinePrefab" }) SceneBuilder.Prefab<UILineGraph>(part, typeof(UnityEngine.UI.Image));
+        SceneBuilder.Button<Ver2.MemberNameChange>("Name", n => n.ChangeName());
+        // Standings: the league table, its leaders, the playoff bracket; the Worlds bracket.
+        SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
+        SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.Prefab<Ver2.WorldsList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.With<Ver2.PlayoffList>(typeof(Ver2.PlayoffView));
+        SceneBuilder.List<Ver2.PlayoffView>("Slots", 4);
+        SceneBuilder.List<Ver2.PlayoffView>("Dates", 4);
+        SceneBuilder.With<Ver2.PlayoffSlot>(typeof(Syvovan.UI.UILayout));
+        foreach (var (round, count) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.WorldsList>(round, count);
+        SceneBuilder.List<Ver2.ScheduleList>("Slots", 4);
+        // History and statistics: the two tabs (LB/RB), the sort headers of the champions' tables.
+        SceneBuilder.List<Ver2.HistoryUI>("Tabs", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabBG", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabButtons", 2);
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs0", typeof(HistoryPerfTab));
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs1", typeof(HistoryDataTab));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("PerfPrefab", typeof(Ver2.HistoryPerfSlot));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("StatPrefab", typeof(Ver2.HistoryStatSlot));
+        SceneBuilder.List<Ver2.HistoryUI>("StatHeader", 6);
+        SceneBuilder.List<Ver2.ChampStatPanel>("Header", 11);
+        SceneBuilder.Index<Ver2.ChampStatPanel>("Header", "Category");
+        SceneBuilder.Index<Ver2.HistoryUI>("StatHeader", "Category", new object[] { Ver2.ChampStatPanel.SortCategory.Name, Ver2.ChampStatPanel.SortCategory.WinRate,
+            Ver2.ChampStatPanel.SortCategory.Pick, Ver2.ChampStatPanel.SortCategory.Win, Ver2.ChampStatPanel.SortCategory.Lose, Ver2.ChampStatPanel.SortCategory.Rate });
+        SceneBuilder.Click<Ver2.ChampStatPanelHeader>(h => h.Click());
+        SceneBuilder.Prefab<Ver2.ChampStatPanel>("ChampSlotPrefab", typeof(ChampStatSlot));
+        // Champion info: a category tab a button; a click on a champion opens its detail.
+        SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
+        SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
+        // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
+        SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
+        SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -166,6 +261,7 @@ public class Program
         Config = Loader.LoadConfig();
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
+        SceneBuilder.Value<Ver2.UpgradePopup>("Upgrades", Config.Upgrades);
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
         var i18n = new GameObject("I18n") { tag = "I18n" };
         i18n.SetActive(false);
@@ -255,7 +351,17 @@ public class Program
                 input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
-                if (next == "A") SceneBuilder.Submit(selected);
+                if (next == "A")
+                    try
+                    {
+                        SceneBuilder.Submit(selected);
+                    }
+                    catch (Exception e)
+                    {
+                        // As the engine does with an On Click that throws: logged, and play goes on.
+                        EngineHost.Exceptions.Add(e);
+                        Debug.LogException(e);
+                    }
                 if (next is "Up" or "Down" or "Left" or "Right") InputHandler.Focused = SceneBuilder.Navigate(selected, next);
                 held = next;
             }
@@ -273,7 +379,8 @@ public class Program
         ReportDemo();
         // The window that has the keys now (what the next key acts on).
         var top = Syvovan.UI.FocusStack.Top;
-        if (top != focus && top) Console.WriteLine("focus " + top.name);
+        // A message shows its text.
+        if (top != focus && top) Console.WriteLine("focus " + top.name + (top.TryGetComponent<Syvovan.UI.Modal>(out var modal) ? ": " + (modal.Text.text is "" ? modal.Text.Key : modal.Text.text) : ""));
         focus = top;
         // The match's phases (ban/pick, ready, in match, end...) and the score of each set.
         if (RootComponent is MatchHandler match && match && match.Phase != phase)
@@ -342,7 +449,8 @@ public class Program
         var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
         var typeName = name.Substring(0, name.LastIndexOf('.'));
         var member = name.Substring(typeName.Length + 1);
-        var type = typeof(Config).Assembly.GetType(typeName);
+        // The type by its full name, or by its name alone (Ver2.SaveUI as SaveUI).
+        var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
         // The shown one first; a closed window's own button opens it.
         var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
         if (target == null)
@@ -408,6 +516,7 @@ public class Program
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
             RootComponent = b.Root<InGameManager>("InGameManager");
+            Home(b, (InGameManager)RootComponent);
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -450,6 +559,58 @@ public class Program
         }
         SetOptions(RootComponent);
         b.Activate();
+    }
+
+    // The home screen's menu bar: a main button a group, each dropping down its submenu of buttons that open the
+    // windows (the standings button picks between the league's and the Worlds' windows).
+    static readonly (string, Type[])[] Menu =
+    {
+        ("Team", new[] { typeof(Ver2.MemberList), typeof(Ver2.RecruitPopup), typeof(RecruitInfoPopup), typeof(Ver2.UpgradePopup), typeof(Ver2.EquipList), typeof(ChangeProfilePopup) }),
+        ("League", new[] { typeof(Ver2.RankingButton), typeof(Ver2.ScheduleList), typeof(Ver2.ScrimListUI) }),
+        ("Data", new[] { typeof(Ver2.HistoryUI), typeof(Ver2.ChampStatPanel), typeof(Ver2.ChampInfoUI) }),
+        ("System", new[] { typeof(Ver2.MailBox), typeof(Ver2.SaveUI), typeof(SaveButton) }),
+    };
+    // Windows that other windows open.
+    static readonly Type[] SubWindows =
+    {
+        typeof(Ver2.MemberDetail), typeof(Ver2.MemberNameChange), typeof(Ver2.ChangeEquipPopup), typeof(Ver2.EquipMakingPopup),
+        typeof(Ver2.EquipResultPopup), typeof(Ver2.ScrimUI), typeof(Ver2.ScrimResultUI), typeof(Ver2.RankList), typeof(Ver2.PlayoffList),
+        typeof(Ver2.WorldsList), typeof(Ver2.ChampDetailInfoUI),
+    };
+
+    /// <summary>The home screen as its scene file holds it: the message dialog, the menu bar over the house, and the
+    /// windows the menu opens (closed until opened; one of each, which the others point at).</summary>
+    static void Home(SceneBuilder b, InGameManager manager)
+    {
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
+        // The news panel: the day's news and the mails read again open in it.
+        b.Share(b.Window<Ver2.NewsPanel>("NewsPanel"));
+        var windows = new Dictionary<Type, Component>();
+        foreach (var type in Menu.SelectMany(m => m.Item2).Concat(SubWindows).Where(t => typeof(Ver2.PopupWindow).IsAssignableFrom(t)))
+        {
+            b.Share(windows[type] = b.Window(type.Name, type));
+        }
+        var main = b.Root("Main", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).transform;
+        manager.Main = main.GetComponent<CanvasGroup>();
+        foreach (var (name, items) in Menu)
+        {
+            var button = b.Part(main, name, typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Ver2.MainButton));
+            var sub = b.Part(button.transform, "SubMenu", typeof(Syvovan.UI.UIElement), typeof(SubMenu));
+            sub.tag = "SubMenu";
+            button.GetComponent<Ver2.MainButton>().Sub = sub.GetComponent<SubMenu>();
+            manager.FirstSelected ??= button;
+            foreach (var item in items)
+            {
+                var open = windows.TryGetValue(item, out var window);
+                var entry = b.Part(sub.transform, item.Name, typeof(UnityEngine.UI.Button), typeof(UIHover), open ? typeof(Ver2.PopupOpenButton) : item);
+                if (open) entry.GetComponent<Ver2.PopupOpenButton>().Window = (Ver2.PopupWindow)window;
+                if (item.GetMethod("Click") is { } click) entry.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click.Invoke(entry.GetComponent(item), null));
+                if (sub.transform.childCount == 1) entry.AddComponent<UIFirstFocus>();
+            }
+        }
+        var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
+        ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
+        ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];
     }
 
     void SetOptions(Component root)

@@ -18,6 +18,7 @@ public class SceneBuilder
     Config config => loader.LoadConfig();
     readonly List<GameObject> roots = new List<GameObject>();
     readonly List<GameObject> windows = new List<GameObject>();
+    readonly List<GameObject> parts = new List<GameObject>();
     // One of these per scene: every field of such a type points at the same object.
     readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
@@ -26,13 +27,14 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
-    static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
+    static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
     public SceneBuilder(DataLoader loader)
@@ -61,9 +63,10 @@ public class SceneBuilder
     public static void Prefab<TOwner>(string field, params string[] paths)
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
-    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene).</summary>
-    public static void Button<TOwner>(string field, Action<TOwner> click)
-        => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
+    /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
+    /// first (the buttons' On Click in the scene).</summary>
+    public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
+        => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
 
     /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
     public static void Click<T>(Action<T> click) where T : Component
@@ -120,13 +123,16 @@ public class SceneBuilder
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
+    /// <summary>An inspector value of each element of the owner's list: values[i], or the element's index i.</summary>
+    public static void Index<TOwner>(string list, string field, params object[] values) => indexes[typeof(TOwner).Name + "." + list] = (field, values);
+
     /// <summary>"Owner.Field" as registered: for the owner's type or the nearest type it derives from.</summary>
     static string Key(Component owner, string name)
     {
         for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             var key = t.Name + "." + name;
-            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key)) return key;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key)) return key;
         }
         return owner.GetType().Name + "." + name;
     }
@@ -134,7 +140,7 @@ public class SceneBuilder
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
-        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(With(components)).ToArray());
         foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
         return go;
     });
@@ -149,19 +155,41 @@ public class SceneBuilder
 
     public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
 
-    /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
-    public T Window<T>(string name) where T : Component
+    /// <summary>A part of the scene under another (a menu's button...): its components and those that go with them,
+    /// filled when the scene wakes.</summary>
+    public GameObject Part(Transform parent, string name, params Type[] components)
     {
-        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T));
+        var go = Inactive(name, components);
+        go.transform.SetParent(parent, false);
+        go.SetActive(true);
+        parts.Add(go);
+        return go;
+    }
+
+    /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
+    public T Window<T>(string name) where T : Component => (T)Window(name, typeof(T));
+
+    public Component Window(string name, Type type)
+    {
+        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type);
         windows.Add(go);
-        return go.GetComponent<T>();
+        return go.GetComponent(type);
+    }
+
+    /// <summary>Components with those that go with them (and those that go with these), once each.</summary>
+    static IEnumerable<Type> With(IEnumerable<Type> components)
+    {
+        var all = components.ToList();
+        for (var i = 0; i < all.Count; i++) all.AddRange(with.GetValueOrDefault(all[i], new Type[0]).Except(all));
+        return all.Distinct();
     }
 
     static GameObject Inactive(string name, Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
-        foreach (var t in components) go.AddComponent(t);
+        foreach (var t in With(components))
+            if (!go.GetComponent(t)) go.AddComponent(t);
         // Art: a blank sprite on every image.
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
@@ -176,6 +204,8 @@ public class SceneBuilder
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
+        foreach (var part in parts)
+            foreach (var c in part.GetComponents<Component>()) Fill(c, 1);
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
@@ -228,6 +258,12 @@ public class SceneBuilder
         {
             var list = (IList)Activator.CreateInstance(type);
             for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            if (indexes.TryGetValue(Key(owner, name), out var inspector))
+                for (var i = 0; i < count; i++)
+                {
+                    var f = list[i].GetType().GetField(inspector.Item1);
+                    f.SetValue(list[i], inspector.Item2.Length > i ? inspector.Item2[i] : f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, i) : i);
+                }
             if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
                 for (var i = 0; i < count; i++)
                 {
@@ -249,6 +285,7 @@ public class SceneBuilder
             if (depth >= Depth) return null;
             var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
+            Buttons(owner, name, child);
             return child;
         }
         if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
@@ -262,11 +299,7 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(Key(owner, name), out var click))
-            {
-                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
-                button.onClick.AddListener(() => click(owner));
-            }
+            Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
@@ -280,6 +313,24 @@ public class SceneBuilder
             return value;
         }
         return null;
+    }
+
+    /// <summary>The buttons registered for the owner's panel field, laid out in the panel.</summary>
+    static void Buttons(Component owner, string name, GameObject panel)
+    {
+        if (!buttons.TryGetValue(Key(owner, name), out var clicks)) return;
+        // A panel that is a button itself (its field carries one).
+        if (clicks.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out var own))
+        {
+            own.onClick.AddListener(() => clicks[0](owner));
+            return;
+        }
+        for (var i = 0; i < clicks.Length; i++)
+        {
+            var click = clicks[i];
+            var button = Child(panel.transform, "Button" + (i > 0 ? i : ""), i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
+            button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click(owner));
+        }
     }
 
     static GameObject Child(Component owner, string name, Type[] components)

@@ -12,14 +12,14 @@ namespace Ver2
         int ID;
 
         /// <summary>
-        /// Seeds the field with the localized display name and pushes this popup's canvas group
-        /// onto the focus stack.
+        /// Seeds the field with the localized display name and shows this popup on top of the focus
+        /// stack.
         /// </summary>
         public void Init(Athlete athlete)
         {
             ID = athlete.ID;
             Name.text = I18n.Info.Table.Get(athlete.Name);
-            Syvovan.UI.FocusStack.Push(GetComponent<CanvasGroup>());
+            Syvovan.UI.FocusStack.Push(GetComponent<CanvasGroup>(), true);
         }
 
         void Update()

@@ -167,7 +167,9 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            // The object it is called on is searched whether it is active or not.
+            var own = GetComponent<T>();
+            return own != null ? own : GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>()

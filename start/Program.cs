@@ -42,9 +42,10 @@ public class Program
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
         SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
+        // The house's spots: vases the athletes water, and a spot to stand.
+        SceneBuilder.List<GamingHouse>("Places", typeof(HouseVase), typeof(HouseVase), typeof(HouseVase), typeof(HousePlace));
         SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
@@ -126,6 +127,8 @@ public class Program
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
         // The home screen (InGameScene): the message dialog's buttons, and the windows the menu opens with their slots
         // and buttons (the menu itself is laid out in Home).
+        // A button of the layout may take the selection (ButtonNode gives its buttons a FocusHandler).
+        SceneBuilder.With<UnityEngine.UI.Button>(typeof(Syvovan.UI.FocusHandler));
         SceneBuilder.Button<Syvovan.UI.Modal>("YesLabel", m => m.Yes());
         SceneBuilder.Button<Syvovan.UI.Modal>("NoButton", m => m.No());
         SceneBuilder.List<Ver2.RecruitPopup>("Slots", 4);
@@ -219,6 +222,18 @@ public class Program
         SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
+        // The header: the next-day arrow, the award day's popup (skip to the next day, or cancel), the notifications
+        // (a panel that keeps showing when it loses the keys; its close button), the weekly button.
+        SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
+        SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
+        SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
+        SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
+        SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
+        SceneBuilder.Field<InGameManager>("WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
+        SceneBuilder.Button<InGameManager>("WeeklyButton", m => m.WeeklyPanel.Open());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -570,6 +585,24 @@ public class Program
         ("Data", new[] { typeof(Ver2.HistoryUI), typeof(Ver2.ChampStatPanel), typeof(Ver2.ChampInfoUI) }),
         ("System", new[] { typeof(Ver2.MailBox), typeof(Ver2.SaveUI), typeof(SaveButton) }),
     };
+    // The menu buttons' badges (a mark while the window has something to see; ActiveByDay: shown from that day of the
+    // first season, the day its tutorial news comes, marked until opened).
+    static readonly Dictionary<Type, Type[]> Badges = new Dictionary<Type, Type[]>
+    {
+        [typeof(Ver2.MailBox)] = new[] { typeof(Ver2.WarnNews) },
+        [typeof(Ver2.MemberList)] = new[] { typeof(Ver2.WarnManage) },
+        [typeof(Ver2.RecruitPopup)] = new[] { typeof(WarnRecruit), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.EquipList)] = new[] { typeof(Ver2.WarnEquip), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ScrimListUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ChampStatPanel)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.HistoryUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.UpgradePopup)] = new[] { typeof(Ver2.ActiveByDay) },
+    };
+    static readonly Dictionary<Type, int> Days = new Dictionary<Type, int>
+    {
+        [typeof(Ver2.RecruitPopup)] = 2, [typeof(Ver2.EquipList)] = 3, [typeof(Ver2.ScrimListUI)] = 4, [typeof(Ver2.ChampStatPanel)] = 8,
+        [typeof(Ver2.HistoryUI)] = 9, [typeof(Ver2.UpgradePopup)] = 10,
+    };
     // Windows that other windows open.
     static readonly Type[] SubWindows =
     {
@@ -599,6 +632,7 @@ public class Program
             sub.tag = "SubMenu";
             button.GetComponent<Ver2.MainButton>().Sub = sub.GetComponent<SubMenu>();
             manager.FirstSelected ??= button;
+            var subs = new List<GameObject>();
             foreach (var item in items)
             {
                 var open = windows.TryGetValue(item, out var window);
@@ -606,8 +640,26 @@ public class Program
                 if (open) entry.GetComponent<Ver2.PopupOpenButton>().Window = (Ver2.PopupWindow)window;
                 if (item.GetMethod("Click") is { } click) entry.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click.Invoke(entry.GetComponent(item), null));
                 if (sub.transform.childCount == 1) entry.AddComponent<UIFirstFocus>();
+                // Its badges, each with its mark; the main button marks any of them.
+                foreach (var badge in Badges.Where(d => d.Key == item).SelectMany(d => d.Value).Select(t => entry.AddComponent(t)))
+                {
+                    var warn = b.Part(entry.transform, "Warn");
+                    badge.GetType().GetField("Warn").SetValue(badge, warn);
+                    badge.GetType().GetField("TargetWindow")?.SetValue(badge, window.gameObject);
+                    if (badge is Ver2.ActiveByDay shown) shown.Day = Days[item];
+                    subs.Add(warn);
+                }
+                if (item == typeof(Ver2.SaveUI)) entry.AddComponent<SingleButton>();
             }
+            var mark = button.AddComponent<Ver2.SubWarn>();
+            mark.Warn = b.Part(button.transform, "Warn");
+            mark.Subs = subs;
         }
+        // The header over the house (the team's standing), hidden with the menu once the day ends; last in the menu
+        // bar, the button that brings the notifications to the front.
+        manager.HeaderUIs = new List<GameObject> { b.Root("Header", typeof(Ver2.MainHeader)) };
+        var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
+        alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
         var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
         ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
         ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];

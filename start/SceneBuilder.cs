@@ -34,6 +34,7 @@ public class SceneBuilder
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
+    static readonly Dictionary<string, Type[]> kinds = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
@@ -122,6 +123,13 @@ public class SceneBuilder
 
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
+
+    /// <summary>A list laid out with one child of each of these types (kinds of its element type).</summary>
+    public static void List<TOwner>(string field, params Type[] elements)
+    {
+        List<TOwner>(field, elements.Length);
+        kinds[typeof(TOwner).Name + "." + field] = elements;
+    }
 
     /// <summary>An inspector value of each element of the owner's list: values[i], or the element's index i.</summary>
     public static void Index<TOwner>(string list, string field, params object[] values) => indexes[typeof(TOwner).Name + "." + list] = (field, values);
@@ -257,7 +265,8 @@ public class SceneBuilder
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(Key(owner, name), out var count))
         {
             var list = (IList)Activator.CreateInstance(type);
-            for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            var kind = kinds.GetValueOrDefault(Key(owner, name));
+            for (var i = 0; i < count; i++) list.Add(Make(kind?[i] ?? type.GetGenericArguments()[0], name + i, owner, depth));
             if (indexes.TryGetValue(Key(owner, name), out var inspector))
                 for (var i = 0; i < count; i++)
                 {

@@ -158,6 +158,7 @@ public class Program
         SceneBuilder.Index<Ver2.EquipMakingPopup>("Slots", "Type");
         SceneBuilder.Button<Ver2.MakingMaterialSlot>("Count", s => s.UpdateCount(1), s => s.UpdateCount(-1));
         SceneBuilder.Button<Ver2.EquipMakingPopup>("Cost", p => p.Apply());
+        SceneBuilder.Field<Ver2.EquipResultPopup>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
         SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
         SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
@@ -394,8 +395,9 @@ public class Program
         ReportDemo();
         // The window that has the keys now (what the next key acts on).
         var top = Syvovan.UI.FocusStack.Top;
-        // A message shows its text.
-        if (top != focus && top) Console.WriteLine("focus " + top.name + (top.TryGetComponent<Syvovan.UI.Modal>(out var modal) ? ": " + (modal.Text.text is "" ? modal.Text.Key : modal.Text.text) : ""));
+        // A message or a news shows its text (its key where the language has none).
+        var said = top ? top.GetComponent<Syvovan.UI.Modal>()?.Text ?? top.GetComponent<Ver2.NewsPanel>()?.Title : null;
+        if (top != focus && top) Console.WriteLine("focus " + top.name + (said ? ": " + (said.text is "" ? said.Key : said.text) : ""));
         focus = top;
         // The match's phases (ban/pick, ready, in match, end...) and the score of each set.
         if (RootComponent is MatchHandler match && match && match.Phase != phase)

@@ -87,19 +87,26 @@ public class SceneBuilder
     }
 
     /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
-    /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
+    /// (Right, Down) or previous (Left, Up) active, interactable control beside it; at the end of its row, inside the
+    /// focused window, to the nearest one in the rows after (before) it.</summary>
     public static GameObject Navigate(GameObject selected, string key)
     {
-        // With nothing selected, the first control of the focused window.
-        if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
-        if (!selected.transform.parent) return selected;
-        var parent = selected.transform.parent;
-        var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
         var step = key == "Right" || key == "Down" ? 1 : -1;
-        for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+        var top = Syvovan.UI.FocusStack.Top ? Syvovan.UI.FocusStack.Top.transform : null;
+        var within = top && selected && selected.GetComponentsInParent<Transform>(true).Contains(top);
+        // With nothing selected in the focused window, its first control.
+        if (!selected || top && !within) return top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject ?? selected;
+        for (var t = selected.transform; t.parent; t = t.parent)
         {
-            var next = parent.GetChild(i).gameObject;
-            if (next.activeInHierarchy && next.TryGetComponent<UnityEngine.UI.Selectable>(out var s) && s.IsInteractable()) return next;
+            var parent = t.parent;
+            var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == t);
+            for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+            {
+                var controls = parent.GetChild(i).GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable());
+                var next = step > 0 ? controls.FirstOrDefault() : controls.LastOrDefault();
+                if (next) return next.gameObject;
+            }
+            if (!within || parent == top) break;
         }
         return selected;
     }

@@ -1,0 +1,214 @@
+using System;
+using System.IO;
+using System.Linq;
+using Syvovan.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The home screen's jobs as a player runs them: a TestStarter career in the start's InGameScene, each window
+/// opened by its menu button, then keys and the window's own buttons.
+/// </summary>
+[Collection("Engine")]
+public class HomeTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N"));
+    // A save also goes to the Steam stand-in's cloud folder, which outlives the test: what the test adds there goes.
+    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
+    Program program;
+
+    public void Dispose()
+    {
+        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
+        EngineHost.Reset();
+        Store.Global = null;
+        Directory.Delete(folder, true);
+    }
+
+    static TodayData Today => Store.Global.Get<TodayData>(0);
+    static TeamInfo Team => Store.Global.Get<TeamInfo>(0);
+    static string Top => FocusStack.Top?.name;
+    static string Message => FocusStack.Top.GetComponent<Modal>()?.Text.Key;
+
+    /// <summary>A new Amateur career (TestStarter) on its home screen, its first news closed.</summary>
+    void Career(int gold)
+    {
+        program = new Program(folder);
+        program.Options["Level"] = "Amateur";
+        program.Options["Gold"] = gold.ToString();
+        program.Load("TestStarter");
+        Until(() => SceneManager.GetActiveScene().name == "InGameScene" && Top == "NewsPanel");
+        Play("B");
+    }
+
+    /// <summary>Frames until the condition holds.</summary>
+    void Until(Func<bool> done, int frames = 3000)
+    {
+        for (var frame = 0; frame < frames && !done(); frame++) program.Frame();
+        Assert.True(done());
+    }
+
+    /// <summary>Types the keys (and buttons' words) as a player does, and lets the last one act.</summary>
+    void Play(params string[] keys)
+    {
+        foreach (var key in keys) program.Press(key);
+        Until(() => program.KeysTaken);
+        for (var frame = 0; frame < 40; frame++) program.Frame();
+    }
+
+    /// <summary>B Y A: the day's news closed, the next-day popup's button; the home screen of the next day.</summary>
+    void NextDay()
+    {
+        var day = Today.Time.Day;
+        Play("B", "Y", "A");
+        Until(() => Today.Time.Day == day + 1 && Top == "Main");
+    }
+
+    [Fact]
+    public void RecruitingSignsTwoScoutedAthletesAndAFullRosterRefusesAThird()
+    {
+        Career(5000);
+        // The third upgrade of the first tab opens a second recruit slot; a scout goes out from each slot.
+        Play("UpgradePopup.Open", "Right", "Right", "A", "A", "B");
+        Assert.Equal(2, Today.Facility.RecruitLimit);
+        Play("RecruitPopup.Open", "A", "A", "Right", "A", "A", "B");
+        Assert.All(Today.Recruits.Take(2), r => Assert.Equal(RecruitInfo.State.Progress, r.NowState));
+        // Back on day 4: both sign, which fills the roster; a third scout goes out.
+        for (var day = 0; day < 3; day++) NextDay();
+        var athletes = Team.Athletes.Count;
+        Play("B", "RecruitPopup.Open", "A", "A", "Right", "A", "A", "B");
+        Assert.Equal(athletes + 2, Team.Athletes.Count);
+        Assert.Equal(Today.Facility.AthleteLimit, Team.Athletes.Count);
+        Play("RecruitPopup.Open", "A", "A", "B");
+        // It is back on day 7 (a save of that day): the full roster refuses it, and it stays.
+        for (var day = 0; day < 3; day++) TodayData.ToNext();
+        program.Load("InGameScene");
+        Play("B", "RecruitPopup.Open", "A");
+        Assert.Equal("recruit.limit_num", Message);
+        Assert.Equal(RecruitInfo.State.Result, Today.Recruits[0].NowState);
+        Assert.Equal(Today.Facility.AthleteLimit, Team.Athletes.Count);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TwoUpgradesAreBoughtAfterOneIsRefusedForItsPrerequisite()
+    {
+        Career(5000);
+        // The sixth upgrade of the first tab (making speed) needs the fifth (item making): refused.
+        Play("UpgradePopup.Open", "Right", "Right", "Right", "Right", "Right", "A");
+        Assert.Equal("upgrade.no_pre", Message);
+        // The fifth, then the sixth, each confirmed.
+        Play("A", "Left", "A", "A", "Right", "A", "A", "B");
+        Assert.True(Store.Global.Config.Upgrades[7].IsDone(0) && Store.Global.Config.Upgrades[8].IsDone(0));
+        Assert.Equal(5000 - Store.Global.Config.Upgrades[7].Cost - Store.Global.Config.Upgrades[8].Cost, Today.Gold);
+        Assert.Equal(MakingState.Wait, Today.Makings[0].State);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AnItemIsMadeAndEquippedWhileAnUnownedOneIsNot()
+    {
+        Career(5000);
+        Play("UpgradePopup.Open", "Right", "Right", "Right", "Right", "A", "A", "B");
+        // A making slot without materials is refused; three of the first material (bought) start it.
+        Play("EquipList.Open", "EquipMakingSlot.Click", "EquipMakingPopup.Apply");
+        Assert.Equal("equip.making.warn_material", Message);
+        Play("A", "A", "A", "A", "EquipMakingPopup.Apply", "A", "B");
+        Assert.Equal(MakingState.Making, Today.Makings[0].State);
+        // Done the next day: the slot's button shows the item made, which joins the team's items.
+        NextDay();
+        Play("B", "EquipList.Open", "EquipMakingSlot.Click", "A");
+        var (type, id) = Today.ItemGet.Single();
+        Assert.Contains(id, Today.Items[type]);
+        Assert.Equal("EquipList", Top);
+        // Its type's equipment slot lists the items owned first (the default one, the new one), then the others:
+        // an unowned one is not equipped, the new one is.
+        Play("B", "EquipList.Open");
+        Play(Enumerable.Repeat("Right", type + 1).Concat(new[] { "A" }).ToArray());
+        Assert.Equal("ChangeEquipPopup", Top);
+        Play("Right", "Right", "Right", "A");
+        Assert.Equal(0, Today.Equip[type]);
+        Play("Left", "A");
+        Assert.Equal(id, Today.Equip[type]);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AScrimIsPickedPlayedToItsResultAndSaved()
+    {
+        Career(0);
+        var remain = Today.RemainSimulation;
+        // The list's first button starts one: four champions a side, picked in turn (A, then Right A).
+        Play("ScrimListUI.Open", "A", "A");
+        Play(Enumerable.Repeat(new[] { "Right", "A" }, 7).SelectMany(k => k).ToArray());
+        Assert.Equal("ScrimResultUI", Top);
+        // The set is played out on the result window; its close button comes once it has ended.
+        Until(() => Store.Global.Query<ScrimStat>(s => s.TeamID == 0).Count == 1, 20000);
+        Play("A");
+        Assert.Equal("ScrimListUI", Top);
+        var scrim = new Store(Store.Global.Config, "recent.tfm", true).Query<ScrimStat>(s => s.TeamID == 0).Single();
+        Assert.Equal(4, scrim.BlueStat.Count);
+        Assert.Equal(scrim.BlueStat.Sum(a => a.Kill) + scrim.RedStat.Sum(a => a.Kill), scrim.BlueScore + scrim.RedScore);
+        Assert.Equal(remain - 1, Today.RemainSimulation);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void StandingsAndHistoryShowTheLeagueAfterAMatchDay()
+    {
+        Career(0);
+        // A save after the first match day (day 7), each of its matches played by strength.
+        while (Today.Time.Day <= 7)
+        {
+            foreach (var m in Store.Global.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
+                         && s.Date.Season == Today.Time.Season && s.Date.Day == Today.Time.Day))
+                GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+            TodayData.ToNext();
+        }
+        program.Load("InGameScene");
+        Play("B", "B", "B", "B", "B");
+        // The standings: the league menu's first button, the league's table (kills counted), its leaders.
+        Play("Right", "Right", "A", "A");
+        Assert.Equal("RankList", Top);
+        var rows = FocusStack.Top.GetComponentsInChildren<Ver2.LeagueRankSlot>();
+        Assert.Equal(((League)Team.Participating).Teams.Count, rows.Length);
+        Assert.Contains(rows, r => r.Name.text == Team.Name);
+        Assert.True(rows.Sum(r => int.Parse(r.Kill.text)) > 0);
+        Assert.Equal(5, FocusStack.Top.GetComponent<Ver2.RankList>().KillContainer.childCount);
+        // The history: this season's league, in progress.
+        Play("B", "HistoryUI.Open");
+        Assert.Equal("HistoryUI", Top);
+        Assert.Equal("history.progress", FocusStack.Top.GetComponentsInChildren<Ver2.HistoryPerfSlot>(true).Single().State.Key);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AMailIsReadAgainFromTheMailBox()
+    {
+        Career(0);
+        // The fourth menu's first button opens the mail box; its first row is the newest news.
+        Play("Right", "Right", "Right", "Right", "A", "A");
+        Assert.Equal("MailBox", Top);
+        Play("A");
+        Assert.Equal("NewsPanel", Top);
+        Assert.Equal(Today.NewsAll.Last().TitleKey, FocusStack.Top.GetComponent<Ver2.NewsPanel>().Title.Key);
+        Play("B");
+        Assert.Equal("MailBox", Top);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheCareerIsSavedToANewSlot()
+    {
+        Career(0);
+        var before = Directory.GetFiles(folder, "slot_*.tfm");
+        Play("SaveUI.Open", "Y");
+        Assert.Equal("save.modal.new", Message);
+        Play("A");
+        var slot = Directory.GetFiles(folder, "slot_*.tfm").Except(before).Single();
+        Assert.Equal(Team.Name, Store.ReadPreview(Path.GetFileName(slot)).Name);
+        Assert.Equal("SaveUI", Top);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}

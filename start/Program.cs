@@ -146,7 +146,7 @@ public class Program
         SceneBuilder.List<Ver2.EquipList>("Slots", 4);
         SceneBuilder.List<Ver2.EquipList>("Makings", 3);
         SceneBuilder.List<Ver2.EquipList>("MaterialCounts", 4);
-        SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Index<Ver2.EquipList>("Makings", "Idx");
         SceneBuilder.List<Ver2.EquipMakingSlot>("Materials", 4);
         SceneBuilder.List<Ver2.EquipMakingSlot>("UsedCount", 4);
@@ -161,7 +161,7 @@ public class Program
         SceneBuilder.Field<Ver2.EquipResultPopup>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
         SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
-        SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Prefab<Ver2.ScrimListUI>("NewSlotPrefab", typeof(Ver2.ScrimNewSlot), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.ScrimNewSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.ScrimListUI>("SlotPrefab", typeof(Ver2.ScrimListSlot));

@@ -94,8 +94,8 @@ public class SceneBuilder
         var step = key == "Right" || key == "Down" ? 1 : -1;
         var top = Syvovan.UI.FocusStack.Top ? Syvovan.UI.FocusStack.Top.transform : null;
         var within = top && selected && selected.GetComponentsInParent<Transform>(true).Contains(top);
-        // With nothing selected in the focused window, its first control.
-        if (!selected || top && !within) return top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject ?? selected;
+        // With nothing selected, the first control of the focused window.
+        if (!selected) return top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
         for (var t = selected.transform; t.parent; t = t.parent)
         {
             var parent = t.parent;

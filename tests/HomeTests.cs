@@ -125,9 +125,9 @@ public class HomeTests : IDisposable
         // Its type's equipment slot lists the items owned first (the default one, the new one), then the others:
         // an unowned one is not equipped, the new one is.
         Play("B", "EquipList.Open");
-        Play(Enumerable.Repeat("Right", type + 1).Concat(new[] { "A" }).ToArray());
+        Play(Enumerable.Repeat("Right", type).Append("A").ToArray());
         Assert.Equal("ChangeEquipPopup", Top);
-        Play("Right", "Right", "Right", "A");
+        Play("Right", "Right", "A");
         Assert.Equal(0, Today.Equip[type]);
         Play("Left", "A");
         Assert.Equal(id, Today.Equip[type]);

@@ -51,7 +51,8 @@ public class SceneBuilder
         return this;
     }
 
-    /// <summary>A prefab field of a component type: a template carrying these components.</summary>
+    /// <summary>A prefab field of a component type: a template carrying these components. Registered for another part
+    /// of the same object, it lays out the field of each part there (an athlete card's slots on one window).</summary>
     public static void Prefab<TOwner>(string field, params Type[] components)
         => prefabs[typeof(TOwner).Name + "." + field] = components;
 
@@ -65,7 +66,8 @@ public class SceneBuilder
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
     /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
-    /// first (the buttons' On Click in the scene).</summary>
+    /// first (the buttons' On Click in the scene); on a
+    /// button field, that button.</summary>
     public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
         => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
 
@@ -111,8 +113,8 @@ public class SceneBuilder
         return selected;
     }
 
-    /// <summary>A list of choices laid out under the owner's object field `parent`: element i is a button that
-    /// calls click(owner, i), the first one focused first (the buttons' On Click in the scene).</summary>
+    /// <summary>A list of choices laid out under the owner's object field `parent` (null: under the owner itself):
+    /// element i is a button that calls click(owner, i), the first one focused first (the buttons' On Click).</summary>
     public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
         => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
 
@@ -120,7 +122,7 @@ public class SceneBuilder
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
 
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
-    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
@@ -205,8 +207,9 @@ public class SceneBuilder
         go.SetActive(false);
         foreach (var t in With(components))
             if (!go.GetComponent(t)) go.AddComponent(t);
-        // Art: a blank sprite on every image.
+        // Art: a blank sprite on every image and sprite renderer.
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
+        foreach (var sprite in go.GetComponents<SpriteRenderer>()) sprite.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
         foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
         // An input field shows its text in a Text child.
@@ -285,7 +288,7 @@ public class SceneBuilder
                 {
                     var index = i;
                     var element = ((Component)list[i]).gameObject;
-                    element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    if (choice.Item1 != null) element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
                     element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
@@ -296,6 +299,9 @@ public class SceneBuilder
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return FromConfig(type);
         if (type == typeof(GameObject))
         {
+            // A prefab that another part of the object lays out for this one (an athlete card's slots) comes first.
+            foreach (var part in owner.GetComponents<MonoBehaviour>())
+                if (part != owner && prefabs.TryGetValue(part.GetType().Name + "." + name, out var own)) return Template(name, own);
             for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
             if (depth >= Depth) return null;

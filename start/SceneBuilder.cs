@@ -18,6 +18,7 @@ public class SceneBuilder
     Config config => loader.LoadConfig();
     readonly List<GameObject> roots = new List<GameObject>();
     readonly List<GameObject> windows = new List<GameObject>();
+    readonly List<GameObject> parts = new List<GameObject>();
     // One of these per scene: every field of such a type points at the same object.
     readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
@@ -26,13 +27,15 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
-    static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
+    static readonly Dictionary<string, Type[]> kinds = new Dictionary<string, Type[]>();
+    static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
     public SceneBuilder(DataLoader loader)
@@ -62,10 +65,11 @@ public class SceneBuilder
     public static void Prefab<TOwner>(string field, params string[] paths)
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
-    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene); on a
+    /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
+    /// first (the buttons' On Click in the scene); on a
     /// button field, that button.</summary>
-    public static void Button<TOwner>(string field, Action<TOwner> click)
-        => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
+    public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
+        => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
 
     /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
     public static void Click<T>(Action<T> click) where T : Component
@@ -88,9 +92,8 @@ public class SceneBuilder
                 foreach (var f in owner.GetType().GetFields())
                 {
                     var value = f.GetValue(owner);
-                    if (buttons.TryGetValue(Key(owner, f.Name), out var press) && value is Component c
-                        && (c.gameObject == selected || selected.transform.parent == c.transform && selected.name == "Button"))
-                        press(owner);
+                    if (buttons.TryGetValue(Key(owner, f.Name), out var presses) && Pressed(value, selected, presses.Length) is var i && i >= 0)
+                        presses[i](owner);
                     else if (choices.TryGetValue(owner.GetType().Name + "." + f.Name, out var choice) && value is IList list
                              && list.OfType<Component>().FirstOrDefault(e => e && e.gameObject == selected) is Component element)
                         choice.Item2(owner, list.IndexOf(element));
@@ -99,20 +102,39 @@ public class SceneBuilder
                 }
     }
 
+    /// <summary>Which of a panel field's buttons the selected object is (-1: none): the panel itself when it is its
+    /// one button, else Button, Button1... under it.</summary>
+    static int Pressed(object panel, GameObject selected, int count)
+    {
+        var go = panel is Component c ? c.gameObject : panel as GameObject;
+        if (!go) return -1;
+        if (go == selected) return count == 1 ? 0 : -1;
+        if (selected.transform.parent != go.transform || !selected.name.StartsWith("Button")) return -1;
+        var i = selected.name == "Button" ? 0 : int.TryParse(selected.name.Substring(6), out var n) ? n : -1;
+        return i < count ? i : -1;
+    }
+
     /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
-    /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
+    /// (Right, Down) or previous (Left, Up) active, interactable control beside it; at the end of its row, inside the
+    /// focused window, to the nearest one in the rows after (before) it.</summary>
     public static GameObject Navigate(GameObject selected, string key)
     {
-        // With nothing selected, the first control of the focused window.
-        if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
-        if (!selected.transform.parent) return selected;
-        var parent = selected.transform.parent;
-        var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
         var step = key == "Right" || key == "Down" ? 1 : -1;
-        for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+        var top = Syvovan.UI.FocusStack.Top ? Syvovan.UI.FocusStack.Top.transform : null;
+        var within = top && selected && selected.GetComponentsInParent<Transform>(true).Contains(top);
+        // With nothing selected, the first control of the focused window.
+        if (!selected) return top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
+        for (var t = selected.transform; t.parent; t = t.parent)
         {
-            var next = parent.GetChild(i).gameObject;
-            if (next.activeInHierarchy && next.TryGetComponent<UnityEngine.UI.Selectable>(out var s) && s.IsInteractable()) return next;
+            var parent = t.parent;
+            var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == t);
+            for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+            {
+                var controls = parent.GetChild(i).GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable());
+                var next = step > 0 ? controls.FirstOrDefault() : controls.LastOrDefault();
+                if (next) return next.gameObject;
+            }
+            if (!within || parent == top) break;
         }
         return selected;
     }
@@ -137,13 +159,23 @@ public class SceneBuilder
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
+    /// <summary>A list laid out with one child of each of these types (kinds of its element type).</summary>
+    public static void List<TOwner>(string field, params Type[] elements)
+    {
+        List<TOwner>(field, elements.Length);
+        kinds[typeof(TOwner).Name + "." + field] = elements;
+    }
+
+    /// <summary>An inspector value of each element of the owner's list: values[i], or the element's index i.</summary>
+    public static void Index<TOwner>(string list, string field, params object[] values) => indexes[typeof(TOwner).Name + "." + list] = (field, values);
+
     /// <summary>"Owner.Field" as registered: for the owner's type or the nearest type it derives from.</summary>
     static string Key(Component owner, string name)
     {
         for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             var key = t.Name + "." + name;
-            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key)) return key;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key)) return key;
         }
         return owner.GetType().Name + "." + name;
     }
@@ -151,7 +183,7 @@ public class SceneBuilder
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
-        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(With(components)).ToArray());
         foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
         return go;
     });
@@ -166,19 +198,41 @@ public class SceneBuilder
 
     public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
 
-    /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
-    public T Window<T>(string name) where T : Component
+    /// <summary>A part of the scene under another (a menu's button...): its components and those that go with them,
+    /// filled when the scene wakes.</summary>
+    public GameObject Part(Transform parent, string name, params Type[] components)
     {
-        var go = Root(name, new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T) }.Concat(with.GetValueOrDefault(typeof(T), new Type[0])).ToArray());
+        var go = Inactive(name, components);
+        go.transform.SetParent(parent, false);
+        go.SetActive(true);
+        parts.Add(go);
+        return go;
+    }
+
+    /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
+    public T Window<T>(string name) where T : Component => (T)Window(name, typeof(T));
+
+    public Component Window(string name, Type type)
+    {
+        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type);
         windows.Add(go);
-        return go.GetComponent<T>();
+        return go.GetComponent(type);
+    }
+
+    /// <summary>Components with those that go with them (and those that go with these), once each.</summary>
+    static IEnumerable<Type> With(IEnumerable<Type> components)
+    {
+        var all = components.ToList();
+        for (var i = 0; i < all.Count; i++) all.AddRange(with.GetValueOrDefault(all[i], new Type[0]).Except(all));
+        return all.Distinct();
     }
 
     static GameObject Inactive(string name, Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
-        foreach (var t in components) go.AddComponent(t);
+        foreach (var t in With(components))
+            if (!go.GetComponent(t)) go.AddComponent(t);
         // Art: a blank sprite on every image and sprite renderer.
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
         foreach (var sprite in go.GetComponents<SpriteRenderer>()) sprite.sprite ??= new Sprite { name = name };
@@ -194,6 +248,8 @@ public class SceneBuilder
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
+        foreach (var part in parts)
+            foreach (var c in part.GetComponents<Component>()) Fill(c, 1);
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
@@ -245,7 +301,14 @@ public class SceneBuilder
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(Key(owner, name), out var count))
         {
             var list = (IList)Activator.CreateInstance(type);
-            for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            var kind = kinds.GetValueOrDefault(Key(owner, name));
+            for (var i = 0; i < count; i++) list.Add(Make(kind?[i] ?? type.GetGenericArguments()[0], name + i, owner, depth));
+            if (indexes.TryGetValue(Key(owner, name), out var inspector))
+                for (var i = 0; i < count; i++)
+                {
+                    var f = list[i].GetType().GetField(inspector.Item1);
+                    f.SetValue(list[i], inspector.Item2.Length > i ? inspector.Item2[i] : f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, i) : i);
+                }
             if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
                 for (var i = 0; i < count; i++)
                 {
@@ -269,6 +332,7 @@ public class SceneBuilder
             if (depth >= Depth) return null;
             var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
+            Buttons(owner, name, child);
             return child;
         }
         if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
@@ -282,7 +346,7 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.ContainsKey(Key(owner, name)) && !(c is UnityEngine.UI.Button)) Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) });
+            Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
@@ -296,6 +360,15 @@ public class SceneBuilder
             return value;
         }
         return null;
+    }
+
+    /// <summary>The buttons registered for the owner's panel field, laid out in the panel (Submit finds their
+    /// clicks): the panel itself when it is a button (its field carries one), else Button, Button1...</summary>
+    static void Buttons(Component owner, string name, GameObject panel)
+    {
+        if (!buttons.TryGetValue(Key(owner, name), out var clicks) || clicks.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out _)) return;
+        for (var i = 0; i < clicks.Length; i++)
+            Child(panel.transform, "Button" + (i > 0 ? i : ""), i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
     }
 
     static GameObject Child(Component owner, string name, Type[] components)

@@ -108,6 +108,11 @@ public class NewsTests : IDisposable
         Keys(program, () => FocusStack.Top?.name == "StreamingProgress", "StreamingMissionSelect.StartStreaming");
         Home(program);
         Assert.Equal((1, 0), (Today.StreamingCount, Today.RemainActivity));
+        // A second one that day is refused: the message, closed with A.
+        Keys(program, () => FocusStack.Top?.name == "Modal", "X", "A");
+        Keys(program, () => FocusStack.Top?.name == "WeeklyPanel", "A");
+        Home(program);
+        Assert.Equal(1, Today.StreamingCount);
         // Special training (the second) for the second athlete: attack, the choice it opens on.
         NextDay(program);
         Assert.Equal(1, athletes[0].StreamingStreak);
@@ -222,7 +227,6 @@ public class NewsTests : IDisposable
         Assert.DoesNotContain(first, team.Athletes);
         Assert.Equal(next, second.Salary);
         Assert.Equal(gold - cost, Today.Gold);
-        // The home screen's notifications (not yet laid out) throw from the salary warning's day on.
-        Assert.DoesNotContain(EngineHost.Exceptions, e => !e.StackTrace.Contains("NotificationHandler"));
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

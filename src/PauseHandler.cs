@@ -29,12 +29,12 @@ public class PauseHandler : MonoBehaviour
             else if(FocusStack.Top != PauseUI.GetComponent<CanvasGroup>())
                 return;
 
-            FocusStack.Pop();
+            FocusStack.Pop(true);
             Time.timeScale = 1;
         }
         else
         {
-            FocusStack.Push(PauseUI.GetComponent<CanvasGroup>());
+            FocusStack.Push(PauseUI.GetComponent<CanvasGroup>(), true);
 
             // Online play keeps running; only offline play freezes time.
             if (!NetworkHandler.Instance.State.IsInGame())

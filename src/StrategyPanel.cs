@@ -43,7 +43,7 @@ public class StrategyPanel : MonoBehaviour
 
     public void Init(TeamInfo team)
     {
-        FocusStack.Push(GetComponent<CanvasGroup>());
+        FocusStack.Push(GetComponent<CanvasGroup>(), true);
         Team = team;
 
         var facility = Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Facility;
@@ -80,7 +80,7 @@ public class StrategyPanel : MonoBehaviour
 
     public void Back()
     {
-        FocusStack.Pop();
+        FocusStack.Pop(true);
     }
 
     private int ApplyedCount

@@ -66,7 +66,7 @@ public class Program
         SceneBuilder.List<MatchResultReward>("Materials", 4);
         SceneBuilder.Value<MatchRankBoard>("InGameScene", "InGameScene");
         SceneBuilder.Value<MatchRankBoard>("EndingScene", "EndingScene");
-        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer));
+        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer), typeof(LockerRoomClock));
         SceneBuilder.With<LockerRoomBubble>(typeof(CanvasGroup));
         SceneBuilder.Field<LockerRoomChat>("Panel", typeof(Syvovan.UI.UIElement));
         foreach (var icon in new[] { "Condition", "Attack", "Defence" }) SceneBuilder.Field<LockerRoomPlayer>(icon, typeof(SpriteRenderer));
@@ -75,7 +75,9 @@ public class Program
         foreach (var place in new[] { "Chairs", "CandSit", "Standing", "ChairSits", "CandEnds" }) SceneBuilder.List<LockerRoomView>(place, 6);
         SceneBuilder.Prefab<LockerRoomView>("CoachPrefab", "Scenes/LockerRoomCoach");
         SceneBuilder.Prefab<LockerRoomView>("PlayerPrefab", "Scenes/LockerRoomPlayer");
-        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer));
+        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer), typeof(LockerRoomObject));
+        SceneBuilder.List<LockerRoomObject>("Sprites", 3);
+        SceneBuilder.List<LockerRoomView>("Path", 2);
         SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         SceneBuilder.Prefab<MatchKillLogList>("LogPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<BanPickView>("BanPickSlot", typeof(BanPickSlot));
@@ -102,6 +104,29 @@ public class Program
         SceneBuilder.Prefab<MatchResultLeague>("RankPrefab", typeof(MatchRankTeam));
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
         SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
+        // The match screen: the strategy panel's choices, surrender, pause, the results boards, the stadium and the
+        // locker room's clock.
+        SceneBuilder.With<StrategyPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        foreach (var list in new[] { "Timings", "Combos", "Distances", "ApplyLabels", "ApplyLocks" }) SceneBuilder.List<StrategyPanel>(list, 3);
+        SceneBuilder.Choices<StrategyPanel>("Timings", null, (p, i) => p.SetTiming(i));
+        SceneBuilder.Choices<StrategyPanel>("Combos", "ComboContainer", (p, i) => p.SetCombo(i));
+        SceneBuilder.Choices<StrategyPanel>("Distances", "DistanceContainer", (p, i) => p.SetDistance(i));
+        SceneBuilder.Field<MatchHandler>("SurrenderUI", typeof(SurrenderUI), typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<MatchHandler>("Downsampling", typeof(Downsampling));
+        SceneBuilder.Field<MatchHandler>("MultiSwapTimeLimit", typeof(MatchMultiTimeViewer));
+        SceneBuilder.Field<MatchResultPanel>("ProcessButton", typeof(ProcessButton));
+        SceneBuilder.With<MatchAthleteSlot>(typeof(MatchPropertyViewer));
+        SceneBuilder.Field<PauseHandler>("PauseUI", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Button<PauseHandler>("PauseUI", p => p.Quit());
+        SceneBuilder.Hidden<PauseHandler>("PauseUI");
+        SceneBuilder.Field<MatchResultLeague>("RankView", typeof(UnityEngine.UI.VerticalLayoutGroup));
+        SceneBuilder.With<Ver2.MatchResultWorlds>(typeof(Syvovan.UI.UIElement));
+        foreach (var (round, slots) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.MatchResultWorlds>(round, slots);
+        SceneBuilder.Prefab<StadiumIntro>("Stadium", "Scenes/Stadium");
+        SceneBuilder.Prefab<Stadium>("CloudPrefab", typeof(SpriteRenderer));
+        SceneBuilder.Prefab<Stadium>("BirdPrefab", typeof(SpriteRenderer));
+        SceneBuilder.List<Stadium>("CloudImages", 2);
+        SceneBuilder.List<LockerRoomClock>("Digit", 10);
         // News contents.
         SceneBuilder.With<Ver2.NewsPanel>(typeof(Syvovan.UI.UILayout));
         SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
@@ -164,6 +189,12 @@ public class Program
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
         Config = Loader.LoadConfig();
+        // The ban/pick bench's inspector values: every champion's patch, both sides' search depth, the traits.
+        SceneBuilder.Value<BanPickTestHandler>("Patch", 99);
+        SceneBuilder.Value<BanPickTestHandler>("BlueMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("RedMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("Property", Loader.Load<PropertyConfig>("Career/Property"));
+        SceneBuilder.Value<Audience>("Config", Loader.Load<HairPosConfig>("Scenes/HairPos"));
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
@@ -253,6 +284,8 @@ public class Program
                 if (next == "ESC") input.GetComponent<PlayerInput>().currentControlScheme = "Keyboard";
                 else input.GetComponent<PlayerInput>().currentControlScheme = "Gamepad";
                 input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+                // The engine's own key state too (Input.anyKey): the keyboard's Escape, else a pad button.
+                Input.PressKey(next == "ESC" ? KeyCode.Escape : KeyCode.JoystickButton0);
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
                 if (next == "A") SceneBuilder.Submit(selected);
@@ -350,8 +383,16 @@ public class Program
             Console.WriteLine("no " + typeName + " in the scene");
             return;
         }
-        // A clicked button is the selected one.
-        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = target.gameObject;
+        // A clicked button is the selected one; one that a player cannot press (hidden, not interactable) stays as it is.
+        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out var button))
+        {
+            if (!target.gameObject.activeInHierarchy || !button.IsInteractable())
+            {
+                Console.WriteLine(typeName + " is not interactable");
+                return;
+            }
+            InputHandler.Focused = target.gameObject;
+        }
         // The member of that object's component that has it (the named one first): a text field types, a text
         // property is set, a method is called.
         foreach (var c in target.GetComponents<Component>().OrderBy(c => c != target))
@@ -379,6 +420,9 @@ public class Program
     }
 
     public bool KeysTaken => keys.IsEmpty;
+
+    /// <summary>The match screen's panels that several others point at.</summary>
+    static readonly Type[] MatchParts = { typeof(MatchResultPanel), typeof(MatchHeader), typeof(SwapHandler), typeof(TutorialHandler), typeof(LockerRoom), typeof(LockerRoomView), typeof(LockerRoomChat) };
 
     /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
     public void Load(string scene)
@@ -410,9 +454,13 @@ public class Program
             RootComponent = b.Root<InGameManager>("InGameManager");
             break;
         case "MatchScene":
-            b.Root<GameDataHandler>("GameDataHandler");
+            b.Share(b.Root<GameDataHandler>("GameDataHandler"));
             // The match and its view point at each other, as do the panels that show them.
-            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
+            // The pause, a spectator, and the panels that no code opens.
+            b.Root<PauseHandler>("PauseHandler");
+            b.Root("Audience", typeof(SpriteRenderer), typeof(Animator), typeof(Audience)).GetComponent<SpriteRenderer>().sprite = Loader.Load<Sprite>("Art/Audience");
+            foreach (var part in new[] { typeof(MatchIntroPanel), typeof(BanPickExp), typeof(MatchValueSlot), typeof(SquadChampion) }) b.Root(part.Name, part);
             break;
         case "RoomListScene":
             // The lobby list, and the windows over it that host a new room or a saved league.
@@ -436,7 +484,7 @@ public class Program
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.
             b.Root<GameDataHandler>("GameDataHandler");
-            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
             break;
         default:
             var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);
@@ -448,8 +496,9 @@ public class Program
             RootComponent = b.Root(scene, type).GetComponent(type);
             break;
         }
-        SetOptions(RootComponent);
-        b.Activate();
+        b.Activate(() => SetOptions(RootComponent));
+        // The results panel's athletes are the match's own slots.
+        if (RootComponent is MatchHandler handler) handler.ResultPanel.Athletes = handler.BlueAthletes.Concat(handler.RedAthletes).ToList();
     }
 
     void SetOptions(Component root)

@@ -32,6 +32,7 @@ public class SceneBuilder
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
+    static readonly HashSet<string> hidden = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
@@ -45,6 +46,14 @@ public class SceneBuilder
     {
         // Also under the types it derives from (TestMatchHandler stands where a MatchHandler does).
         for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) shared[t] = component;
+        return this;
+    }
+
+    /// <summary>Parts the scene holds once (panels that several others point at): each a root of its own, with
+    /// the components that go with it, that every field of its type points at.</summary>
+    public SceneBuilder One(params Type[] types)
+    {
+        foreach (var t in types) Share(Root(t.Name, new[] { t }.Concat(with.GetValueOrDefault(t, new Type[0])).ToArray()).GetComponent(t));
         return this;
     }
 
@@ -100,7 +109,7 @@ public class SceneBuilder
         return selected;
     }
 
-    /// <summary>A list of choices laid out under the owner's object field `parent`: element i is a button that
+    /// <summary>A list of choices laid out under the owner's object field `parent` (null: the owner's own object): element i is a button that
     /// calls click(owner, i), the first one focused first (the buttons' On Click in the scene).</summary>
     public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
         => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
@@ -110,6 +119,9 @@ public class SceneBuilder
 
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
     public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+
+    /// <summary>An object field that the scene holds hidden (the code shows it).</summary>
+    public static void Hidden<TOwner>(string field) => hidden.Add(typeof(TOwner).Name + "." + field);
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
@@ -171,11 +183,12 @@ public class SceneBuilder
         return go;
     }
 
-    /// <summary>Fills every component's empty fields, then wakes the scene.</summary>
-    public void Activate()
+    /// <summary>Fills every component's empty fields, then (after `filled`) wakes the scene.</summary>
+    public void Activate(System.Action filled = null)
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
+        filled?.Invoke();
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
@@ -233,7 +246,7 @@ public class SceneBuilder
                 {
                     var index = i;
                     var element = ((Component)list[i]).gameObject;
-                    element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    element.transform.SetParent(Parent(owner, choice.Item1, depth), false);
                     element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
@@ -248,7 +261,9 @@ public class SceneBuilder
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
             if (depth >= Depth) return null;
             var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
+            AddButton(child, owner, name);
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
+            child.SetActive(!hidden.Contains(Key(owner, name)));
             return child;
         }
         if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
@@ -262,11 +277,7 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(Key(owner, name), out var click))
-            {
-                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
-                button.onClick.AddListener(() => click(owner));
-            }
+            AddButton(go, owner, name);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
@@ -280,6 +291,23 @@ public class SceneBuilder
             return value;
         }
         return null;
+    }
+
+    /// <summary>Where a list of choices lies: the owner's object field of that name (made now if it is still
+    /// empty), or with no name the owner's own object.</summary>
+    Transform Parent(Component owner, string field, int depth)
+    {
+        if (field == null) return owner.transform;
+        var f = owner.GetType().GetField(field);
+        if (!(f.GetValue(owner) is GameObject parent && parent)) f.SetValue(owner, parent = (GameObject)Make(typeof(GameObject), field, owner, depth));
+        return parent.transform;
+    }
+
+    /// <summary>A registered panel's first focused button, calling the owner back.</summary>
+    static void AddButton(GameObject panel, Component owner, string name)
+    {
+        if (buttons.TryGetValue(Key(owner, name), out var click))
+            Child(panel.transform, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click(owner));
     }
 
     static GameObject Child(Component owner, string name, Type[] components)

@@ -36,7 +36,7 @@ public class StartTests : IDisposable
     }
 
     /// <summary>Frames until the condition holds, pressing the keys over again whenever they have been taken.</summary>
-    static bool Run(Program program, Func<bool> done, int frames, params string[] keys)
+    internal static bool Run(Program program, Func<bool> done, int frames, params string[] keys)
     {
         for (var frame = 0; frame < frames; frame++)
         {
@@ -69,10 +69,9 @@ public class StartTests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void MatchScenePlaysTheFirstSetFromBanPickToItsResult()
+    /// <summary>A new career (TestStarter) brought to its first match day, and that day's MatchScene.</summary>
+    internal static MatchHandler MatchDay(Program program)
     {
-        var program = new Program(folder);
         program.Load("TestStarter");
         Assert.True(Run(program, () => SceneManager.GetActiveScene().name == "InGameScene", 300));
         // The days before the first match of the season (no matches on them), then the scene of the match day.
@@ -82,7 +81,14 @@ public class StartTests : IDisposable
         for (var day = 0; day < 48 && !MatchToday(); day++) TodayData.ToNext();
         Store.Global.SaveFile();
         program.Load("MatchScene");
-        var handler = (MatchHandler)program.RootComponent;
+        return (MatchHandler)program.RootComponent;
+    }
+
+    [Fact]
+    public void MatchScenePlaysTheFirstSetFromBanPickToItsResult()
+    {
+        var program = new Program(folder);
+        var handler = MatchDay(program);
         // Y on the line-up and the swap screens, Right A for the player's bans and picks; the AI drafts the other side.
         Assert.True(Run(program, () => handler.Phase == MatchPhase.EndMatch, 20000, ".", ".", "Right", "A", "Y"));
         Assert.True(handler.BlueScore + handler.RedScore > 0);

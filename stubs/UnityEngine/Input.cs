@@ -36,6 +36,7 @@ namespace UnityEngine
         Tab = 9,
         Return = 13,
         Escape = 27,
-        Space = 32
+        Space = 32,
+        JoystickButton0
     }
 }

@@ -100,7 +100,7 @@ public class TitleHandler : MonoBehaviour
         if (ng)
             ng.GetComponent<NewGamePanel>().Close();
         else
-            Syvovan.UI.FocusStack.Pop();
+            Syvovan.UI.FocusStack.Pop(true);
 
         // When nothing holds input focus after closing, the new top element gets focus.
         if (!InputHandler.Focused)

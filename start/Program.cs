@@ -123,7 +123,31 @@ public class Program
         SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
+        // TitleScene: the windows of the title's menu and their cells. The plain new game has no New Game+ panel
+        // (New Game+ has a new-game panel of its own); a save row's button is its Action child.
+        SceneBuilder.Value<NewGamePanel>("TitleScene", "TitleScene");
+        SceneBuilder.Empty<NewGamePanel>("Plus");
+        SceneBuilder.List<NewGamePanel>("Symbols", 8);
+        SceneBuilder.List<NewGamePanel>("Hairs", 4);
+        SceneBuilder.List<ProfilePanel>("Symbols", 8);
+        SceneBuilder.List<ProfilePanel>("Hairs", 4);
+        SceneBuilder.List<ChangeTeamInfoPopup>("Symbols", 8);
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
+        SceneBuilder.Value<NewGamePlusBanpick>("DefaultOption", 3);
+        SceneBuilder.Value<NewGamePlusIntensity>("DefaultOption", 1);
+        SceneBuilder.Value<NewGamePlusTerm>("DefaultOption", 1);
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
+        SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.LoadSlot>("Action", s => s.Click());
+        SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot));
+        SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot));
+        SceneBuilder.Click<TeamListSlot>(s => s.Click());
+        SceneBuilder.Value<ResolutionManager>("Resolutions", new List<Vector2Int> { new(1280, 720), new(1600, 900), new(1920, 1080) });
+        SceneBuilder.Field<AudioHandler>("BGM", typeof(VolumeChanger));
+        SceneBuilder.Value<VolumeChanger>("Key", "BGMVolume");
+        SceneBuilder.Value<Credit>("Speed", 60f);
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -342,9 +366,12 @@ public class Program
         var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
         var typeName = name.Substring(0, name.LastIndexOf('.'));
         var member = name.Substring(typeName.Length + 1);
-        var type = typeof(Config).Assembly.GetType(typeName);
-        // The shown one first; a closed window's own button opens it.
-        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
+        // A class in a namespace may be named without it (LoadUI for Ver2.LoadUI).
+        var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        // The one in the focused window first, then the shown one; a closed window's own button opens it.
+        var top = Syvovan.UI.FocusStack.Top;
+        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
+            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("no " + typeName + " in the scene");
@@ -398,12 +425,7 @@ public class Program
         switch (scene)
         {
         case "TitleScene":
-            RootComponent = b.Root<TitleHandler>("TitleHandler");
-            // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
-            var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
-            ((TitleHandler)RootComponent).MultiButtons = multi.GetComponent<CanvasGroup>();
-            b.Share(multi).Window<ProfilePanel>("ProfilePanel");
-            b.Root<TitleGameRunner>("TitleGameRunner");
+            RootComponent = Title(b);
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -450,6 +472,104 @@ public class Program
         }
         SetOptions(RootComponent);
         b.Activate();
+    }
+
+    /// <summary>The title: its menu's buttons and the windows they open, the settings (Menu) and credits (X) windows,
+    /// the scene's modal, resolution manager and sound, and the demo match behind it.</summary>
+    static TitleHandler Title(SceneBuilder b)
+    {
+        var title = b.Root<TitleHandler>("TitleHandler");
+        b.Root("AudioHandler", typeof(AudioHandler));
+        b.Root<ResolutionManager>("ResolutionManager");
+        b.Root("Version", typeof(UnityEngine.UI.Text), typeof(VersionText));
+        Modal(b);
+        // The new-game panels are shown from the start and take the keys once focused (their Open only focuses them).
+        var newGame = NewGamePanel(b, "NewGamePanel");
+        // New Game+: its options, then its own new-game panel.
+        var plus = b.Window<NewGamePlusPanel>("NewGamePlusPanel");
+        plus.Panel = NewGamePanel(b, "NewGamePlusGame");
+        plus.Panel.Plus = plus;
+        foreach (var (row, count) in new[] { (typeof(NewGamePlusPlayerCount), 3), (typeof(NewGamePlusDifficulty), 3), (typeof(NewGamePlusChampion), 4),
+            (typeof(NewGamePlusIntensity), 3), (typeof(NewGamePlusTerm), 3), (typeof(NewGamePlusBanpick), 4) })
+        {
+            var options = (NewGamePlusOptions)b.Part(plus, row.Name, row).GetComponent(row);
+            options.Panel = plus;
+            options.Container = b.Part(options, "Container").transform;
+            for (var i = 0; i < count; i++) b.Part(b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover)).transform, "Text", typeof(I18nLabel));
+        }
+        var load = b.Window<Ver2.LoadUI>("LoadUI");
+        // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
+        var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
+        title.MultiButtons = multi.GetComponent<CanvasGroup>();
+        b.Share(multi).Window<ProfilePanel>("ProfilePanel");
+        // The AI teams' names and logos: the list and the window that changes one; its name field shows in TeamName.
+        var teams = b.Window<TeamListPopup>("TeamListPopup");
+        var change = b.Window<ChangeTeamInfoPopup>("ChangeTeamInfoPopup");
+        teams.Popup = change;
+        change.TeamNameInput = b.Part(change, "TeamNameInput", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+        change.TeamName = change.TeamNameInput.textComponent;
+        title.Credit = b.Window<Credit>("Credit");
+        title.Setting = Settings(b);
+        // The menu's buttons, New Game first (the pad's first focus); New Game+ shows once a save exists.
+        var buttons = b.Root("Buttons", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        title.Buttons = multi.Buttons = buttons.GetComponent<CanvasGroup>();
+        TitleButton(b, buttons, "NewGame", newGame.Open, typeof(UIFirstFocus));
+        TitleButton(b, buttons, "NewGamePlus", plus.Open, typeof(NewGamePlusButton));
+        TitleButton(b, buttons, "Load", load.Open);
+        TitleButton(b, buttons, "Multiplayer", multi.Open);
+        TitleButton(b, buttons, "TeamList", teams.Open);
+        b.Root<TitleGameRunner>("TitleGameRunner");
+        return title;
+    }
+
+    static NewGamePanel NewGamePanel(SceneBuilder b, string name) => b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel)).GetComponent<NewGamePanel>();
+
+    static void TitleButton(SceneBuilder b, GameObject buttons, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+        => Button(b, buttons.transform, name, click, new[] { typeof(UnityEngine.UI.Extensions.NicerOutline), typeof(TitleButtonOutline), typeof(Ver2.TextResizer) }.Concat(more).ToArray());
+
+    /// <summary>A button of the layout under parent whose On Click calls click.</summary>
+    static GameObject Button(SceneBuilder b, Component parent, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+    {
+        var go = b.Part(parent, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
+        go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click);
+        return go;
+    }
+
+    /// <summary>The settings window: language, master and music volume (held arrows repeat), window size, full screen.</summary>
+    static Ver2.PopupWindow Settings(SceneBuilder b)
+    {
+        var setting = b.Window<Ver2.PopupWindow>("Setting");
+        var language = b.Part(setting, "Language", typeof(LanguageButton)).GetComponent<LanguageButton>();
+        Button(b, setting, "LanguageLeft", language.Left, typeof(UIFirstFocus));
+        Button(b, setting, "LanguageRight", language.Right);
+        foreach (var key in new[] { "MasterVolume", "BGMVolume" })
+        {
+            var audio = b.Part(setting, key, typeof(AudioButton)).GetComponent<AudioButton>();
+            audio.Key = key;
+            audio.Slider = b.Part(audio, "Slider", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+            audio.Slider.maxValue = 100;
+            audio.Slider.onValueChanged.AddListener(_ => audio.SetValue());
+            foreach (var left in new[] { true, false })
+            {
+                var sound = b.Part(setting, key + (left ? "Left" : "Right"), typeof(UnityEngine.UI.Button), typeof(SoundButton)).GetComponent<SoundButton>();
+                sound.IsLeft = left;
+                sound.Audio = audio;
+            }
+        }
+        var resolution = b.Part(setting, "Resolution", typeof(ResolutionOption)).GetComponent<ResolutionOption>();
+        Button(b, setting, "ResolutionLeft", resolution.Left);
+        Button(b, setting, "ResolutionRight", resolution.Right);
+        var fullscreen = b.Part(setting, "Fullscreen", typeof(UnityEngine.UI.Button), typeof(FullscreenButton)).GetComponent<FullscreenButton>();
+        fullscreen.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(fullscreen.Toggle);
+        return setting;
+    }
+
+    /// <summary>The scene's message window (it hides itself as it wakes): Yes first, then No.</summary>
+    static void Modal(SceneBuilder b)
+    {
+        var modal = b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal)).GetComponent<Syvovan.UI.Modal>();
+        Button(b, modal, "Yes", modal.Yes, typeof(UIFirstFocus));
+        modal.NoButton = Button(b, modal, "No", modal.No);
     }
 
     void SetOptions(Component root)

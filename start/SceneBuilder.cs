@@ -28,6 +28,7 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>> childClicks = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
@@ -72,6 +73,9 @@ public class SceneBuilder
         With<T>(typeof(UnityEngine.UI.Button));
     }
 
+    /// <summary>A button on the child object of T's field (a prefab row's own button) calls this on T (its On Click).</summary>
+    public static void Click<T>(string field, Action<T> click) where T : Component => childClicks[typeof(T).Name + "." + field] = c => click((T)c);
+
     /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
     public static void Submit(GameObject selected)
     {
@@ -80,14 +84,21 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
+        foreach (var c in selected.transform.parent?.GetComponents<Component>() ?? new Component[0])
+            foreach (var (key, click) in childClicks)
+                if (key.StartsWith(c.GetType().Name + ".") && c.GetType().GetField(key.Substring(key.IndexOf('.') + 1))?.GetValue(c) as GameObject == selected) click(c);
     }
 
-    /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
-    /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
+    /// <summary>The UI input module's navigation, in its plainest form: Left and Right move the selection to the
+    /// previous or next active, interactable control beside it (its row), Up and Down through all of the focused
+    /// window's controls in their order (from one row to the next).</summary>
     public static GameObject Navigate(GameObject selected, string key)
     {
-        // With nothing selected, the first control of the focused window.
-        if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
+        // With nothing selected, the first control of the focused window (Down: also with a control of another selected).
+        var top = Syvovan.UI.FocusStack.Top;
+        var controls = top ? top.GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable() || s.gameObject == selected).Select(s => s.gameObject).ToList() : new List<GameObject>();
+        if (!selected) return controls.FirstOrDefault();
+        if (key == "Up" || key == "Down") return controls.ElementAtOrDefault(controls.IndexOf(selected) + (key == "Down" ? 1 : -1)) ?? selected;
         if (!selected.transform.parent) return selected;
         var parent = selected.transform.parent;
         var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
@@ -108,8 +119,9 @@ public class SceneBuilder
     /// <summary>An inspector value of a field (a scene name...).</summary>
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
 
-    /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
-    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+    /// <summary>The components that every object carrying T carries as well (a prefab's other parts), each once however often
+    /// the layout is registered (a Program a test).</summary>
+    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
@@ -148,6 +160,14 @@ public class SceneBuilder
     }
 
     public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
+
+    /// <summary>A child object of the layout (a row, a button...) under parent, filled and woken with the scene.</summary>
+    public GameObject Part(Component parent, string name, params Type[] components)
+    {
+        var go = Root(name, components.Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
 
     /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
     public T Window<T>(string name) where T : Component

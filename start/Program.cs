@@ -42,9 +42,10 @@ public class Program
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
         SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
+        // The house's spots: vases the athletes water, and a spot to stand.
+        SceneBuilder.List<GamingHouse>("Places", typeof(HouseVase), typeof(HouseVase), typeof(HouseVase), typeof(HousePlace));
         SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
@@ -165,8 +166,8 @@ public class Program
         SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
         SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.LoadSlot>("Action", s => s.Click());
-        SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot));
-        SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot));
+        SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
+        SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
         SceneBuilder.Click<TeamListSlot>(s => s.Click());
         SceneBuilder.Value<ResolutionManager>("Resolutions", new List<Vector2Int> { new(1280, 720), new(1600, 900), new(1920, 1080) });
         SceneBuilder.Field<AudioHandler>("BGM", typeof(VolumeChanger));
@@ -212,6 +213,116 @@ public class Program
         SceneBuilder.List<MentalProgress>("Afters", 3);
         SceneBuilder.Value<MentalProgress>("EffectPos", new List<Vector2> { new Vector2(-20, 10), new Vector2(0, 20), new Vector2(20, 10) });
         SceneBuilder.Prefab<MentalProgress>("EffectPrefab", typeof(Ver2.MemberPropertySlot), typeof(CanvasGroup));
+        // The home screen (InGameScene): the message dialog's buttons, and the windows the menu opens with their slots
+        // and buttons (the menu itself is laid out in Home).
+        // A button of the layout may take the selection (ButtonNode gives its buttons a FocusHandler).
+        SceneBuilder.With<UnityEngine.UI.Button>(typeof(Syvovan.UI.FocusHandler));
+        SceneBuilder.Button<Syvovan.UI.Modal>("YesLabel", m => m.Yes());
+        SceneBuilder.Button<Syvovan.UI.Modal>("NoButton", m => m.No());
+        SceneBuilder.List<Ver2.RecruitPopup>("Slots", 4);
+        SceneBuilder.With<Ver2.RecruitSlot>(typeof(Syvovan.UI.UIElement), typeof(Ver2.AthleteBrief));
+        foreach (var panel in new[] { "Try", "Progress", "Result" }) SceneBuilder.Field<Ver2.RecruitSlot>(panel, typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<Ver2.RecruitSlot>("TryProgress", typeof(UIHover));
+        SceneBuilder.Button<Ver2.RecruitSlot>("Try", s => s.TryRecruit());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
+        SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
+        SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.UpgradeSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.UpgradePopup>("TabUpgradeButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.UpgradePopup>("TabUpgradeButton", p => p.GamingHouseUpgrade());
+        SceneBuilder.List<Ver2.EquipList>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipList>("Makings", 3);
+        SceneBuilder.List<Ver2.EquipList>("MaterialCounts", 4);
+        SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Index<Ver2.EquipList>("Makings", "Idx");
+        SceneBuilder.List<Ver2.EquipMakingSlot>("Materials", 4);
+        SceneBuilder.List<Ver2.EquipMakingSlot>("UsedCount", 4);
+        SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
+        SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
+        SceneBuilder.Index<Ver2.EquipMakingPopup>("Slots", "Type");
+        SceneBuilder.Button<Ver2.MakingMaterialSlot>("Count", s => s.UpdateCount(1), s => s.UpdateCount(-1));
+        SceneBuilder.Button<Ver2.EquipMakingPopup>("Cost", p => p.Apply());
+        SceneBuilder.Field<Ver2.EquipResultPopup>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
+        SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
+        SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("NewSlotPrefab", typeof(Ver2.ScrimNewSlot), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimNewSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("SlotPrefab", typeof(Ver2.ScrimListSlot));
+        SceneBuilder.Prefab<Ver2.ScrimListSlot>("ChampSlot", typeof(Ver2.MemberChampSlot));
+        SceneBuilder.Field<Ver2.ScrimListSlot>("DetailButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.ScrimListSlot>("DetailButton", s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimUI>("SlotPrefab", typeof(Ver2.ScrimSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimSlot>(s => s.OnSelect());
+        SceneBuilder.List<Ver2.ScrimSlot>("OrderSprite", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("BlueSlots", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("RedSlots", 4);
+        SceneBuilder.Field<Ver2.ScrimResultUI>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.ScrimResultUI>("CloseButton", p => p.Close());
+        // The roster: a click on a member opens its detail (MemberSlot's own listener).
+        SceneBuilder.Prefab<Ver2.MemberList>("HeaderPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<Ver2.MemberList>("MemberPrefab", typeof(Ver2.MemberSlot), typeof(UIFirstFocus));
+        SceneBuilder.With<Ver2.MemberSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.List<Ver2.MemberSlot>("Exps", 8);
+        for (var i = 0; i < 8; i++) SceneBuilder.Field<Ver2.MemberSlot>("Exps" + i, typeof(Ver2.MemberChampSlot));
+        SceneBuilder.List<Ver2.MemberSlot>("Stars", 5);
+        SceneBuilder.With<Ver2.MemberDetail>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<Ver2.MemberDetail>("FireButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.MemberDetail>("FireButton", d => d.Fire());
+        foreach (var label in new[] { "XLabelPrefab", "YLabelPrefab" }) SceneBuilder.Prefab<UILineGraph>(label, typeof(UnityEngine.UI.Text));
+        foreach (var part in new[] { "PointPrefab", "LinePrefab" }) SceneBuilder.Prefab<UILineGraph>(part, typeof(UnityEngine.UI.Image));
+        SceneBuilder.Button<Ver2.MemberNameChange>("Name", n => n.ChangeName());
+        // Standings: the league table, its leaders, the playoff bracket; the Worlds bracket.
+        SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
+        SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.Prefab<Ver2.WorldsList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.With<Ver2.PlayoffList>(typeof(Ver2.PlayoffView));
+        SceneBuilder.List<Ver2.PlayoffView>("Slots", 4);
+        SceneBuilder.List<Ver2.PlayoffView>("Dates", 4);
+        SceneBuilder.With<Ver2.PlayoffSlot>(typeof(Syvovan.UI.UILayout));
+        foreach (var (round, count) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.WorldsList>(round, count);
+        SceneBuilder.List<Ver2.ScheduleList>("Slots", 4);
+        // History and statistics: the two tabs (LB/RB), the sort headers of the champions' tables.
+        SceneBuilder.List<Ver2.HistoryUI>("Tabs", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabBG", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabButtons", 2);
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs0", typeof(HistoryPerfTab));
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs1", typeof(HistoryDataTab));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("PerfPrefab", typeof(Ver2.HistoryPerfSlot));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("StatPrefab", typeof(Ver2.HistoryStatSlot));
+        SceneBuilder.List<Ver2.HistoryUI>("StatHeader", 6);
+        SceneBuilder.List<Ver2.ChampStatPanel>("Header", 11);
+        SceneBuilder.Index<Ver2.ChampStatPanel>("Header", "Category");
+        SceneBuilder.Index<Ver2.HistoryUI>("StatHeader", "Category", new object[] { Ver2.ChampStatPanel.SortCategory.Name, Ver2.ChampStatPanel.SortCategory.WinRate,
+            Ver2.ChampStatPanel.SortCategory.Pick, Ver2.ChampStatPanel.SortCategory.Win, Ver2.ChampStatPanel.SortCategory.Lose, Ver2.ChampStatPanel.SortCategory.Rate });
+        SceneBuilder.Click<Ver2.ChampStatPanelHeader>(h => h.Click());
+        SceneBuilder.Prefab<Ver2.ChampStatPanel>("ChampSlotPrefab", typeof(ChampStatSlot));
+        // Champion info: a category tab a button; a click on a champion opens its detail.
+        SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
+        SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
+        // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
+        SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
+        SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
+        // The header: the next-day arrow, the award day's popup (skip to the next day, or cancel), the notifications
+        // (a panel that keeps showing when it loses the keys; its close button), the weekly button.
+        SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
+        SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
+        SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
+        SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
+        SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
+        SceneBuilder.Field<InGameManager>("WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
+        SceneBuilder.Button<InGameManager>("WeeklyButton", m => m.WeeklyPanel.Open());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -255,6 +366,7 @@ public class Program
         SceneBuilder.Value<MentalProgress>("Property", Config.PropertyTraining.Property);
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
+        SceneBuilder.Value<Ver2.UpgradePopup>("Upgrades", Config.Upgrades);
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
         var i18n = new GameObject("I18n") { tag = "I18n" };
         i18n.SetActive(false);
@@ -344,7 +456,17 @@ public class Program
                 input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
-                if (next == "A") SceneBuilder.Submit(selected);
+                if (next == "A")
+                    try
+                    {
+                        SceneBuilder.Submit(selected);
+                    }
+                    catch (Exception e)
+                    {
+                        // As the engine does with an On Click that throws: logged, and play goes on.
+                        EngineHost.Exceptions.Add(e);
+                        Debug.LogException(e);
+                    }
                 if (next is "Up" or "Down" or "Left" or "Right") InputHandler.Focused = SceneBuilder.Navigate(selected, next);
                 held = next;
             }
@@ -362,7 +484,9 @@ public class Program
         ReportDemo();
         // The window that has the keys now (what the next key acts on).
         var top = Syvovan.UI.FocusStack.Top;
-        if (top != focus && top) Console.WriteLine("focus " + top.name);
+        // A message or a news shows its text (its key where the language has none).
+        var said = top ? top.GetComponent<Syvovan.UI.Modal>()?.Text ?? top.GetComponent<Ver2.NewsPanel>()?.Title : null;
+        if (top != focus && top) Console.WriteLine("focus " + top.name + (said ? ": " + (said.text is "" ? said.Key : said.text) : ""));
         focus = top;
         // The match's phases (ban/pick, ready, in match, end...) and the score of each set.
         if (RootComponent is MatchHandler match && match && match.Phase != phase)
@@ -431,8 +555,8 @@ public class Program
         var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
         var typeName = name.Substring(0, name.LastIndexOf('.'));
         var member = name.Substring(typeName.Length + 1);
-        // A class in a namespace may be named without it (LoadUI for Ver2.LoadUI).
-        var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        // The type by its full name, or by its name alone (Ver2.SaveUI as SaveUI).
+        var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
         // The one in the focused window first, then the shown one; a closed window's own button opens it.
         var top = Syvovan.UI.FocusStack.Top;
         var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
@@ -501,6 +625,7 @@ public class Program
                 .Share(b.Window<SpecialProgress>("SpecialProgress")).Share(b.Window<MentalAthleteSelect>("MentalAthleteSelect"))
                 .Share(b.Window<MentalPropertySelect>("MentalPropertySelect")).Share(b.Window<MentalProgress>("MentalProgress"));
             RootComponent = b.Root<InGameManager>("InGameManager");
+            Home(b, (InGameManager)RootComponent);
             break;
         case "MatchScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -546,14 +671,14 @@ public class Program
     }
 
     /// <summary>The title: its menu's buttons and the windows they open, the settings (Menu) and credits (X) windows,
-    /// the scene's modal, resolution manager and sound, and the demo match behind it.</summary>
+    /// the message dialog, the resolution manager and the sound, and the demo match behind it.</summary>
     static TitleHandler Title(SceneBuilder b)
     {
         var title = b.Root<TitleHandler>("TitleHandler");
         b.Root("AudioHandler", typeof(AudioHandler));
         b.Root<ResolutionManager>("ResolutionManager");
         b.Root("Version", typeof(UnityEngine.UI.Text), typeof(VersionText));
-        Modal(b);
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
         // The new-game panels are shown from the start and take the keys once focused (their Open only focuses them).
         var newGame = NewGamePanel(b, "NewGamePanel");
         // New Game+: its options, then its own new-game panel.
@@ -563,10 +688,15 @@ public class Program
         foreach (var (row, count) in new[] { (typeof(NewGamePlusPlayerCount), 3), (typeof(NewGamePlusDifficulty), 3), (typeof(NewGamePlusChampion), 4),
             (typeof(NewGamePlusIntensity), 3), (typeof(NewGamePlusTerm), 3), (typeof(NewGamePlusBanpick), 4) })
         {
-            var options = (NewGamePlusOptions)b.Part(plus, row.Name, row).GetComponent(row);
+            var options = (NewGamePlusOptions)b.Part(plus.transform, row.Name, row).GetComponent(row);
             options.Panel = plus;
-            options.Container = b.Part(options, "Container").transform;
-            for (var i = 0; i < count; i++) b.Part(b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover)).transform, "Text", typeof(I18nLabel));
+            options.Container = b.Part(options.transform, "Container").transform;
+            for (var i = 0; i < count; i++)
+            {
+                var option = b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
+                b.Part(option.transform, "Text", typeof(I18nLabel));
+                if (i == 0) option.AddComponent<UIFirstFocus>();
+            }
         }
         var load = b.Window<Ver2.LoadUI>("LoadUI");
         // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
@@ -577,7 +707,7 @@ public class Program
         var teams = b.Window<TeamListPopup>("TeamListPopup");
         var change = b.Window<ChangeTeamInfoPopup>("ChangeTeamInfoPopup");
         teams.Popup = change;
-        change.TeamNameInput = b.Part(change, "TeamNameInput", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+        change.TeamNameInput = b.Part(change.transform, "TeamNameInput", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
         change.TeamName = change.TeamNameInput.textComponent;
         title.Credit = b.Window<Credit>("Credit");
         title.Setting = Settings(b);
@@ -601,7 +731,7 @@ public class Program
     /// <summary>A button of the layout under parent whose On Click calls click.</summary>
     static GameObject Button(SceneBuilder b, Component parent, string name, UnityEngine.Events.UnityAction click, params Type[] more)
     {
-        var go = b.Part(parent, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
+        var go = b.Part(parent.transform, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
         go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click);
         return go;
     }
@@ -610,37 +740,118 @@ public class Program
     static Ver2.PopupWindow Settings(SceneBuilder b)
     {
         var setting = b.Window<Ver2.PopupWindow>("Setting");
-        var language = b.Part(setting, "Language", typeof(LanguageButton)).GetComponent<LanguageButton>();
+        var language = b.Part(setting.transform, "Language", typeof(LanguageButton)).GetComponent<LanguageButton>();
         Button(b, setting, "LanguageLeft", language.Left, typeof(UIFirstFocus));
         Button(b, setting, "LanguageRight", language.Right);
         foreach (var key in new[] { "MasterVolume", "BGMVolume" })
         {
-            var audio = b.Part(setting, key, typeof(AudioButton)).GetComponent<AudioButton>();
+            var audio = b.Part(setting.transform, key, typeof(AudioButton)).GetComponent<AudioButton>();
             audio.Key = key;
-            audio.Slider = b.Part(audio, "Slider", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+            audio.Slider = b.Part(audio.transform, "Slider", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
             audio.Slider.maxValue = 100;
             audio.Slider.onValueChanged.AddListener(_ => audio.SetValue());
             foreach (var left in new[] { true, false })
             {
-                var sound = b.Part(setting, key + (left ? "Left" : "Right"), typeof(UnityEngine.UI.Button), typeof(SoundButton)).GetComponent<SoundButton>();
+                var sound = b.Part(setting.transform, key + (left ? "Left" : "Right"), typeof(UnityEngine.UI.Button), typeof(SoundButton)).GetComponent<SoundButton>();
                 sound.IsLeft = left;
                 sound.Audio = audio;
             }
         }
-        var resolution = b.Part(setting, "Resolution", typeof(ResolutionOption)).GetComponent<ResolutionOption>();
+        var resolution = b.Part(setting.transform, "Resolution", typeof(ResolutionOption)).GetComponent<ResolutionOption>();
         Button(b, setting, "ResolutionLeft", resolution.Left);
         Button(b, setting, "ResolutionRight", resolution.Right);
-        var fullscreen = b.Part(setting, "Fullscreen", typeof(UnityEngine.UI.Button), typeof(FullscreenButton)).GetComponent<FullscreenButton>();
+        var fullscreen = b.Part(setting.transform, "Fullscreen", typeof(UnityEngine.UI.Button), typeof(FullscreenButton)).GetComponent<FullscreenButton>();
         fullscreen.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(fullscreen.Toggle);
         return setting;
     }
 
-    /// <summary>The scene's message window (it hides itself as it wakes): Yes first, then No.</summary>
-    static void Modal(SceneBuilder b)
+    // The home screen's menu bar: a main button a group, each dropping down its submenu of buttons that open the
+    // windows (the standings button picks between the league's and the Worlds' windows).
+    static readonly (string, Type[])[] Menu =
     {
-        var modal = b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal)).GetComponent<Syvovan.UI.Modal>();
-        Button(b, modal, "Yes", modal.Yes, typeof(UIFirstFocus));
-        modal.NoButton = Button(b, modal, "No", modal.No);
+        ("Team", new[] { typeof(Ver2.MemberList), typeof(Ver2.RecruitPopup), typeof(RecruitInfoPopup), typeof(Ver2.UpgradePopup), typeof(Ver2.EquipList), typeof(ChangeProfilePopup) }),
+        ("League", new[] { typeof(Ver2.RankingButton), typeof(Ver2.ScheduleList), typeof(Ver2.ScrimListUI) }),
+        ("Data", new[] { typeof(Ver2.HistoryUI), typeof(Ver2.ChampStatPanel), typeof(Ver2.ChampInfoUI) }),
+        ("System", new[] { typeof(Ver2.MailBox), typeof(Ver2.SaveUI), typeof(SaveButton) }),
+    };
+    // The menu buttons' badges (a mark while the window has something to see; ActiveByDay: shown from that day of the
+    // first season, the day its tutorial news comes, marked until opened).
+    static readonly Dictionary<Type, Type[]> Badges = new Dictionary<Type, Type[]>
+    {
+        [typeof(Ver2.MailBox)] = new[] { typeof(Ver2.WarnNews) },
+        [typeof(Ver2.MemberList)] = new[] { typeof(Ver2.WarnManage) },
+        [typeof(Ver2.RecruitPopup)] = new[] { typeof(WarnRecruit), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.EquipList)] = new[] { typeof(Ver2.WarnEquip), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ScrimListUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ChampStatPanel)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.HistoryUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.UpgradePopup)] = new[] { typeof(Ver2.ActiveByDay) },
+    };
+    static readonly Dictionary<Type, int> Days = new Dictionary<Type, int>
+    {
+        [typeof(Ver2.RecruitPopup)] = 2, [typeof(Ver2.EquipList)] = 3, [typeof(Ver2.ScrimListUI)] = 4, [typeof(Ver2.ChampStatPanel)] = 8,
+        [typeof(Ver2.HistoryUI)] = 9, [typeof(Ver2.UpgradePopup)] = 10,
+    };
+    // Windows that other windows open.
+    static readonly Type[] SubWindows =
+    {
+        typeof(Ver2.MemberDetail), typeof(Ver2.MemberNameChange), typeof(Ver2.ChangeEquipPopup), typeof(Ver2.EquipMakingPopup),
+        typeof(Ver2.EquipResultPopup), typeof(Ver2.ScrimUI), typeof(Ver2.ScrimResultUI), typeof(Ver2.RankList), typeof(Ver2.PlayoffList),
+        typeof(Ver2.WorldsList), typeof(Ver2.ChampDetailInfoUI),
+    };
+
+    /// <summary>The home screen as its scene file holds it: the message dialog, the menu bar over the house, and the
+    /// windows the menu opens (closed until opened; one of each, which the others point at).</summary>
+    static void Home(SceneBuilder b, InGameManager manager)
+    {
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
+        // The news panel: the day's news and the mails read again open in it.
+        b.Share(b.Window<Ver2.NewsPanel>("NewsPanel"));
+        var windows = new Dictionary<Type, Component>();
+        foreach (var type in Menu.SelectMany(m => m.Item2).Concat(SubWindows).Where(t => typeof(Ver2.PopupWindow).IsAssignableFrom(t)))
+        {
+            b.Share(windows[type] = b.Window(type.Name, type));
+        }
+        var main = b.Root("Main", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).transform;
+        manager.Main = main.GetComponent<CanvasGroup>();
+        foreach (var (name, items) in Menu)
+        {
+            var button = b.Part(main, name, typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Ver2.MainButton));
+            var sub = b.Part(button.transform, "SubMenu", typeof(Syvovan.UI.UIElement), typeof(SubMenu));
+            sub.tag = "SubMenu";
+            button.GetComponent<Ver2.MainButton>().Sub = sub.GetComponent<SubMenu>();
+            manager.FirstSelected ??= button;
+            var subs = new List<GameObject>();
+            foreach (var item in items)
+            {
+                var open = windows.TryGetValue(item, out var window);
+                var entry = b.Part(sub.transform, item.Name, typeof(UnityEngine.UI.Button), typeof(UIHover), open ? typeof(Ver2.PopupOpenButton) : item);
+                if (open) entry.GetComponent<Ver2.PopupOpenButton>().Window = (Ver2.PopupWindow)window;
+                if (item.GetMethod("Click") is { } click) entry.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click.Invoke(entry.GetComponent(item), null));
+                if (sub.transform.childCount == 1) entry.AddComponent<UIFirstFocus>();
+                // Its badges, each with its mark; the main button marks any of them.
+                foreach (var badge in Badges.Where(d => d.Key == item).SelectMany(d => d.Value).Select(t => entry.AddComponent(t)))
+                {
+                    var warn = b.Part(entry.transform, "Warn");
+                    badge.GetType().GetField("Warn").SetValue(badge, warn);
+                    badge.GetType().GetField("TargetWindow")?.SetValue(badge, window.gameObject);
+                    if (badge is Ver2.ActiveByDay shown) shown.Day = Days[item];
+                    subs.Add(warn);
+                }
+                if (item == typeof(Ver2.SaveUI)) entry.AddComponent<SingleButton>();
+            }
+            var mark = button.AddComponent<Ver2.SubWarn>();
+            mark.Warn = b.Part(button.transform, "Warn");
+            mark.Subs = subs;
+        }
+        // The header over the house (the team's standing), hidden with the menu once the day ends; last in the menu
+        // bar, the button that brings the notifications to the front.
+        manager.HeaderUIs = new List<GameObject> { b.Root("Header", typeof(Ver2.MainHeader)) };
+        var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
+        alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
+        var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
+        ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
+        ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];
     }
 
     void SetOptions(Component root)

@@ -25,13 +25,13 @@ public class NewsTests : IDisposable
 
     static TodayData Today => Store.Global.Get<TodayData>(0);
 
-    /// <summary>A first-season career as the title's new-game panel makes it (NewGamePanel.StartGame), on the home screen.</summary>
+    /// <summary>A first-season career as the title's new-game panel makes it (NewGamePanel.StartGame, its first logo), on the home screen.</summary>
     static Program NewCareer(string folder)
     {
         var program = new Program(folder);
         FileHandler.SetPrefsString("RecentPlaying", "slot_news.tfm");
         Store.Global = new Store(program.Config, "slot_news.tfm", false);
-        GameData.CreateNewGame(new TeamInfo { NameKey = "Hosts" }, "Ann", 0, program.Config, program.Config.Hair);
+        GameData.CreateNewGame(new TeamInfo { NameKey = "Hosts", Symbol = 1 }, "Ann", 0, program.Config, program.Config.Hair);
         program.Load("InGameScene");
         return program;
     }

@@ -110,9 +110,9 @@ public class TitleTests : IDisposable
         var program = new Program(folder);
         Career(program, "slot_1.tfm", "One");
         program.Load("TitleScene");
-        // The second button (shown once a save exists); Down walks the rows' options: the three player counts, then
-        // the difficulties, the second of which (Hard) A chooses. Y goes on to the panel's own new game.
-        Assert.True(Play(program, () => FocusStack.Top?.name == "NewGamePlusGame", "Down", "Down", "A", "Down", "Down", "Down", "Down", "Down", "A", "Y"));
+        // The second button (shown once a save exists); Down walks the rows' options from the first: the three player
+        // counts, then the difficulties, the second of which (Hard) A chooses. Y goes on to the panel's own new game.
+        Assert.True(Play(program, () => FocusStack.Top?.name == "NewGamePlusGame", "Down", "Down", "A", "Down", "Down", "Down", "Down", "A", "Y"));
         Assert.True(Play(program, () => SceneManager.GetActiveScene().name == "InGameScene", "NewGamePanel.TeamName=Plus", "NewGamePanel.CoachName=Cy", "Y"));
         var plus = Store.Global.Get<GamePlusData>(0);
         Assert.Equal("Plus", Store.Global.Get<TeamInfo>(0).NameKey);
@@ -150,9 +150,10 @@ public class TitleTests : IDisposable
     public void ARenamedAITeamKeepsItsNewNameInACareer()
     {
         var program = Title();
-        // The menu's fourth button (no New Game+ yet) opens the teams; the amateur league's second team opens its window.
+        // The menu's fourth button (no New Game+ yet) opens the teams, the first selected; the amateur league's second
+        // team opens its window.
         // An empty name is refused.
-        Assert.True(Play(program, () => FocusStack.Top?.name == "ChangeTeamInfoPopup", "Down", "Down", "Down", "Down", "A", "Down", "Right", "A",
+        Assert.True(Play(program, () => FocusStack.Top?.name == "ChangeTeamInfoPopup", "Down", "Down", "Down", "Down", "A", "Right", "A",
             "ChangeTeamInfoPopup.TeamNameInput=", "Y"));
         Assert.True(Play(program, () => FocusStack.Top?.name == "TeamListPopup", "ChangeTeamInfoPopup.TeamNameInput=Rivals", "Y"));
         Assert.True(Play(program, () => SceneManager.GetActiveScene().name == "InGameScene",

@@ -297,8 +297,24 @@ public class Program
         SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
         SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
-        SceneBuilder.Field<InGameManager>("WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
-        SceneBuilder.Button<InGameManager>("WeeklyButton", m => m.WeeklyPanel.Open());
+        // The online league's waiting room (Home): the coaches, their names and chat bubbles; its computer's page, the
+        // competition's table or bracket (LT/RT: the leaders); the league chat's lines.
+        SceneBuilder.Prefab<WaitingRoom>("MyPrefab", typeof(WaitingCoach), typeof(CoachHairMover), typeof(Animator), typeof(Rigidbody2D));
+        SceneBuilder.Prefab<WaitingRoom>("OtherPrefab", typeof(WaitingCoachOther), typeof(CoachHairMover), typeof(Animator));
+        SceneBuilder.Prefab<WaitingRoom>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(WaitingRoomName));
+        SceneBuilder.Prefab<WaitingRoom>("ChatPrefab", typeof(WaitingChatBubble));
+        SceneBuilder.List<ComputerRankPage>("LeagueTeams", 10);
+        SceneBuilder.List<ComputerRankPage>("Teams", 16);
+        foreach (var (round, count) in new[] { ("Matches16", 8), ("Matches8", 4), ("Matches4", 2), ("Matches2", 1) }) SceneBuilder.List<ComputerRankPage>(round, count);
+        SceneBuilder.Prefab<LeagueChat>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(LobbyChat));
+        SceneBuilder.List<ImageNumberFont>("Digits", 10);
+        // Parts of the home screen that no code opens yet (SoloRankUI.Init, AthleteStatPanel.Init have no caller): the
+        // solo rank's champion grid and its dialogue box, an athlete's champion ranking.
+        SceneBuilder.Prefab<SoloRankUI>("SlotPrefab", typeof(SoloRankSlot), typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<AthleteStatPanel>("ChampionRankPrefab", typeof(ChampStatSlot));
+        // The member detail's traits, each with its description; the equipped item's mark grows in.
+        SceneBuilder.Prefab<Ver2.MemberDetail>("PropSlot", typeof(Ver2.MemberPropertyDetailSlot));
+        SceneBuilder.Field<Ver2.ChangeEquipSlot>("SelectedBG", typeof(ItemSlotHover));
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -733,6 +749,30 @@ public class Program
         manager.HeaderUIs = new List<GameObject> { b.Root("Header", typeof(Ver2.MainHeader)) };
         var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
         alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
+        // The weekly activities' button (X), shown on the days that have them.
+        var weekly = b.Part(main, "WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
+        weekly.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => manager.WeeklyPanel.Open());
+        manager.WeeklyButton = weekly;
+        // The online league's parts: the waiting room and its computer, how many players are ready, the chat (its
+        // field is the one the home screen's keys wait on), the fade to the next scene. Offline they show nothing.
+        b.Root<WaitingRoom>("WaitingRoom");
+        var page = b.Root("Computer", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(ComputerRankPage)).GetComponent<ComputerRankPage>();
+        b.Root<WaitingComputer>("WaitingComputer").Computer = page.GetComponent<CanvasGroup>();
+        // Its two tabs' marks, each shown by its "Focused" child.
+        page.TeamRankIndicator = b.Part(page.transform, "TeamRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        page.PersonalRankIndicator = b.Part(page.transform, "PersonalRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        foreach (var mark in new[] { page.TeamRankIndicator, page.PersonalRankIndicator }) b.Part(mark.transform, "Focused");
+        b.Root("ReadyState", typeof(I18nLabel), typeof(ReadyState)).GetComponent<ReadyState>().WeeklyButton = weekly;
+        var chat = b.Root("LeagueChat", typeof(UnityEngine.UI.ScrollRect), typeof(LeagueChat)).GetComponent<LeagueChat>();
+        chat.ChatTransform = chat.GetComponent<UnityEngine.UI.ScrollRect>().content;
+        manager.Chat = chat.ChatInput = b.Root<ConsoleInputField>("ChatInput");
+        chat.ChatInput.onEndEdit.AddListener(_ => chat.OnEndEdit());
+        b.Root<MultiSceneChanger>("MultiSceneChanger");
+        b.Window<SoloRankUI>("SoloRankUI");
+        // The dialogue box shows when a dialogue starts.
+        var dialogue = b.Root<Chat>("Chat");
+        (dialogue.Viewer = b.Part(dialogue.transform, "Viewer", typeof(ChatViewer))).SetActive(false);
+        b.Window<AthleteStatPanel>("AthleteStatPanel");
         var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
         ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
         ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];

@@ -43,6 +43,7 @@ public class MultiTests
         Assert.Contains("day 2021/2", host);
         Assert.Contains("day 2021/2 as team 1", guest);
         Assert.Contains("chat from 1: on day 2", host);
+        Assert.Contains("league chat: GuestCoach: on day 2", host);
         Assert.Contains("lobby chat: GuestCoach : ready soon", host);
     }
 
@@ -194,8 +195,8 @@ static class MultiPeer
     }
 
     // Both end day 1 with the next-day popup's button (B closes the news, Y opens the popup, A presses it); the
-    // host advances the day once both are ready. The guest says so in the league chat, which the host waits for
-    // before it leaves (its process runs the broker).
+    // host advances the day once both are ready. The guest says so in the league chat (its field, then Enter), which
+    // the host waits for and shows before it leaves (its process runs the broker).
     static int Day(NetworkHandler network, bool isHost)
     {
         if (!Until(() => Scene == "InGameScene")) return Fail("the league never started");
@@ -207,10 +208,12 @@ static class MultiPeer
             if (!Until(() => MultiLeagueHandler.Instance.Chat.Count > 0)) return Fail("no word from the guest");
             var chat = MultiLeagueHandler.Instance.Chat[0];
             Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
+            var lines = UnityEngine.Object.FindObjectOfType<LeagueChat>().ChatTransform;
+            if (Until(() => lines.childCount > 0)) Console.WriteLine("league chat: " + lines.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
         }
         else
         {
-            network.SendToServer(new ChatPacket { Text = "on day 2" });
+            Press("LeagueChat.ChatInput=on day 2", "LeagueChat.OnEndEdit");
             Until(() => false, null, 2);
         }
         return 0;

@@ -549,7 +549,6 @@ public class BanPickView : MonoBehaviour
 	private IEnumerator ChangeStateRoutine()
 	{
 		var group = GetComponent<CanvasGroup>();
-		group.interactable = true;
 		RemainTimePanel.SetActive(false);
 
 		if(RunningTimeRoutine != null)
@@ -612,6 +611,9 @@ public class BanPickView : MonoBehaviour
 
 		yield return BanPickPhaseView();
 
+		// The turn's choices open once its banner has run: a choice made during the banner would leave this
+		// routine going on with the next turn (the AI's, which it would then choose twice).
+		group.interactable = true;
 		Bans.SetActive(Handler.GetSchedule().EventMatch == null);
 
 		// Offline the timer comes from saved settings, where 0 or a missing value means no timer.

@@ -81,6 +81,14 @@ public class MatchTests : IDisposable
         var mine = Store.Global.Get<TeamInfo>(0);
         ToSwap();
         var match = handler.GetSchedule();
+        var game = (Game)typeof(MatchHandler).GetField("Game", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
+        // The ban/pick panel is hidden now: its champions refuse a click, which neither selects nor takes one.
+        var drafted = game.BlueBan.Count + game.RedBan.Count + game.FindChampions(c => true).Count;
+        program.Press("BanPickSlot.OnSelect");
+        Play(() => false, 90);
+        Assert.True(program.KeysTaken);
+        Assert.Null(InputHandler.Focused?.GetComponent<BanPickSlot>());
+        Assert.Equal(drafted, game.BlueBan.Count + game.RedBan.Count + game.FindChampions(c => true).Count);
         // View opens the strategy on the swap screen: the second timing, then Y closes it and Y starts the set.
         program.Press("View");
         program.Press("Right");
@@ -89,7 +97,6 @@ public class MatchTests : IDisposable
         Assert.True(Play(() => program.KeysTaken && !handler.StrategyPanel.gameObject.activeSelf, 600));
         Assert.Equal(StrategyUltTiming.Early, mine.Strategy.Timing);
         Assert.True(Play(() => handler.Phase == MatchPhase.InMatch, 600, "Y"));
-        var game = (Game)typeof(MatchHandler).GetField("Game", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
         Assert.Equal(StrategyUltTiming.Early, (handler.BlueTeam == mine ? game.BlueStrategy : game.RedStrategy).Timing);
         Surrender();
 

@@ -42,7 +42,8 @@ public class Program
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
+        // SeasonResultScene and EndingScene (see Load): the award day's popup goes to the season result, or skips it.
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.NextDay(), m => m.SkipAward());
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
         SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
         SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
@@ -432,6 +433,18 @@ public class Program
             break;
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");
+            break;
+        // The season result and the ending: src holds no view of either. The season result (ToNext ran before it
+        // loaded) goes on at once to the next day's home screen; the ending holds the results board's confirm
+        // (MatchRankBoard.Next), which SeeEnding, set before the ending, now sends to the day advance.
+        case "SeasonResultScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<ChangeScene>("ChangeScene");
+            ((ChangeScene)RootComponent).SceneName = "InGameScene";
+            break;
+        case "EndingScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<MatchRankBoard>("MatchRankBoard");
             break;
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.

@@ -26,7 +26,7 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
-    static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -61,9 +61,10 @@ public class SceneBuilder
     public static void Prefab<TOwner>(string field, params string[] paths)
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
-    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene).</summary>
-    public static void Button<TOwner>(string field, Action<TOwner> click)
-        => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
+    /// <summary>A panel field whose buttons call its owner back (the buttons' On Click in the scene), side by side;
+    /// the first is focused first.</summary>
+    public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
+        => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
 
     /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
     public static void Click<T>(Action<T> click) where T : Component
@@ -262,10 +263,12 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(Key(owner, name), out var click))
+            var onClicks = buttons.GetValueOrDefault(Key(owner, name), new Action<Component>[0]);
+            for (var i = 0; i < onClicks.Length; i++)
             {
-                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
-                button.onClick.AddListener(() => click(owner));
+                var click = onClicks[i];
+                var button = Child(c, "Button", i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
+                button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click(owner));
             }
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened

@@ -18,6 +18,8 @@ public class MultiTests
     public static int Main(string[] args)
     {
         if (args.Length != 2) return 2;
+        // `worlds-final DIR`: a career saved on the day of its Worlds final (SeasonEndTests.WorldsFinal).
+        if (args[0] == "worlds-final") return SeasonEndTests.WorldsFinal(args[1]) == null ? 1 : 0;
         var role = args[0].Split('-');
         return MultiPeer.Run(role[1] == "host", role[0] == "league", args[1]);
     }

@@ -36,7 +36,7 @@ public class StartTests : IDisposable
     }
 
     /// <summary>Frames until the condition holds, pressing the keys over again whenever they have been taken.</summary>
-    static bool Run(Program program, Func<bool> done, int frames, params string[] keys)
+    internal static bool Run(Program program, Func<bool> done, int frames, params string[] keys)
     {
         for (var frame = 0; frame < frames; frame++)
         {

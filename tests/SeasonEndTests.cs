@@ -114,6 +114,7 @@ public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
         Assert.True(StartTests.Run(program, () => scenes.Count == 2, 1200, "Y", "A"));
         Assert.Equal(new[] { "SeasonResultScene", "InGameScene" }, scenes);
         Assert.Equal(42, Saved().Time.Day);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]

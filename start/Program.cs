@@ -315,6 +315,13 @@ public class Program
         // The member detail's traits, each with its description; the equipped item's mark grows in.
         SceneBuilder.Prefab<Ver2.MemberDetail>("PropSlot", typeof(Ver2.MemberPropertyDetailSlot));
         SceneBuilder.Field<Ver2.ChangeEquipSlot>("SelectedBG", typeof(ItemSlotHover));
+        // The profile window: a page of logos (the first cell imports one), a page of hairs; a click on a cell picks it.
+        SceneBuilder.List<ChangeProfilePopup>("Symbols", 10);
+        SceneBuilder.List<ChangeProfilePopup>("Hairs", 5);
+        SceneBuilder.With<NewGameSymbolSelector>(typeof(UIHover));
+        SceneBuilder.With<NewGameHairSelector>(typeof(UIHover));
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -746,7 +753,13 @@ public class Program
         }
         // The header over the house (the team's standing), hidden with the menu once the day ends; last in the menu
         // bar, the button that brings the notifications to the front.
-        manager.HeaderUIs = new List<GameObject> { b.Root("Header", typeof(Ver2.MainHeader)) };
+        var header = b.Root("Header", typeof(Ver2.MainHeader)).GetComponent<Ver2.MainHeader>();
+        manager.HeaderUIs = new List<GameObject> { header.gameObject };
+        // The profile window renames the team and the coach on the header and in the house.
+        var profile = (ChangeProfilePopup)windows[typeof(ChangeProfilePopup)];
+        profile.HeaderLogo = header.TeamLogo = b.Part(header.transform, "TeamLogo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        profile.HeaderTeam = header.TeamName = b.Part(header.transform, "TeamName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+        b.Share(manager);
         var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
         alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
         // The weekly activities' button (X), shown on the days that have them.

@@ -299,8 +299,8 @@ public class Program
         SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
         // The online league's waiting room (Home): the coaches, their names and chat bubbles; its computer's page, the
         // competition's table or bracket (LT/RT: the leaders); the league chat's lines.
-        SceneBuilder.Prefab<WaitingRoom>("MyPrefab", typeof(WaitingCoach), typeof(CoachHairMover), typeof(Animator), typeof(Rigidbody2D));
-        SceneBuilder.Prefab<WaitingRoom>("OtherPrefab", typeof(WaitingCoachOther), typeof(CoachHairMover), typeof(Animator));
+        SceneBuilder.Prefab<WaitingRoom>("MyPrefab", "Scenes/WaitingCoach");
+        SceneBuilder.Prefab<WaitingRoom>("OtherPrefab", "Scenes/WaitingCoachOther");
         SceneBuilder.Prefab<WaitingRoom>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(WaitingRoomName));
         SceneBuilder.Prefab<WaitingRoom>("ChatPrefab", typeof(WaitingChatBubble));
         SceneBuilder.List<ComputerRankPage>("LeagueTeams", 10);

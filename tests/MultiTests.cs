@@ -214,6 +214,7 @@ static class MultiPeer
         else
         {
             Press("LeagueChat.ChatInput=on day 2", "LeagueChat.OnEndEdit");
+            Until(() => MultiLeagueHandler.Instance.Chat.Count > 0);
             Until(() => false, null, 2);
         }
         return 0;

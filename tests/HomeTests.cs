@@ -199,16 +199,23 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
-    public void TheCareerIsSavedToANewSlot()
+    public void TheCareerSavedToANewSlotLoadsBackFromTheTitle()
     {
         Career(0);
         var before = Directory.GetFiles(folder, "slot_*.tfm");
         Play("SaveUI.Open", "Y");
         Assert.Equal("save.modal.new", Message);
-        Play("A");
-        var slot = Directory.GetFiles(folder, "slot_*.tfm").Except(before).Single();
-        Assert.Equal(Team.Name, Store.ReadPreview(Path.GetFileName(slot)).Name);
-        Assert.Equal("SaveUI", Top);
+        Play("A", "B");
+        var slot = Path.GetFileName(Directory.GetFiles(folder, "slot_*.tfm").Except(before).Single());
+        Assert.Equal(Team.Name, Store.ReadPreview(slot).Name);
+        // The career goes on a day (saved to its own slot); the next start's title loads the saved one, its newest save
+        // (its third button, after New Game and New Game+).
+        NextDay();
+        program.Load("TitleScene");
+        Play("Down", "Down", "Down", "A", "A");
+        Until(() => SceneManager.GetActiveScene().name == "InGameScene");
+        Assert.Equal(slot, FileHandler.GetPrefsString("RecentPlaying"));
+        Assert.Equal(1, Today.Time.Day);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -158,12 +158,12 @@ public class HomeTests : IDisposable
     public void StandingsAndHistoryShowTheLeagueAfterAMatchDay()
     {
         Career(0);
-        // A save after the first match day (day 7), each of its matches played by strength.
+        // A save after the first match day (day 7): the player's match simulated, the others played by strength.
         while (Today.Time.Day <= 7)
         {
             foreach (var m in Store.Global.Query<MatchSchedule>(s => !s.IsPlaying && s.BlueTeam != null && s.RedTeam != null
                          && s.Date.Season == Today.Time.Season && s.Date.Day == Today.Time.Day))
-                GameRunner.RunAutoSchedule(m, false, GamePlayType.Stat);
+                GameRunner.RunAutoSchedule(m, m.BlueTeam.ID == 0 || m.RedTeam.ID == 0, m.BlueTeam.ID == 0 || m.RedTeam.ID == 0 ? GamePlayType.Simulation : GamePlayType.Stat);
             TodayData.ToNext();
         }
         program.Load("InGameScene");
@@ -180,6 +180,11 @@ public class HomeTests : IDisposable
         Play("B", "HistoryUI.Open");
         Assert.Equal("HistoryUI", Top);
         Assert.Equal("history.progress", FocusStack.Top.GetComponentsInChildren<Ver2.HistoryPerfSlot>(true).Single().State.Key);
+        // Its data tab (RB): the sets played and the champions picked in them.
+        Play("RB");
+        var picks = Store.Global.Query<GameStat>(g => g.BlueTeamID == 0 || g.RedTeamID == 0).Sum(g => g.BlueTeamID == 0 ? g.BluePick.Count : g.RedPick.Count);
+        Assert.True(picks > 0);
+        Assert.Equal(picks, FocusStack.Top.GetComponentsInChildren<Ver2.HistoryStatSlot>().Sum(s => int.Parse(s.Pick.text)));
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -67,7 +67,7 @@ public class Program
         SceneBuilder.List<MatchResultReward>("Materials", 4);
         SceneBuilder.Value<MatchRankBoard>("InGameScene", "InGameScene");
         SceneBuilder.Value<MatchRankBoard>("EndingScene", "EndingScene");
-        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer));
+        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer), typeof(LockerRoomClock));
         SceneBuilder.With<LockerRoomBubble>(typeof(CanvasGroup));
         SceneBuilder.Field<LockerRoomChat>("Panel", typeof(Syvovan.UI.UIElement));
         foreach (var icon in new[] { "Condition", "Attack", "Defence" }) SceneBuilder.Field<LockerRoomPlayer>(icon, typeof(SpriteRenderer));
@@ -76,7 +76,9 @@ public class Program
         foreach (var place in new[] { "Chairs", "CandSit", "Standing", "ChairSits", "CandEnds" }) SceneBuilder.List<LockerRoomView>(place, 6);
         SceneBuilder.Prefab<LockerRoomView>("CoachPrefab", "Scenes/LockerRoomCoach");
         SceneBuilder.Prefab<LockerRoomView>("PlayerPrefab", "Scenes/LockerRoomPlayer");
-        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer));
+        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer), typeof(LockerRoomObject));
+        SceneBuilder.List<LockerRoomObject>("Sprites", 3);
+        SceneBuilder.List<LockerRoomView>("Path", 2);
         SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         SceneBuilder.Prefab<MatchKillLogList>("LogPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<BanPickView>("BanPickSlot", typeof(BanPickSlot));
@@ -103,6 +105,27 @@ public class Program
         SceneBuilder.Prefab<MatchResultLeague>("RankPrefab", typeof(MatchRankTeam));
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
         SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
+        // The match screen: the strategy panel's choices, surrender, pause, the results boards, the stadium and the
+        // locker room's clock.
+        SceneBuilder.With<StrategyPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        foreach (var list in new[] { "Timings", "Combos", "Distances", "ApplyLabels", "ApplyLocks" }) SceneBuilder.List<StrategyPanel>(list, 3);
+        SceneBuilder.Choices<StrategyPanel>("Timings", null, (p, i) => p.SetTiming(i));
+        SceneBuilder.Choices<StrategyPanel>("Combos", "ComboContainer", (p, i) => p.SetCombo(i));
+        SceneBuilder.Choices<StrategyPanel>("Distances", "DistanceContainer", (p, i) => p.SetDistance(i));
+        SceneBuilder.Field<MatchHandler>("SurrenderUI", typeof(SurrenderUI), typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<MatchHandler>("Downsampling", typeof(Downsampling));
+        SceneBuilder.Field<MatchHandler>("MultiSwapTimeLimit", typeof(MatchMultiTimeViewer));
+        SceneBuilder.Field<MatchResultPanel>("ProcessButton", typeof(ProcessButton));
+        SceneBuilder.With<MatchAthleteSlot>(typeof(MatchPropertyViewer));
+        SceneBuilder.Field<PauseHandler>("PauseUI", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Button<PauseHandler>("PauseUI", p => p.Quit());
+        SceneBuilder.Hidden<PauseHandler>("PauseUI");
+        SceneBuilder.Field<MatchResultLeague>("RankView", typeof(UnityEngine.UI.VerticalLayoutGroup));
+        SceneBuilder.With<Ver2.MatchResultWorlds>(typeof(Syvovan.UI.UIElement));
+        foreach (var (round, slots) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.MatchResultWorlds>(round, slots);
+        SceneBuilder.Prefab<StadiumIntro>("Stadium", "Scenes/Stadium");
+        SceneBuilder.Prefab<Stadium>("BirdPrefab", typeof(SpriteRenderer));
+        SceneBuilder.List<LockerRoomClock>("Digit", 10);
         // News contents.
         SceneBuilder.With<Ver2.NewsPanel>(typeof(Syvovan.UI.UILayout));
         SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
@@ -148,7 +171,31 @@ public class Program
         SceneBuilder.Prefab<NewChampionReportView>("Slot", typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<Ver2.MemberChampSlot>("Pick", typeof(UnityEngine.UI.Image));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
+        // TitleScene: the windows of the title's menu and their cells. The plain new game has no New Game+ panel
+        // (New Game+ has a new-game panel of its own); a save row's button is its Action child.
+        SceneBuilder.Value<NewGamePanel>("TitleScene", "TitleScene");
+        SceneBuilder.Empty<NewGamePanel>("Plus");
+        SceneBuilder.List<NewGamePanel>("Symbols", 8);
+        SceneBuilder.List<NewGamePanel>("Hairs", 4);
+        SceneBuilder.List<ProfilePanel>("Symbols", 8);
+        SceneBuilder.List<ProfilePanel>("Hairs", 4);
+        SceneBuilder.List<ChangeTeamInfoPopup>("Symbols", 8);
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
+        SceneBuilder.Value<NewGamePlusBanpick>("DefaultOption", 3);
+        SceneBuilder.Value<NewGamePlusIntensity>("DefaultOption", 1);
+        SceneBuilder.Value<NewGamePlusTerm>("DefaultOption", 1);
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
+        SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.LoadSlot>("Action", s => s.Click());
+        SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
+        SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
+        SceneBuilder.Click<TeamListSlot>(s => s.Click());
+        SceneBuilder.Value<ResolutionManager>("Resolutions", new List<Vector2Int> { new(1280, 720), new(1600, 900), new(1920, 1080) });
+        SceneBuilder.Field<AudioHandler>("BGM", typeof(VolumeChanger));
+        SceneBuilder.Value<VolumeChanger>("Key", "BGMVolume");
+        SceneBuilder.Value<Credit>("Speed", 60f);
         // The weekly panel (X): its activities' buttons, then for each the athlete list, the choice and the progress.
         SceneBuilder.List<WeeklyPanel>("Slots", 3);
         SceneBuilder.Choices<WeeklyPanel>("Slots", null, (w, i) => new System.Action[] { w.OpenStreaming, w.OpenSpecial, w.OpenMental }[i]());
@@ -287,18 +334,41 @@ public class Program
         SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
-        // The header: the next-day arrow, the award day's popup (skip to the next day, or cancel), the notifications
-        // (a panel that keeps showing when it loses the keys; its close button), the weekly button.
+        // The header: the next-day arrow, the award day's popup (the season result, skip it to the next day, or cancel),
+        // the notifications (a panel that keeps showing when it loses the keys; its close button), the weekly button.
         SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
         SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.NextDay(), m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
         SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
         SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
         SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
-        SceneBuilder.Field<InGameManager>("WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
-        SceneBuilder.Button<InGameManager>("WeeklyButton", m => m.WeeklyPanel.Open());
+        // The online league's waiting room (Home): the coaches, their names and chat bubbles; its computer's page, the
+        // competition's table or bracket (LT/RT: the leaders); the league chat's lines.
+        SceneBuilder.Prefab<WaitingRoom>("MyPrefab", "Scenes/WaitingCoach");
+        SceneBuilder.Prefab<WaitingRoom>("OtherPrefab", "Scenes/WaitingCoachOther");
+        SceneBuilder.Prefab<WaitingRoom>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(WaitingRoomName));
+        SceneBuilder.Prefab<WaitingRoom>("ChatPrefab", typeof(WaitingChatBubble));
+        SceneBuilder.List<ComputerRankPage>("LeagueTeams", 10);
+        SceneBuilder.List<ComputerRankPage>("Teams", 16);
+        foreach (var (round, count) in new[] { ("Matches16", 8), ("Matches8", 4), ("Matches4", 2), ("Matches2", 1) }) SceneBuilder.List<ComputerRankPage>(round, count);
+        SceneBuilder.Prefab<LeagueChat>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(LobbyChat));
+        SceneBuilder.List<ImageNumberFont>("Digits", 10);
+        // Parts of the home screen that no code opens yet (SoloRankUI.Init, AthleteStatPanel.Init have no caller): the
+        // solo rank's champion grid and its dialogue box, an athlete's champion ranking.
+        SceneBuilder.Prefab<SoloRankUI>("SlotPrefab", typeof(SoloRankSlot), typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<AthleteStatPanel>("ChampionRankPrefab", typeof(ChampStatSlot));
+        // The member detail's traits, each with its description; the equipped item's mark grows in.
+        SceneBuilder.Prefab<Ver2.MemberDetail>("PropSlot", typeof(Ver2.MemberPropertyDetailSlot));
+        SceneBuilder.Field<Ver2.ChangeEquipSlot>("SelectedBG", typeof(ItemSlotHover));
+        // The profile window: a page of logos (the first cell imports one), a page of hairs; a click on a cell picks it.
+        SceneBuilder.List<ChangeProfilePopup>("Symbols", 10);
+        SceneBuilder.List<ChangeProfilePopup>("Hairs", 5);
+        SceneBuilder.With<NewGameSymbolSelector>(typeof(UIHover));
+        SceneBuilder.With<NewGameHairSelector>(typeof(UIHover));
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -339,6 +409,11 @@ public class Program
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
         Config = Loader.LoadConfig();
+        // The ban/pick bench's inspector values: every champion's patch, both sides' search depth, the traits.
+        SceneBuilder.Value<BanPickTestHandler>("Patch", 99);
+        SceneBuilder.Value<BanPickTestHandler>("BlueMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("RedMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("Property", Loader.Load<PropertyConfig>("Career/Property"));
         SceneBuilder.Value<MentalProgress>("Property", Config.PropertyTraining.Property);
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
@@ -430,6 +505,8 @@ public class Program
                 if (next == "ESC") input.GetComponent<PlayerInput>().currentControlScheme = "Keyboard";
                 else input.GetComponent<PlayerInput>().currentControlScheme = "Gamepad";
                 input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+                // The engine's own key state too (Input.anyKey): the keyboard's Escape, else a pad button.
+                Input.PressKey(next == "ESC" ? KeyCode.Escape : KeyCode.JoystickButton0);
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
                 if (next == "A")
@@ -533,15 +610,25 @@ public class Program
         var member = name.Substring(typeName.Length + 1);
         // The type by its full name, or by its name alone (Ver2.SaveUI as SaveUI).
         var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
-        // The shown one first; a closed window's own button opens it.
-        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
+        // The one in the focused window first, then the shown one; a closed window's own button opens it.
+        var top = Syvovan.UI.FocusStack.Top;
+        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
+            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("no " + typeName + " in the scene");
             return;
         }
-        // A clicked button is the selected one.
-        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = target.gameObject;
+        // A clicked button is the selected one; one that a player cannot press (hidden, not interactable) stays as it is.
+        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out var button))
+        {
+            if (!target.gameObject.activeInHierarchy || !button.IsInteractable())
+            {
+                Console.WriteLine(typeName + " is not interactable");
+                return;
+            }
+            InputHandler.Focused = target.gameObject;
+        }
         // The member of that object's component that has it (the named one first): a text field types, a text
         // property is set, a method is called.
         foreach (var c in target.GetComponents<Component>().OrderBy(c => c != target))
@@ -570,6 +657,9 @@ public class Program
 
     public bool KeysTaken => keys.IsEmpty;
 
+    /// <summary>The match screen's panels that several others point at.</summary>
+    static readonly Type[] MatchParts = { typeof(MatchResultPanel), typeof(MatchHeader), typeof(SwapHandler), typeof(TutorialHandler), typeof(LockerRoom), typeof(LockerRoomView), typeof(LockerRoomChat) };
+
     /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
     public void Load(string scene)
     {
@@ -588,12 +678,7 @@ public class Program
         switch (scene)
         {
         case "TitleScene":
-            RootComponent = b.Root<TitleHandler>("TitleHandler");
-            // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
-            var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
-            ((TitleHandler)RootComponent).MultiButtons = multi.GetComponent<CanvasGroup>();
-            b.Share(multi).Window<ProfilePanel>("ProfilePanel");
-            b.Root<TitleGameRunner>("TitleGameRunner");
+            RootComponent = Title(b);
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -607,9 +692,13 @@ public class Program
             Home(b, (InGameManager)RootComponent);
             break;
         case "MatchScene":
-            b.Root<GameDataHandler>("GameDataHandler");
+            b.Share(b.Root<GameDataHandler>("GameDataHandler"));
             // The match and its view point at each other, as do the panels that show them.
-            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
+            // The pause, a spectator, and the panels that no code opens.
+            b.Root<PauseHandler>("PauseHandler");
+            b.Root("Audience", typeof(SpriteRenderer), typeof(Animator), typeof(Audience));
+            foreach (var part in new[] { typeof(MatchIntroPanel), typeof(BanPickExp), typeof(MatchValueSlot), typeof(SquadChampion) }) b.Root(part.Name, part);
             break;
         case "RoomListScene":
             // The lobby list, and the windows over it that host a new room or a saved league.
@@ -630,10 +719,22 @@ public class Program
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");
             break;
+        // The season result and the ending: src holds no view of either. The season result (ToNext ran before it
+        // loaded) goes on at once to the next day's home screen; the ending holds the results board's confirm
+        // (MatchRankBoard.Next), which SeeEnding, set before the ending, now sends to the day advance.
+        case "SeasonResultScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<ChangeScene>("ChangeScene");
+            ((ChangeScene)RootComponent).SceneName = "InGameScene";
+            break;
+        case "EndingScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<MatchRankBoard>("MatchRankBoard");
+            break;
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.
             b.Root<GameDataHandler>("GameDataHandler");
-            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
             break;
         default:
             var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);
@@ -645,8 +746,104 @@ public class Program
             RootComponent = b.Root(scene, type).GetComponent(type);
             break;
         }
-        SetOptions(RootComponent);
-        b.Activate();
+        b.Activate(() => SetOptions(RootComponent));
+        // The results panel's athletes are the match's own slots.
+        if (RootComponent is MatchHandler handler) handler.ResultPanel.Athletes = handler.BlueAthletes.Concat(handler.RedAthletes).ToList();
+    }
+
+    /// <summary>The title: its menu's buttons and the windows they open, the settings (Menu) and credits (X) windows,
+    /// the message dialog, the resolution manager and the sound, and the demo match behind it.</summary>
+    static TitleHandler Title(SceneBuilder b)
+    {
+        var title = b.Root<TitleHandler>("TitleHandler");
+        b.Root("AudioHandler", typeof(AudioHandler));
+        b.Root<ResolutionManager>("ResolutionManager");
+        b.Root("Version", typeof(UnityEngine.UI.Text), typeof(VersionText));
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
+        // The new-game panels are shown from the start and take the keys once focused (their Open only focuses them).
+        var newGame = NewGamePanel(b, "NewGamePanel");
+        // New Game+: its options, then its own new-game panel.
+        var plus = b.Window<NewGamePlusPanel>("NewGamePlusPanel");
+        plus.Panel = NewGamePanel(b, "NewGamePlusGame");
+        plus.Panel.Plus = plus;
+        foreach (var (row, count) in new[] { (typeof(NewGamePlusPlayerCount), 3), (typeof(NewGamePlusDifficulty), 3), (typeof(NewGamePlusChampion), 4),
+            (typeof(NewGamePlusIntensity), 3), (typeof(NewGamePlusTerm), 3), (typeof(NewGamePlusBanpick), 4) })
+        {
+            var options = (NewGamePlusOptions)b.Part(plus.transform, row.Name, row).GetComponent(row);
+            options.Panel = plus;
+            options.Container = b.Part(options.transform, "Container").transform;
+            for (var i = 0; i < count; i++)
+            {
+                var option = b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
+                b.Part(option.transform, "Text", typeof(I18nLabel));
+                if (i == 0) option.AddComponent<UIFirstFocus>();
+            }
+        }
+        var load = b.Window<Ver2.LoadUI>("LoadUI");
+        // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
+        var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
+        title.MultiButtons = multi.GetComponent<CanvasGroup>();
+        b.Share(multi).Window<ProfilePanel>("ProfilePanel");
+        // The AI teams' names and logos: the list and the window that changes one; its name field shows in TeamName.
+        var teams = b.Window<TeamListPopup>("TeamListPopup");
+        var change = b.Window<ChangeTeamInfoPopup>("ChangeTeamInfoPopup");
+        teams.Popup = change;
+        change.TeamNameInput = b.Part(change.transform, "TeamNameInput", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+        change.TeamName = change.TeamNameInput.textComponent;
+        title.Credit = b.Window<Credit>("Credit");
+        title.Setting = Settings(b);
+        // The menu's buttons, New Game first (the pad's first focus); New Game+ shows once a save exists.
+        var buttons = b.Root("Buttons", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        title.Buttons = multi.Buttons = buttons.GetComponent<CanvasGroup>();
+        TitleButton(b, buttons, "NewGame", newGame.Open, typeof(UIFirstFocus));
+        TitleButton(b, buttons, "NewGamePlus", plus.Open, typeof(NewGamePlusButton));
+        TitleButton(b, buttons, "Load", load.Open);
+        TitleButton(b, buttons, "Multiplayer", multi.Open);
+        TitleButton(b, buttons, "TeamList", teams.Open);
+        b.Root<TitleGameRunner>("TitleGameRunner");
+        return title;
+    }
+
+    static NewGamePanel NewGamePanel(SceneBuilder b, string name) => b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel)).GetComponent<NewGamePanel>();
+
+    static void TitleButton(SceneBuilder b, GameObject buttons, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+        => Button(b, buttons.transform, name, click, new[] { typeof(UnityEngine.UI.Extensions.NicerOutline), typeof(TitleButtonOutline), typeof(Ver2.TextResizer) }.Concat(more).ToArray());
+
+    /// <summary>A button of the layout under parent whose On Click calls click.</summary>
+    static GameObject Button(SceneBuilder b, Component parent, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+    {
+        var go = b.Part(parent.transform, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
+        go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click);
+        return go;
+    }
+
+    /// <summary>The settings window: language, master and music volume (held arrows repeat), window size, full screen.</summary>
+    static Ver2.PopupWindow Settings(SceneBuilder b)
+    {
+        var setting = b.Window<Ver2.PopupWindow>("Setting");
+        var language = b.Part(setting.transform, "Language", typeof(LanguageButton)).GetComponent<LanguageButton>();
+        Button(b, setting, "LanguageLeft", language.Left, typeof(UIFirstFocus));
+        Button(b, setting, "LanguageRight", language.Right);
+        foreach (var key in new[] { "MasterVolume", "BGMVolume" })
+        {
+            var audio = b.Part(setting.transform, key, typeof(AudioButton)).GetComponent<AudioButton>();
+            audio.Key = key;
+            audio.Slider = b.Part(audio.transform, "Slider", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+            audio.Slider.maxValue = 100;
+            audio.Slider.onValueChanged.AddListener(_ => audio.SetValue());
+            foreach (var left in new[] { true, false })
+            {
+                var sound = b.Part(setting.transform, key + (left ? "Left" : "Right"), typeof(UnityEngine.UI.Button), typeof(SoundButton)).GetComponent<SoundButton>();
+                sound.IsLeft = left;
+                sound.Audio = audio;
+            }
+        }
+        var resolution = b.Part(setting.transform, "Resolution", typeof(ResolutionOption)).GetComponent<ResolutionOption>();
+        Button(b, setting, "ResolutionLeft", resolution.Left);
+        Button(b, setting, "ResolutionRight", resolution.Right);
+        var fullscreen = b.Part(setting.transform, "Fullscreen", typeof(UnityEngine.UI.Button), typeof(FullscreenButton)).GetComponent<FullscreenButton>();
+        fullscreen.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(fullscreen.Toggle);
+        return setting;
     }
 
     // The home screen's menu bar: a main button a group, each dropping down its submenu of buttons that open the
@@ -730,9 +927,39 @@ public class Program
         }
         // The header over the house (the team's standing), hidden with the menu once the day ends; last in the menu
         // bar, the button that brings the notifications to the front.
-        manager.HeaderUIs = new List<GameObject> { b.Root("Header", typeof(Ver2.MainHeader)) };
+        var header = b.Root("Header", typeof(Ver2.MainHeader)).GetComponent<Ver2.MainHeader>();
+        manager.HeaderUIs = new List<GameObject> { header.gameObject };
+        // The profile window renames the team and the coach on the header and in the house.
+        var profile = (ChangeProfilePopup)windows[typeof(ChangeProfilePopup)];
+        profile.HeaderLogo = header.TeamLogo = b.Part(header.transform, "TeamLogo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        profile.HeaderTeam = header.TeamName = b.Part(header.transform, "TeamName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+        b.Share(manager);
         var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
         alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
+        // The weekly activities' button (X), shown on the days that have them.
+        var weekly = b.Part(main, "WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
+        weekly.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => manager.WeeklyPanel.Open());
+        manager.WeeklyButton = weekly;
+        // The online league's parts: the waiting room and its computer, how many players are ready, the chat (its
+        // field is the one the home screen's keys wait on), the fade to the next scene. Offline they show nothing.
+        b.Root<WaitingRoom>("WaitingRoom");
+        var page = b.Root("Computer", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(ComputerRankPage)).GetComponent<ComputerRankPage>();
+        b.Root<WaitingComputer>("WaitingComputer").Computer = page.GetComponent<CanvasGroup>();
+        // Its two tabs' marks, each shown by its "Focused" child.
+        page.TeamRankIndicator = b.Part(page.transform, "TeamRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        page.PersonalRankIndicator = b.Part(page.transform, "PersonalRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        foreach (var mark in new[] { page.TeamRankIndicator, page.PersonalRankIndicator }) b.Part(mark.transform, "Focused");
+        b.Root("ReadyState", typeof(I18nLabel), typeof(ReadyState)).GetComponent<ReadyState>().WeeklyButton = weekly;
+        var chat = b.Root("LeagueChat", typeof(UnityEngine.UI.ScrollRect), typeof(LeagueChat)).GetComponent<LeagueChat>();
+        chat.ChatTransform = chat.GetComponent<UnityEngine.UI.ScrollRect>().content;
+        manager.Chat = chat.ChatInput = b.Root<ConsoleInputField>("ChatInput");
+        chat.ChatInput.onEndEdit.AddListener(_ => chat.OnEndEdit());
+        b.Root<MultiSceneChanger>("MultiSceneChanger");
+        b.Window<SoloRankUI>("SoloRankUI");
+        // The dialogue box shows when a dialogue starts.
+        var dialogue = b.Root<Chat>("Chat");
+        (dialogue.Viewer = b.Part(dialogue.transform, "Viewer", typeof(ChatViewer))).SetActive(false);
+        b.Window<AthleteStatPanel>("AthleteStatPanel");
         var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
         ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
         ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];

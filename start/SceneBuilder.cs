@@ -29,10 +29,12 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>> childClicks = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
+    static readonly HashSet<string> hidden = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
     static readonly Dictionary<string, Type[]> kinds = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
@@ -48,6 +50,14 @@ public class SceneBuilder
     {
         // Also under the types it derives from (TestMatchHandler stands where a MatchHandler does).
         for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) shared[t] = component;
+        return this;
+    }
+
+    /// <summary>Parts the scene holds once (panels that several others point at): each a root of its own that
+    /// every field of its type points at.</summary>
+    public SceneBuilder One(params Type[] types)
+    {
+        foreach (var t in types) Share(Root(t.Name, t).GetComponent(t));
         return this;
     }
 
@@ -78,6 +88,9 @@ public class SceneBuilder
         With<T>(typeof(UnityEngine.UI.Button));
     }
 
+    /// <summary>A button on the child object of T's field (a prefab row's own button) calls this on T (its On Click).</summary>
+    public static void Click<T>(string field, Action<T> click) where T : Component => childClicks[typeof(T).Name + "." + field] = c => click((T)c);
+
     /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
     public static void Submit(GameObject selected)
     {
@@ -86,6 +99,9 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
+        foreach (var c in selected.transform.parent?.GetComponents<Component>() ?? new Component[0])
+            foreach (var (key, click) in childClicks)
+                if (key.StartsWith(c.GetType().Name + ".") && c.GetType().GetField(key.Substring(key.IndexOf('.') + 1))?.GetValue(c) as GameObject == selected) click(c);
         // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener).
         for (var up = selected.transform; up; up = up.parent)
             foreach (var owner in up.GetComponents<MonoBehaviour>())
@@ -149,6 +165,9 @@ public class SceneBuilder
 
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
     public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
+
+    /// <summary>An object field that the scene holds hidden (the code shows it).</summary>
+    public static void Hidden<TOwner>(string field) => hidden.Add(typeof(TOwner).Name + "." + field);
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
@@ -243,13 +262,14 @@ public class SceneBuilder
         return go;
     }
 
-    /// <summary>Fills every component's empty fields, then wakes the scene.</summary>
-    public void Activate()
+    /// <summary>Fills every component's empty fields, then (after `filled`) wakes the scene.</summary>
+    public void Activate(System.Action filled = null)
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
         foreach (var part in parts)
             foreach (var c in part.GetComponents<Component>()) Fill(c, 1);
+        filled?.Invoke();
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
@@ -313,7 +333,7 @@ public class SceneBuilder
                 for (var i = 0; i < count; i++)
                 {
                     var element = ((Component)list[i]).gameObject;
-                    if (choice.Item1 != null) element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    element.transform.SetParent(Parent(owner, choice.Item1, depth), false);
                     element.AddComponent<UnityEngine.UI.Button>();
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
@@ -333,6 +353,7 @@ public class SceneBuilder
             var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
             Buttons(owner, name, child);
+            child.SetActive(!hidden.Contains(Key(owner, name)));
             return child;
         }
         if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
@@ -360,6 +381,16 @@ public class SceneBuilder
             return value;
         }
         return null;
+    }
+
+    /// <summary>Where a list of choices lies: the owner's object field of that name (made now if it is still
+    /// empty), or with no name the owner's own object.</summary>
+    Transform Parent(Component owner, string field, int depth)
+    {
+        if (field == null) return owner.transform;
+        var f = owner.GetType().GetField(field);
+        if (!(f.GetValue(owner) is GameObject parent && parent)) f.SetValue(owner, parent = (GameObject)Make(typeof(GameObject), field, owner, depth));
+        return parent.transform;
     }
 
     /// <summary>The buttons registered for the owner's panel field, laid out in the panel (Submit finds their

@@ -18,6 +18,8 @@ public class MultiTests
     public static int Main(string[] args)
     {
         if (args.Length != 2) return 2;
+        // `worlds-final DIR`: a career saved on the day of its Worlds final (SeasonEndTests.WorldsFinal).
+        if (args[0] == "worlds-final") return SeasonEndTests.WorldsFinal(args[1]) == null ? 1 : 0;
         var role = args[0].Split('-');
         return MultiPeer.Run(role[1] == "host", role[0] == "league", args[1]);
     }
@@ -43,6 +45,7 @@ public class MultiTests
         Assert.Contains("day 2021/2", host);
         Assert.Contains("day 2021/2 as team 1", guest);
         Assert.Contains("chat from 1: on day 2", host);
+        Assert.Contains("league chat: GuestCoach: on day 2", host);
         Assert.Contains("lobby chat: GuestCoach : ready soon", host);
     }
 
@@ -194,8 +197,8 @@ static class MultiPeer
     }
 
     // Both end day 1 with the next-day popup's button (B closes the news, Y opens the popup, A presses it); the
-    // host advances the day once both are ready. The guest says so in the league chat, which the host waits for
-    // before it leaves (its process runs the broker).
+    // host advances the day once both are ready. The guest says so in the league chat (its field, then Enter), which
+    // the host waits for and shows before it leaves (its process runs the broker).
     static int Day(NetworkHandler network, bool isHost)
     {
         if (!Until(() => Scene == "InGameScene")) return Fail("the league never started");
@@ -207,10 +210,13 @@ static class MultiPeer
             if (!Until(() => MultiLeagueHandler.Instance.Chat.Count > 0)) return Fail("no word from the guest");
             var chat = MultiLeagueHandler.Instance.Chat[0];
             Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
+            var lines = UnityEngine.Object.FindObjectOfType<LeagueChat>().ChatTransform;
+            if (Until(() => lines.childCount > 0)) Console.WriteLine("league chat: " + lines.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
         }
         else
         {
-            network.SendToServer(new ChatPacket { Text = "on day 2" });
+            Press("LeagueChat.ChatInput=on day 2", "LeagueChat.OnEndEdit");
+            Until(() => MultiLeagueHandler.Instance.Chat.Count > 0);
             Until(() => false, null, 2);
         }
         return 0;

@@ -50,12 +50,13 @@ public class NewsTests : IDisposable
     static void Home(Program program) =>
         Assert.True(Run(program, () => FocusStack.Top?.name == "Main" && Today.News.Count == 0 && program.KeysTaken, 3000, "B"));
 
-    /// <summary>Y A on the home screen: the day runs and InGameScene comes back on the next day.</summary>
+    /// <summary>Y A on the home screen: the day runs and InGameScene comes back on the next day (its news closed).</summary>
     static void NextDay(Program program)
     {
         var day = Today.Time.Day;
         Home(program);
         Keys(program, () => Today.Time.Day == day + 1 && SceneManager.GetActiveScene().name == "InGameScene", "Y", "A");
+        Home(program);
     }
 
     /// <summary>The days up to this one, played as the home screen plays them (CareerTests.PlayDay, the player's matches

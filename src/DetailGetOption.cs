@@ -22,7 +22,10 @@ public class DetailGetOption : LeagueDetailOptions
         Buttons = Container.GetComponentsInChildren<Button>();
         Init();
 
-        Select(DefaultOption);
+        if (Container.gameObject.activeSelf)
+        {
+            Select(DefaultOption);
+        }
     }
 
     protected override void InitGuest()

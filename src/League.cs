@@ -84,7 +84,11 @@ public class League : Competition
         }
         var all = new List<LeagueRound>();
         for (int c = 0; c < roundCount; c++)
-            all.AddRange(c % 2 == 0 ? rounds : rounds.Select(r => r.Invert()));
+        {
+            all.AddRange(rounds);
+            // The next cycle plays the same pairings with sides swapped, as matches of its own.
+            rounds = rounds.Select(r => r.Invert()).ToList();
+        }
 
         var days = LeagueDays(Teams.Count, roundCount);
         var result = new List<MatchSchedule>();

@@ -47,9 +47,12 @@ public class LeagueDetailOptions : MonoBehaviour
             OnInit(i, Buttons[i].gameObject);
         }
 
-        // DefaultOption is written into the shared settings on Start, so it overwrites anything
-        // set before.
-        Select(DefaultOption);
+        // The default is the host's first choice in a new game; a guest and a saved league keep the
+        // settings they were given (the host's, the save's).
+        if (Container.gameObject.activeSelf)
+        {
+            Select(DefaultOption);
+        }
     }
 
     /// <summary>

@@ -74,8 +74,12 @@ public class LobbyTeamContainer : MonoBehaviour
 
         if (networkHandler.IsLobbyOwner)
         {
-            // The host never gets a join event for itself, so it claims its own team here.
-            SetTeam(new Friend(SteamClient.SteamId.Value));
+            // The host never gets a join event for itself, nor for a member already in the room when it comes
+            // back from a 1-v-1 match, so their teams are claimed here.
+            foreach (var member in networkHandler.NowLobby.Members)
+            {
+                SetTeam(member);
+            }
         }
     }
 
@@ -139,7 +143,7 @@ public class LobbyTeamContainer : MonoBehaviour
         }
         else
         {
-            for (var i = 0; i < Store.Global.Count<TeamInfo>(); i++)
+            for (var i = 0; i < TotalCount; i++)
             {
                 if (!Matching.Matching.ContainsKey(i))
                 {

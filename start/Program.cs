@@ -139,6 +139,8 @@ public class Program
         SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        // A league setting as a guest sees it.
+        SceneBuilder.Field<LeagueDetailOptions>("Guest", typeof(I18nLabel));
         // The champion pool and balance windows: a click on a champion toggles or selects it.
         SceneBuilder.List<UsingChampPopup>("TagButtons", 6);
         SceneBuilder.List<BalanceChampPopup>("TagButtons", 6);
@@ -427,8 +429,9 @@ public class Program
             // The room, its team rows and its windows point at each other.
             var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
             b.Share(RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby));
-            if (lobby == typeof(LeagueLobby)) b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
+            b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
             b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
+            if (lobby == typeof(LeagueLobby)) LeagueDetail(b);
             break;
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");
@@ -450,6 +453,28 @@ public class Program
         }
         SetOptions(RootComponent);
         b.Activate();
+    }
+
+    /// <summary>The league room's settings window (LeagueDetail): a row an option, the host's choices under the row's
+    /// Container (its buttons, the league level's arrows, the start gold's field), the first one the default.</summary>
+    static void LeagueDetail(SceneBuilder b)
+    {
+        var detail = b.Window<LeagueDetail>("LeagueDetail");
+        b.Share(detail);
+        var rows = new[] { (typeof(DetailChampionOption), 3, (int)ChampionPatchType.Random), (typeof(DetailExpandOption), 2, 1), (typeof(DetailGetOption), 2, 1),
+            (typeof(DetailIntensityOption), 3, (int)PatchIntensity.Normal), (typeof(DetailStartGoldOption), 0, 500), (typeof(DetailTermOption), 4, (int)PatchTerm.Normal + 1) };
+        foreach (var (type, choices, first) in rows)
+        {
+            var row = (LeagueDetailOptions)b.Part(detail.transform, type.Name, type).GetComponent(type);
+            row.DefaultOption = first;
+            row.Container = b.Part(row.transform, "Container").transform;
+            for (var i = 0; i < choices; i++) b.Part(row.Container, "Choice" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
+            if (row is DetailStartGoldOption gold) gold.Text = b.Part(row.Container, "Gold", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+            if (!(row is DetailGetOption level)) continue;
+            var arrows = row.Container.GetComponentsInChildren<UnityEngine.UI.Button>(true);
+            arrows[0].onClick.AddListener(level.Left);
+            arrows[1].onClick.AddListener(level.Right);
+        }
     }
 
     void SetOptions(Component root)

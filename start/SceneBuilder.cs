@@ -18,6 +18,7 @@ public class SceneBuilder
     Config config => loader.LoadConfig();
     readonly List<GameObject> roots = new List<GameObject>();
     readonly List<GameObject> windows = new List<GameObject>();
+    readonly List<GameObject> parts = new List<GameObject>();
     // One of these per scene: every field of such a type points at the same object.
     readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     // Scene roots that other objects only point at when the scene file says so: left empty elsewhere.
@@ -90,8 +91,17 @@ public class SceneBuilder
         if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
         if (!selected.transform.parent) return selected;
         var parent = selected.transform.parent;
-        var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == selected.transform);
+        int Place(Transform t) => Enumerable.Range(0, t.parent.childCount).First(i => t.parent.GetChild(i) == t);
+        var index = Place(selected.transform);
         var step = key == "Right" || key == "Down" ? 1 : -1;
+        // Up and Down: to the same place in the next or previous row of controls (a settings window's rows).
+        var row = parent.parent;
+        if (key is "Up" or "Down" && row && row.parent)
+            for (var i = Place(row) + step; i >= 0 && i < row.parent.childCount; i += step)
+            {
+                var controls = row.parent.GetChild(i).GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable()).ToList();
+                if (controls.Count > 0) return controls[Math.Min(index, controls.Count - 1)].gameObject;
+            }
         for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
         {
             var next = parent.GetChild(i).gameObject;
@@ -149,6 +159,17 @@ public class SceneBuilder
 
     public T Root<T>(string name) where T : Component => Root(name, typeof(T)).GetComponent<T>();
 
+    /// <summary>A part of the scene under another (a menu's button...): its components and those that go with them,
+    /// filled when the scene wakes.</summary>
+    public GameObject Part(Transform parent, string name, params Type[] components)
+    {
+        var go = Inactive(name, components.Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        go.transform.SetParent(parent, false);
+        go.SetActive(true);
+        parts.Add(go);
+        return go;
+    }
+
     /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
     public T Window<T>(string name) where T : Component
     {
@@ -176,6 +197,8 @@ public class SceneBuilder
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
+        foreach (var part in parts)
+            foreach (var c in part.GetComponents<Component>()) Fill(c, 1);
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 

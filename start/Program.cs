@@ -5,7 +5,7 @@
 //   dotnet run --project start [Scene] [--Field=value ...] [--games=N] [--frames=N] [--save=DIR]
 //
 // Scene: TitleScene (default), InGameScene, MatchScene, RoomListScene, SingleMatchLobbyScene, LeagueLobbyScene,
-// TestStarter, TestMatchHandler, BanPickTestHandler.
+// TestStarter, TestMatchHandler, BanPickTestHandler, TestLobbyHandler.
 // --Field=value sets an inspector field of the scene's root component (TestStarter --Level=Pro --Gold=5000).
 // Keys (one or more a line): A B X Y LB RB LT RT Menu View ESC Up Down Left Right; Type.Method[=argument] presses
 // a button of the scene that calls that component's method; Type.Field=text types into that text field.
@@ -468,7 +468,8 @@ public class Program
             var row = (LeagueDetailOptions)b.Part(detail.transform, type.Name, type).GetComponent(type);
             row.DefaultOption = first;
             row.Container = b.Part(row.transform, "Container").transform;
-            for (var i = 0; i < choices; i++) b.Part(row.Container, "Choice" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
+            for (var i = 0; i < choices; i++)
+                b.Part(row.Container, "Choice" + i, new[] { typeof(UnityEngine.UI.Button), typeof(UIHover) }.Concat(i == 0 ? new[] { typeof(UIFirstFocus) } : new Type[0]).ToArray());
             if (row is DetailStartGoldOption gold) gold.Text = b.Part(row.Container, "Gold", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
             if (!(row is DetailGetOption level)) continue;
             var arrows = row.Container.GetComponentsInChildren<UnityEngine.UI.Button>(true);

@@ -6,26 +6,28 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // Multiplayer between two copies of the game: each copy is its own process (`dotnet Tests.dll match-host DIR` ...)
-// that plays the engine's part for the scenes it passes through; Steam is the loopback stand-in.
+// that plays the engine's part for the scenes it passes through; Steam is the loopback stand-in. Each copy waits on
+// what it needs from the other, not on time.
 public class MultiTests
 {
     public static int Main(string[] args)
     {
         if (args.Length != 2) return 2;
         var role = args[0].Split('-');
-        return MultiPeer.Run(role[1] == "host", role[0] == "league", args[1]);
+        return MultiPeer.Run(role[0], role[1] == "host", args[1]);
     }
 
     [Fact]
     public void HostAndGuestGoThroughALobbyIntoASet()
     {
-        var (host, guest) = Play("match");
+        var (host, guest) = Play(NewFolder(), "match");
         Assert.Contains("in set: MatchScene", host);
         Assert.Contains("in set: MatchScene as team 1", guest);
         // Both copies end on the same sets won (host's team first), the host's flow with them, and nothing threw.
@@ -34,47 +36,62 @@ public class MultiTests
         Assert.Equal(result.Groups[1].Value + "-" + result.Groups[2].Value, result.Groups[3].Value + "-" + result.Groups[4].Value);
         Assert.Equal("2", new[] { result.Groups[1].Value, result.Groups[2].Value }.Max());
         Assert.Matches(@"result: " + result.Groups[1].Value + "-" + result.Groups[2].Value + @" \(\d+ frames, 0 exceptions\)", guest);
+        // Back in the room the guest readies again; the host kicks it, it goes back to the title, and the host's
+        // room takes its leave.
+        Assert.Contains("kicked: TitleScene", guest);
+        Assert.Contains("the guest left the room", host);
+        Assert.DoesNotContain("LobbyTeamContainer", host);
     }
 
     [Fact]
-    public void LeagueDayAdvancesForHostAndGuestTogether()
+    public void LeagueStartsOnTheHostsSettingsAndItsHumansPlayTheirMatchDayTogether()
     {
-        var (host, guest) = Play("league");
-        Assert.Contains("day 2021/2", host);
-        Assert.Contains("day 2021/2 as team 1", guest);
-        Assert.Contains("chat from 1: on day 2", host);
+        var dir = NewFolder();
+        var (host, guest) = Play(dir, "league");
         Assert.Contains("lobby chat: GuestCoach : ready soon", host);
+        // The settings window's choices reach the guest's window and the started league (the host's save).
+        Assert.Contains("settings shown: multiplayer.league.desc.no_new_champion, multiplayer.league.detail.no_expand, league.semi_pro, "
+            + "game_plus.intensity.strong.title, 1000, game_plus.term.often.title", guest);
+        Assert.Contains("league: 2 vs 2, round 4, gold 1000/1000, level 2, expand False, new champions False/Classic, intensity Strong, term Often", host);
+        Assert.Contains("day 2021/1 as team 1, gold 1000", guest);
+        // Four cycles of three rounds: two matches on each league day, each a match of its own.
+        Assert.Contains("schedule: 7:2 8:2 9:2 10:2 11:2 12:2 19:2 20:2 21:2 22:2 23:2 24:2, 24 matches", host);
+
+        // The saved league hosted again: the guest takes the last team, whose first match is against the host's.
+        (host, guest) = Play(dir, "saved");
+        Assert.Contains("chat from 3: on day 1", host);
+        Assert.Contains("in set: MatchScene, flows 2", host);
+        Assert.Contains("in set: MatchScene as team 3", guest);
+        var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/8, day 7: 0 v 3 (\d-\d)");
+        Assert.True(result.Success, host);
+        Assert.Contains("day 2021/8 as team 3, day 7: 0 v 3 " + result.Groups[1].Value, guest);
     }
 
-    static (string, string) Play(string mode)
+    static string NewFolder() => Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
+
+    static (string, string) Play(string dir, string mode)
     {
-        var dir = Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
 
-        var host = Spawn(mode + "-host", dir, port, 7001, "HostCoach");
-        var guest = Spawn(mode + "-guest", dir, port, 7002, "GuestCoach");
-        var hostOut = host.StandardOutput.ReadToEndAsync();
-        var guestOut = guest.StandardOutput.ReadToEndAsync();
-        var hostErr = host.StandardError.ReadToEndAsync();
-        var guestErr = guest.StandardError.ReadToEndAsync();
-        var done = host.WaitForExit(180000) & guest.WaitForExit(180000);
-        if (!done)
-        {
-            try { host.Kill(); } catch (InvalidOperationException) { }
-            try { guest.Kill(); } catch (InvalidOperationException) { }
-        }
-        var log = "host:\n" + hostOut.Result + hostErr.Result + "\nguest:\n" + guestOut.Result + guestErr.Result;
-        Assert.True(done, log);
-        Assert.True(host.ExitCode == 0 && guest.ExitCode == 0, log);
-        return (hostOut.Result, guestOut.Result);
+        var copies = new[] { Spawn(mode + "-host", dir, "host", port, 7001, "HostCoach"), Spawn(mode + "-guest", dir, "guest", port, 7002, "GuestCoach") };
+        var outputs = copies.Select(c => (c.StandardOutput.ReadToEndAsync(), c.StandardError.ReadToEndAsync())).ToArray();
+        // A copy that fails leaves the other waiting on it: that one is stopped too. A pair that hangs is stopped
+        // after 20 minutes.
+        var end = DateTime.UtcNow.AddMinutes(20);
+        while (copies.Any(c => !c.HasExited) && !copies.Any(c => c.HasExited && c.ExitCode != 0) && DateTime.UtcNow < end) Thread.Sleep(100);
+        foreach (var c in copies.Where(c => !c.HasExited)) c.Kill();
+        foreach (var c in copies) c.WaitForExit();
+        var log = "host:\n" + outputs[0].Item1.Result + outputs[0].Item2.Result + "\nguest:\n" + outputs[1].Item1.Result + outputs[1].Item2.Result;
+        Assert.True(copies.All(c => c.ExitCode == 0), log);
+        return (outputs[0].Item1.Result, outputs[1].Item1.Result);
     }
 
-    static Process Spawn(string role, string dir, int port, ulong id, string name)
+    static Process Spawn(string role, string dir, string save, int port, ulong id, string name)
     {
-        var info = new ProcessStartInfo("dotnet", $"\"{typeof(MultiTests).Assembly.Location}\" {role} \"{Path.Combine(dir, role)}\"")
+        var info = new ProcessStartInfo("dotnet", $"\"{typeof(MultiTests).Assembly.Location}\" {role} \"{Path.Combine(dir, save)}\"")
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,
@@ -91,150 +108,231 @@ public class MultiTests
 // One copy of the game, on the start's own scenes and as a player presses its buttons and keys: it makes its
 // profile from the title's multiplayer menu and opens the lobby list. The host makes a room (1-v-1 or league) and
 // starts when the guest is ready; the guest finds the room in the list, joins and readies. A 1-v-1 plays its sets
-// in MatchScene to the match's result on both; a league starts on day 1 in the game scene, both end the day and
-// meet again on day 2.
+// in MatchScene to the match's result on both, and back in the room the host kicks the guest. A league room takes
+// the host's settings and starts on day 1; hosted again from its save, the guest takes another team and both play
+// the days up to their match and the match itself.
 static class MultiPeer
 {
     static Program program;
-    static bool playing;
+    static NetworkHandler network;
+    static int quiet, presses;
 
-    public static int Run(bool isHost, bool isLeague, string folder)
+    public static int Run(string mode, bool isHost, string folder)
     {
         program = new Program(folder);
-        if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(SteamworksHandler));
-        var network = NetworkHandler.Instance;
+        if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
+        network = NetworkHandler.Instance;
         program.Load("TitleScene");
         Press("MultiplayerButtons.Open", "ProfilePanel.Open", "ProfilePanel.TeamName=" + (isHost ? "Host Team" : "Guest Team"),
             "ProfilePanel.CoachName=" + SteamClient.Name, "Y", "MultiplayerButtons.OpenLobbyList");
-        if (!Until(() => Scene == "RoomListScene")) return Fail("no lobby list");
+        Until("the lobby list", () => Scene == "RoomListScene");
+        if (mode == "saved") return Saved(isHost);
+        var isLeague = mode == "league";
+        var lobby = isLeague ? "LeagueLobby" : "SingleMatchLobby";
 
         if (isHost)
         {
             Press("NewGameHostPanel.Open", "NewGameHostPanel.Title=" + (isLeague ? "league test" : "multi test"), "NewGameHostPanel.SetSingleMatch=" + !isLeague, "Y");
-            if (isLeague)
-            {
-                if (!Until(() => Scene == "LeagueLobbyScene" && network.NowLobby.MemberCount == 2 && Lobby().AllReady())) return Fail("guest never ready");
-                var said = Lobby().Chat.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Contains(" : "));
-                Console.WriteLine("lobby chat: " + said);
-                Press("LobbyTeamContainer.AddBot", "LobbyTeamContainer.AddBot");
-                Until(() => ((LeagueLobby)Lobby()).Teams.Teams.Count == 4);
-                Press("LeagueLobby.Run");
-                return Day(network, true);
-            }
-            if (!Until(() => Scene == "SingleMatchLobbyScene" && network.NowLobby.MemberCount == 2 && Lobby().AllReady())) return Fail("guest never ready");
-            Press("SingleMatchLobby.Run");
+            Until("the room", () => Scene == lobby + "Scene");
+            // Two a side. The league's settings: four rounds, and the settings window's rows (a gamepad's way through
+            // them from the first, the start gold typed): no new champions, no expansion, the second league level,
+            // strong and often patches; Y closes the window.
+            if (!isLeague) Press("SingleMatchLobby.SetPlayerCount=2");
+            else
+                Press("LeagueLobby.SetPlayerCount=2", "LeagueLobby.RightRound", "LeagueDetail.Open", "Left", "A", "Down", "A", "Down", "Right", "A", "Down", "Right", "A",
+                    "DetailStartGoldOption.Text=1000", "DetailStartGoldOption.OnEndInput", "Down", "Down", "Right", "Right", "Right", "A", "Y");
+            Until("the guest ready", () => network.NowLobby.MemberCount == 2 && Lobby().AllReady());
+            if (!isLeague) Press("SingleMatchLobby.Run");
+            else return League();
         }
         else
         {
             // The room is picked once the host's room scene has written its settings (as a player sees it).
-            var settled = isLeague ? new[] { "Round", "BotID" } : new[] { "NeedWin", "ChampionUseType" };
-            if (!Until(() => Settled(settled) && UnityEngine.Object.FindObjectOfType<LobbyRoom>(), () => Press("LobbyList.Refresh"), 60)) return Fail("no room listed");
-            Press("LobbyRoom.Select", "LobbyList.Join");
-            var lobby = isLeague ? "LeagueLobby" : "SingleMatchLobby";
-            if (!Until(() => Scene == lobby + "Scene" && (isLeague ? network.NowLobby.GetData("PlayerCount") != "" : network.NowLobby.GetData("AthleteType") == "Draft")))
-                return Fail("room settings never came");
-            if (isLeague) Press("LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
+            Join(isLeague ? new[] { "Round", "BotID" } : new[] { "NeedWin", "ChampionUseType" });
+            Until("the room's settings", () => Scene == lobby + "Scene" && (isLeague ? network.NowLobby.GetData("PlayerCount") != "" : network.NowLobby.GetData("AthleteType") == "Draft"));
+            if (isLeague)
+            {
+                // The host's settings once it has closed its window, in the guest's own window.
+                Until("the host's settings", () => network.NowLobby.GetData("PlusData").Contains("\"Term\":2"));
+                Press("LeagueDetail.Open");
+                Until("the settings shown", () => UnityEngine.Object.FindObjectOfType<DetailTermOption>()?.Guest.GetComponent<I18nLabel>().Key.StartsWith("game_plus") ?? false);
+                var shown = new[] { typeof(DetailChampionOption), typeof(DetailExpandOption), typeof(DetailGetOption), typeof(DetailIntensityOption), typeof(DetailStartGoldOption), typeof(DetailTermOption) }
+                    .Select(t => ((LeagueDetailOptions)UnityEngine.Object.FindObjectOfType(t)).Guest.GetComponent<I18nLabel>().Key).ToArray();
+                // The league level is shown as its text: named here by its key.
+                shown[2] = new[] { "league.amateur", "league.semi_pro", "league.pro2", "league.pro" }.First(k => I18n.Info.Table.Get(k) == shown[2]);
+                Console.WriteLine("settings shown: " + string.Join(", ", shown));
+                Press("Y", "LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
+            }
             Press(lobby + ".ToggleReady");
-            if (isLeague) return Day(network, false);
+            if (isLeague)
+            {
+                Until("the league", () => Scene == "InGameScene");
+                Console.WriteLine($"day {Today.Time.Season}/{Today.Time.Day} as team {NetworkHandler.PlayerIndex}, gold {Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Gold}");
+                return 0;
+            }
         }
 
         // The draft (the room's default): each side picks the first six athletes shown (a click on the first, then
         // Right A), and readies.
-        if (!Until(() => Scene == "SingleMatchDraftScene")) return Fail("no draft");
+        Until("the draft", () => Scene == "SingleMatchDraftScene");
         Press("DraftSelectSlot.Select", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "DraftHandler.Ready");
-        if (!Until(() => Scene == "MatchScene")) return Fail("the set never started");
+        Until("the set", () => Scene == "MatchScene");
         var match = Store.Global.Get<MatchSchedule>(0);
         Console.WriteLine($"match: {match.BlueTeam.LastPlayer} vs {match.RedTeam.LastPlayer}, need {match.NeedWin}");
-        Console.WriteLine(isHost
-            ? $"in set: MatchScene, flows {MatchFlowHandler.Instance.States.Count}"
-            : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
-        // The set is played as offline, with the keys a player would press (Key). The host's flow ends once both
-        // copies have reported the final set's end.
+        InSet(isHost);
+        // The set is played with the keys a player would press (Key). The host's flow ends once both copies have
+        // reported the final set's end.
         // The match scene's handler (the guest may load the scene more than once: the last one plays).
         var handler = (MatchHandler)program.RootComponent;
         var state = MatchFlowHandler.Instance.States.FirstOrDefault();
-        playing = true;
-        // Coarser frames (1/15 s) for the set: its animations, banners and turn clocks take a quarter of the frames.
-        EngineHost.FrameTime = 1f / 15;
         int Sets(string team) => (int)typeof(MatchHandler).GetField(team, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler = program.RootComponent as MatchHandler ?? handler);
-        if (!Until(() => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), null, 150))
-            return Fail($"the set never ended (phase {handler.Phase}, sets {Sets("Team1Match")}-{Sets("Team2Match")})");
-        playing = false;
+        Until("the match's end", () => (Sets("Team1Match") == match.NeedWin || Sets("Team2Match") == match.NeedWin) && (!isHost || state.IsEnd), Act);
         Console.WriteLine($"result: {Sets("Team1Match")}-{Sets("Team2Match")}" + (isHost ? $", flow {state.BlueMatch}-{state.RedMatch}" : "")
             + $" ({Time.frameCount} frames, {EngineHost.Exceptions.Count} exceptions)");
         foreach (var e in EngineHost.Exceptions.Take(3)) Console.WriteLine(e);
-        // The host's Steam broker lives in its process: the guest is done first.
-        if (!isHost) Until(() => false, null, 2);
-        else Until(() => !network.IsConnected(1), null, 10);
+        // Both are back in the room; the guest readies for another match, and the host kicks it instead.
+        Until("the room again", () => Scene == lobby + "Scene");
+        if (isHost)
+        {
+            Until("the guest ready again", () => network.NowLobby.MemberCount == 2 && Lobby().AllReady());
+            Press("LobbyChatInput.text=/kick 7002", "LobbyChatInput.OnEndEdit");
+            // The host's process runs the Steam broker: it is the last to go.
+            Until("the guest gone", () => network.NowLobby.MemberCount == 1);
+            Console.WriteLine("the guest left the room");
+        }
+        else
+        {
+            Press(lobby + ".ToggleReady");
+            Until("the title", () => Scene == "TitleScene");
+            Console.WriteLine("kicked: " + Scene);
+        }
         return 0;
     }
 
+    // The guest finds the room in the list once the host's room scene has written these settings, and joins.
+    static void Join(string[] settled)
+    {
+        var listed = false;
+        Until("the room listed", () => listed && UnityEngine.Object.FindObjectOfType<LobbyRoom>(), () =>
+        {
+            listed = SteamMatchmaking.LobbyList.RequestAsync().Result?.Any(l => settled.All(k => l.GetData(k) != "")) ?? false;
+            Press("LobbyList.Refresh");
+        });
+        Press("LobbyRoom.Select", "LobbyList.Join");
+    }
+
+    // The league host: adds two bots and starts once the guest is ready; the league starts on day 1 with the
+    // room's and the window's settings and its schedule.
+    static int League()
+    {
+        var said = Lobby().Chat.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Contains(" : "));
+        Console.WriteLine("lobby chat: " + said);
+        Press("LobbyTeamContainer.AddBot", "LobbyTeamContainer.AddBot");
+        Until("four teams", () => ((LeagueLobby)Lobby()).Teams.Teams.Count == 4);
+        Press("LeagueLobby.Run");
+        Until("the league", () => Scene == "InGameScene");
+        var league = Store.Global.Get<MultiplayData>(0).League;
+        var plus = Store.Global.Get<GamePlusData>(0);
+        Console.WriteLine($"league: {Today.PlayerCount} vs {Today.PlayerCount}, round {league.Round}, gold {league.StartGold}/{Today.Gold}, level {Store.Global.Get<LeagueInfo>(0).Level}, "
+            + $"expand {league.IsExpand}, new champions {league.AddNewChampion}/{plus.Champion}, intensity {plus.Intensity}, term {plus.Term}");
+        var schedule = Store.Global.GetAll<MatchSchedule>();
+        Console.WriteLine("schedule: " + string.Join(" ", schedule.GroupBy(s => s.Date.Day).OrderBy(d => d.Key).Select(d => $"{d.Key}:{d.Count()}"))
+            + $", {schedule.Distinct().Count()} matches");
+        Until("the guest gone", () => !network.IsConnected(1));
+        return 0;
+    }
+
+    // The saved league hosted again (the host's newest save); the guest joins and asks for the last team. Both end
+    // the days up to the first league day, on which they meet, and play that match to its end.
+    static int Saved(bool isHost)
+    {
+        if (isHost)
+        {
+            Press("LoadGameHostPanel.Open", "LoadGameHostPanel.Title=saved", "LoadGameHostPanel.Create", "LoadMultiGameUI.Open", "LoadMultiGameSlot.Click");
+            Until("the guest on team 3, ready", () => Scene == "LeagueLobbyScene" && Lobby().AllReady() && ((LeagueLobby)Lobby()).Teams.GetMatching(3) == 7002);
+            Press("LeagueLobby.Run");
+        }
+        else
+        {
+            Join(new[] { "Matching", "Round" });
+            Until("the room", () => Scene == "LeagueLobbyScene" && Store.Global.Count<TeamInfo>() == 4);
+            Press("TeamSelectPopup.Open", "TeamSelectSlot.ChangeTeam", "Right", "A", "Right", "A", "Right", "A");
+            Until("team 3", () => network.NowLobby.GetData("Matching").Contains("\"3\":7002"));
+            Press("LeagueLobby.ToggleReady");
+        }
+        Until("the league", () => Scene == "InGameScene");
+        if (!isHost) network.SendToServer(new ChatPacket { Text = "on day 1" });
+        Until("the match day", () => Scene == "MatchScene", Act);
+        InSet(isHost);
+        Until("the next day", () => Scene == "InGameScene" && Today.Time.Day == 8, Act);
+        var match = Store.Global.QuerySingle<MatchSchedule>(s => s.Date.Day == 7 && s.BlueTeam.ID == 0);
+        var day = $"day {Today.Time.Season}/{Today.Time.Day}" + (isHost ? "" : $" as team {NetworkHandler.PlayerIndex}");
+        Console.WriteLine($"{day}, day 7: {match.BlueTeam.ID} v {match.RedTeam.ID} {match.BlueScore}-{match.RedScore}");
+        if (isHost)
+        {
+            var chat = MultiLeagueHandler.Instance.Chat.First();
+            Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
+            Until("the guest gone", () => !network.IsConnected(3));
+        }
+        return 0;
+    }
+
+    static void InSet(bool isHost)
+    {
+        Console.WriteLine(isHost ? $"in set: MatchScene, flows {MatchFlowHandler.Instance.States.Count}" : $"in set: MatchScene as team {NetworkHandler.PlayerIndex}");
+        // Coarser frames (1/15 s) for the set: its animations, banners and turn clocks take a quarter of the frames.
+        EngineHost.FrameTime = 1f / 15;
+    }
+
+    // A player's next keys: in a set, Key; on the home screen, those of the window shown, once it has shown.
+    static void Act()
+    {
+        if (Scene == "MatchScene")
+        {
+            program.Press(Key());
+            return;
+        }
+        if (quiet < 30 || Scene != "InGameScene") return;
+        var top = Syvovan.UI.FocusStack.Top;
+        // A news: a sponsor's offer is taken and confirmed, other news (and a sponsor's once taken) confirmed if they
+        // ask and closed;
+        // the next-day popup's button; else Y, which shows the news left or the next-day popup.
+        if (top && top.TryGetComponent<Ver2.NewsPanel>(out var panel))
+            Press(panel.GetComponentInChildren<Ver2.SponserNewsContents>()?.Confirm.activeSelf ?? false ? new[] { "Right", "A", "Menu" } : new[] { "Menu", "B" });
+        else Press(top && top.name == "NextPopup" ? "A" : "Y");
+    }
+
     // Ban/pick: Right past the champions already banned or picked, A on a free one (on the other side's turn the
-    // panel takes no input); elsewhere Y, which readies the line-up and swap screens.
+    // panel takes no input); elsewhere Y and A, which ready the line-up and swap screens, answer in the locker room
+    // and close the results.
     static string Key()
     {
-        if (((MatchHandler)program.RootComponent).Phase != MatchPhase.BanPick) return "Y";
+        if (((MatchHandler)program.RootComponent).Phase != MatchPhase.BanPick) return presses++ % 2 == 0 ? "Y" : "A";
         var selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
         var slot = selected ? selected.GetComponent<BanPickSlot>() : null;
         if (slot && slot.Selected) return "Right";
         return "A";
     }
 
-    static int Fail(string why)
+    // Runs frames (and the scene loads they ask for) until the condition holds; `every` runs whenever the keys typed
+    // before have been taken.
+    static void Until(string what, Func<bool> condition, System.Action every = null)
     {
-        Console.WriteLine("FAILED: " + why + " (scene " + SceneManager.GetActiveScene().name + ")");
-        foreach (var e in EngineHost.Exceptions.Take(5)) Console.WriteLine(e);
-        return 1;
-    }
-
-    static bool Settled(string[] keys)
-    {
-        var lobbies = SteamMatchmaking.LobbyList.RequestAsync().Result;
-        return lobbies != null && lobbies.Any(l => keys.All(k => l.GetData(k) != ""));
-    }
-
-    // Both end day 1 with the next-day popup's button (B closes the news, Y opens the popup, A presses it); the
-    // host advances the day once both are ready. The guest says so in the league chat, which the host waits for
-    // before it leaves (its process runs the broker).
-    static int Day(NetworkHandler network, bool isHost)
-    {
-        if (!Until(() => Scene == "InGameScene")) return Fail("the league never started");
-        if (!Until(() => Store.Global.Get<TodayData>(0).Time.Day == 2, () => { if (program.KeysTaken) Press("B", "Y", "A"); })) return Fail("the day never advanced");
-        var time = Store.Global.Get<TodayData>(0).Time;
-        Console.WriteLine(isHost ? $"day {time.Season}/{time.Day}" : $"day {time.Season}/{time.Day} as team {NetworkHandler.PlayerIndex}");
-        if (isHost)
+        Console.WriteLine("wait: " + what);
+        while (!condition())
         {
-            if (!Until(() => MultiLeagueHandler.Instance.Chat.Count > 0)) return Fail("no word from the guest");
-            var chat = MultiLeagueHandler.Instance.Chat[0];
-            Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
-        }
-        else
-        {
-            network.SendToServer(new ChatPacket { Text = "on day 2" });
-            Until(() => false, null, 2);
-        }
-        return 0;
-    }
-
-    // Runs frames (and the scene loads they ask for) until the condition holds; `every` runs once a second.
-    static bool Until(Func<bool> condition, System.Action every = null, int seconds = 60)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        var next = DateTime.UtcNow;
-        while (DateTime.UtcNow < end)
-        {
-            if (condition()) return true;
-            if (every != null && DateTime.UtcNow >= next)
+            quiet = program.KeysTaken ? quiet + 1 : 0;
+            if (every != null && program.KeysTaken)
             {
                 every();
-                next = DateTime.UtcNow.AddSeconds(1);
+                if (!program.KeysTaken) quiet = 0;
             }
-            if (playing && Scene == "MatchScene" && program.KeysTaken) program.Press(Key());
             // Online, outside a set, the start's frame waits on the other copy; the set's frames run back to back.
             program.Frame();
         }
-        return condition();
     }
+
+    static TodayData Today => Store.Global.Get<TodayData>(0);
 
     static string Scene => SceneManager.GetActiveScene().name;
 

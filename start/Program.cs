@@ -42,9 +42,10 @@ public class Program
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward());
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
         SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
+        // The house's spots: vases the athletes water, and a spot to stand.
+        SceneBuilder.List<GamingHouse>("Places", typeof(HouseVase), typeof(HouseVase), typeof(HouseVase), typeof(HousePlace));
         SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
@@ -66,7 +67,7 @@ public class Program
         SceneBuilder.List<MatchResultReward>("Materials", 4);
         SceneBuilder.Value<MatchRankBoard>("InGameScene", "InGameScene");
         SceneBuilder.Value<MatchRankBoard>("EndingScene", "EndingScene");
-        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer));
+        SceneBuilder.With<LockerRoomView>(typeof(SpriteRenderer), typeof(LockerRoomClock));
         SceneBuilder.With<LockerRoomBubble>(typeof(CanvasGroup));
         SceneBuilder.Field<LockerRoomChat>("Panel", typeof(Syvovan.UI.UIElement));
         foreach (var icon in new[] { "Condition", "Attack", "Defence" }) SceneBuilder.Field<LockerRoomPlayer>(icon, typeof(SpriteRenderer));
@@ -75,7 +76,9 @@ public class Program
         foreach (var place in new[] { "Chairs", "CandSit", "Standing", "ChairSits", "CandEnds" }) SceneBuilder.List<LockerRoomView>(place, 6);
         SceneBuilder.Prefab<LockerRoomView>("CoachPrefab", "Scenes/LockerRoomCoach");
         SceneBuilder.Prefab<LockerRoomView>("PlayerPrefab", "Scenes/LockerRoomPlayer");
-        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer));
+        SceneBuilder.Prefab<LockerRoomView>("ObjectPrefab", typeof(SpriteRenderer), typeof(LockerRoomObject));
+        SceneBuilder.List<LockerRoomObject>("Sprites", 3);
+        SceneBuilder.List<LockerRoomView>("Path", 2);
         SceneBuilder.Field<MatchHandler>("ExtendNumber", typeof(UnityEngine.UI.Text));
         SceneBuilder.Prefab<MatchKillLogList>("LogPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<BanPickView>("BanPickSlot", typeof(BanPickSlot));
@@ -102,6 +105,27 @@ public class Program
         SceneBuilder.Prefab<MatchResultLeague>("RankPrefab", typeof(MatchRankTeam));
         SceneBuilder.Prefab<StadiumIntro>("ChatPrefab", typeof(StadiumChat), typeof(CanvasGroup));
         SceneBuilder.Prefab<LockerRoomPeople>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(Ver2.LockerRoomName));
+        // The match screen: the strategy panel's choices, surrender, pause, the results boards, the stadium and the
+        // locker room's clock.
+        SceneBuilder.With<StrategyPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        foreach (var list in new[] { "Timings", "Combos", "Distances", "ApplyLabels", "ApplyLocks" }) SceneBuilder.List<StrategyPanel>(list, 3);
+        SceneBuilder.Choices<StrategyPanel>("Timings", null, (p, i) => p.SetTiming(i));
+        SceneBuilder.Choices<StrategyPanel>("Combos", "ComboContainer", (p, i) => p.SetCombo(i));
+        SceneBuilder.Choices<StrategyPanel>("Distances", "DistanceContainer", (p, i) => p.SetDistance(i));
+        SceneBuilder.Field<MatchHandler>("SurrenderUI", typeof(SurrenderUI), typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<MatchHandler>("Downsampling", typeof(Downsampling));
+        SceneBuilder.Field<MatchHandler>("MultiSwapTimeLimit", typeof(MatchMultiTimeViewer));
+        SceneBuilder.Field<MatchResultPanel>("ProcessButton", typeof(ProcessButton));
+        SceneBuilder.With<MatchAthleteSlot>(typeof(MatchPropertyViewer));
+        SceneBuilder.Field<PauseHandler>("PauseUI", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Button<PauseHandler>("PauseUI", p => p.Quit());
+        SceneBuilder.Hidden<PauseHandler>("PauseUI");
+        SceneBuilder.Field<MatchResultLeague>("RankView", typeof(UnityEngine.UI.VerticalLayoutGroup));
+        SceneBuilder.With<Ver2.MatchResultWorlds>(typeof(Syvovan.UI.UIElement));
+        foreach (var (round, slots) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.MatchResultWorlds>(round, slots);
+        SceneBuilder.Prefab<StadiumIntro>("Stadium", "Scenes/Stadium");
+        SceneBuilder.Prefab<Stadium>("BirdPrefab", typeof(SpriteRenderer));
+        SceneBuilder.List<LockerRoomClock>("Digit", 10);
         // News contents.
         SceneBuilder.With<Ver2.NewsPanel>(typeof(Syvovan.UI.UILayout));
         SceneBuilder.Field<Ver2.SponserNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
@@ -122,8 +146,229 @@ public class Program
         SceneBuilder.Prefab<Ver2.PatchNewChampion>("SlotPrefab", typeof(Ver2.PatchNewChampionSlot));
         SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
+        SceneBuilder.Prefab<Ver2.PracticeNewsContents>("TeamSlot", typeof(Ver2.PracticeNewsSlot));
+        SceneBuilder.Click<Ver2.PracticeNewsSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.PracticeNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
+        SceneBuilder.List<GiftSlot>("MaterialIcon", 4);
+        SceneBuilder.List<Ver2.SponserNewsContents>("Materials", 4);
+        SceneBuilder.Prefab<Ver2.ContractNewsContents>("AthleteSlotPrefab", typeof(Ver2.ContractSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Button<Ver2.ContractSlot>("OkButton", s => s.OkClick());
+        SceneBuilder.Button<Ver2.ContractSlot>("CancelButton", s => s.CancelClick());
+        SceneBuilder.Prefab<Ver2.InterviewContents>("AnswerPrefab", typeof(InterviewAnswer));
+        SceneBuilder.List<InterviewAnswer>("Answers", 4);
+        SceneBuilder.Choices<InterviewAnswer>("Answers", null, (a, i) => a.Answer(i));
+        SceneBuilder.Prefab<Ver2.InterviewContents>("ResultPrefab", typeof(InterviewResult));
+        SceneBuilder.Prefab<InterviewResult>("ResponseSlot", typeof(Ver2.InterviewResponseSlot));
+        SceneBuilder.Prefab<InterviewResult>("NoResponseSlot", typeof(I18nLabel));
+        SceneBuilder.List<MetaReportView>("Meta", 3);
+        SceneBuilder.List<MetaReportView>("Synergy", 2);
+        SceneBuilder.List<MetaReportView>("Pick", 5);
+        SceneBuilder.List<EventMatchRequestNewsView>("Buttons", 4);
+        SceneBuilder.Choices<EventMatchRequestNewsView>("Buttons", "Container", (v, i) => v.OnSelect(i));
+        SceneBuilder.Prefab<WorldsReportView>("SlotPrefab", typeof(WorldsReportSlot));
+        SceneBuilder.Prefab<AthleteInfoPopup>("SlotPrefab", typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<TrainingReportAthlete>("ExpSlot", typeof(TrainingReportChamp), typeof(ExpColorSetter), typeof(UIHover));
+        SceneBuilder.Prefab<NewChampionReportView>("Slot", typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<Ver2.MemberChampSlot>("Pick", typeof(UnityEngine.UI.Image));
         SceneBuilder.Prefab<Ver2.SaveUI>("SlotPrefab", typeof(Ver2.SaveSlot));
+        // TitleScene: the windows of the title's menu and their cells. The plain new game has no New Game+ panel
+        // (New Game+ has a new-game panel of its own); a save row's button is its Action child.
+        SceneBuilder.Value<NewGamePanel>("TitleScene", "TitleScene");
+        SceneBuilder.Empty<NewGamePanel>("Plus");
+        SceneBuilder.List<NewGamePanel>("Symbols", 8);
+        SceneBuilder.List<NewGamePanel>("Hairs", 4);
+        SceneBuilder.List<ProfilePanel>("Symbols", 8);
+        SceneBuilder.List<ProfilePanel>("Hairs", 4);
+        SceneBuilder.List<ChangeTeamInfoPopup>("Symbols", 8);
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
+        SceneBuilder.Value<NewGamePlusBanpick>("DefaultOption", 3);
+        SceneBuilder.Value<NewGamePlusIntensity>("DefaultOption", 1);
+        SceneBuilder.Value<NewGamePlusTerm>("DefaultOption", 1);
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
+        SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
+        SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.LoadSlot>("Action", s => s.Click());
+        SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
+        SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
+        SceneBuilder.Click<TeamListSlot>(s => s.Click());
+        SceneBuilder.Value<ResolutionManager>("Resolutions", new List<Vector2Int> { new(1280, 720), new(1600, 900), new(1920, 1080) });
+        SceneBuilder.Field<AudioHandler>("BGM", typeof(VolumeChanger));
+        SceneBuilder.Value<VolumeChanger>("Key", "BGMVolume");
+        SceneBuilder.Value<Credit>("Speed", 60f);
+        // The weekly panel (X): its activities' buttons, then for each the athlete list, the choice and the progress.
+        SceneBuilder.List<WeeklyPanel>("Slots", 3);
+        SceneBuilder.Choices<WeeklyPanel>("Slots", null, (w, i) => new System.Action[] { w.OpenStreaming, w.OpenSpecial, w.OpenMental }[i]());
+        SceneBuilder.With<ActivitySlot>(typeof(UIHover), typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Prefab<StreamingAthleteSelect>("SlotPrefab", typeof(StreamingAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<SpecialAthleteSelect>("SlotPrefab", typeof(SpecialAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<MentalAthleteSelect>("SlotPrefab", typeof(MentalAthleteSlot), typeof(Ver2.AthleteBrief));
+        SceneBuilder.Click<StreamingAthleteSlot>(s => s.Click());
+        SceneBuilder.Click<SpecialAthleteSlot>(s => s.Click());
+        SceneBuilder.Click<MentalAthleteSlot>(s => s.Click());
+        SceneBuilder.Field<StreamingMissionSelect>("Scenario", typeof(HairMover), typeof(Animator), typeof(StreamingAthlete));
+        SceneBuilder.Value<StreamingAthlete>("Speed", 1f);
+        SceneBuilder.Prefab<StreamingMissionSelect>("MissionPrefab", typeof(StreamingMissionSlot), typeof(UIHover));
+        SceneBuilder.Click<StreamingMissionSlot>(s => s.Click());
+        SceneBuilder.Field<StreamingProgress>("Result", typeof(I18nLabel));
+        SceneBuilder.Field<StreamingProgress>("Scenario", typeof(Animator));
+        SceneBuilder.Prefab<StreamingProgress>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(StreamingChat));
+        SceneBuilder.Prefab<StreamingProgress>("DonationPrefab", typeof(I18nLabel), typeof(StreamingDonation));
+        SceneBuilder.List<StreamingProgress>("DonationIconPrefab", 1);
+        SceneBuilder.List<SpecialAthleteSelect>("Backgrounds", 3);
+        SceneBuilder.With<SpecialTrainingSelect>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<SpecialTrainingSelect>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover), typeof(SpecialTrainingSlot));
+        SceneBuilder.Field<SpecialTrainingSelect>("Athlete", typeof(HairMover), typeof(Animator));
+        SceneBuilder.List<SpecialTrainingSelect>("Subs", 7);
+        SceneBuilder.Click<SpecialTrainingSlot>(s => s.Select());
+        SceneBuilder.With<SpecialProgress>(typeof(Ver2.AthleteBrief));
+        foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<SpecialProgress>(actor, typeof(Animator));
+        SceneBuilder.Field<SpecialProgress>("StatChampion", typeof(UnityEngine.UI.Image));
+        SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<MentalPropertySelect>("AthleteView", typeof(HairMover), typeof(Animator));
+        foreach (var label in new[] { "PropertyTitle", "PropertyDesc", "PropertyButtonText" }) SceneBuilder.List<MentalPropertySelect>(label, 3);
+        SceneBuilder.List<MentalPropertySelect>("PropertyButtons", 4);
+        SceneBuilder.Choices<MentalPropertySelect>("PropertyButtons", null, (m, i) => m.Select(i));
+        SceneBuilder.With<MentalProgress>(typeof(Ver2.AthleteBrief));
+        foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<MentalProgress>(actor, typeof(Animator));
+        SceneBuilder.Field<MentalProgress>("Face", typeof(UnityEngine.UI.Image));
+        SceneBuilder.List<MentalProgress>("Pres", 3);
+        SceneBuilder.List<MentalProgress>("Afters", 3);
+        SceneBuilder.Value<MentalProgress>("EffectPos", new List<Vector2> { new Vector2(-20, 10), new Vector2(0, 20), new Vector2(20, 10) });
+        SceneBuilder.Prefab<MentalProgress>("EffectPrefab", typeof(Ver2.MemberPropertySlot), typeof(CanvasGroup));
+        // The home screen (InGameScene): the message dialog's buttons, and the windows the menu opens with their slots
+        // and buttons (the menu itself is laid out in Home).
+        // A button of the layout may take the selection (ButtonNode gives its buttons a FocusHandler).
+        SceneBuilder.With<UnityEngine.UI.Button>(typeof(Syvovan.UI.FocusHandler));
+        SceneBuilder.Button<Syvovan.UI.Modal>("YesLabel", m => m.Yes());
+        SceneBuilder.Button<Syvovan.UI.Modal>("NoButton", m => m.No());
+        SceneBuilder.List<Ver2.RecruitPopup>("Slots", 4);
+        SceneBuilder.With<Ver2.RecruitSlot>(typeof(Syvovan.UI.UIElement), typeof(Ver2.AthleteBrief));
+        foreach (var panel in new[] { "Try", "Progress", "Result" }) SceneBuilder.Field<Ver2.RecruitSlot>(panel, typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<Ver2.RecruitSlot>("TryProgress", typeof(UIHover));
+        SceneBuilder.Button<Ver2.RecruitSlot>("Try", s => s.TryRecruit());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
+        SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
+        SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
+        SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.UpgradeSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.UpgradePopup>("TabUpgradeButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.UpgradePopup>("TabUpgradeButton", p => p.GamingHouseUpgrade());
+        SceneBuilder.List<Ver2.EquipList>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipList>("Makings", 3);
+        SceneBuilder.List<Ver2.EquipList>("MaterialCounts", 4);
+        SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Index<Ver2.EquipList>("Makings", "Idx");
+        SceneBuilder.List<Ver2.EquipMakingSlot>("Materials", 4);
+        SceneBuilder.List<Ver2.EquipMakingSlot>("UsedCount", 4);
+        SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
+        SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
+        SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
+        SceneBuilder.Index<Ver2.EquipMakingPopup>("Slots", "Type");
+        SceneBuilder.Button<Ver2.MakingMaterialSlot>("Count", s => s.UpdateCount(1), s => s.UpdateCount(-1));
+        SceneBuilder.Button<Ver2.EquipMakingPopup>("Cost", p => p.Apply());
+        SceneBuilder.Field<Ver2.EquipResultPopup>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
+        SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
+        SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("NewSlotPrefab", typeof(Ver2.ScrimNewSlot), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimNewSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimListUI>("SlotPrefab", typeof(Ver2.ScrimListSlot));
+        SceneBuilder.Prefab<Ver2.ScrimListSlot>("ChampSlot", typeof(Ver2.MemberChampSlot));
+        SceneBuilder.Field<Ver2.ScrimListSlot>("DetailButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.ScrimListSlot>("DetailButton", s => s.Click());
+        SceneBuilder.Prefab<Ver2.ScrimUI>("SlotPrefab", typeof(Ver2.ScrimSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ScrimSlot>(s => s.OnSelect());
+        SceneBuilder.List<Ver2.ScrimSlot>("OrderSprite", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("BlueSlots", 4);
+        SceneBuilder.List<Ver2.ScrimResultUI>("RedSlots", 4);
+        SceneBuilder.Field<Ver2.ScrimResultUI>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.ScrimResultUI>("CloseButton", p => p.Close());
+        // The roster: a click on a member opens its detail (MemberSlot's own listener).
+        SceneBuilder.Prefab<Ver2.MemberList>("HeaderPrefab", typeof(I18nLabel));
+        SceneBuilder.Prefab<Ver2.MemberList>("MemberPrefab", typeof(Ver2.MemberSlot), typeof(UIFirstFocus));
+        SceneBuilder.With<Ver2.MemberSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.List<Ver2.MemberSlot>("Exps", 8);
+        for (var i = 0; i < 8; i++) SceneBuilder.Field<Ver2.MemberSlot>("Exps" + i, typeof(Ver2.MemberChampSlot));
+        SceneBuilder.List<Ver2.MemberSlot>("Stars", 5);
+        SceneBuilder.With<Ver2.MemberDetail>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Field<Ver2.MemberDetail>("FireButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<Ver2.MemberDetail>("FireButton", d => d.Fire());
+        foreach (var label in new[] { "XLabelPrefab", "YLabelPrefab" }) SceneBuilder.Prefab<UILineGraph>(label, typeof(UnityEngine.UI.Text));
+        foreach (var part in new[] { "PointPrefab", "LinePrefab" }) SceneBuilder.Prefab<UILineGraph>(part, typeof(UnityEngine.UI.Image));
+        SceneBuilder.Button<Ver2.MemberNameChange>("Name", n => n.ChangeName());
+        // Standings: the league table, its leaders, the playoff bracket; the Worlds bracket.
+        SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
+        SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.Prefab<Ver2.WorldsList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.With<Ver2.PlayoffList>(typeof(Ver2.PlayoffView));
+        SceneBuilder.List<Ver2.PlayoffView>("Slots", 4);
+        SceneBuilder.List<Ver2.PlayoffView>("Dates", 4);
+        SceneBuilder.With<Ver2.PlayoffSlot>(typeof(Syvovan.UI.UILayout));
+        foreach (var (round, count) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.WorldsList>(round, count);
+        SceneBuilder.List<Ver2.ScheduleList>("Slots", 4);
+        // History and statistics: the two tabs (LB/RB), the sort headers of the champions' tables.
+        SceneBuilder.List<Ver2.HistoryUI>("Tabs", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabBG", 2);
+        SceneBuilder.List<Ver2.HistoryUI>("TabButtons", 2);
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs0", typeof(HistoryPerfTab));
+        SceneBuilder.Field<Ver2.HistoryUI>("Tabs1", typeof(HistoryDataTab));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("PerfPrefab", typeof(Ver2.HistoryPerfSlot));
+        SceneBuilder.Prefab<Ver2.HistoryUI>("StatPrefab", typeof(Ver2.HistoryStatSlot));
+        SceneBuilder.List<Ver2.HistoryUI>("StatHeader", 6);
+        SceneBuilder.List<Ver2.ChampStatPanel>("Header", 11);
+        SceneBuilder.Index<Ver2.ChampStatPanel>("Header", "Category");
+        SceneBuilder.Index<Ver2.HistoryUI>("StatHeader", "Category", new object[] { Ver2.ChampStatPanel.SortCategory.Name, Ver2.ChampStatPanel.SortCategory.WinRate,
+            Ver2.ChampStatPanel.SortCategory.Pick, Ver2.ChampStatPanel.SortCategory.Win, Ver2.ChampStatPanel.SortCategory.Lose, Ver2.ChampStatPanel.SortCategory.Rate });
+        SceneBuilder.Click<Ver2.ChampStatPanelHeader>(h => h.Click());
+        SceneBuilder.Prefab<Ver2.ChampStatPanel>("ChampSlotPrefab", typeof(ChampStatSlot));
+        // Champion info: a category tab a button; a click on a champion opens its detail.
+        SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
+        SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
+        // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
+        SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
+        SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
+        SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
+        SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
+        // The header: the next-day arrow, the award day's popup (skip to the next day, or cancel), the notifications
+        // (a panel that keeps showing when it loses the keys; its close button), the weekly button.
+        SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
+        SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
+        SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
+        SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
+        SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
+        SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<AlertPanel>("CloseButton", a => a.Close());
+        // The online league's waiting room (Home): the coaches, their names and chat bubbles; its computer's page, the
+        // competition's table or bracket (LT/RT: the leaders); the league chat's lines.
+        SceneBuilder.Prefab<WaitingRoom>("MyPrefab", "Scenes/WaitingCoach");
+        SceneBuilder.Prefab<WaitingRoom>("OtherPrefab", "Scenes/WaitingCoachOther");
+        SceneBuilder.Prefab<WaitingRoom>("NamePrefab", typeof(UnityEngine.UI.Text), typeof(WaitingRoomName));
+        SceneBuilder.Prefab<WaitingRoom>("ChatPrefab", typeof(WaitingChatBubble));
+        SceneBuilder.List<ComputerRankPage>("LeagueTeams", 10);
+        SceneBuilder.List<ComputerRankPage>("Teams", 16);
+        foreach (var (round, count) in new[] { ("Matches16", 8), ("Matches8", 4), ("Matches4", 2), ("Matches2", 1) }) SceneBuilder.List<ComputerRankPage>(round, count);
+        SceneBuilder.Prefab<LeagueChat>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(LobbyChat));
+        SceneBuilder.List<ImageNumberFont>("Digits", 10);
+        // Parts of the home screen that no code opens yet (SoloRankUI.Init, AthleteStatPanel.Init have no caller): the
+        // solo rank's champion grid and its dialogue box, an athlete's champion ranking.
+        SceneBuilder.Prefab<SoloRankUI>("SlotPrefab", typeof(SoloRankSlot), typeof(UnityEngine.UI.Button));
+        SceneBuilder.Prefab<AthleteStatPanel>("ChampionRankPrefab", typeof(ChampStatSlot));
+        // The member detail's traits, each with its description; the equipped item's mark grows in.
+        SceneBuilder.Prefab<Ver2.MemberDetail>("PropSlot", typeof(Ver2.MemberPropertyDetailSlot));
+        SceneBuilder.Field<Ver2.ChangeEquipSlot>("SelectedBG", typeof(ItemSlotHover));
+        // The profile window: a page of logos (the first cell imports one), a page of hairs; a click on a cell picks it.
+        SceneBuilder.List<ChangeProfilePopup>("Symbols", 10);
+        SceneBuilder.List<ChangeProfilePopup>("Hairs", 5);
+        SceneBuilder.With<NewGameSymbolSelector>(typeof(UIHover));
+        SceneBuilder.With<NewGameHairSelector>(typeof(UIHover));
+        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
+        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);
@@ -166,8 +411,15 @@ public class Program
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
         Config = Loader.LoadConfig();
+        // The ban/pick bench's inspector values: every champion's patch, both sides' search depth, the traits.
+        SceneBuilder.Value<BanPickTestHandler>("Patch", 99);
+        SceneBuilder.Value<BanPickTestHandler>("BlueMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("RedMonteK", 40);
+        SceneBuilder.Value<BanPickTestHandler>("Property", Loader.Load<PropertyConfig>("Career/Property"));
+        SceneBuilder.Value<MentalProgress>("Property", Config.PropertyTraining.Property);
         // The 1-v-1 room's athletes of each level (amateur ... worlds), for a draft.
         SceneBuilder.Value<SingleMatchLobby>("AthleteConfig", Enumerable.Range(1, 5).Select(i => Loader.Load<RecruitConfig>("Lobby/Athlete" + i)).ToList());
+        SceneBuilder.Value<Ver2.UpgradePopup>("Upgrades", Config.Upgrades);
         // Scene-wide singletons the game's code finds by tag; they live across scenes.
         var i18n = new GameObject("I18n") { tag = "I18n" };
         i18n.SetActive(false);
@@ -255,9 +507,21 @@ public class Program
                 if (next == "ESC") input.GetComponent<PlayerInput>().currentControlScheme = "Keyboard";
                 else input.GetComponent<PlayerInput>().currentControlScheme = "Gamepad";
                 input.SendMessage("On" + next, new InputValue(true), SendMessageOptions.DontRequireReceiver);
+                // The engine's own key state too (Input.anyKey): the keyboard's Escape, else a pad button.
+                Input.PressKey(next == "ESC" ? KeyCode.Escape : KeyCode.JoystickButton0);
                 // The UI input module: A submits the selected button.
                 var selected = EventSystem.current.currentSelectedGameObject;
-                if (next == "A") SceneBuilder.Submit(selected);
+                if (next == "A")
+                    try
+                    {
+                        SceneBuilder.Submit(selected);
+                    }
+                    catch (Exception e)
+                    {
+                        // As the engine does with an On Click that throws: logged, and play goes on.
+                        EngineHost.Exceptions.Add(e);
+                        Debug.LogException(e);
+                    }
                 if (next is "Up" or "Down" or "Left" or "Right") InputHandler.Focused = SceneBuilder.Navigate(selected, next);
                 held = next;
             }
@@ -275,7 +539,9 @@ public class Program
         ReportDemo();
         // The window that has the keys now (what the next key acts on).
         var top = Syvovan.UI.FocusStack.Top;
-        if (top != focus && top) Console.WriteLine("focus " + top.name);
+        // A message or a news shows its text (its key where the language has none).
+        var said = top ? top.GetComponent<Syvovan.UI.Modal>()?.Text ?? top.GetComponent<Ver2.NewsPanel>()?.Title : null;
+        if (top != focus && top) Console.WriteLine("focus " + top.name + (said ? ": " + (said.text is "" ? said.Key : said.text) : ""));
         focus = top;
         // The match's phases (ban/pick, ready, in match, end...) and the score of each set.
         if (RootComponent is MatchHandler match && match && match.Phase != phase)
@@ -344,16 +610,27 @@ public class Program
         var argument = token.Contains('=') ? token.Substring(name.Length + 1) : null;
         var typeName = name.Substring(0, name.LastIndexOf('.'));
         var member = name.Substring(typeName.Length + 1);
-        var type = typeof(Config).Assembly.GetType(typeName);
-        // The shown one first; a closed window's own button opens it.
-        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(o => !((Component)o).gameObject.activeInHierarchy).FirstOrDefault();
+        // The type by its full name, or by its name alone (Ver2.SaveUI as SaveUI).
+        var type = typeof(Config).Assembly.GetType(typeName) ?? typeof(Config).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
+        // The one in the focused window first, then the shown one; a closed window's own button opens it.
+        var top = Syvovan.UI.FocusStack.Top;
+        var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
+            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("no " + typeName + " in the scene");
             return;
         }
-        // A clicked button is the selected one.
-        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out _)) InputHandler.Focused = target.gameObject;
+        // A clicked button is the selected one; one that a player cannot press (hidden, not interactable) stays as it is.
+        if (target.TryGetComponent<UnityEngine.UI.Selectable>(out var button))
+        {
+            if (!target.gameObject.activeInHierarchy || !button.IsInteractable())
+            {
+                Console.WriteLine(typeName + " is not interactable");
+                return;
+            }
+            InputHandler.Focused = target.gameObject;
+        }
         // The member of that object's component that has it (the named one first): a text field types, a text
         // property is set, a method is called.
         foreach (var c in target.GetComponents<Component>().OrderBy(c => c != target))
@@ -382,6 +659,9 @@ public class Program
 
     public bool KeysTaken => keys.IsEmpty;
 
+    /// <summary>The match screen's panels that several others point at.</summary>
+    static readonly Type[] MatchParts = { typeof(MatchResultPanel), typeof(MatchHeader), typeof(SwapHandler), typeof(TutorialHandler), typeof(LockerRoom), typeof(LockerRoomView), typeof(LockerRoomChat) };
+
     /// <summary>Brings up a scene: its root objects, built as the scene file lays them out.</summary>
     public void Load(string scene)
     {
@@ -400,21 +680,27 @@ public class Program
         switch (scene)
         {
         case "TitleScene":
-            RootComponent = b.Root<TitleHandler>("TitleHandler");
-            // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
-            var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
-            ((TitleHandler)RootComponent).MultiButtons = multi.GetComponent<CanvasGroup>();
-            b.Share(multi).Window<ProfilePanel>("ProfilePanel");
-            b.Root<TitleGameRunner>("TitleGameRunner");
+            RootComponent = Title(b);
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
+            // The weekly panel and its activity windows point at each other.
+            b.Share(b.Window<WeeklyPanel>("WeeklyPanel")).Share(b.Window<StreamingAthleteSelect>("StreamingAthleteSelect"))
+                .Share(b.Window<StreamingMissionSelect>("StreamingMissionSelect")).Share(b.Window<StreamingProgress>("StreamingProgress"))
+                .Share(b.Window<SpecialAthleteSelect>("SpecialAthleteSelect")).Share(b.Window<SpecialTrainingSelect>("SpecialTrainingSelect"))
+                .Share(b.Window<SpecialProgress>("SpecialProgress")).Share(b.Window<MentalAthleteSelect>("MentalAthleteSelect"))
+                .Share(b.Window<MentalPropertySelect>("MentalPropertySelect")).Share(b.Window<MentalProgress>("MentalProgress"));
             RootComponent = b.Root<InGameManager>("InGameManager");
+            Home(b, (InGameManager)RootComponent);
             break;
         case "MatchScene":
-            b.Root<GameDataHandler>("GameDataHandler");
+            b.Share(b.Root<GameDataHandler>("GameDataHandler"));
             // The match and its view point at each other, as do the panels that show them.
-            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
+            // The pause, a spectator, and the panels that no code opens.
+            b.Root<PauseHandler>("PauseHandler");
+            b.Root("Audience", typeof(SpriteRenderer), typeof(Animator), typeof(Audience));
+            foreach (var part in new[] { typeof(MatchIntroPanel), typeof(BanPickExp), typeof(MatchValueSlot), typeof(SquadChampion) }) b.Root(part.Name, part);
             break;
         case "RoomListScene":
             // The lobby list, and the windows over it that host a new room or a saved league.
@@ -439,7 +725,7 @@ public class Program
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.
             b.Root<GameDataHandler>("GameDataHandler");
-            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
             break;
         default:
             var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);
@@ -451,8 +737,223 @@ public class Program
             RootComponent = b.Root(scene, type).GetComponent(type);
             break;
         }
-        SetOptions(RootComponent);
-        b.Activate();
+        b.Activate(() => SetOptions(RootComponent));
+        // The results panel's athletes are the match's own slots.
+        if (RootComponent is MatchHandler handler) handler.ResultPanel.Athletes = handler.BlueAthletes.Concat(handler.RedAthletes).ToList();
+    }
+
+    /// <summary>The title: its menu's buttons and the windows they open, the settings (Menu) and credits (X) windows,
+    /// the message dialog, the resolution manager and the sound, and the demo match behind it.</summary>
+    static TitleHandler Title(SceneBuilder b)
+    {
+        var title = b.Root<TitleHandler>("TitleHandler");
+        b.Root("AudioHandler", typeof(AudioHandler));
+        b.Root<ResolutionManager>("ResolutionManager");
+        b.Root("Version", typeof(UnityEngine.UI.Text), typeof(VersionText));
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
+        // The new-game panels are shown from the start and take the keys once focused (their Open only focuses them).
+        var newGame = NewGamePanel(b, "NewGamePanel");
+        // New Game+: its options, then its own new-game panel.
+        var plus = b.Window<NewGamePlusPanel>("NewGamePlusPanel");
+        plus.Panel = NewGamePanel(b, "NewGamePlusGame");
+        plus.Panel.Plus = plus;
+        foreach (var (row, count) in new[] { (typeof(NewGamePlusPlayerCount), 3), (typeof(NewGamePlusDifficulty), 3), (typeof(NewGamePlusChampion), 4),
+            (typeof(NewGamePlusIntensity), 3), (typeof(NewGamePlusTerm), 3), (typeof(NewGamePlusBanpick), 4) })
+        {
+            var options = (NewGamePlusOptions)b.Part(plus.transform, row.Name, row).GetComponent(row);
+            options.Panel = plus;
+            options.Container = b.Part(options.transform, "Container").transform;
+            for (var i = 0; i < count; i++)
+            {
+                var option = b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
+                b.Part(option.transform, "Text", typeof(I18nLabel));
+                if (i == 0) option.AddComponent<UIFirstFocus>();
+            }
+        }
+        var load = b.Window<Ver2.LoadUI>("LoadUI");
+        // The multiplayer menu (the title's MultiButtons) and the profile window that it opens.
+        var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
+        title.MultiButtons = multi.GetComponent<CanvasGroup>();
+        b.Share(multi).Window<ProfilePanel>("ProfilePanel");
+        // The AI teams' names and logos: the list and the window that changes one; its name field shows in TeamName.
+        var teams = b.Window<TeamListPopup>("TeamListPopup");
+        var change = b.Window<ChangeTeamInfoPopup>("ChangeTeamInfoPopup");
+        teams.Popup = change;
+        change.TeamNameInput = b.Part(change.transform, "TeamNameInput", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+        change.TeamName = change.TeamNameInput.textComponent;
+        title.Credit = b.Window<Credit>("Credit");
+        title.Setting = Settings(b);
+        // The menu's buttons, New Game first (the pad's first focus); New Game+ shows once a save exists.
+        var buttons = b.Root("Buttons", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        title.Buttons = multi.Buttons = buttons.GetComponent<CanvasGroup>();
+        TitleButton(b, buttons, "NewGame", newGame.Open, typeof(UIFirstFocus));
+        TitleButton(b, buttons, "NewGamePlus", plus.Open, typeof(NewGamePlusButton));
+        TitleButton(b, buttons, "Load", load.Open);
+        TitleButton(b, buttons, "Multiplayer", multi.Open);
+        TitleButton(b, buttons, "TeamList", teams.Open);
+        b.Root<TitleGameRunner>("TitleGameRunner");
+        return title;
+    }
+
+    static NewGamePanel NewGamePanel(SceneBuilder b, string name) => b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel)).GetComponent<NewGamePanel>();
+
+    static void TitleButton(SceneBuilder b, GameObject buttons, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+        => Button(b, buttons.transform, name, click, new[] { typeof(UnityEngine.UI.Extensions.NicerOutline), typeof(TitleButtonOutline), typeof(Ver2.TextResizer) }.Concat(more).ToArray());
+
+    /// <summary>A button of the layout under parent whose On Click calls click.</summary>
+    static GameObject Button(SceneBuilder b, Component parent, string name, UnityEngine.Events.UnityAction click, params Type[] more)
+    {
+        var go = b.Part(parent.transform, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
+        go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click);
+        return go;
+    }
+
+    /// <summary>The settings window: language, master and music volume (held arrows repeat), window size, full screen.</summary>
+    static Ver2.PopupWindow Settings(SceneBuilder b)
+    {
+        var setting = b.Window<Ver2.PopupWindow>("Setting");
+        var language = b.Part(setting.transform, "Language", typeof(LanguageButton)).GetComponent<LanguageButton>();
+        Button(b, setting, "LanguageLeft", language.Left, typeof(UIFirstFocus));
+        Button(b, setting, "LanguageRight", language.Right);
+        foreach (var key in new[] { "MasterVolume", "BGMVolume" })
+        {
+            var audio = b.Part(setting.transform, key, typeof(AudioButton)).GetComponent<AudioButton>();
+            audio.Key = key;
+            audio.Slider = b.Part(audio.transform, "Slider", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+            audio.Slider.maxValue = 100;
+            audio.Slider.onValueChanged.AddListener(_ => audio.SetValue());
+            foreach (var left in new[] { true, false })
+            {
+                var sound = b.Part(setting.transform, key + (left ? "Left" : "Right"), typeof(UnityEngine.UI.Button), typeof(SoundButton)).GetComponent<SoundButton>();
+                sound.IsLeft = left;
+                sound.Audio = audio;
+            }
+        }
+        var resolution = b.Part(setting.transform, "Resolution", typeof(ResolutionOption)).GetComponent<ResolutionOption>();
+        Button(b, setting, "ResolutionLeft", resolution.Left);
+        Button(b, setting, "ResolutionRight", resolution.Right);
+        var fullscreen = b.Part(setting.transform, "Fullscreen", typeof(UnityEngine.UI.Button), typeof(FullscreenButton)).GetComponent<FullscreenButton>();
+        fullscreen.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(fullscreen.Toggle);
+        return setting;
+    }
+
+    // The home screen's menu bar: a main button a group, each dropping down its submenu of buttons that open the
+    // windows (the standings button picks between the league's and the Worlds' windows).
+    static readonly (string, Type[])[] Menu =
+    {
+        ("Team", new[] { typeof(Ver2.MemberList), typeof(Ver2.RecruitPopup), typeof(RecruitInfoPopup), typeof(Ver2.UpgradePopup), typeof(Ver2.EquipList), typeof(ChangeProfilePopup) }),
+        ("League", new[] { typeof(Ver2.RankingButton), typeof(Ver2.ScheduleList), typeof(Ver2.ScrimListUI) }),
+        ("Data", new[] { typeof(Ver2.HistoryUI), typeof(Ver2.ChampStatPanel), typeof(Ver2.ChampInfoUI) }),
+        ("System", new[] { typeof(Ver2.MailBox), typeof(Ver2.SaveUI), typeof(SaveButton) }),
+    };
+    // The menu buttons' badges (a mark while the window has something to see; ActiveByDay: shown from that day of the
+    // first season, the day its tutorial news comes, marked until opened).
+    static readonly Dictionary<Type, Type[]> Badges = new Dictionary<Type, Type[]>
+    {
+        [typeof(Ver2.MailBox)] = new[] { typeof(Ver2.WarnNews) },
+        [typeof(Ver2.MemberList)] = new[] { typeof(Ver2.WarnManage) },
+        [typeof(Ver2.RecruitPopup)] = new[] { typeof(WarnRecruit), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.EquipList)] = new[] { typeof(Ver2.WarnEquip), typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ScrimListUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.ChampStatPanel)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.HistoryUI)] = new[] { typeof(Ver2.ActiveByDay) },
+        [typeof(Ver2.UpgradePopup)] = new[] { typeof(Ver2.ActiveByDay) },
+    };
+    static readonly Dictionary<Type, int> Days = new Dictionary<Type, int>
+    {
+        [typeof(Ver2.RecruitPopup)] = 2, [typeof(Ver2.EquipList)] = 3, [typeof(Ver2.ScrimListUI)] = 4, [typeof(Ver2.ChampStatPanel)] = 8,
+        [typeof(Ver2.HistoryUI)] = 9, [typeof(Ver2.UpgradePopup)] = 10,
+    };
+    // Windows that other windows open.
+    static readonly Type[] SubWindows =
+    {
+        typeof(Ver2.MemberDetail), typeof(Ver2.MemberNameChange), typeof(Ver2.ChangeEquipPopup), typeof(Ver2.EquipMakingPopup),
+        typeof(Ver2.EquipResultPopup), typeof(Ver2.ScrimUI), typeof(Ver2.ScrimResultUI), typeof(Ver2.RankList), typeof(Ver2.PlayoffList),
+        typeof(Ver2.WorldsList), typeof(Ver2.ChampDetailInfoUI),
+    };
+
+    /// <summary>The home screen as its scene file holds it: the message dialog, the menu bar over the house, and the
+    /// windows the menu opens (closed until opened; one of each, which the others point at).</summary>
+    static void Home(SceneBuilder b, InGameManager manager)
+    {
+        b.Root("Modal", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.Modal));
+        // The news panel: the day's news and the mails read again open in it.
+        b.Share(b.Window<Ver2.NewsPanel>("NewsPanel"));
+        var windows = new Dictionary<Type, Component>();
+        foreach (var type in Menu.SelectMany(m => m.Item2).Concat(SubWindows).Where(t => typeof(Ver2.PopupWindow).IsAssignableFrom(t)))
+        {
+            b.Share(windows[type] = b.Window(type.Name, type));
+        }
+        var main = b.Root("Main", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).transform;
+        manager.Main = main.GetComponent<CanvasGroup>();
+        foreach (var (name, items) in Menu)
+        {
+            var button = b.Part(main, name, typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Ver2.MainButton));
+            var sub = b.Part(button.transform, "SubMenu", typeof(Syvovan.UI.UIElement), typeof(SubMenu));
+            sub.tag = "SubMenu";
+            button.GetComponent<Ver2.MainButton>().Sub = sub.GetComponent<SubMenu>();
+            manager.FirstSelected ??= button;
+            var subs = new List<GameObject>();
+            foreach (var item in items)
+            {
+                var open = windows.TryGetValue(item, out var window);
+                var entry = b.Part(sub.transform, item.Name, typeof(UnityEngine.UI.Button), typeof(UIHover), open ? typeof(Ver2.PopupOpenButton) : item);
+                if (open) entry.GetComponent<Ver2.PopupOpenButton>().Window = (Ver2.PopupWindow)window;
+                if (item.GetMethod("Click") is { } click) entry.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click.Invoke(entry.GetComponent(item), null));
+                if (sub.transform.childCount == 1) entry.AddComponent<UIFirstFocus>();
+                // Its badges, each with its mark; the main button marks any of them.
+                foreach (var badge in Badges.Where(d => d.Key == item).SelectMany(d => d.Value).Select(t => entry.AddComponent(t)))
+                {
+                    var warn = b.Part(entry.transform, "Warn");
+                    badge.GetType().GetField("Warn").SetValue(badge, warn);
+                    badge.GetType().GetField("TargetWindow")?.SetValue(badge, window.gameObject);
+                    if (badge is Ver2.ActiveByDay shown) shown.Day = Days[item];
+                    subs.Add(warn);
+                }
+                if (item == typeof(Ver2.SaveUI)) entry.AddComponent<SingleButton>();
+            }
+            var mark = button.AddComponent<Ver2.SubWarn>();
+            mark.Warn = b.Part(button.transform, "Warn");
+            mark.Subs = subs;
+        }
+        // The header over the house (the team's standing), hidden with the menu once the day ends; last in the menu
+        // bar, the button that brings the notifications to the front.
+        var header = b.Root("Header", typeof(Ver2.MainHeader)).GetComponent<Ver2.MainHeader>();
+        manager.HeaderUIs = new List<GameObject> { header.gameObject };
+        // The profile window renames the team and the coach on the header and in the house.
+        var profile = (ChangeProfilePopup)windows[typeof(ChangeProfilePopup)];
+        profile.HeaderLogo = header.TeamLogo = b.Part(header.transform, "TeamLogo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        profile.HeaderTeam = header.TeamName = b.Part(header.transform, "TeamName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+        b.Share(manager);
+        var alerts = b.Part(main, "Alerts", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(GroupPusher));
+        alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
+        // The weekly activities' button (X), shown on the days that have them.
+        var weekly = b.Part(main, "WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
+        weekly.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => manager.WeeklyPanel.Open());
+        manager.WeeklyButton = weekly;
+        // The online league's parts: the waiting room and its computer, how many players are ready, the chat (its
+        // field is the one the home screen's keys wait on), the fade to the next scene. Offline they show nothing.
+        b.Root<WaitingRoom>("WaitingRoom");
+        var page = b.Root("Computer", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(ComputerRankPage)).GetComponent<ComputerRankPage>();
+        b.Root<WaitingComputer>("WaitingComputer").Computer = page.GetComponent<CanvasGroup>();
+        // Its two tabs' marks, each shown by its "Focused" child.
+        page.TeamRankIndicator = b.Part(page.transform, "TeamRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        page.PersonalRankIndicator = b.Part(page.transform, "PersonalRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
+        foreach (var mark in new[] { page.TeamRankIndicator, page.PersonalRankIndicator }) b.Part(mark.transform, "Focused");
+        b.Root("ReadyState", typeof(I18nLabel), typeof(ReadyState)).GetComponent<ReadyState>().WeeklyButton = weekly;
+        var chat = b.Root("LeagueChat", typeof(UnityEngine.UI.ScrollRect), typeof(LeagueChat)).GetComponent<LeagueChat>();
+        chat.ChatTransform = chat.GetComponent<UnityEngine.UI.ScrollRect>().content;
+        manager.Chat = chat.ChatInput = b.Root<ConsoleInputField>("ChatInput");
+        chat.ChatInput.onEndEdit.AddListener(_ => chat.OnEndEdit());
+        b.Root<MultiSceneChanger>("MultiSceneChanger");
+        b.Window<SoloRankUI>("SoloRankUI");
+        // The dialogue box shows when a dialogue starts.
+        var dialogue = b.Root<Chat>("Chat");
+        (dialogue.Viewer = b.Part(dialogue.transform, "Viewer", typeof(ChatViewer))).SetActive(false);
+        b.Window<AthleteStatPanel>("AthleteStatPanel");
+        var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
+        ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
+        ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];
     }
 
     /// <summary>The league room's settings window (LeagueDetail): a row an option, the host's choices under the row's

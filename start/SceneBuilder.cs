@@ -27,13 +27,17 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
-    static readonly Dictionary<string, Action<Component>> buttons = new Dictionary<string, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
+    static readonly Dictionary<string, Action<Component>> childClicks = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
+    static readonly HashSet<string> hidden = new HashSet<string>();
     static readonly Dictionary<string, int> lists = new Dictionary<string, int>();
+    static readonly Dictionary<string, Type[]> kinds = new Dictionary<string, Type[]>();
+    static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
 
     public SceneBuilder(DataLoader loader)
@@ -49,7 +53,16 @@ public class SceneBuilder
         return this;
     }
 
-    /// <summary>A prefab field of a component type: a template carrying these components.</summary>
+    /// <summary>Parts the scene holds once (panels that several others point at): each a root of its own that
+    /// every field of its type points at.</summary>
+    public SceneBuilder One(params Type[] types)
+    {
+        foreach (var t in types) Share(Root(t.Name, t).GetComponent(t));
+        return this;
+    }
+
+    /// <summary>A prefab field of a component type: a template carrying these components. Registered for another part
+    /// of the same object, it lays out the field of each part there (an athlete card's slots on one window).</summary>
     public static void Prefab<TOwner>(string field, params Type[] components)
         => prefabs[typeof(TOwner).Name + "." + field] = components;
 
@@ -62,9 +75,11 @@ public class SceneBuilder
     public static void Prefab<TOwner>(string field, params string[] paths)
         => assets[typeof(TOwner).Name + "." + field] = paths;
 
-    /// <summary>A panel field whose first focused button calls its owner back (the button's On Click in the scene).</summary>
-    public static void Button<TOwner>(string field, Action<TOwner> click)
-        => buttons[typeof(TOwner).Name + "." + field] = o => click((TOwner)(object)o);
+    /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
+    /// first (the buttons' On Click in the scene); on a
+    /// button field, that button.</summary>
+    public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
+        => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
 
     /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
     public static void Click<T>(Action<T> click) where T : Component
@@ -72,6 +87,9 @@ public class SceneBuilder
         clicks[typeof(T)] = c => click((T)c);
         With<T>(typeof(UnityEngine.UI.Button));
     }
+
+    /// <summary>A button on the child object of T's field (a prefab row's own button) calls this on T (its On Click).</summary>
+    public static void Click<T>(string field, Action<T> click) where T : Component => childClicks[typeof(T).Name + "." + field] = c => click((T)c);
 
     /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
     public static void Submit(GameObject selected)
@@ -81,37 +99,38 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
+        foreach (var c in selected.transform.parent?.GetComponents<Component>() ?? new Component[0])
+            foreach (var (key, click) in childClicks)
+                if (key.StartsWith(c.GetType().Name + ".") && c.GetType().GetField(key.Substring(key.IndexOf('.') + 1))?.GetValue(c) as GameObject == selected) click(c);
     }
 
     /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
-    /// (Right, Down) or previous (Left, Up) active, interactable control beside it.</summary>
+    /// (Right, Down) or previous (Left, Up) active, interactable control beside it; at the end of its row, inside the
+    /// focused window, to the nearest one in the rows after (before) it.</summary>
     public static GameObject Navigate(GameObject selected, string key)
     {
-        // With nothing selected, the first control of the focused window.
-        if (!selected) return Syvovan.UI.FocusStack.Top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
-        if (!selected.transform.parent) return selected;
-        var parent = selected.transform.parent;
-        int Place(Transform t) => Enumerable.Range(0, t.parent.childCount).First(i => t.parent.GetChild(i) == t);
-        var index = Place(selected.transform);
         var step = key == "Right" || key == "Down" ? 1 : -1;
-        // Up and Down: to the same place in the next or previous row of controls (a settings window's rows).
-        var row = parent.parent;
-        if (key is "Up" or "Down" && row && row.parent)
-            for (var i = Place(row) + step; i >= 0 && i < row.parent.childCount; i += step)
-            {
-                var controls = row.parent.GetChild(i).GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable()).ToList();
-                if (controls.Count > 0) return controls[Math.Min(index, controls.Count - 1)].gameObject;
-            }
-        for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+        var top = Syvovan.UI.FocusStack.Top ? Syvovan.UI.FocusStack.Top.transform : null;
+        var within = top && selected && selected.GetComponentsInParent<Transform>(true).Contains(top);
+        // With nothing selected, the first control of the focused window.
+        if (!selected) return top?.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault(s => s.IsInteractable())?.gameObject;
+        for (var t = selected.transform; t.parent; t = t.parent)
         {
-            var next = parent.GetChild(i).gameObject;
-            if (next.activeInHierarchy && next.TryGetComponent<UnityEngine.UI.Selectable>(out var s) && s.IsInteractable()) return next;
+            var parent = t.parent;
+            var index = Enumerable.Range(0, parent.childCount).First(i => parent.GetChild(i) == t);
+            for (var i = index + step; i >= 0 && i < parent.childCount; i += step)
+            {
+                var controls = parent.GetChild(i).GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(s => s.IsInteractable());
+                var next = step > 0 ? controls.FirstOrDefault() : controls.LastOrDefault();
+                if (next) return next.gameObject;
+            }
+            if (!within || parent == top) break;
         }
         return selected;
     }
 
-    /// <summary>A list of choices laid out under the owner's object field `parent`: element i is a button that
-    /// calls click(owner, i), the first one focused first (the buttons' On Click in the scene).</summary>
+    /// <summary>A list of choices laid out under the owner's object field `parent` (null: under the owner itself):
+    /// element i is a button that calls click(owner, i), the first one focused first (the buttons' On Click).</summary>
     public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
         => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
 
@@ -119,7 +138,10 @@ public class SceneBuilder
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
 
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
-    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
+
+    /// <summary>An object field that the scene holds hidden (the code shows it).</summary>
+    public static void Hidden<TOwner>(string field) => hidden.Add(typeof(TOwner).Name + "." + field);
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
@@ -130,13 +152,23 @@ public class SceneBuilder
     /// <summary>A list field laid out in the scene: this many placeholder children of its element type.</summary>
     public static void List<TOwner>(string field, int count) => lists[typeof(TOwner).Name + "." + field] = count;
 
+    /// <summary>A list laid out with one child of each of these types (kinds of its element type).</summary>
+    public static void List<TOwner>(string field, params Type[] elements)
+    {
+        List<TOwner>(field, elements.Length);
+        kinds[typeof(TOwner).Name + "." + field] = elements;
+    }
+
+    /// <summary>An inspector value of each element of the owner's list: values[i], or the element's index i.</summary>
+    public static void Index<TOwner>(string list, string field, params object[] values) => indexes[typeof(TOwner).Name + "." + list] = (field, values);
+
     /// <summary>"Owner.Field" as registered: for the owner's type or the nearest type it derives from.</summary>
     static string Key(Component owner, string name)
     {
         for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             var key = t.Name + "." + name;
-            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key)) return key;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key)) return key;
         }
         return owner.GetType().Name + "." + name;
     }
@@ -144,7 +176,7 @@ public class SceneBuilder
     /// <summary>A template object outside the scene (a prefab): it never runs, its copies do.</summary>
     public GameObject Template(string name, Type[] components) => EngineHost.BuildPrefab(() =>
     {
-        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(With(components)).ToArray());
         foreach (var c in go.GetComponents<Component>()) Fill(c, 1);
         return go;
     });
@@ -163,7 +195,7 @@ public class SceneBuilder
     /// filled when the scene wakes.</summary>
     public GameObject Part(Transform parent, string name, params Type[] components)
     {
-        var go = Inactive(name, components.Concat(components.SelectMany(c => with.GetValueOrDefault(c, new Type[0]))).ToArray());
+        var go = Inactive(name, components);
         go.transform.SetParent(parent, false);
         go.SetActive(true);
         parts.Add(go);
@@ -171,20 +203,32 @@ public class SceneBuilder
     }
 
     /// <summary>A root window (a focus group): it stays closed until the code opens it.</summary>
-    public T Window<T>(string name) where T : Component
+    public T Window<T>(string name) where T : Component => (T)Window(name, typeof(T));
+
+    public Component Window(string name, Type type)
     {
-        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(T));
+        var go = Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type);
         windows.Add(go);
-        return go.GetComponent<T>();
+        return go.GetComponent(type);
+    }
+
+    /// <summary>Components with those that go with them (and those that go with these), once each.</summary>
+    static IEnumerable<Type> With(IEnumerable<Type> components)
+    {
+        var all = components.ToList();
+        for (var i = 0; i < all.Count; i++) all.AddRange(with.GetValueOrDefault(all[i], new Type[0]).Except(all));
+        return all.Distinct();
     }
 
     static GameObject Inactive(string name, Type[] components)
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
-        foreach (var t in components) go.AddComponent(t);
-        // Art: a blank sprite on every image.
+        foreach (var t in With(components))
+            if (!go.GetComponent(t)) go.AddComponent(t);
+        // Art: a blank sprite on every image and sprite renderer.
         foreach (var image in go.GetComponents<UnityEngine.UI.Image>()) image.sprite ??= new Sprite { name = name };
+        foreach (var sprite in go.GetComponents<SpriteRenderer>()) sprite.sprite ??= new Sprite { name = name };
         // A scroll view scrolls its content object.
         foreach (var scroll in go.GetComponents<UnityEngine.UI.ScrollRect>()) scroll.content = Child(scroll, "Content", new Type[0]).GetComponent<RectTransform>();
         // An input field shows its text in a Text child.
@@ -192,13 +236,14 @@ public class SceneBuilder
         return go;
     }
 
-    /// <summary>Fills every component's empty fields, then wakes the scene.</summary>
-    public void Activate()
+    /// <summary>Fills every component's empty fields, then (after `filled`) wakes the scene.</summary>
+    public void Activate(System.Action filled = null)
     {
         foreach (var root in roots.ToList())
             foreach (var c in root.GetComponents<Component>()) Fill(c, 0);
         foreach (var part in parts)
             foreach (var c in part.GetComponents<Component>()) Fill(c, 1);
+        filled?.Invoke();
         foreach (var root in roots.Except(windows)) root.SetActive(true);
     }
 
@@ -250,13 +295,20 @@ public class SceneBuilder
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && lists.TryGetValue(Key(owner, name), out var count))
         {
             var list = (IList)Activator.CreateInstance(type);
-            for (var i = 0; i < count; i++) list.Add(Make(type.GetGenericArguments()[0], name + i, owner, depth));
+            var kind = kinds.GetValueOrDefault(Key(owner, name));
+            for (var i = 0; i < count; i++) list.Add(Make(kind?[i] ?? type.GetGenericArguments()[0], name + i, owner, depth));
+            if (indexes.TryGetValue(Key(owner, name), out var inspector))
+                for (var i = 0; i < count; i++)
+                {
+                    var f = list[i].GetType().GetField(inspector.Item1);
+                    f.SetValue(list[i], inspector.Item2.Length > i ? inspector.Item2[i] : f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, i) : i);
+                }
             if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
                 for (var i = 0; i < count; i++)
                 {
                     var index = i;
                     var element = ((Component)list[i]).gameObject;
-                    element.transform.SetParent(((GameObject)owner.GetType().GetField(choice.Item1).GetValue(owner)).transform, false);
+                    element.transform.SetParent(Parent(owner, choice.Item1, depth), false);
                     element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
@@ -267,11 +319,16 @@ public class SceneBuilder
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return FromConfig(type);
         if (type == typeof(GameObject))
         {
+            // A prefab that another part of the object lays out for this one (an athlete card's slots) comes first.
+            foreach (var part in owner.GetComponents<MonoBehaviour>())
+                if (part != owner && prefabs.TryGetValue(part.GetType().Name + "." + name, out var own)) return Template(name, own);
             for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
                 if (prefabs.TryGetValue(t.Name + "." + name, out var components)) return Template(name, components);
             if (depth >= Depth) return null;
             var child = Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0]));
             foreach (var part in child.GetComponents<Component>()) Fill(part, depth + 1);
+            Buttons(owner, name, child);
+            child.SetActive(!hidden.Contains(Key(owner, name)));
             return child;
         }
         if (typeof(Transform).IsAssignableFrom(type)) return depth < Depth ? Child(owner, name, children.GetValueOrDefault(Key(owner, name), new Type[0])).transform : null;
@@ -285,11 +342,7 @@ public class SceneBuilder
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);
-            if (buttons.TryGetValue(Key(owner, name), out var click))
-            {
-                var button = Child(c, "Button", new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) }).GetComponent<UnityEngine.UI.Button>();
-                button.onClick.AddListener(() => click(owner));
-            }
+            Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
             if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
             return c;
@@ -303,6 +356,34 @@ public class SceneBuilder
             return value;
         }
         return null;
+    }
+
+    /// <summary>Where a list of choices lies: the owner's object field of that name (made now if it is still
+    /// empty), or with no name the owner's own object.</summary>
+    Transform Parent(Component owner, string field, int depth)
+    {
+        if (field == null) return owner.transform;
+        var f = owner.GetType().GetField(field);
+        if (!(f.GetValue(owner) is GameObject parent && parent)) f.SetValue(owner, parent = (GameObject)Make(typeof(GameObject), field, owner, depth));
+        return parent.transform;
+    }
+
+    /// <summary>The buttons registered for the owner's panel field, laid out in the panel.</summary>
+    static void Buttons(Component owner, string name, GameObject panel)
+    {
+        if (!buttons.TryGetValue(Key(owner, name), out var clicks)) return;
+        // A panel that is a button itself (its field carries one).
+        if (clicks.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out var own))
+        {
+            own.onClick.AddListener(() => clicks[0](owner));
+            return;
+        }
+        for (var i = 0; i < clicks.Length; i++)
+        {
+            var click = clicks[i];
+            var button = Child(panel.transform, "Button" + (i > 0 ? i : ""), i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
+            button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click(owner));
+        }
     }
 
     static GameObject Child(Component owner, string name, Type[] components)

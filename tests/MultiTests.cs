@@ -60,6 +60,7 @@ public class MultiTests
         // The saved league hosted again: the guest takes the last team, whose first match is against the host's.
         (host, guest) = Play(dir, "saved");
         Assert.Contains("chat from 3: on day 1", host);
+        Assert.Contains("league chat: GuestCoach: on day 1", host);
         Assert.Contains("in set: MatchScene, flows 2", host);
         Assert.Contains("in set: MatchScene as team 3", guest);
         var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/8, day 7: 0 v 3 (\d-\d)");
@@ -135,12 +136,12 @@ static class MultiPeer
             Press("NewGameHostPanel.Open", "NewGameHostPanel.Title=" + (isLeague ? "league test" : "multi test"), "NewGameHostPanel.SetSingleMatch=" + !isLeague, "Y");
             Until("the room", () => Scene == lobby + "Scene");
             // Two a side. The league's settings: four rounds, and the settings window's rows (a gamepad's way through
-            // them from the first, the start gold typed): no new champions, no expansion, the second league level,
-            // strong and often patches; Y closes the window.
+            // its choices from the first, the start gold typed): no new champions, no expansion, the second league
+            // level, strong and often patches; Y closes the window.
             if (!isLeague) Press("SingleMatchLobby.SetPlayerCount=2");
             else
-                Press("LeagueLobby.SetPlayerCount=2", "LeagueLobby.RightRound", "LeagueDetail.Open", "Left", "A", "Down", "A", "Down", "Right", "A", "Down", "Right", "A",
-                    "DetailStartGoldOption.Text=1000", "DetailStartGoldOption.OnEndInput", "Down", "Down", "Right", "Right", "Right", "A", "Y");
+                Press("LeagueLobby.SetPlayerCount=2", "LeagueLobby.RightRound", "LeagueDetail.Open", "Left", "A", "Down", "Down", "Down", "A", "Down", "Down", "Down", "A",
+                    "Down", "Down", "Down", "A", "DetailStartGoldOption.Text=1000", "DetailStartGoldOption.OnEndInput", "Down", "Down", "Down", "Down", "Down", "A", "Y");
             Until("the guest ready", () => network.NowLobby.MemberCount == 2 && Lobby().AllReady());
             if (!isLeague) Press("SingleMatchLobby.Run");
             else return League();
@@ -261,7 +262,9 @@ static class MultiPeer
             Press("LeagueLobby.ToggleReady");
         }
         Until("the league", () => Scene == "InGameScene");
-        if (!isHost) network.SendToServer(new ChatPacket { Text = "on day 1" });
+        // The guest says a line in the league chat (its field, then Enter; Enter on the empty field leaves it), which
+        // the host shows.
+        if (!isHost) Press("LeagueChat.ChatInput=on day 1", "LeagueChat.OnEndEdit", "LeagueChat.OnEndEdit");
         Until("the match day", () => Scene == "MatchScene", Act);
         InSet(isHost);
         Until("the next day", () => Scene == "InGameScene" && Today.Time.Day == 8, Act);
@@ -272,6 +275,9 @@ static class MultiPeer
         {
             var chat = MultiLeagueHandler.Instance.Chat.First();
             Console.WriteLine($"chat from {chat.PlayerIndex}: {chat.Text}");
+            var lines = UnityEngine.Object.FindObjectOfType<LeagueChat>().ChatTransform;
+            Until("the league chat shown", () => lines.childCount > 0);
+            Console.WriteLine("league chat: " + lines.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
             Until("the guest gone", () => !network.IsConnected(3));
         }
         return 0;

@@ -334,12 +334,12 @@ public class Program
         SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
-        // The header: the next-day arrow, the award day's popup (skip to the next day, or cancel), the notifications
-        // (a panel that keeps showing when it loses the keys; its close button), the weekly button.
+        // The header: the next-day arrow, the award day's popup (the season result, skip it to the next day, or cancel),
+        // the notifications (a panel that keeps showing when it loses the keys; its close button), the weekly button.
         SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
         SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
-        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
+        SceneBuilder.Button<InGameManager>("AwardPopup", m => m.NextDay(), m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
         SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
         SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
         SceneBuilder.Field<AlertPanel>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
@@ -721,6 +721,18 @@ public class Program
             break;
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");
+            break;
+        // The season result and the ending: src holds no view of either. The season result (ToNext ran before it
+        // loaded) goes on at once to the next day's home screen; the ending holds the results board's confirm
+        // (MatchRankBoard.Next), which SeeEnding, set before the ending, now sends to the day advance.
+        case "SeasonResultScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<ChangeScene>("ChangeScene");
+            ((ChangeScene)RootComponent).SceneName = "InGameScene";
+            break;
+        case "EndingScene":
+            b.Root<GameDataHandler>("GameDataHandler");
+            RootComponent = b.Root<MatchRankBoard>("MatchRankBoard");
             break;
         case "TestMatchHandler":
             // The match scene with the sandbox match handler in the match handler's place.

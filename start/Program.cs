@@ -5,7 +5,7 @@
 //   dotnet run --project start [Scene] [--Field=value ...] [--games=N] [--frames=N] [--save=DIR]
 //
 // Scene: TitleScene (default), InGameScene, MatchScene, RoomListScene, SingleMatchLobbyScene, LeagueLobbyScene,
-// TestStarter, TestMatchHandler, BanPickTestHandler.
+// TestStarter, TestMatchHandler, BanPickTestHandler, TestLobbyHandler.
 // --Field=value sets an inspector field of the scene's root component (TestStarter --Level=Pro --Gold=5000).
 // Keys (one or more a line): A B X Y LB RB LT RT Menu View ESC Up Down Left Right; Type.Method[=argument] presses
 // a button of the scene that calls that component's method; Type.Field=text types into that text field.
@@ -384,6 +384,8 @@ public class Program
         SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        // A league setting as a guest sees it.
+        SceneBuilder.Field<LeagueDetailOptions>("Guest", typeof(I18nLabel));
         // The champion pool and balance windows: a click on a champion toggles or selects it.
         SceneBuilder.List<UsingChampPopup>("TagButtons", 6);
         SceneBuilder.List<BalanceChampPopup>("TagButtons", 6);
@@ -713,8 +715,9 @@ public class Program
             // The room, its team rows and its windows point at each other.
             var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
             b.Share(RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby));
-            if (lobby == typeof(LeagueLobby)) b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
+            b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
             b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
+            if (lobby == typeof(LeagueLobby)) LeagueDetail(b);
             break;
         case "SingleMatchDraftScene":
             RootComponent = b.Root<DraftHandler>("DraftHandler");
@@ -963,6 +966,29 @@ public class Program
         var ranking = main.GetComponentInChildren<Ver2.RankingButton>(true);
         ranking.Ranking = (Ver2.PopupWindow)windows[typeof(Ver2.RankList)];
         ranking.Worlds = (Ver2.PopupWindow)windows[typeof(Ver2.WorldsList)];
+    }
+
+    /// <summary>The league room's settings window (LeagueDetail): a row an option, the host's choices under the row's
+    /// Container (its buttons, the league level's arrows, the start gold's field), the first one the default.</summary>
+    static void LeagueDetail(SceneBuilder b)
+    {
+        var detail = b.Window<LeagueDetail>("LeagueDetail");
+        b.Share(detail);
+        var rows = new[] { (typeof(DetailChampionOption), 3, (int)ChampionPatchType.Random), (typeof(DetailExpandOption), 2, 1), (typeof(DetailGetOption), 2, 1),
+            (typeof(DetailIntensityOption), 3, (int)PatchIntensity.Normal), (typeof(DetailStartGoldOption), 0, 500), (typeof(DetailTermOption), 4, (int)PatchTerm.Normal + 1) };
+        foreach (var (type, choices, first) in rows)
+        {
+            var row = (LeagueDetailOptions)b.Part(detail.transform, type.Name, type).GetComponent(type);
+            row.DefaultOption = first;
+            row.Container = b.Part(row.transform, "Container").transform;
+            for (var i = 0; i < choices; i++)
+                b.Part(row.Container, "Choice" + i, new[] { typeof(UnityEngine.UI.Button), typeof(UIHover) }.Concat(i == 0 ? new[] { typeof(UIFirstFocus) } : new Type[0]).ToArray());
+            if (row is DetailStartGoldOption gold) gold.Text = b.Part(row.Container, "Gold", typeof(ConsoleInputField)).GetComponent<ConsoleInputField>();
+            if (!(row is DetailGetOption level)) continue;
+            var arrows = row.Container.GetComponentsInChildren<UnityEngine.UI.Button>(true);
+            arrows[0].onClick.AddListener(level.Left);
+            arrows[1].onClick.AddListener(level.Right);
+        }
     }
 
     void SetOptions(Component root)

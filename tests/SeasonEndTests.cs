@@ -7,7 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The scenes a career passes at a season's end, each from a save on its day: the season result after
-/// an award day's popup, and the ending after a Worlds title; each goes back to the career on the next day.</summary>
+/// an award day's popup, and the ending after a Worlds title; each goes back to the career on the next day. The
+/// season's last day (48) goes into the next season's first.</summary>
 [Collection("Engine")]
 public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
 {
@@ -53,22 +54,25 @@ public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
         TodayData.ToNext();
     }
 
-    /// <summary>One career for both tests: saved on the day of its Worlds final, and (that day played as AutoRun
-    /// plays it) on the Worlds' award day after it.</summary>
+    /// <summary>One career for the tests: saved on the day of its Worlds final, and (the days played as AutoRun
+    /// plays them) on the Worlds' award day after it and on the season's last day, its news unread.</summary>
     public class Saves : IDisposable
     {
         public readonly string Final = Path.Combine(Path.GetTempPath(), "final-" + Guid.NewGuid().ToString("N"));
         public readonly string AwardDay = Path.Combine(Path.GetTempPath(), "award-" + Guid.NewGuid().ToString("N"));
+        public readonly string LastDay = Path.Combine(Path.GetTempPath(), "last-" + Guid.NewGuid().ToString("N"));
         readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
 
         public Saves()
         {
-            WorldsFinal(AwardDay);
-            Copy(AwardDay, Final);
+            WorldsFinal(LastDay);
+            Copy(LastDay, Final);
             var today = Store.Global.Get<TodayData>(0);
             PlayDay(today);
             Read(today);
             Store.Global.SaveFile();
+            Copy(LastDay, AwardDay);
+            for (PlayDay(today); today.Time.Day < 48; PlayDay(today)) Read(today);
             EngineHost.Reset();
             Store.Global = null;
         }
@@ -78,6 +82,7 @@ public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
             foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
             Directory.Delete(Final, true);
             Directory.Delete(AwardDay, true);
+            Directory.Delete(LastDay, true);
         }
     }
 
@@ -137,6 +142,31 @@ public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
         var saved = Saved();
         Assert.Equal(41, saved.Time.Day);
         Assert.True(saved.SeeEnding);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void LastDayGoesIntoTheNextSeasonsFirstDay()
+    {
+        Copy(saves.LastDay, folder);
+        var program = new Program(folder);
+        program.Load("InGameScene");
+        var scenes = new List<string>();
+        EngineHost.SceneLoadRequested += scenes.Add;
+        var today = Store.Global.Get<TodayData>(0);
+        var season = today.Time.Season;
+        Assert.Equal(48, today.Time.Day);
+        // B closes the day's news; Y opens the contracts: all renewed, Menu confirms.
+        Assert.True(StartTests.Run(program, () => Syvovan.UI.FocusStack.Top?.name == "Main" && today.News.Count == 0 && program.KeysTaken, 3000, "B"));
+        foreach (var key in new[] { "Y", "Ver2.ContractNewsContents.AllOk", "Menu" }) program.Press(key);
+        Assert.True(StartTests.Run(program, () => today.NewsAll.OfType<ContractNews>().Single().IsComplete && program.KeysTaken, 3000));
+        // B closes it, Y A: the day advance, the home screen on the next season's first day.
+        foreach (var key in new[] { "B", "Y", "A" }) program.Press(key);
+        Assert.True(StartTests.Run(program, () => scenes.Count == 1, 3000));
+        Assert.Equal("InGameScene", scenes[0]);
+        var saved = new Store(Store.Global.Config, "recent.tfm", true);
+        Assert.Equal((season + 1, 1), (saved.Get<TodayData>(0).Time.Season, saved.Get<TodayData>(0).Time.Day));
+        Assert.NotNull(saved.QuerySingle<Competition>(c => c.Season == season + 1 && c.Teams.Any(t => t.ID == 0)));
         Assert.Empty(EngineHost.Exceptions);
     }
 }

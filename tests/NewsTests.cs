@@ -28,14 +28,12 @@ public class NewsTests : IDisposable
 
     static T Shown<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
-    /// <summary>A first-season career as the title's new-game panel makes it (NewGamePanel.StartGame, its first logo), on the home screen.</summary>
+    /// <summary>A first-season career made on the title's new-game panel, on the home screen.</summary>
     static Program NewCareer(string folder)
     {
         var program = new Program(folder);
-        FileHandler.SetPrefsString("RecentPlaying", "slot_news.tfm");
-        Store.Global = new Store(program.Config, "slot_news.tfm", false);
-        GameData.CreateNewGame(new TeamInfo { NameKey = "Hosts", Symbol = 1 }, "Ann", 0, program.Config, program.Config.Hair);
-        program.Load("InGameScene");
+        program.Load("TitleScene");
+        Keys(program, () => SceneManager.GetActiveScene().name == "InGameScene", "Down", "A", "NewGamePanel.TeamName=Hosts", "NewGamePanel.CoachName=Ann", "Y");
         return program;
     }
 

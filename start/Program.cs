@@ -188,7 +188,7 @@ public class Program
         SceneBuilder.Prefab<Ver2.LoadUI>("SlotPrefab", typeof(Ver2.LoadSlot));
         SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
         SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
-        SceneBuilder.Click<Ver2.LoadSlot>("Action", s => s.Click());
+        SceneBuilder.Button<Ver2.LoadSlot>("Action", s => s.Click());
         SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
         SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
         SceneBuilder.Click<TeamListSlot>(s => s.Click());
@@ -367,8 +367,6 @@ public class Program
         SceneBuilder.List<ChangeProfilePopup>("Hairs", 5);
         SceneBuilder.With<NewGameSymbolSelector>(typeof(UIHover));
         SceneBuilder.With<NewGameHairSelector>(typeof(UIHover));
-        SceneBuilder.Click<NewGameSymbolSelector>(s => s.Select());
-        SceneBuilder.Click<NewGameHairSelector>(s => s.Select());
         // The test match scene's inspector lists: three a side (stats are the handler's own).
         SceneBuilder.List<TestMatchHandler>("BluePlayer", 3);
         SceneBuilder.List<TestMatchHandler>("RedPlayer", 3);

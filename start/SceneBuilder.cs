@@ -29,7 +29,6 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
-    static readonly Dictionary<string, Action<Component>> childClicks = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
@@ -88,9 +87,6 @@ public class SceneBuilder
         With<T>(typeof(UnityEngine.UI.Button));
     }
 
-    /// <summary>A button on the child object of T's field (a prefab row's own button) calls this on T (its On Click).</summary>
-    public static void Click<T>(string field, Action<T> click) where T : Component => childClicks[typeof(T).Name + "." + field] = c => click((T)c);
-
     /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
     public static void Submit(GameObject selected)
     {
@@ -99,9 +95,6 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
-        foreach (var c in selected.transform.parent?.GetComponents<Component>() ?? new Component[0])
-            foreach (var (key, click) in childClicks)
-                if (key.StartsWith(c.GetType().Name + ".") && c.GetType().GetField(key.Substring(key.IndexOf('.') + 1))?.GetValue(c) as GameObject == selected) click(c);
         // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener).
         for (var up = selected.transform; up; up = up.parent)
             foreach (var owner in up.GetComponents<MonoBehaviour>())

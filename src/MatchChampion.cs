@@ -239,11 +239,11 @@ public class MatchChampion : MonoBehaviour {
         if (context.Name == "Ult")
         {
             // Clown actions leave the ultimate icon unchanged; Vampire lights it on use, every
-            // other fighter greys it out.
-            if (Info.Name == "Clown")
+            // other fighter greys it out (the coffin's overlay has no champion info).
+            if (Info?.Name == "Clown")
                 return;
 
-            if (Info.Name == "Vampire")
+            if (Info?.Name == "Vampire")
             {
                 UltIcon.GetComponent<UIEffect>().effectMode = EffectMode.None;
                 UltBG.sprite = UltOn;

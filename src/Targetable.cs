@@ -392,7 +392,8 @@ public abstract class Targetable : Entity
     public virtual void Death(Actionable killer)
     {
         OnDeath(killer);
-        foreach (State state in States)
+        // Copied: a handler may take states off (the shadowmancer's ult clears the whole team's).
+        foreach (State state in new List<State>(States))
         {
             state.OnDeath(killer, this);
         }

@@ -38,6 +38,12 @@ public class Program
         SceneBuilder.Prefab<Credit>("ContentsPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
         SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
+        // The champions' own view parts (data/Views): the overlay's ult icon effect, the gunner's upper body, the slot
+        // machine that lands, the lines of the gunner's ult.
+        SceneBuilder.Field<MatchChampion>("UltIcon", typeof(Coffee.UIExtensions.UIEffect));
+        SceneBuilder.Prefab<GunnerAnimation>("UpperBody", "Views/GunnerUpper");
+        SceneBuilder.Field<SlotMachineView>("Machine", typeof(Animator));
+        SceneBuilder.Prefab<GunnerUltEffect>("LinePrefab", typeof(GunnerUltLine));
         // InGameScene: the next-day popup's button, the house of each level.
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
@@ -403,7 +409,7 @@ public class Program
             var multi = b.Window<MultiplayerButtons>("MultiplayerButtons");
             ((TitleHandler)RootComponent).MultiButtons = multi.GetComponent<CanvasGroup>();
             b.Share(multi).Window<ProfilePanel>("ProfilePanel");
-            b.Root<TitleGameRunner>("TitleGameRunner");
+            b.Root<TitleGameRunner>("GameView"); // the demo's view: effects find it by that name (GunnerUltEffect)
             break;
         case "InGameScene":
             b.Root<GameDataHandler>("GameDataHandler");
@@ -413,6 +419,7 @@ public class Program
             b.Root<GameDataHandler>("GameDataHandler");
             // The match and its view point at each other, as do the panels that show them.
             b.Share(RootComponent = b.Root<MatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Root("ChampionInfoUI").tag = "ChampionInfoUI"; // the champions' overlays (ChampionView.InfoUI) go here
             break;
         case "RoomListScene":
             // The lobby list, and the windows over it that host a new room or a saved league.
@@ -437,6 +444,7 @@ public class Program
             // The match scene with the sandbox match handler in the match handler's place.
             b.Root<GameDataHandler>("GameDataHandler");
             b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView"));
+            b.Root("ChampionInfoUI").tag = "ChampionInfoUI";
             break;
         default:
             var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);

@@ -108,8 +108,9 @@ public class SceneBuilder
     /// <summary>An inspector value of a field (a scene name...).</summary>
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
 
-    /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
-    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).ToArray();
+    /// <summary>The components that every object carrying T carries as well (a prefab's other parts); each once, however
+    /// often the start is made in one process.</summary>
+    public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Concat(components).Distinct().ToArray();
 
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)

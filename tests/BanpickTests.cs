@@ -228,6 +228,7 @@ public class BanpickTests : EngineTest
         var bench = NewBench();
         bench.PatchRound = 1;
         bench.RandomCount = 100;
+        bench.Patch = 1;
         Directory.CreateDirectory(Path.Combine(folder, "BanpickTest"));
         bench.CheckPatch();
         var file = Path.Combine(folder, "BanpickTest/total.json");

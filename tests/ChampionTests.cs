@@ -2,23 +2,31 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
 /// The champions the code is written for, on the shipped data: a batch of games over all of them,
 /// played and shown as the match screen shows them, reaches every effect, state, entity and view of
-/// their kits.
+/// their kits; a multiplayer room can leave one of them out of its pool.
 /// </summary>
 [Collection("Engine")]
 public class ChampionTests : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), "champ-" + Guid.NewGuid().ToString("N"));
+    readonly string[] steam = { "STEAM_BROKER_PORT", "STEAM_ID", "STEAM_DATA_DIR" };
+    readonly Dictionary<string, string> steamWas = new Dictionary<string, string>();
 
     public void Dispose()
     {
+        if (Steamworks.SteamClient.IsValid) Steamworks.SteamClient.Shutdown();
+        foreach (var (name, value) in steamWas) Environment.SetEnvironmentVariable(name, value);
         Debug.Sink = (type, text) => Console.WriteLine(text);
+        EngineHost.FrameTime = 1f / 60;
         EngineHost.Reset();
         Store.Global = null;
         Directory.Delete(folder, true);
@@ -151,5 +159,41 @@ public class ChampionTests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
         // No view's handler threw (GameView logs those and plays on).
         Assert.DoesNotContain(errors, e => e.Contains("Exception"));
+    }
+
+    /// <summary>
+    /// The host of a 1-v-1 room takes a champion out of the pool (UsingChampPopup, which keeps at
+    /// least 12) and the window closes, leaving the room the rest.
+    /// </summary>
+    [Fact]
+    public void ARoomsPoolCanLeaveAChampionOut()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        foreach (var name in steam) steamWas[name] = Environment.GetEnvironmentVariable(name);
+        Environment.SetEnvironmentVariable("STEAM_BROKER_PORT", port.ToString());
+        Environment.SetEnvironmentVariable("STEAM_ID", "7301");
+        Environment.SetEnvironmentVariable("STEAM_DATA_DIR", Path.Combine(folder, "steam"));
+        var program = new Program(folder);
+        new GameObject("SteamworksHandler", typeof(SteamworksHandler));
+        program.Load("TitleScene");
+        void Keys(string keys, Func<bool> done)
+        {
+            foreach (var k in keys.Split(' ')) program.Press(k);
+            for (int i = 0; i < 6000 && !(program.KeysTaken && done()); i++) program.Frame();
+            for (int i = 0; i < 100; i++) program.Frame();
+        }
+        Keys("MultiplayerButtons.Open ProfilePanel.Open ProfilePanel.TeamName=Hosts ProfilePanel.CoachName=Ann Y MultiplayerButtons.OpenLobbyList NewGameHostPanel.Open NewGameHostPanel.Title=room Y",
+            () => SceneManager.GetActiveScene().name == "SingleMatchLobbyScene");
+        var popup = UnityEngine.Object.FindObjectOfType<UsingChampPopup>(true);
+        Keys("UsingChampPopup.Open UsingChampSlot.Select", () => true);
+        Assert.True(popup.gameObject.activeSelf);
+        Keys("B", () => !popup.gameObject.activeSelf);
+
+        var pool = Newtonsoft.Json.JsonConvert.DeserializeObject<UsingChampData>(NetworkHandler.Instance.NowLobby.GetData("UsingChamp"));
+        Assert.Equal(Enumerable.Range(1, program.Config.Game.Champions.Count - 1), pool.Champions);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -14,8 +14,12 @@ public class TaoistSkillView : EffectView
         Casted.GetComponent<ChampionView>().StartFlash(Order, Color, Duration, false, Amount);
     }
 
+    /// <summary>
+    /// The champion's view may be going with it (the effect is its child): then there is no flash to stop.
+    /// </summary>
     void OnDestroy()
     {
-		Casted.GetComponent<ChampionView>().StopFlash();
+        if (Casted)
+		    Casted.GetComponent<ChampionView>().StopFlash();
 	}
 }

@@ -139,12 +139,12 @@ public class ChampionTests : IDisposable
         foreach (var action in probe.Actions) EffectsIn(action, effects, seen);
         foreach (var champion in config.Game.Champions) EffectsIn(champion.Passive, effects, seen);
         // Every effect class is in a kit and in play.
-        Assert.Empty(classes.Where(t => t.IsSubclassOf(typeof(ActionEffect)) && !effects.Contains(t)));
+        Assert.DoesNotContain(classes, t => t.IsSubclassOf(typeof(ActionEffect)) && !effects.Contains(t));
         // Every state but those no effect makes: the locker room's and an athlete property's, and two
         // classes that nothing creates (README, known limits).
         var notKits = new[] { typeof(PickBonusState), typeof(StatBonusState), typeof(ThornState), typeof(ForceMoveState), typeof(RandomState), typeof(State) };
-        Assert.Empty(classes.Where(t => typeof(State).IsAssignableFrom(t) && !notKits.Contains(t) && !probe.States.Contains(t)));
-        Assert.Empty(classes.Where(t => typeof(Entity).IsAssignableFrom(t) && t != typeof(Projectile) && !entities.Contains(t)));
+        Assert.DoesNotContain(classes, t => typeof(State).IsAssignableFrom(t) && !notKits.Contains(t) && !probe.States.Contains(t));
+        Assert.DoesNotContain(classes, t => typeof(Entity).IsAssignableFrom(t) && t != typeof(Projectile) && !entities.Contains(t));
         var kitViews = new[]
         {
             typeof(ChampionView), typeof(CoffinView), typeof(IllusionView), typeof(JiangshiView), typeof(GunnerAnimation), typeof(GunnerView), typeof(GunnerFrame),

@@ -308,9 +308,10 @@ namespace UnityEngine
             return FindGameObjectsWithTag(tag).FirstOrDefault();
         }
 
+        // The tag is looked at first: it is the cheap test (the code looks for a tag each frame from many objects).
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+            return EngineHost.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 

@@ -29,7 +29,6 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
-    static readonly Dictionary<string, Action<Component>> childClicks = new Dictionary<string, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
@@ -88,9 +87,6 @@ public class SceneBuilder
         With<T>(typeof(UnityEngine.UI.Button));
     }
 
-    /// <summary>A button on the child object of T's field (a prefab row's own button) calls this on T (its On Click).</summary>
-    public static void Click<T>(string field, Action<T> click) where T : Component => childClicks[typeof(T).Name + "." + field] = c => click((T)c);
-
     /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
     public static void Submit(GameObject selected)
     {
@@ -99,9 +95,32 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
-        foreach (var c in selected.transform.parent?.GetComponents<Component>() ?? new Component[0])
-            foreach (var (key, click) in childClicks)
-                if (key.StartsWith(c.GetType().Name + ".") && c.GetType().GetField(key.Substring(key.IndexOf('.') + 1))?.GetValue(c) as GameObject == selected) click(c);
+        // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener).
+        for (var up = selected.transform; up; up = up.parent)
+            foreach (var owner in up.GetComponents<MonoBehaviour>())
+                foreach (var f in owner.GetType().GetFields())
+                {
+                    var value = f.GetValue(owner);
+                    if (buttons.TryGetValue(Key(owner, f.Name), out var presses) && Pressed(value, selected, presses.Length) is var i && i >= 0)
+                        presses[i](owner);
+                    else if (choices.TryGetValue(owner.GetType().Name + "." + f.Name, out var choice) && value is IList list
+                             && list.OfType<Component>().FirstOrDefault(e => e && e.gameObject == selected) is Component element)
+                        choice.Item2(owner, list.IndexOf(element));
+                    else continue;
+                    return;
+                }
+    }
+
+    /// <summary>Which of a panel field's buttons the selected object is (-1: none): the panel itself when it is its
+    /// one button, else Button, Button1... under it.</summary>
+    static int Pressed(object panel, GameObject selected, int count)
+    {
+        var go = panel is Component c ? c.gameObject : panel as GameObject;
+        if (!go) return -1;
+        if (go == selected) return count == 1 ? 0 : -1;
+        if (selected.transform.parent != go.transform || !selected.name.StartsWith("Button")) return -1;
+        var i = selected.name == "Button" ? 0 : int.TryParse(selected.name.Substring(6), out var n) ? n : -1;
+        return i < count ? i : -1;
     }
 
     /// <summary>The UI input module's navigation, in its plainest form: an arrow moves the selection to the next
@@ -306,10 +325,9 @@ public class SceneBuilder
             if (choices.TryGetValue(owner.GetType().Name + "." + name, out var choice))
                 for (var i = 0; i < count; i++)
                 {
-                    var index = i;
                     var element = ((Component)list[i]).gameObject;
                     element.transform.SetParent(Parent(owner, choice.Item1, depth), false);
-                    element.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => choice.Item2(owner, index));
+                    element.AddComponent<UnityEngine.UI.Button>();
                     if (i == 0) element.AddComponent<UIFirstFocus>();
                 }
             return list;
@@ -368,22 +386,13 @@ public class SceneBuilder
         return parent.transform;
     }
 
-    /// <summary>The buttons registered for the owner's panel field, laid out in the panel.</summary>
+    /// <summary>The buttons registered for the owner's panel field, laid out in the panel (Submit finds their
+    /// clicks): the panel itself when it is a button (its field carries one), else Button, Button1...</summary>
     static void Buttons(Component owner, string name, GameObject panel)
     {
-        if (!buttons.TryGetValue(Key(owner, name), out var clicks)) return;
-        // A panel that is a button itself (its field carries one).
-        if (clicks.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out var own))
-        {
-            own.onClick.AddListener(() => clicks[0](owner));
-            return;
-        }
+        if (!buttons.TryGetValue(Key(owner, name), out var clicks) || clicks.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out _)) return;
         for (var i = 0; i < clicks.Length; i++)
-        {
-            var click = clicks[i];
-            var button = Child(panel.transform, "Button" + (i > 0 ? i : ""), i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
-            button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => click(owner));
-        }
+            Child(panel.transform, "Button" + (i > 0 ? i : ""), i == 0 ? new[] { typeof(UnityEngine.UI.Button), typeof(UIFirstFocus) } : new[] { typeof(UnityEngine.UI.Button) });
     }
 
     static GameObject Child(Component owner, string name, Type[] components)

@@ -38,6 +38,12 @@ public class Program
         SceneBuilder.Prefab<Credit>("ContentsPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<ChampionView>("InfoUI", typeof(MatchChampion));
         SceneBuilder.Field<DiceView>("Image", typeof(SpriteRenderer));
+        // The champions' own view parts (data/Views): the overlay's ult icon effect, the gunner's upper body, the slot
+        // machine that lands, the lines of the gunner's ult.
+        SceneBuilder.Field<MatchChampion>("UltIcon", typeof(Coffee.UIExtensions.UIEffect));
+        SceneBuilder.Prefab<GunnerAnimation>("UpperBody", "Views/GunnerUpper");
+        SceneBuilder.Field<SlotMachineView>("Machine", typeof(Animator));
+        SceneBuilder.Prefab<GunnerUltEffect>("LinePrefab", typeof(GunnerUltLine));
         // InGameScene: the next-day popup's button, the house of each level.
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
@@ -699,6 +705,7 @@ public class Program
             b.Root<PauseHandler>("PauseHandler");
             b.Root("Audience", typeof(SpriteRenderer), typeof(Animator), typeof(Audience));
             foreach (var part in new[] { typeof(MatchIntroPanel), typeof(BanPickExp), typeof(MatchValueSlot), typeof(SquadChampion) }) b.Root(part.Name, part);
+            b.Root("ChampionInfoUI").tag = "ChampionInfoUI"; // the champions' overlays (ChampionView.InfoUI) go here
             break;
         case "RoomListScene":
             // The lobby list, and the windows over it that host a new room or a saved league.
@@ -736,6 +743,7 @@ public class Program
             // The match scene with the sandbox match handler in the match handler's place.
             b.Root<GameDataHandler>("GameDataHandler");
             b.Share(RootComponent = b.Root<TestMatchHandler>("MatchHandler")).Share(b.Root<GameView>("GameView")).One(MatchParts);
+            b.Root("ChampionInfoUI").tag = "ChampionInfoUI"; // the champions' overlays (ChampionView.InfoUI) go here
             break;
         default:
             var type = scene == "" ? null : typeof(Config).Assembly.GetType(scene);
@@ -801,7 +809,7 @@ public class Program
         TitleButton(b, buttons, "Load", load.Open);
         TitleButton(b, buttons, "Multiplayer", multi.Open);
         TitleButton(b, buttons, "TeamList", teams.Open);
-        b.Root<TitleGameRunner>("TitleGameRunner");
+        b.Root<TitleGameRunner>("GameView"); // the demo's view: effects find it by that name (GunnerUltEffect)
         return title;
     }
 

@@ -15,21 +15,18 @@ using Xunit;
 /// their kits; a multiplayer room can leave one of them out of its pool.
 /// </summary>
 [Collection("Engine")]
-public class ChampionTests : IDisposable
+public class ChampionTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "champ-" + Guid.NewGuid().ToString("N"));
     readonly string[] steam = { "STEAM_BROKER_PORT", "STEAM_ID", "STEAM_DATA_DIR" };
     readonly Dictionary<string, string> steamWas = new Dictionary<string, string>();
 
-    public void Dispose()
+    public override void Dispose()
     {
         if (Steamworks.SteamClient.IsValid) Steamworks.SteamClient.Shutdown();
         foreach (var (name, value) in steamWas) Environment.SetEnvironmentVariable(name, value);
         Debug.Sink = (type, text) => Console.WriteLine(text);
         EngineHost.FrameTime = 1f / 60;
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
+        base.Dispose();
     }
 
     /// <summary>The match screen's handler without its panels (the overlays count enemy ults on it).</summary>

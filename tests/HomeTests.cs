@@ -11,20 +11,9 @@ using Xunit;
 /// opened by its menu button, then keys and the window's own buttons.
 /// </summary>
 [Collection("Engine")]
-public class HomeTests : IDisposable
+public class HomeTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N"));
-    // A save also goes to the Steam stand-in's cloud folder, which outlives the test: what the test adds there goes.
-    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
     Program program;
-
-    public void Dispose()
-    {
-        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
-    }
 
     static TodayData Today => Store.Global.Get<TodayData>(0);
     static TeamInfo Team => Store.Global.Get<TeamInfo>(0);

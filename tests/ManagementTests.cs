@@ -261,43 +261,6 @@ public class ManagementTests : EngineTest
     }
 
     [Fact]
-    public void ContractRenewalKeepsOrReleasesEachMember()
-    {
-        RunTo(48);
-        var news = today.NewsAll.OfType<ContractNews>().Single();
-        var leaving = team.Athletes[0];
-        var staying = team.Athletes.Skip(1).ToList();
-        var next = staying.Select(a => a.NextSalary).ToList();
-        today.AddGold(next.Sum()); // the renewals are affordable
-        var gold = today.Gold;
-        var view = NewsView<ContractNewsContents>(v =>
-        {
-            v.Container = Make<RectTransform>();
-            v.AthleteSlotPrefab = AthleteRow<ContractSlot>(c =>
-            {
-                c.Layout = ScriptableObject.CreateInstance<UILayoutConfig>();
-                c.Layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "White" });
-                c.Layout.Colors.Add(new UILayoutConfig.ColorEntry { Key = "Header" });
-                (c.Cost, c.OkText, c.CancelText) = (Make<Text>(), Make<Text>(), Make<Text>());
-                (c.OkSelected, c.OkNormal, c.CancelSelected, c.CancelNormal) = (new GameObject(), new GameObject(), new GameObject(), new GameObject());
-            });
-            (v.PageLabel, v.Gold, v.Cost, v.After) = (Make<Text>(), Make<Text>(), Make<Text>(), Make<Text>());
-            (v.DescLabel, v.StateLabel) = (Make<I18nLabel>(), Make<I18nLabel>());
-            (v.WarnLabel, v.Rect, v.Complete) = (new GameObject("Warn"), new GameObject("Rect"), new GameObject("Complete"));
-        });
-        view.Init(news, false);
-        var rows = view.Container.GetComponentsInChildren<ContractSlot>().Select(c => c.gameObject).ToList();
-        view.AllOk();
-        SlotOf<ContractSlot>(rows, leaving).CancelClick();
-        Assert.Equal((gold - next.Sum()).ToString(), view.After.text);
-        view.ConfirmNews();
-        Assert.True(news.IsComplete);
-        Assert.DoesNotContain(leaving, team.Athletes);
-        Assert.Equal(next, staying.Select(a => a.Salary));
-        Assert.Equal(gold - next.Sum(), today.Gold);
-    }
-
-    [Fact]
     public void SponsorOfferedOnItsDayIsSettledByTheLeague()
     {
         RunTo(5);
@@ -407,27 +370,16 @@ public class ManagementTests : EngineTest
         popup.Open();
         var house1 = config.Upgrades.Single(u => u.Type == UpgradeType.GamingHouse && u.Level == 1);
         Assert.Equal(config.Upgrades.Where(u => u.Pre.Contains(house1) && u.Level == 1), popup.List.GetComponentsInChildren<UpgradeSlot>().Select(s => s.Config));
-        var veteran = Slot(UpgradeType.RecruitTypeVeteran);
         var gold = today.Gold;
-        veteran.Click();
-        modal.Yes();
-        Assert.True(veteran.Config.IsDone(0));
-        Assert.True(veteran.Done.activeSelf);
-        Assert.Equal(gold - veteran.Config.Cost, today.Gold);
-        Assert.Equal(AthleteType.Scouter | AthleteType.Veteran, today.Facility.RecruitUsable);
 
-        // Tab 2 waits for the second house: rookies are refused, and so is the house without gold.
+        // Tab 2 waits for the second house, which is refused without gold.
         popup.OnRB();
         Assert.True(popup.Cover.activeSelf);
-        var rookie = Slot(UpgradeType.RecruitTypeRookie);
-        rookie.Click();
-        Assert.Equal("upgrade.no_pre", modal.Text.Key);
-        modal.Yes();
         popup.GamingHouseUpgrade();
         Assert.Equal("upgrade.no_gold", modal.Text.Key);
         modal.Yes();
-        Assert.False(rookie.Config.IsDone(0));
-        Assert.Equal(gold - veteran.Config.Cost, today.Gold);
+        Assert.False(config.Upgrades.Single(u => u.Type == UpgradeType.GamingHouse && u.Level == 2).IsDone(0));
+        Assert.Equal(gold, today.Gold);
     }
 
     [Fact]

@@ -8,10 +8,8 @@ using Xunit;
 
 /// <summary>The match screen as the start lays it out, from a career's match day, played by keys and the layout's buttons.</summary>
 [Collection("Engine")]
-public class MatchTests : IDisposable
+public class MatchTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "match-" + Guid.NewGuid().ToString("N"));
-    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
     readonly Program program;
     readonly MatchHandler handler;
 
@@ -19,14 +17,6 @@ public class MatchTests : IDisposable
     {
         program = new Program(folder);
         handler = StartTests.MatchDay(program);
-    }
-
-    public void Dispose()
-    {
-        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
     }
 
     /// <summary>Frames until done, typing the keys one after another (so at most one is left when it is).</summary>

@@ -9,19 +9,8 @@ using Xunit;
 
 /// <summary>The home screen's news and weekly activities, run by keys in the start's InGameScene.</summary>
 [Collection("Engine")]
-public class NewsTests : IDisposable
+public class NewsTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "news-" + Guid.NewGuid().ToString("N"));
-    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
-
-    public void Dispose()
-    {
-        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
-    }
-
     static bool Run(Program program, Func<bool> done, int frames, params string[] keys) => StartTests.Run(program, done, frames, keys);
 
     static TodayData Today => Store.Global.Get<TodayData>(0);
@@ -222,7 +211,9 @@ public class NewsTests : IDisposable
         var team = Store.Global.Get<TeamInfo>(0);
         var (first, second, next, gold) = (team.Athletes[0], team.Athletes[1], team.Athletes[1].NextSalary, Today.Gold);
         var cost = team.Athletes.Skip(1).Sum(a => a.NextSalary);
-        Keys(program, () => Today.NewsAll.OfType<ContractNews>().Single().IsComplete, "Y", "Ver2.ContractNewsContents.AllOk", "Ver2.ContractSlot.CancelClick", "Menu");
+        Keys(program, () => true, "Y", "Ver2.ContractNewsContents.AllOk", "Ver2.ContractSlot.CancelClick");
+        Assert.Equal((gold - cost).ToString(), Shown<Ver2.ContractNewsContents>().After.text);
+        Keys(program, () => Today.NewsAll.OfType<ContractNews>().Single().IsComplete, "Menu");
         Assert.DoesNotContain(first, team.Athletes);
         Assert.Equal(next, second.Salary);
         Assert.Equal(gold - cost, Today.Gold);

@@ -10,7 +10,7 @@ using Xunit;
 /// an award day's popup, and the ending after a Worlds title; each goes back to the career on the next day. The
 /// season's last day (48) goes into the next season's first.</summary>
 [Collection("Engine")]
-public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
+public class SeasonEndTests : ProgramTest, IClassFixture<SeasonEndTests.Saves>
 {
     /// <summary>A TestStarter Pro career whose days are played as InGameManager.AutoRun plays them (every match of
     /// the day, the player's won), its news read and answered as proposed, up to the day of its Worlds final;
@@ -87,16 +87,8 @@ public class SeasonEndTests : IClassFixture<SeasonEndTests.Saves>, IDisposable
     }
 
     readonly Saves saves;
-    readonly string folder = Path.Combine(Path.GetTempPath(), "season-" + Guid.NewGuid().ToString("N"));
 
     public SeasonEndTests(Saves saves) => this.saves = saves;
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
-    }
 
     static void Copy(string from, string to)
     {

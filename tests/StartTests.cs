@@ -8,21 +8,8 @@ using Xunit;
 
 /// <summary>The start boots TitleScene as the engine would, and the demo match behind the title plays to its end.</summary>
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-
-    // A save also goes to the Steam stand-in's cloud folder, which outlives the test: what the test adds there goes.
-    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
-
-    public void Dispose()
-    {
-        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
-        EngineHost.Reset();
-        Store.Global = null;
-        Directory.Delete(folder, true);
-    }
-
     [Fact]
     public void TitleSceneBootsAndPlaysADemoGameToItsEnd()
     {

@@ -9,21 +9,15 @@ using Xunit;
 
 /// <summary>The title's jobs as a player runs them from the start's TitleScene: keys and the layout's buttons.</summary>
 [Collection("Engine")]
-public class TitleTests : IDisposable
+public class TitleTests : ProgramTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "title-" + Guid.NewGuid().ToString("N"));
-    readonly string[] cloud = Steamworks.SteamRemoteStorage.Files.ToArray();
-
-    public void Dispose()
+    public override void Dispose()
     {
-        foreach (var file in Steamworks.SteamRemoteStorage.Files.Except(cloud).ToList()) Steamworks.SteamRemoteStorage.FileDelete(file);
-        EngineHost.Reset();
-        Store.Global = null;
+        base.Dispose();
         // The profile shared by the saves is read again from the next test's folder.
         typeof(CommonStore).GetField("data", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         StandaloneFileBrowser.OpenPaths = null;
         AudioListener.volume = 1f;
-        Directory.Delete(folder, true);
     }
 
     /// <summary>Presses the keys, one at a time as the start takes them, then frames until the condition holds.</summary>

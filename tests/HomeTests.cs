@@ -156,7 +156,8 @@ public class HomeTests : ProgramTest
             TodayData.ToNext();
         }
         program.Load("InGameScene");
-        Play("B", "B", "B", "B", "B");
+        Until(() => Top == "NewsPanel");
+        for (var news = 0; news < 20 && Top != "Main"; news++) Play("B"); // the day's news, however many
         // The standings: the league menu's first button, the league's table (kills counted), its leaders.
         Play("Right", "Right", "A", "A");
         Assert.Equal("RankList", Top);

@@ -364,7 +364,6 @@ public class ManagementTests : EngineTest
                 return go;
             });
         });
-        UpgradeSlot Slot(UpgradeType type) => popup.List.GetComponentsInChildren<UpgradeSlot>().Single(u => u.Config.Type == type);
 
         // Tab 1 lists what the first house (the career's own) opens.
         popup.Open();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
 /// What a test that runs the game through the start has: a fresh save folder for its Program. At its end the engine

@@ -123,10 +123,13 @@ public class SeasonEndTests : ProgramTest, IClassFixture<SeasonEndTests.Saves>
         program.Frame();
         var today = Store.Global.Get<TodayData>(0);
         var final = ((MatchHandler)program.RootComponent).GetSchedule();
-        // The final won (as AutoRun plays it), then the results board's confirm (A): the ending.
+        // The final won (as AutoRun plays it), then the Worlds board as the match's end shows it, with the final's
+        // score; its confirm (A): the ending.
         GameRunner.RunAutoSchedule(final, true, final.BlueTeam.ID == 0 ? GamePlayType.Win : GamePlayType.Lose);
-        ((MatchHandler)program.RootComponent).FinalResult.Next();
-        Assert.True(StartTests.Run(program, () => SceneManager.GetActiveScene().name == "EndingScene", 600));
+        var board = ((MatchHandler)program.RootComponent).FinalResult;
+        board.Init();
+        Assert.True(StartTests.Run(program, () => board.Worlds.Final.Any(s => s.Score.text == final.BlueScore.ToString()), 600));
+        Assert.True(StartTests.Run(program, () => SceneManager.GetActiveScene().name == "EndingScene", 600, "A"));
         Assert.True(today.SeeEnding);
         // Its confirm: the day advance, the home screen.
         program.Press("MatchRankBoard.Next");

@@ -17,7 +17,7 @@ public class Store
     public static Store Global { get; set; }
 
     /// <summary>
-    /// The auto slot that every autosave also writes.
+    /// The auto slot that every single-player autosave also writes (an online league's save is its *.mtfm only).
     /// </summary>
     public const string AutoSlot = "recent.tfm";
 
@@ -164,7 +164,7 @@ public class Store
         if (string.IsNullOrEmpty(File))
             return;
         SaveFile(File);
-        if (File != AutoSlot)
+        if (File != AutoSlot && !File.EndsWith(".mtfm"))
             SaveFile(AutoSlot);
     }
 

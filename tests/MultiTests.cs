@@ -68,6 +68,8 @@ public class MultiTests
         var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/8, day 7: 0 v 3 (\d-\d)");
         Assert.True(result.Success, host);
         Assert.Contains("day 2021/8 as team 3, day 7: 0 v 3 " + result.Groups[1].Value, guest);
+        // The host's single-player career (made before it hosted) keeps its autosave, which the title's Load opens.
+        Assert.Contains("autosave kept: True, loaded recent.tfm: Solo Team", host);
     }
 
     static string NewFolder() => Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
@@ -113,19 +115,26 @@ public class MultiTests
 // starts when the guest is ready; the guest finds the room in the list, joins and readies. A 1-v-1 plays its sets
 // in MatchScene to the match's result on both, and back in the room the host kicks the guest. A league room takes
 // the host's settings and starts on day 1; hosted again from its save, the guest takes another team and both play
-// the days up to their match and the match itself.
+// the days up to their match and the match itself; the host's single-player career in its folder keeps its autosave.
 static class MultiPeer
 {
     static Program program;
     static NetworkHandler network;
     static int quiet, presses;
+    static byte[] career;
 
     public static int Run(string mode, bool isHost, string folder)
     {
-        program = new Program(folder);
-        if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
+        Start(folder);
+        // The saved league's host has a single-player career in its folder (the title's New Game), and starts again.
+        if (mode == "saved" && isHost)
+        {
+            Press("Down", "A", "NewGamePanel.TeamName=Solo Team", "NewGamePanel.CoachName=Solo", "Y");
+            Until("the career", () => Scene == "InGameScene");
+            career = File.ReadAllBytes(Path.Combine(folder, Store.AutoSlot));
+            Start(folder);
+        }
         network = NetworkHandler.Instance;
-        program.Load("TitleScene");
         Press("MultiplayerButtons.Open", "ProfilePanel.Open", "ProfilePanel.TeamName=" + (isHost ? "Host Team" : "Guest Team"),
             "ProfilePanel.CoachName=" + SteamClient.Name, "Y", "MultiplayerButtons.OpenLobbyList");
         Until("the lobby list", () => Scene == "RoomListScene");
@@ -281,8 +290,24 @@ static class MultiPeer
             Until("the league chat shown", () => lines.childCount > 0);
             Console.WriteLine("league chat: " + lines.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
             Until("the guest gone", () => !network.IsConnected(3));
+            // The single-player autosave is still the career's, and after a restart the title's Load opens it (the
+            // second save listed, after the career's own slot).
+            var kept = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, Store.AutoSlot)).SequenceEqual(career);
+            Start(Application.persistentDataPath);
+            Press("Down", "Down", "Down", "A", "Down", "A");
+            Until("the autosave", () => Scene == "InGameScene");
+            Console.WriteLine($"autosave kept: {kept}, loaded {Store.Global.File}: {Store.Global.Get<TeamInfo>(0).NameKey}");
         }
         return 0;
+    }
+
+    // The game started (again) on the folder: the title.
+    static void Start(string folder)
+    {
+        EngineHost.Reset();
+        program = new Program(folder);
+        if (!UnityEngine.Object.FindObjectOfType<SteamworksHandler>()) new GameObject("SteamworksHandler", typeof(GogGalaxyManager), typeof(SteamworksHandler));
+        program.Load("TitleScene");
     }
 
     static void InSet(bool isHost)

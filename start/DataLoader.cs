@@ -4,7 +4,8 @@
 // (loaded once, so every field that names it shares it) or, for an asset of its own, the object inline. "$type"
 // names the class where the field's type is a base class (the polymorphic lists of effects, conditions...).
 // A path with no JSON file but a file of that name (Model2.bytes) becomes a TextAsset; a path with neither
-// becomes a blank placeholder of the field's type (art, sound).
+// becomes a blank placeholder of the field's type (art, sound). In a prefab, an object on a field whose part the
+// layout made (a label child) fills that part: {"Key": "news.gift.desc"} gives a label its key.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,6 +107,12 @@ public class DataLoader
             if (reader.TokenType == JsonToken.Null) return null;
             if (reader.TokenType == JsonToken.String) return loader.Load((string)reader.Value, objectType);
             var token = JObject.Load(reader);
+            // On a prefab's part that the layout made (a label), its values (the label's key).
+            if (existingValue is Component part && part)
+            {
+                using (var inner = token.CreateReader()) serializer.Populate(inner, part);
+                return part;
+            }
             var name = token["$type"]?.ToString();
             var asset = Create(name != null ? ShortNameBinder.Find(name) : objectType);
             using (var inner = token.CreateReader()) serializer.Populate(inner, asset);

@@ -53,6 +53,8 @@ public class Program
         // The house's spots: vases the athletes water, and a spot to stand.
         SceneBuilder.List<GamingHouse>("Places", typeof(HouseVase), typeof(HouseVase), typeof(HouseVase), typeof(HousePlace));
         SceneBuilder.List<Ver2.ProgressSchedule>("Slots", 4);
+        SceneBuilder.Labels<Ver2.ProgressSchedule>(("MonthLabel", "schedule.month"));
+        SceneBuilder.Labels<Ver2.ScheduleSlot>(("WeekHeader", "schedule.week"));
         foreach (var day in new[] { "SkipPrefab", "RecruitPrefab", "DefaultPrefab" }) SceneBuilder.Prefab<Ver2.ScheduleSlot>(day, typeof(Ver2.ScheduleContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("MatchPrefab", typeof(Ver2.MatchContents));
         SceneBuilder.Prefab<Ver2.ScheduleSlot>("PracticePrefab", typeof(Ver2.PracticeContents));
@@ -65,6 +67,7 @@ public class Program
         SceneBuilder.With<MatchSelectPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
         foreach (var side in new[] { "BlueMove", "RedMove", "BlueCards", "RedCards" }) SceneBuilder.List<StadiumIntro>(side, 4);
         SceneBuilder.Prefab<StadiumIntro>("AthletePrefab", "Scenes/StadiumAthlete");
+        SceneBuilder.Labels<StadiumIntro>(("BlueState", "match.intro.team_info"), ("RedState", "match.intro.team_info"));
         SceneBuilder.Field<MatchHandler>("BanPickPanel", typeof(BanPickView), typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<MatchHandler>("Blocked", typeof(UnityEngine.UI.Image));
         SceneBuilder.Field<MatchHandler>("Swap", typeof(CanvasGroup));
@@ -143,6 +146,7 @@ public class Program
         SceneBuilder.Click<Ver2.RosterAthleteSlot>(s => s.Click());
         SceneBuilder.With<UIHover>(typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<Ver2.RosterContents>("WarnLabel", typeof(I18nLabel));
+        SceneBuilder.Labels<Ver2.RosterContents>(("WarnLabel", "member.first_warn"));
         SceneBuilder.Prefab<TrainingReportView>("Slot", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<EventMatchResultView>("SlotPrefab", typeof(TrainingReportAthlete));
         SceneBuilder.Prefab<GiftView>("SlotPrefab", typeof(GiftSlot));
@@ -152,6 +156,7 @@ public class Program
         SceneBuilder.Prefab<Ver2.PatchNewChampion>("SlotPrefab", typeof(Ver2.PatchNewChampionSlot));
         SceneBuilder.Prefab<Ver2.PatchAdjust>("AdjustSlot", typeof(Ver2.PatchAdjustSlot));
         SceneBuilder.Prefab<Ver2.InterviewContents>("AskPrefab", typeof(InterviewAsk));
+        SceneBuilder.Labels<InterviewAsk>(("PreAsk", "news.interview.pre_ask"));
         SceneBuilder.Prefab<Ver2.PracticeNewsContents>("TeamSlot", typeof(Ver2.PracticeNewsSlot));
         SceneBuilder.Click<Ver2.PracticeNewsSlot>(s => s.Click());
         SceneBuilder.Field<Ver2.PracticeNewsContents>("Confirm", typeof(UnityEngine.UI.Button));
@@ -166,13 +171,19 @@ public class Program
         SceneBuilder.Prefab<Ver2.InterviewContents>("ResultPrefab", typeof(InterviewResult));
         SceneBuilder.Prefab<InterviewResult>("ResponseSlot", typeof(Ver2.InterviewResponseSlot));
         SceneBuilder.Prefab<InterviewResult>("NoResponseSlot", typeof(I18nLabel));
+        SceneBuilder.Labels<InterviewResult>(("Answer", "news.interview.answer"));
+        SceneBuilder.Labels<Ver2.InterviewResponseSlot>(("Answer", "news.interview.fan_response"));
         SceneBuilder.List<MetaReportView>("Meta", 3);
         SceneBuilder.List<MetaReportView>("Synergy", 2);
         SceneBuilder.List<MetaReportView>("Pick", 5);
+        SceneBuilder.Labels<MetaReportMetaSlot>(("VsCount", "news.meta_report.vs"));
+        SceneBuilder.Labels<MetaReportSynergySlot>(("Match", "news.meta_report.match"), ("WinLose", "news.meta_report.win_lose"), ("WinRate", "news.meta_report.win_rate"), ("Rate", "news.meta_report.rate"));
         SceneBuilder.List<EventMatchRequestNewsView>("Buttons", 4);
         SceneBuilder.Choices<EventMatchRequestNewsView>("Buttons", "Container", (v, i) => v.OnSelect(i));
         SceneBuilder.Prefab<WorldsReportView>("SlotPrefab", typeof(WorldsReportSlot));
+        SceneBuilder.Labels<WorldsReportSlot>(("Win", "history.worlds_win"), ("Sec", "history.worlds_second"));
         SceneBuilder.Prefab<AthleteInfoPopup>("SlotPrefab", typeof(Ver2.AthleteBrief));
+        SceneBuilder.Labels<AthleteInfoPopup>(("Name", "multiplayer.lobby.info.team"));
         SceneBuilder.Prefab<TrainingReportAthlete>("ExpSlot", typeof(TrainingReportChamp), typeof(ExpColorSetter), typeof(UIHover));
         SceneBuilder.Prefab<NewChampionReportView>("Slot", typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<Ver2.MemberChampSlot>("Pick", typeof(UnityEngine.UI.Image));
@@ -195,6 +206,7 @@ public class Program
         SceneBuilder.Prefab<Ver2.LoadUI>("CategorySlotPrefab", new Type[0]);
         SceneBuilder.Field<Ver2.LoadSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
         SceneBuilder.Button<Ver2.LoadSlot>("Action", s => s.Click());
+        SceneBuilder.Labels<Ver2.LoadSlot>(("LeagueName", "league.season"), ("State", "match.intro.team_info"), ("Playing", "save.play_time"));
         SceneBuilder.Prefab<TeamListPopup>("BigPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
         SceneBuilder.Prefab<TeamListPopup>("SmallPrefab", typeof(TeamListSlot), typeof(UIFirstFocus));
         SceneBuilder.Click<TeamListSlot>(s => s.Click());
@@ -205,6 +217,7 @@ public class Program
         // The weekly panel (X): its activities' buttons, then for each the athlete list, the choice and the progress.
         SceneBuilder.List<WeeklyPanel>("Slots", 3);
         SceneBuilder.Choices<WeeklyPanel>("Slots", null, (w, i) => new System.Action[] { w.OpenStreaming, w.OpenSpecial, w.OpenMental }[i]());
+        SceneBuilder.Labels<WeeklyPanel>(("State", "weekly.remain"));
         SceneBuilder.With<ActivitySlot>(typeof(UIHover), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Prefab<StreamingAthleteSelect>("SlotPrefab", typeof(StreamingAthleteSlot), typeof(Ver2.AthleteBrief));
         SceneBuilder.Prefab<SpecialAthleteSelect>("SlotPrefab", typeof(SpecialAthleteSlot), typeof(Ver2.AthleteBrief));
@@ -215,11 +228,13 @@ public class Program
         SceneBuilder.Field<StreamingMissionSelect>("Scenario", typeof(HairMover), typeof(Animator), typeof(StreamingAthlete));
         SceneBuilder.Value<StreamingAthlete>("Speed", 1f);
         SceneBuilder.Prefab<StreamingMissionSelect>("MissionPrefab", typeof(StreamingMissionSlot), typeof(UIHover));
+        SceneBuilder.Labels<StreamingMissionSelect>(("State", "athlete.name"), ("Prob", "weekly.streaming.prob"), ("Reward", "weekly.streaming.reward"));
         SceneBuilder.Click<StreamingMissionSlot>(s => s.Click());
         SceneBuilder.Field<StreamingProgress>("Result", typeof(I18nLabel));
         SceneBuilder.Field<StreamingProgress>("Scenario", typeof(Animator));
         SceneBuilder.Prefab<StreamingProgress>("ChatPrefab", typeof(UnityEngine.UI.Text), typeof(StreamingChat));
         SceneBuilder.Prefab<StreamingProgress>("DonationPrefab", typeof(I18nLabel), typeof(StreamingDonation));
+        SceneBuilder.Labels<StreamingProgress>(("State", "athlete.name"), ("DonationPrefab", "weekly.streaming.donation"));
         SceneBuilder.List<StreamingProgress>("DonationIconPrefab", 1);
         SceneBuilder.List<SpecialAthleteSelect>("Backgrounds", 3);
         SceneBuilder.With<SpecialTrainingSelect>(typeof(Ver2.AthleteBrief));
@@ -230,14 +245,18 @@ public class Program
         SceneBuilder.With<SpecialProgress>(typeof(Ver2.AthleteBrief));
         foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<SpecialProgress>(actor, typeof(Animator));
         SceneBuilder.Field<SpecialProgress>("StatChampion", typeof(UnityEngine.UI.Image));
+        SceneBuilder.Labels<SpecialTrainingSelect>(("Cost", "weekly.cost"));
+        SceneBuilder.Labels<SpecialProgress>(("State", "weekly.stat.progress"), ("ChangeResult", "weekly.stat.done.change"));
         SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<MentalPropertySelect>("AthleteView", typeof(HairMover), typeof(Animator));
         foreach (var label in new[] { "PropertyTitle", "PropertyDesc", "PropertyButtonText" }) SceneBuilder.List<MentalPropertySelect>(label, 3);
         SceneBuilder.List<MentalPropertySelect>("PropertyButtons", 4);
         SceneBuilder.Choices<MentalPropertySelect>("PropertyButtons", null, (m, i) => m.Select(i));
+        SceneBuilder.Labels<MentalPropertySelect>(("State", "athlete.name"), ("CostView", "weekly.cost"));
         SceneBuilder.With<MentalProgress>(typeof(Ver2.AthleteBrief));
         foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<MentalProgress>(actor, typeof(Animator));
         SceneBuilder.Field<MentalProgress>("Face", typeof(UnityEngine.UI.Image));
+        SceneBuilder.Labels<MentalProgress>(("State", "athlete.name"));
         SceneBuilder.List<MentalProgress>("Pres", 3);
         SceneBuilder.List<MentalProgress>("Afters", 3);
         SceneBuilder.Value<MentalProgress>("EffectPos", new List<Vector2> { new Vector2(-20, 10), new Vector2(0, 20), new Vector2(20, 10) });
@@ -255,33 +274,43 @@ public class Program
         SceneBuilder.Button<Ver2.RecruitSlot>("Try", s => s.TryRecruit());
         SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
         SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
+        SceneBuilder.Labels<Ver2.RecruitSlot>(("TryTerm", "recruit.term"), ("ProgressTerm", "recruit.remain"));
+        SceneBuilder.Labels<RecruitInfoPopup>(("Term", "recruit.term"));
         SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
         SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.UpgradeSlot>(s => s.Click());
         SceneBuilder.Field<Ver2.UpgradePopup>("TabUpgradeButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.UpgradePopup>("TabUpgradeButton", p => p.GamingHouseUpgrade());
+        SceneBuilder.Labels<Ver2.UpgradePopup>(("InfoWarn", "upgrade.need_pre"));
         SceneBuilder.List<Ver2.EquipList>("Slots", 4);
         SceneBuilder.List<Ver2.EquipList>("Makings", 3);
         SceneBuilder.List<Ver2.EquipList>("MaterialCounts", 4);
+        SceneBuilder.Labels<Ver2.EquipList>(("MaterialCounts", "equip.material.count"));
         SceneBuilder.With<Ver2.EquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Index<Ver2.EquipList>("Makings", "Idx");
         SceneBuilder.List<Ver2.EquipMakingSlot>("Materials", 4);
         SceneBuilder.List<Ver2.EquipMakingSlot>("UsedCount", 4);
         SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
+        SceneBuilder.Labels<Ver2.EquipMakingSlot>(("RemainTime", "equip.making.remain"));
         SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
         SceneBuilder.Index<Ver2.EquipMakingPopup>("Slots", "Type");
         SceneBuilder.Button<Ver2.MakingMaterialSlot>("Count", s => s.UpdateCount(1), s => s.UpdateCount(-1));
         SceneBuilder.Button<Ver2.EquipMakingPopup>("Cost", p => p.Apply());
+        SceneBuilder.Labels<Ver2.EquipMakingPopup>(("Term", "equip.making.term"));
+        SceneBuilder.Labels<Ver2.MakingMaterialSlot>(("State", "equip.making.owned"));
         SceneBuilder.Field<Ver2.EquipResultPopup>("CloseButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Button<Ver2.EquipResultPopup>("CloseButton", p => p.Close());
         SceneBuilder.Prefab<Ver2.ChangeEquipPopup>("SlotPrefab", typeof(Ver2.ChangeEquipSlot));
+        SceneBuilder.Labels<Ver2.EquipResultPopup>(("Price", "equip.price"));
+        SceneBuilder.Labels<Ver2.ChangeEquipPopup>(("EquipCond", "equip.cond"), ("ViewCond", "equip.cond"));
         SceneBuilder.With<Ver2.ChangeEquipSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Prefab<Ver2.ScrimListUI>("NewSlotPrefab", typeof(Ver2.ScrimNewSlot), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.ScrimNewSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.ScrimListUI>("SlotPrefab", typeof(Ver2.ScrimListSlot));
+        SceneBuilder.Labels<Ver2.ScrimListUI>(("State", "simulation.remain"));
         SceneBuilder.Prefab<Ver2.ScrimListSlot>("ChampSlot", typeof(Ver2.MemberChampSlot));
         SceneBuilder.Field<Ver2.ScrimListSlot>("DetailButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.ScrimListSlot>("DetailButton", s => s.Click());
@@ -295,6 +324,7 @@ public class Program
         // The roster: a click on a member opens its detail (MemberSlot's own listener).
         SceneBuilder.Prefab<Ver2.MemberList>("HeaderPrefab", typeof(I18nLabel));
         SceneBuilder.Prefab<Ver2.MemberList>("MemberPrefab", typeof(Ver2.MemberSlot), typeof(UIFirstFocus));
+        SceneBuilder.Labels<Ver2.MemberList>(("Count", "member.count"));
         SceneBuilder.With<Ver2.MemberSlot>(typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.List<Ver2.MemberSlot>("Exps", 8);
         for (var i = 0; i < 8; i++) SceneBuilder.Field<Ver2.MemberSlot>("Exps" + i, typeof(Ver2.MemberChampSlot));
@@ -302,6 +332,8 @@ public class Program
         SceneBuilder.With<Ver2.MemberDetail>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<Ver2.MemberDetail>("FireButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.MemberDetail>("FireButton", d => d.Fire());
+        SceneBuilder.Labels<Ver2.MemberDetail>(("SeasonValue", "member.season"));
+        SceneBuilder.Labels<Ver2.AthleteBrief>(("Age", "member.age"));
         foreach (var label in new[] { "XLabelPrefab", "YLabelPrefab" }) SceneBuilder.Prefab<UILineGraph>(label, typeof(UnityEngine.UI.Text));
         foreach (var part in new[] { "PointPrefab", "LinePrefab" }) SceneBuilder.Prefab<UILineGraph>(part, typeof(UnityEngine.UI.Image));
         SceneBuilder.Button<Ver2.MemberNameChange>("Name", n => n.ChangeName());
@@ -309,12 +341,18 @@ public class Program
         SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
         SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
         SceneBuilder.Prefab<Ver2.WorldsList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
+        SceneBuilder.Labels<Ver2.RankList>(("Header", "ranking.header"));
+        SceneBuilder.Labels<Ver2.LeagueRankSlot>(("Record", "ranking.record"));
+        SceneBuilder.Labels<Ver2.PlayoffList>(("Header", "ranking.playoff_header"));
+        SceneBuilder.Labels<Ver2.WorldsList>(("Desc", "ranking.worlds_desc"));
         SceneBuilder.With<Ver2.PlayoffList>(typeof(Ver2.PlayoffView));
         SceneBuilder.List<Ver2.PlayoffView>("Slots", 4);
         SceneBuilder.List<Ver2.PlayoffView>("Dates", 4);
+        SceneBuilder.Labels<Ver2.PlayoffView>(("Dates", "schedule.date"), ("Worlds", "league.worlds"));
         SceneBuilder.With<Ver2.PlayoffSlot>(typeof(Syvovan.UI.UILayout));
         foreach (var (round, count) in new[] { ("R16", 16), ("R8", 8), ("R4", 4), ("Final", 2) }) SceneBuilder.List<Ver2.WorldsList>(round, count);
         SceneBuilder.List<Ver2.ScheduleList>("Slots", 4);
+        SceneBuilder.Labels<Ver2.ScheduleList>(("MonthLabel", "schedule.month_number"));
         // History and statistics: the two tabs (LB/RB), the sort headers of the champions' tables.
         SceneBuilder.List<Ver2.HistoryUI>("Tabs", 2);
         SceneBuilder.List<Ver2.HistoryUI>("TabBG", 2);
@@ -323,6 +361,9 @@ public class Program
         SceneBuilder.Field<Ver2.HistoryUI>("Tabs1", typeof(HistoryDataTab));
         SceneBuilder.Prefab<Ver2.HistoryUI>("PerfPrefab", typeof(Ver2.HistoryPerfSlot));
         SceneBuilder.Prefab<Ver2.HistoryUI>("StatPrefab", typeof(Ver2.HistoryStatSlot));
+        SceneBuilder.Labels<Ver2.HistoryUI>(("Header", "history.header"), ("LeagueWin", "history.league_win"), ("LeagueSecond", "history.league_second"), ("WorldsWin", "history.worlds_win"),
+            ("WorldsSecond", "history.worlds_second"), ("Total", "history.total"), ("WinStreak", "history.win_streak"), ("LoseStreak", "history.lose_streak"), ("MaxKill", "history.max_kill"));
+        SceneBuilder.Labels<Ver2.HistoryPerfSlot>(("CompetitionName", "league.season"), ("BestKillValue", "ranking.personal.kill"), ("BestAssistValue", "ranking.personal.assist"));
         SceneBuilder.List<Ver2.HistoryUI>("StatHeader", 6);
         SceneBuilder.List<Ver2.ChampStatPanel>("Header", 11);
         SceneBuilder.Index<Ver2.ChampStatPanel>("Header", "Category");
@@ -334,17 +375,23 @@ public class Program
         SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
         SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
+        SceneBuilder.Labels<Ver2.ChampDetailInfoUI>(("Header", "champion_info.detail.name"), ("StatDesc", "champion_info.detail.stat"), ("SeasonDesc", "champion_info.detail.season"),
+            ("BanpickRate", "champion_info.detail.banpick_rate"), ("WinRate", "champion_info.detail.win_rate"));
         // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
         SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
         SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
+        SceneBuilder.Labels<Ver2.MailHeader>(("Date", "schedule.date"));
+        SceneBuilder.Labels<Ver2.SaveUI>(("CategorySlotPrefab", "save.category"));
+        SceneBuilder.Labels<Ver2.SaveSlot>(("LeagueName", "league.season"), ("State", "match.intro.team_info"), ("Playing", "save.play_time"));
         // The header: the next-day arrow, the award day's popup (the season result, skip it to the next day, or cancel),
         // the notifications (a panel that keeps showing when it loses the keys; its close button), the weekly button.
         SceneBuilder.With<Ver2.ProgressArrow>(typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
         SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
+        SceneBuilder.Labels<Ver2.MainHeader>(("Date", "schedule.date"), ("Competition", "league.season"));
         SceneBuilder.Button<InGameManager>("AwardPopup", m => m.NextDay(), m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
         SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
         SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));
@@ -364,6 +411,7 @@ public class Program
         // Parts of the home screen that no code opens yet (SoloRankUI.Init, AthleteStatPanel.Init have no caller): the
         // solo rank's champion grid and its dialogue box, an athlete's champion ranking.
         SceneBuilder.Prefab<SoloRankUI>("SlotPrefab", typeof(SoloRankSlot), typeof(UnityEngine.UI.Button));
+        SceneBuilder.Labels<SoloRankUI>(("Header", "athlete.name"));
         SceneBuilder.Prefab<AthleteStatPanel>("ChampionRankPrefab", typeof(ChampStatSlot));
         // The member detail's traits, each with its description; the equipped item's mark grows in.
         SceneBuilder.Prefab<Ver2.MemberDetail>("PropSlot", typeof(Ver2.MemberPropertyDetailSlot));
@@ -390,16 +438,22 @@ public class Program
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
         // A league setting as a guest sees it.
         SceneBuilder.Field<LeagueDetailOptions>("Guest", typeof(I18nLabel));
+        // The league level and the start gold: a finished text (DetailGetOption, DetailStartGoldOption write it).
+        SceneBuilder.Field<DetailGetOption>("Guest", typeof(UnityEngine.UI.Text));
+        SceneBuilder.Field<DetailStartGoldOption>("Guest", typeof(UnityEngine.UI.Text));
         // The champion pool and balance windows: a click on a champion toggles or selects it.
         SceneBuilder.List<UsingChampPopup>("TagButtons", 6);
         SceneBuilder.List<BalanceChampPopup>("TagButtons", 6);
         SceneBuilder.Prefab<UsingChampPopup>("SlotPrefab", typeof(UsingChampSlot), typeof(UIHover));
         SceneBuilder.Prefab<BalanceChampPopup>("SlotPrefab", typeof(BalanceChampSlot), typeof(ViewChampStat), typeof(UIHover));
         SceneBuilder.Click<UsingChampSlot>(s => s.Select());
+        SceneBuilder.Labels<UsingChampPopup>(("State", "multiplayer.1v1.champion_use.state"));
+        SceneBuilder.Labels<LeagueLobby>(("Round", "multiplayer.league.round.value"), ("GuestRound", "multiplayer.league.round.value"));
         SceneBuilder.Click<BalanceChampSlot>(s => s.Select());
         // Saved leagues: a click on a save hosts it; in its room a click on a team asks for it.
         SceneBuilder.Prefab<LoadMultiGameUI>("SlotPrefab", typeof(LoadMultiGameSlot));
         SceneBuilder.Click<LoadMultiGameSlot>(s => s.Click());
+        SceneBuilder.Labels<LoadMultiGameSlot>(("Playing", "save.play_time"));
         SceneBuilder.Prefab<TeamSelectPopup>("SlotPrefab", typeof(TeamSelectSlot));
         SceneBuilder.Click<TeamSelectSlot>(s => s.ChangeTeam());
         // The 1-v-1 draft: a click on an athlete picks it.
@@ -411,6 +465,7 @@ public class Program
         SceneBuilder.List<DraftSlot>("BlueOrder", 6);
         SceneBuilder.List<DraftSlot>("RedOrder", 6);
         SceneBuilder.Click<DraftSelectSlot>(s => s.Select());
+        SceneBuilder.Labels<DraftHandler>(("TimeLabel", "multiplayer.1v1.athlete.time"));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
         EngineHost.Configure(Loader.Root, save);
@@ -775,16 +830,21 @@ public class Program
         var plus = b.Window<NewGamePlusPanel>("NewGamePlusPanel");
         plus.Panel = NewGamePanel(b, "NewGamePlusGame");
         plus.Panel.Plus = plus;
-        foreach (var (row, count) in new[] { (typeof(NewGamePlusPlayerCount), 3), (typeof(NewGamePlusDifficulty), 3), (typeof(NewGamePlusChampion), 4),
-            (typeof(NewGamePlusIntensity), 3), (typeof(NewGamePlusTerm), 3), (typeof(NewGamePlusBanpick), 4) })
+        // A row's options, each with its caption's key.
+        foreach (var (row, captions) in new[] { (typeof(NewGamePlusPlayerCount), new[] { "game_plus.start.two_title", "game_plus.start.three_title", "game_plus.start.four_title" }),
+            (typeof(NewGamePlusDifficulty), new[] { "game_plus.difficulty.normal.title", "game_plus.difficulty.hard.title", "game_plus.difficulty.unfair.title" }),
+            (typeof(NewGamePlusChampion), new[] { "game_plus.champion.classic.title", "game_plus.champion.random.title", "game_plus.champion.random_evenly.title", "game_plus.champion.total.title" }),
+            (typeof(NewGamePlusIntensity), new[] { "game_plus.intensity.weak.title", "game_plus.intensity.normal.title", "game_plus.intensity.strong.title" }),
+            (typeof(NewGamePlusTerm), new[] { "game_plus.term.rarely.title", "game_plus.term.normal.title", "game_plus.term.often.title" }),
+            (typeof(NewGamePlusBanpick), new[] { "game_plus.time.empty.title", "game_plus.time.title", "game_plus.time.title", "game_plus.time.title" }) })
         {
             var options = (NewGamePlusOptions)b.Part(plus.transform, row.Name, row).GetComponent(row);
             options.Panel = plus;
             options.Container = b.Part(options.transform, "Container").transform;
-            for (var i = 0; i < count; i++)
+            for (var i = 0; i < captions.Length; i++)
             {
                 var option = b.Part(options.Container, "Option" + i, typeof(UnityEngine.UI.Button), typeof(UIHover));
-                b.Part(option.transform, "Text", typeof(I18nLabel));
+                b.Part(option.transform, "Text", typeof(I18nLabel)).GetComponent<I18nLabel>().Key = captions[i];
                 if (i == 0) option.AddComponent<UIFirstFocus>();
             }
         }
@@ -958,7 +1018,9 @@ public class Program
         page.TeamRankIndicator = b.Part(page.transform, "TeamRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
         page.PersonalRankIndicator = b.Part(page.transform, "PersonalRankIndicator", typeof(SelectIndicator)).GetComponent<SelectIndicator>();
         foreach (var mark in new[] { page.TeamRankIndicator, page.PersonalRankIndicator }) b.Part(mark.transform, "Focused");
-        b.Root("ReadyState", typeof(I18nLabel), typeof(ReadyState)).GetComponent<ReadyState>().WeeklyButton = weekly;
+        var ready = b.Root("ReadyState", typeof(I18nLabel), typeof(ReadyState));
+        ready.GetComponent<ReadyState>().WeeklyButton = weekly;
+        ready.GetComponent<I18nLabel>().Key = "multiplayer.league.ready";
         var chat = b.Root("LeagueChat", typeof(UnityEngine.UI.ScrollRect), typeof(LeagueChat)).GetComponent<LeagueChat>();
         chat.ChatTransform = chat.GetComponent<UnityEngine.UI.ScrollRect>().content;
         manager.Chat = chat.ChatInput = b.Root<ConsoleInputField>("ChatInput");

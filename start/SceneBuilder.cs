@@ -31,6 +31,7 @@ public class SceneBuilder
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+    static readonly Dictionary<string, string> texts = new Dictionary<string, string>();
     static readonly Dictionary<Type, Type[]> with = new Dictionary<Type, Type[]>();
     static readonly HashSet<string> empty = new HashSet<string>();
     static readonly HashSet<string> hidden = new HashSet<string>();
@@ -156,6 +157,13 @@ public class SceneBuilder
     /// <summary>An inspector value of a field (a scene name...).</summary>
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;
 
+    /// <summary>The texts of the owner's labels as the scene holds them (an I18nLabel's key): on a label field, on each
+    /// label of a list, or on the label that an object field carries.</summary>
+    public static void Labels<TOwner>(params (string field, string text)[] labels)
+    {
+        foreach (var (field, text) in labels) texts[typeof(TOwner).Name + "." + field] = text;
+    }
+
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
     public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
 
@@ -187,7 +195,7 @@ public class SceneBuilder
         for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             var key = t.Name + "." + name;
-            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key)) return key;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key) || texts.ContainsKey(key)) return key;
         }
         return owner.GetType().Name + "." + name;
     }
@@ -297,6 +305,15 @@ public class SceneBuilder
     }
 
     object Make(Type type, string name, Component owner, int depth)
+    {
+        var made = MakeValue(type, name, owner, depth);
+        if (texts.TryGetValue(Key(owner, name), out var text))
+            foreach (var part in made as IList ?? new[] { made })
+                if ((part as Component ?? (part as GameObject)?.transform)?.GetComponent<UnityEngine.UI.Text>() is { } label && label) label.text = text;
+        return made;
+    }
+
+    object MakeValue(Type type, string name, Component owner, int depth)
     {
         if (values.TryGetValue(Key(owner, name), out var set)) return set;
         if (type == typeof(string)) return "";

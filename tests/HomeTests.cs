@@ -179,6 +179,32 @@ public class HomeTests : ProgramTest
     }
 
     [Fact]
+    public void TheLabelsShowTheDateRecordTotalsAndPlayTimeInEnglishAndKorean()
+    {
+        Career(0);
+        // The layout gives each label its key; the code its values.
+        var header = UnityEngine.Object.FindObjectOfType<Ver2.MainHeader>();
+        Assert.Equal("Jan 2022, week 1", header.Date.text);
+        Assert.Equal("Season 2022 Amateur League", header.Competition.text);
+        Play("Right", "Right", "A", "A");
+        Assert.Contains(FocusStack.Top.GetComponentsInChildren<Ver2.LeagueRankSlot>(), r => r.Name.text == Team.Name && r.Record.text == "0W 0L (+0)");
+        Play("B", "HistoryUI.Open");
+        Assert.Equal("0 matches 0W 0L (0.00%)", FocusStack.Top.GetComponent<Ver2.HistoryUI>().Total.text);
+        Play("B", "SaveUI.Open");
+        Assert.Equal("Played 0h 0m", FocusStack.Top.GetComponentInChildren<Ver2.SaveSlot>().Playing.text);
+        // Korean, the settings' next language: the title's load window, then the career's header.
+        program.Load("TitleScene");
+        Play("Menu", "LanguageButton.Right", "B", "LoadUI.Open");
+        Assert.Equal("플레이 0시간 0분", FocusStack.Top.GetComponentInChildren<Ver2.LoadSlot>().Playing.text);
+        Play("A");
+        Until(() => SceneManager.GetActiveScene().name == "InGameScene" && Top == "NewsPanel");
+        header = UnityEngine.Object.FindObjectOfType<Ver2.MainHeader>();
+        Assert.Equal("2022년 1월 1주차", header.Date.text);
+        Assert.Equal("2022 시즌 아마추어 리그", header.Competition.text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void AMailIsReadAgainFromTheMailBox()
     {
         Career(0);

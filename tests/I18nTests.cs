@@ -6,7 +6,8 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>The texts: every key that src and data/ lead the code to read is in each language the code offers.</summary>
+/// <summary>The texts: every key that src, the start's layout and data/ lead the code to read is in each language the code
+/// offers.</summary>
 public class I18nTests
 {
     [Fact]
@@ -20,8 +21,9 @@ public class I18nTests
         var paths = string.Join("\n", en.Select(e => e.path));
         var missing = new List<string>();
 
-        // Keys written in src: literal, or built from a prefix and a value ("champion." + name, $"news.{key}.ask").
-        foreach (var file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories))
+        // Keys written in src: literal, or built from a prefix and a value ("champion." + name, $"news.{key}.ask"); and the
+        // labels' keys that the start's layout gives (SceneBuilder.Labels, the New Game+ captions).
+        foreach (var file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories).Concat(Directory.GetFiles(Path.Combine(data, "..", "start"), "*.cs")))
             foreach (var line in File.ReadLines(file).Where(l => !l.TrimStart().StartsWith("//")))
                 foreach (Match m in Regex.Matches(line, @"\$?""((?:[^""\\]|\\.)*)"""))
                 {

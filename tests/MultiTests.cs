@@ -160,8 +160,9 @@ static class MultiPeer
                 Press("LeagueDetail.Open");
                 Until("the settings shown", () => UnityEngine.Object.FindObjectOfType<DetailTermOption>()?.Guest.GetComponent<I18nLabel>().Key.StartsWith("game_plus") ?? false);
                 var shown = new[] { typeof(DetailChampionOption), typeof(DetailExpandOption), typeof(DetailGetOption), typeof(DetailIntensityOption), typeof(DetailStartGoldOption), typeof(DetailTermOption) }
-                    .Select(t => ((LeagueDetailOptions)UnityEngine.Object.FindObjectOfType(t)).Guest.GetComponent<I18nLabel>().Key).ToArray();
-                // The league level is shown as its text: named here by its key.
+                    .Select(t => ((LeagueDetailOptions)UnityEngine.Object.FindObjectOfType(t)).Guest.GetComponent<UnityEngine.UI.Text>())
+                    .Select(text => text is I18nLabel label ? label.Key : text.text).ToArray();
+                // The league level and the start gold are plain texts: the level is named here by its key.
                 shown[2] = new[] { "league.amateur", "league.semi_pro", "league.pro2", "league.pro" }.First(k => I18n.Info.Table.Get(k) == shown[2]);
                 Console.WriteLine("settings shown: " + string.Join(", ", shown));
                 Press("Y", "LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");

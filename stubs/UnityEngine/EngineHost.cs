@@ -381,13 +381,17 @@ namespace UnityEngine
             destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
+        // What an OnDestroy destroys goes in the same pass (before the next frame, as the engine does).
         static void ProcessDestroyQueue()
         {
-            List<KeyValuePair<Object, float>> due = destroyQueue.Where(p => p.Value <= Time.time).ToList();
-            destroyQueue.RemoveAll(p => p.Value <= Time.time);
-            foreach (KeyValuePair<Object, float> p in due)
+            List<KeyValuePair<Object, float>> due;
+            while ((due = destroyQueue.Where(p => p.Value <= Time.time).ToList()).Count > 0)
             {
-                if (!p.Key.destroyed) DestroyNow(p.Key);
+                destroyQueue.RemoveAll(p => p.Value <= Time.time);
+                foreach (KeyValuePair<Object, float> p in due)
+                {
+                    if (!p.Key.destroyed) DestroyNow(p.Key);
+                }
             }
         }
 

@@ -305,6 +305,13 @@ public class Program
         foreach (var label in new[] { "XLabelPrefab", "YLabelPrefab" }) SceneBuilder.Prefab<UILineGraph>(label, typeof(UnityEngine.UI.Text));
         foreach (var part in new[] { "PointPrefab", "LinePrefab" }) SceneBuilder.Prefab<UILineGraph>(part, typeof(UnityEngine.UI.Image));
         SceneBuilder.Button<Ver2.MemberNameChange>("Name", n => n.ChangeName());
+        // The training plan: the shown athlete's card, each row's plus and minus (a champion's row on the card's
+        // champion slot), the arrows of the category of "New", reset beside the points left.
+        SceneBuilder.With<Ver2.TrainingPopup>(typeof(Ver2.AthleteBrief));
+        SceneBuilder.Prefab<Ver2.TrainingPopup>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(Ver2.TrainingPointSlot));
+        SceneBuilder.Button<Ver2.TrainingPointSlot>("Point", s => s.Plus(), s => s.Minus());
+        SceneBuilder.Button<Ver2.TrainingPopup>("Category", p => p.PrevCategory(), p => p.NextCategory());
+        SceneBuilder.Button<Ver2.TrainingPopup>("Remain", p => p.ResetPoint());
         // Standings: the league table, its leaders, the playoff bracket; the Worlds bracket.
         SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
         SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
@@ -859,7 +866,7 @@ public class Program
     // windows (the standings button picks between the league's and the Worlds' windows).
     static readonly (string, Type[])[] Menu =
     {
-        ("Team", new[] { typeof(Ver2.MemberList), typeof(Ver2.RecruitPopup), typeof(RecruitInfoPopup), typeof(Ver2.UpgradePopup), typeof(Ver2.EquipList), typeof(ChangeProfilePopup) }),
+        ("Team", new[] { typeof(Ver2.MemberList), typeof(Ver2.TrainingPopup), typeof(Ver2.RecruitPopup), typeof(RecruitInfoPopup), typeof(Ver2.UpgradePopup), typeof(Ver2.EquipList), typeof(ChangeProfilePopup) }),
         ("League", new[] { typeof(Ver2.RankingButton), typeof(Ver2.ScheduleList), typeof(Ver2.ScrimListUI) }),
         ("Data", new[] { typeof(Ver2.HistoryUI), typeof(Ver2.ChampStatPanel), typeof(Ver2.ChampInfoUI) }),
         ("System", new[] { typeof(Ver2.MailBox), typeof(Ver2.SaveUI), typeof(SaveButton) }),
@@ -869,7 +876,7 @@ public class Program
     static readonly Dictionary<Type, Type[]> Badges = new Dictionary<Type, Type[]>
     {
         [typeof(Ver2.MailBox)] = new[] { typeof(Ver2.WarnNews) },
-        [typeof(Ver2.MemberList)] = new[] { typeof(Ver2.WarnManage) },
+        [typeof(Ver2.TrainingPopup)] = new[] { typeof(Ver2.WarnManage) },
         [typeof(Ver2.RecruitPopup)] = new[] { typeof(WarnRecruit), typeof(Ver2.ActiveByDay) },
         [typeof(Ver2.EquipList)] = new[] { typeof(Ver2.WarnEquip), typeof(Ver2.ActiveByDay) },
         [typeof(Ver2.ScrimListUI)] = new[] { typeof(Ver2.ActiveByDay) },
@@ -904,6 +911,7 @@ public class Program
         }
         var main = b.Root("Main", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).transform;
         manager.Main = main.GetComponent<CanvasGroup>();
+        manager.Training = windows[typeof(Ver2.TrainingPopup)].GetComponent<CanvasGroup>();
         foreach (var (name, items) in Menu)
         {
             var button = b.Part(main, name, typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Ver2.MainButton));

@@ -146,6 +146,14 @@ public class MultiLeagueHandler : MonoBehaviour
             return;
         }
         network.BroadcastToClient(new ReadyStatePacket { Ready = new HashSet<int>() }, true);
+        // The players have managed their day: the bots (teams with no player) manage theirs.
+        if (packet.State == MultiLeagueState.Manage)
+        {
+            foreach (var bot in Store.Global.Query<TeamInfo>(t => t.LastPlayer == null))
+            {
+                bot.MultiAIProcessDay();
+            }
+        }
 
         var today = Store.Global.Get<TodayData>(0);
         var hasMatch = Store.Global.Query<MatchSchedule>(s => s.Date.Season == today.Time.Season && s.Date.Day == today.Time.Day).Count > 0;

@@ -96,6 +96,50 @@ public class HomeTests : ProgramTest
     }
 
     [Fact]
+    public void TrainingPointsTrainTheAttackOfOneAthleteAndTeachTheOtherAChampionOfTheCategory()
+    {
+        Career(5000);
+        // The coaching staff (the second house's sixth upgrade) lets "New" take a category.
+        Play("UpgradePopup.Open", "RB", "UpgradePopup.GamingHouseUpgrade", "A", "Right", "Right", "Right", "Right", "Right", "Right", "A", "A", "B");
+        Assert.True(Today.Facility.CanUseCategoryNew);
+        // The team menu's second button: the first athlete's plan, its attack's plus selected; the day's three points
+        // on it, and a fourth plus changes nothing.
+        Play("Right", "A", "Down", "A");
+        Assert.Equal("TrainingPopup", Top);
+        var (first, second) = (Team.Athletes[0], Team.Athletes[1]);
+        Play("A", "A", "A", "A");
+        Assert.Equal(new[] { ("Attack", 3) }, first.Training.Select(t => (t.Key, t.Value)));
+        // The second athlete (RB): "New" (the third row's plus) three times, and its category's next one.
+        Play("RB", "Right", "Right", "Right", "Right", "A", "A", "A", "Right", "Right", "Right", "A", "B");
+        Assert.Equal(new[] { ("New", 3) }, second.Training.Select(t => (t.Key, t.Value)));
+        var category = second.NewChampCategory;
+        Assert.NotEqual(ChampionCategory.Total, category);
+        // Saved with each day and kept. "New" has had four points on the third day: the new-champion report shows a
+        // champion of the category learned; the month's training report on the fifth shows the first one's attack up.
+        for (var day = 2; day <= 5; day++)
+        {
+            Play("B", "Y", "A");
+            Until(() => Today.Time.Day == day && Top != "Progress");
+            Play();
+            var saved = new Store(Store.Global.Config, "recent.tfm", true);
+            Assert.Equal(3, saved.Get<Athlete>(first.ID).TrainingPoint("Attack"));
+            Assert.Equal(3, saved.Get<Athlete>(second.ID).Training.Values.Sum());
+            var report = day == 3 ? "news.champion_training_report.title" : day == 5 ? "news.training_report.title" : null;
+            for (var news = 0; news < 5 && Top == "NewsPanel" && FocusStack.Top.GetComponent<Ver2.NewsPanel>().Title.Key != report; news++) Play("B");
+            if (report != null) Assert.Equal(report, FocusStack.Top.GetComponent<Ver2.NewsPanel>().Title.Key);
+            if (day == 3)
+            {
+                var learned = Today.NewsAll.OfType<NewChampionReportNews>().Single().Athletes.Single(a => a.id == second.ID).pick;
+                Assert.Equal(category, Store.Global.Config.Game.GetChampionByName(learned).Category);
+                Assert.Contains(FocusStack.Top.GetComponentsInChildren<Ver2.MemberChampSlot>(), s => s.Champ == learned);
+            }
+        }
+        var shown = FocusStack.Top.GetComponentsInChildren<TrainingReportAthlete>().Single(a => a.GetInfo() == first).AttackDelta.text;
+        Assert.True(int.Parse(shown) > 0, shown);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void AnItemIsMadeAndEquippedWhileAnUnownedOneIsNot()
     {
         Career(5000);

@@ -68,6 +68,7 @@ public class MultiTests
         var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/8, day 7: 0 v 3 (\d-\d)");
         Assert.True(result.Success, host);
         Assert.Contains("day 2021/8 as team 3, day 7: 0 v 3 " + result.Groups[1].Value, guest);
+        Assert.Matches(@"bots 1,2: trained (\d+)/\1, news answered [1-9]\d*, left 0", host);
     }
 
     static string NewFolder() => Path.Combine(Path.GetTempPath(), "multitest-" + Guid.NewGuid().ToString("N"));
@@ -280,6 +281,11 @@ static class MultiPeer
             var lines = UnityEngine.Object.FindObjectOfType<LeagueChat>().ChatTransform;
             Until("the league chat shown", () => lines.childCount > 0);
             Console.WriteLine("league chat: " + lines.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+            // The bots (the teams with no player) have managed each day: their athletes' points put on, their news answered.
+            var bots = Store.Global.Query<TeamInfo>(t => t.LastPlayer == null);
+            var news = bots.SelectMany(b => Store.Global.Get<TodayData>(b.ID).NewsAll).Where(n => n.Date.Day < Today.Time.Day).ToList();
+            Console.WriteLine($"bots {string.Join(",", bots.Select(b => b.ID))}: trained {bots.SelectMany(b => b.Athletes).Count(a => a.Training.Count > 0)}/{bots.Sum(b => b.Athletes.Count)}, "
+                + $"news answered {news.Count(n => n is SponserNews or RosterNews or ContractNews && !n.NeedConfirm)}, left {news.Count(n => n.NeedConfirm)}");
             Until("the guest gone", () => !network.IsConnected(3));
         }
         return 0;

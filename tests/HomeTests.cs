@@ -136,6 +136,10 @@ public class HomeTests : ProgramTest
         }
         var shown = FocusStack.Top.GetComponentsInChildren<TrainingReportAthlete>().Single(a => a.GetInfo() == first).AttackDelta.text;
         Assert.True(int.Parse(shown) > 0, shown);
+        // The plan's window shows the second athlete's new champion: the badge's mark goes.
+        Assert.NotNull(second.NewChamp);
+        Play("B", "TrainingPopup.Open", "RB");
+        Assert.Null(second.NewChamp);
         Assert.Empty(EngineHost.Exceptions);
     }
 

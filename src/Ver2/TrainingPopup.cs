@@ -64,6 +64,13 @@ namespace Ver2
         {
             var brief = GetComponent<AthleteBrief>();
             brief.Init(Info);
+            // Its new champion is seen now, so the badge's mark goes (a guest tells the host).
+            if (Info.NewChamp != null)
+            {
+                Info.NewChamp = null;
+                if (NetworkHandler.Instance.State == NetworkConnectState.Client)
+                    NetworkHandler.Instance.SendToServer(new CheckNewChampPacket { ID = Info.ID });
+            }
             Attack.Init(this, "Attack", "athlete.stat.attack");
             Defence.Init(this, "Defence", "athlete.stat.defence");
             New.Init(this, "New", "athlete.stat.new");

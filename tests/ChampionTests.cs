@@ -145,7 +145,7 @@ public class ChampionTests : ProgramTest
         var kitViews = new[]
         {
             typeof(ChampionView), typeof(CoffinView), typeof(IllusionView), typeof(JiangshiView), typeof(GunnerAnimation), typeof(GunnerView), typeof(GunnerFrame),
-            typeof(MatchChampion), typeof(MatchChampionGunner), typeof(GhostView), typeof(VampireView), typeof(ShadowmancerView), typeof(ExorcistView),
+            typeof(MatchChampion), typeof(MatchChampionGunner), typeof(GhostView), typeof(VampireView), typeof(ShadowmancerView), typeof(ExorcistView), typeof(StackView),
             typeof(ArrowView), typeof(DancerSkillView), typeof(FireballView), typeof(LightningView), typeof(SpritView), typeof(DiceView), typeof(SlotMachineView),
             typeof(EffectFieldView), typeof(EntityView), typeof(EffectView), typeof(ChainEffect), typeof(UltLightningEffect), typeof(SnakeView), typeof(TaoistSkillView),
             typeof(ChefUltView), typeof(GunnerUltEffect), typeof(GunnerUltLine), typeof(DeathEffectView),

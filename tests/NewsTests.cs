@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -181,6 +182,62 @@ public class NewsTests : ProgramTest
         Assert.Equal(0, interview.AnswerIndex);
         Assert.True(Shown<InterviewResult>());
         Home(program);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PatchNewsShowsTheChangesThatTheNextMatchsBanPickShows()
+    {
+        // A TestStarter career (its tutorial played, so the match goes straight to ban/pick).
+        var program = new Program(folder);
+        program.Load("TestStarter");
+        Assert.True(Run(program, () => SceneManager.GetActiveScene().name == "InGameScene", 300));
+        // The patch of the league's mid-season break (day 16 in a ten-team league), after the days' news (B each):
+        // each champion it names changes, and each change shown goes from one value to another.
+        Play(program, 16);
+        FromSave(program);
+        var news = Today.NewsAll.OfType<PatchNews>().Single();
+        Assert.NotEmpty(news.Patches);
+        Assert.All(news.Patches, p => Assert.NotEqual(0, Math.Abs(p.Attack) + Math.Abs(p.Magic) + Math.Abs(p.Defence)
+            + Math.Abs(p.MaxHp) + Math.Abs(p.AttackSpeed) + Math.Abs(p.SkillCool)));
+        Assert.True(Run(program, () => Shown<Ver2.PatchContents>(), 3000, "B"));
+        var slots = Shown<Ver2.PatchContents>().GetComponentsInChildren<Ver2.PatchAdjustSlot>();
+        Assert.NotEmpty(slots);
+        Assert.All(slots, s => Assert.NotEqual(s.Pre.text, s.After.text));
+        var shown = slots.ToDictionary(s => s.Name.Key, s => (stat: s.StatName.Key, after: s.After.text));
+        // The next match day, from its save: on ban/pick Right walks the champions, and each one the news changed
+        // shows there the value the news gave it.
+        Home(program);
+        bool Match(int day) => Store.Global.Query<MatchSchedule>(m => (m.BlueTeam?.ID == 0 || m.RedTeam?.ID == 0)
+            && m.Date.Season == Today.Time.Season && m.Date.Day == day).Any();
+        Play(program, Enumerable.Range(17, 30).First(Match));
+        Store.Global.SaveFile();
+        Store.Global = null;
+        program.Load("MatchScene");
+        var handler = (MatchHandler)program.RootComponent;
+        Assert.True(Run(program, () => handler.Phase == MatchPhase.WaitBanPick, 3000, "Y"));
+        Assert.True(Run(program, () => handler.Phase == MatchPhase.BanPick, 3000));
+        var view = Shown<BanPickView>();
+        var seen = new List<string>();
+        var active = view.View.Data.Where(d => d.activeSelf).ToList();
+        foreach (var slot in active)
+        {
+            // The player's turn selects the first champion; Right then selects the next.
+            Assert.True(Run(program, () => view.View.Selected == slot && program.KeysTaken, 3000, slot == active[0] ? new string[0] : new[] { "Right" }));
+            program.Frame();
+            if (!shown.TryGetValue(view.Info.Name.Key, out var change)) continue;
+            var info = view.Info;
+            if (change.stat == "champion.desc.skill_cool") Assert.Contains($">{change.after}s<", info.SkillCooltime.text);
+            else Assert.Equal(change.after, change.stat switch
+            {
+                "champion_info.detail.attack" => info.Attack.text,
+                "champion_info.detail.hp" => info.Hp.text,
+                "champion_info.detail.defence" => info.Defence.text,
+                _ => info.AttackSpeed.text,
+            });
+            seen.Add(info.Name.Key);
+        }
+        Assert.Equal(shown.Keys.OrderBy(n => n), seen.OrderBy(n => n));
         Assert.Empty(EngineHost.Exceptions);
     }
 

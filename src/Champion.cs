@@ -228,10 +228,10 @@ public class Champion : Actionable, IChampionable
         {
             AddBuffStateEvent();
 
-            // Sent on a change of anything but the time alive.
+            // Sent on a change of anything but the time alive; a copy scores nothing and sends none.
             MatchStat now = Stat.Stat;
             now.LiveDuration = LastSentStat.LiveDuration;
-            if (!now.Equals(LastSentStat) || Game.Frame == StartFrame + 1)
+            if (LinkState == LinkType.None && (!now.Equals(LastSentStat) || Game.Frame == StartFrame + 1))
             {
                 LastSentStat = Stat.Stat;
                 Game.AddEvent(new MatchStatEvent(Name, Game.Frame, Stat.ID, Stat.Stat));

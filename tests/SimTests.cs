@@ -71,6 +71,29 @@ public class SimTests
         Assert.All(champions, c => Assert.True(c.Stat.Stat.Dealing > 0));
     }
 
+    /// <summary>
+    /// Linked copies (the Necromancer's clone of a fallen enemy, the Dancer's copy) play under their owner's athlete but
+    /// score nothing: every stat report of the set (the match screen's panel keeps an athlete's last, and the set's
+    /// saved stats are the panels') names the athlete's own pick.
+    /// </summary>
+    [Fact]
+    public void LinkedCopiesSendNoStatReports()
+    {
+        var cfg = Setup();
+        var game = new Game(4, 1, 2, cfg.Game, null, null, new RandomWrapper(2), true, new GameRule(), default, default);
+        var picks = new[] { "Necromancer", "Dancer", "Swordman", "Archer", "Knight", "Ogre", "Bard", "Gunner" };
+        for (int i = 0; i < 8; i++) game.AddChampion(picks[i], i < 4 ? TeamType.Blue : TeamType.Red, NewAthlete(i), false);
+        game.SetStrategy(new Strategy { Timing = StrategyUltTiming.Early, Combo = StrategyUltCombo.Separate }, new Strategy());
+
+        var reports = Drain(GameRunner.RunGame(game)).SelectMany(f => f.EntityEvents).OfType<MatchStatEvent>().ToList();
+
+        var copies = game.All.OfType<Champion>().Where(c => c.LinkState != LinkType.None).ToList();
+        Assert.Contains(copies, c => c.LinkState == LinkType.UltLink);
+        Assert.Contains(copies, c => c.LinkState == LinkType.NotUltLink);
+        Assert.DoesNotContain(reports, r => copies.Any(c => c.Name == r.Entity));
+        Assert.All(reports, r => Assert.Equal(picks[r.ID], r.Stat.Champion));
+    }
+
     [Fact]
     public void Death_ScoresForTheOtherSideCreditsKillAndAssist_ThenRespawnsInSpawnRect()
     {

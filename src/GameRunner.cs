@@ -145,15 +145,16 @@ public static class GameRunner
 
     /// <summary>
     /// One set between the two line-ups: each athlete in turn takes its most practised champion
-    /// that is still free.
+    /// that is still free (of the patch's champions, less the day's global ban).
     /// </summary>
     static Game PlaySet(MatchSchedule schedule, int set, IRandomInterface rnd)
     {
         GameConfig config = Store.Global.Config.Game;
+        TodayData today = Store.Global.Get<TodayData>(0);
         Game game = new Game(schedule.PlayerCount, set, schedule.NeedWin, config, schedule.BlueTeam, schedule.RedTeam, rnd, false, new GameRule(), schedule.BlueTeam.Strategy, schedule.RedTeam.Strategy);
         List<Athlete> blue = Lineup(schedule.BlueTeam, schedule.PlayerCount);
         List<Athlete> red = Lineup(schedule.RedTeam, schedule.PlayerCount);
-        List<string> free = config.Champions.Select(c => c.Name).ToList();
+        List<string> free = config.GetChampionsByPatch(today.Patch).Select(c => c.Name).Where(n => n != today.GlobalBan).ToList();
         for (int i = 0; i < Mathf.Max(blue.Count, red.Count); i++)
         {
             if (i < blue.Count) game.AddChampion(Pick(blue[i], free, rnd), TeamType.Blue, blue[i], false);

@@ -78,6 +78,19 @@ public class CareerTests : EngineTest
     }
 
     [Fact]
+    public void RunAutoSchedule_PlaysTheSetsAndAppliesTheResult()
+    {
+        var schedule = NewCareer().Query<MatchSchedule>(m => m.Competition is League).First();
+
+        GameRunner.RunAutoSchedule(schedule, false, GamePlayType.Simulation);
+
+        Assert.True(schedule.IsPlaying);
+        Assert.Equal(schedule.NeedWin, Mathf.Max(schedule.BlueScore, schedule.RedScore));
+        Assert.True(schedule.BlueKill + schedule.RedKill > 0);
+        Assert.NotNull(schedule.Winner);
+    }
+
+    [Fact]
     public void TestStarterStartsAtTheChosenLevel()
     {
         var go = new GameObject("Starter");

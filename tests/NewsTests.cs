@@ -141,6 +141,29 @@ public class NewsTests : ProgramTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    /// <summary>The other teams' sets, simulated as the days run, pick from the champions the career's patch has released
+    /// (a New Game+ career with random champions: a random few in the first patch), less the day's global ban (a match
+    /// day's chance, rolled until it comes).</summary>
+    [Fact]
+    public void OtherTeamsSetsPickTheReleasedChampionsLessTheGlobalBan()
+    {
+        var program = NewCareer(folder);
+        program.Load("TitleScene");
+        Keys(program, () => SceneManager.GetActiveScene().name == "InGameScene", "Down", "Down", "A", "Down", "Down", "Down", "Down", "Down",
+            "Down", "Down", "A", "Y", "NewGamePanel.TeamName=Plus", "NewGamePanel.CoachName=Bo", "Y");
+        Assert.Equal(ChampionPatchType.Random, Store.Global.Get<GamePlusData>(0).Champion);
+        var roll = typeof(TodayData).GetMethod("HandleEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+        while (Today.Time.Day < 12)
+        {
+            for (var i = 0; i < 1000 && Today.GlobalBan == null; i++) roll.Invoke(Today, null);
+            var (day, ban, released) = (Today.Time.Day, Today.GlobalBan, program.Config.Game.GetChampionsByPatch(Today.Patch).Select(c => c.Name).ToList());
+            Play(program, day + 1);
+            var picks = Store.Global.Query<GameStat>(g => g.Day == day && g.BlueTeamID != 0 && g.RedTeamID != 0).SelectMany(g => g.BluePick.Concat(g.RedPick));
+            Assert.All(picks, pick => Assert.True(released.Contains(pick) && pick != ban, $"day {day}: {pick}"));
+        }
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Fact]
     public void GiftIsShownWithItsMaterialsAdded()
     {

@@ -154,26 +154,6 @@ public class SimTests
     }
 
     [Fact]
-    public void RunAutoSchedule_PlaysTheSetsAndAppliesTheResult()
-    {
-        var cfg = Setup();
-        TeamInfo Team(int first)
-        {
-            var team = new TeamInfo();
-            for (int i = 0; i < 4; i++) team.Athletes.Add(NewAthlete(first + i));
-            return team;
-        }
-        var schedule = new MatchSchedule { BlueTeam = Team(0), RedTeam = Team(4), PlayerCount = 4, NeedWin = 2 };
-
-        GameRunner.RunAutoSchedule(schedule, false, GamePlayType.Simulation);
-
-        Assert.True(schedule.IsPlaying);
-        Assert.Equal(2, Mathf.Max(schedule.BlueScore, schedule.RedScore));
-        Assert.True(schedule.BlueKill + schedule.RedKill > 0);
-        Assert.NotNull(schedule.Winner);
-    }
-
-    [Fact]
     public void Formula_DamageRoundsDefenceUpAndScalesByTankMult()
     {
         Assert.Equal(40, Formula.Damage(50, 25, 100));

@@ -334,10 +334,10 @@ public class Program
         SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
         SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
-        // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
+        // Save: a slot's Action a save (overwrite, or delete after X; the autosave's is hidden), Y a new one; mail: a click on a header reads its news.
         SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
-        SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
-        SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.SaveSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.SaveSlot>("Action", s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
         // The header: the next-day arrow, the award day's popup (the season result, skip it to the next day, or cancel),

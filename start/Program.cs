@@ -225,7 +225,9 @@ public class Program
         SceneBuilder.With<SpecialTrainingSelect>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Prefab<SpecialTrainingSelect>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover), typeof(SpecialTrainingSlot));
         SceneBuilder.Field<SpecialTrainingSelect>("Athlete", typeof(HairMover), typeof(Animator));
+        // The swap choices of a champion lie in ExpChanges, which shows only while a champion is chosen.
         SceneBuilder.List<SpecialTrainingSelect>("Subs", 7);
+        SceneBuilder.Choices<SpecialTrainingSelect>("Subs", "ExpChanges", (s, i) => s.Subs[i].Select());
         SceneBuilder.Click<SpecialTrainingSlot>(s => s.Select());
         SceneBuilder.With<SpecialProgress>(typeof(Ver2.AthleteBrief));
         foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<SpecialProgress>(actor, typeof(Animator));

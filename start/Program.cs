@@ -630,7 +630,7 @@ public class Program
         // A clicked button is the selected one; one that a player cannot press (hidden, not interactable) stays as it is.
         if (target.TryGetComponent<UnityEngine.UI.Selectable>(out var button))
         {
-            if (!target.gameObject.activeInHierarchy || !button.IsInteractable())
+            if (Refused(button))
             {
                 Console.WriteLine(typeName + " is not interactable");
                 return;
@@ -644,7 +644,10 @@ public class Program
             var field = c.GetType().GetField(member)?.GetValue(c);
             var property = c.GetType().GetProperty(member);
             var method = c.GetType().GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (argument == null ? 0 : 1));
-            if (field is UnityEngine.UI.Text text) text.text = argument;
+            // A text field that a player cannot reach refuses the text, as a button does.
+            if ((field is UnityEngine.UI.Text || field is UnityEngine.UI.InputField) && Refused((Component)field))
+                Console.WriteLine(typeName + "." + member + " is not interactable");
+            else if (field is UnityEngine.UI.Text text) text.text = argument;
             else if (field is UnityEngine.UI.InputField input) input.text = argument;
             else if (property?.PropertyType == typeof(string) && property.CanWrite) property.SetValue(c, argument);
             else if (method != null)
@@ -662,6 +665,10 @@ public class Program
             return;
         }
     }
+
+    /// <summary>A control that a player cannot reach: hidden, or not interactable (itself or a group it lies in).</summary>
+    static bool Refused(Component c) => !c.gameObject.activeInHierarchy
+        || (c is UnityEngine.UI.Selectable s ? !s.IsInteractable() : c.GetComponentsInParent<CanvasGroup>().Any(g => !g.interactable));
 
     public bool KeysTaken => keys.IsEmpty;
 
@@ -815,7 +822,13 @@ public class Program
         return title;
     }
 
-    static NewGamePanel NewGamePanel(SceneBuilder b, string name) => b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel)).GetComponent<NewGamePanel>();
+    /// <summary>A new-game panel: its group is interactable only while it is focused (FocusStack makes it so).</summary>
+    static NewGamePanel NewGamePanel(SceneBuilder b, string name)
+    {
+        var panel = b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel));
+        panel.GetComponent<CanvasGroup>().interactable = false;
+        return panel.GetComponent<NewGamePanel>();
+    }
 
     static void TitleButton(SceneBuilder b, GameObject buttons, string name, UnityEngine.Events.UnityAction click, params Type[] more)
         => Button(b, buttons.transform, name, click, new[] { typeof(UnityEngine.UI.Extensions.NicerOutline), typeof(TitleButtonOutline), typeof(Ver2.TextResizer) }.Concat(more).ToArray());

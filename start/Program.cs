@@ -336,7 +336,8 @@ public class Program
         SceneBuilder.List<Ver2.ChampInfoUI>("TagButtons", 6);
         SceneBuilder.Prefab<Ver2.ChampInfoUI>("SlotPrefab", typeof(Ver2.ChampInfoSlot), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
-        // Save: a slot's Action a save (overwrite, or delete after X; the autosave's is hidden), Y a new one; mail: a click on a header reads its news.
+        // Save: a slot's Action child saves (overwrites, or deletes after X; SaveSlot hides it on the autosave), Y a new
+        // one; mail: a click on a header reads its news.
         SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
         SceneBuilder.Field<Ver2.SaveSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
         SceneBuilder.Button<Ver2.SaveSlot>("Action", s => s.Click());

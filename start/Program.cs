@@ -240,7 +240,9 @@ public class Program
         SceneBuilder.With<SpecialTrainingSelect>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Prefab<SpecialTrainingSelect>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover), typeof(SpecialTrainingSlot));
         SceneBuilder.Field<SpecialTrainingSelect>("Athlete", typeof(HairMover), typeof(Animator));
+        // The swap choices of a champion lie in ExpChanges, which shows only while a champion is chosen.
         SceneBuilder.List<SpecialTrainingSelect>("Subs", 7);
+        SceneBuilder.Choices<SpecialTrainingSelect>("Subs", "ExpChanges", (s, i) => s.Subs[i].Select());
         SceneBuilder.Click<SpecialTrainingSlot>(s => s.Select());
         SceneBuilder.With<SpecialProgress>(typeof(Ver2.AthleteBrief));
         foreach (var actor in new[] { "Athlete", "Coach" }) SceneBuilder.Field<SpecialProgress>(actor, typeof(Animator));
@@ -384,10 +386,11 @@ public class Program
         SceneBuilder.Click<Ver2.ChampInfoSlot>(s => s.Click());
         SceneBuilder.Labels<Ver2.ChampDetailInfoUI>(("Header", "champion_info.detail.name"), ("StatDesc", "champion_info.detail.stat"), ("SeasonDesc", "champion_info.detail.season"),
             ("BanpickRate", "champion_info.detail.banpick_rate"), ("WinRate", "champion_info.detail.win_rate"));
-        // Save: a slot a save (overwrite, or delete after X), Y a new one; mail: a click on a header reads its news.
+        // Save: a slot's Action child saves (overwrites, or deletes after X; SaveSlot hides it on the autosave), Y a new
+        // one; mail: a click on a header reads its news.
         SceneBuilder.Prefab<Ver2.SaveUI>("CategorySlotPrefab", typeof(I18nLabel));
-        SceneBuilder.With<Ver2.SaveSlot>(typeof(UIHover), typeof(UIFirstFocus));
-        SceneBuilder.Click<Ver2.SaveSlot>(s => s.Click());
+        SceneBuilder.Field<Ver2.SaveSlot>("Action", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus));
+        SceneBuilder.Button<Ver2.SaveSlot>("Action", s => s.Click());
         SceneBuilder.Prefab<Ver2.MailBox>("HeaderPrefab", typeof(Ver2.MailHeader), typeof(UIHover), typeof(UIFirstFocus));
         SceneBuilder.Click<Ver2.MailHeader>(h => h.Click());
         SceneBuilder.Labels<Ver2.MailHeader>(("Date", "schedule.date"));
@@ -690,7 +693,7 @@ public class Program
         // A clicked button is the selected one; one that a player cannot press (hidden, not interactable) stays as it is.
         if (target.TryGetComponent<UnityEngine.UI.Selectable>(out var button))
         {
-            if (!target.gameObject.activeInHierarchy || !button.IsInteractable())
+            if (Refused(button))
             {
                 Console.WriteLine(typeName + " is not interactable");
                 return;
@@ -704,7 +707,10 @@ public class Program
             var field = c.GetType().GetField(member)?.GetValue(c);
             var property = c.GetType().GetProperty(member);
             var method = c.GetType().GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (argument == null ? 0 : 1));
-            if (field is UnityEngine.UI.Text text) text.text = argument;
+            // A text field that a player cannot reach refuses the text, as a button does.
+            if ((field is UnityEngine.UI.Text || field is UnityEngine.UI.InputField) && Refused((Component)field))
+                Console.WriteLine(typeName + "." + member + " is not interactable");
+            else if (field is UnityEngine.UI.Text text) text.text = argument;
             else if (field is UnityEngine.UI.InputField input) input.text = argument;
             else if (property?.PropertyType == typeof(string) && property.CanWrite) property.SetValue(c, argument);
             else if (method != null)
@@ -722,6 +728,10 @@ public class Program
             return;
         }
     }
+
+    /// <summary>A control that a player cannot reach: hidden, or not interactable (itself or a group it lies in).</summary>
+    static bool Refused(Component c) => !c.gameObject.activeInHierarchy
+        || (c is UnityEngine.UI.Selectable s ? !s.IsInteractable() : c.GetComponentsInParent<CanvasGroup>().Any(g => !g.interactable));
 
     public bool KeysTaken => keys.IsEmpty;
 
@@ -880,7 +890,13 @@ public class Program
         return title;
     }
 
-    static NewGamePanel NewGamePanel(SceneBuilder b, string name) => b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel)).GetComponent<NewGamePanel>();
+    /// <summary>A new-game panel: its group is interactable only while it is focused (FocusStack makes it so).</summary>
+    static NewGamePanel NewGamePanel(SceneBuilder b, string name)
+    {
+        var panel = b.Root(name, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(NewGamePanel));
+        panel.GetComponent<CanvasGroup>().interactable = false;
+        return panel.GetComponent<NewGamePanel>();
+    }
 
     static void TitleButton(SceneBuilder b, GameObject buttons, string name, UnityEngine.Events.UnityAction click, params Type[] more)
         => Button(b, buttons.transform, name, click, new[] { typeof(UnityEngine.UI.Extensions.NicerOutline), typeof(TitleButtonOutline), typeof(Ver2.TextResizer) }.Concat(more).ToArray());

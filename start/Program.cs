@@ -249,6 +249,8 @@ public class Program
         SceneBuilder.Field<SpecialProgress>("StatChampion", typeof(UnityEngine.UI.Image));
         SceneBuilder.Labels<SpecialTrainingSelect>(("Cost", "weekly.cost"));
         SceneBuilder.Labels<SpecialProgress>(("State", "weekly.stat.progress"), ("ChangeResult", "weekly.stat.done.change"));
+        SceneBuilder.Under<SpecialProgress>("Progress", "State");
+        SceneBuilder.Under<SpecialProgress>("ChangeDone", "ChangeResult");
         SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<MentalPropertySelect>("AthleteView", typeof(HairMover), typeof(Animator));
         foreach (var label in new[] { "PropertyTitle", "PropertyDesc", "PropertyButtonText" }) SceneBuilder.List<MentalPropertySelect>(label, 3);
@@ -277,6 +279,9 @@ public class Program
         SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
         SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
         SceneBuilder.Labels<Ver2.RecruitSlot>(("TryTerm", "recruit.term"), ("ProgressTerm", "recruit.remain"));
+        SceneBuilder.Under<Ver2.RecruitSlot>("Try", "TryTerm");
+        SceneBuilder.Under<Ver2.RecruitSlot>("Progress", "ProgressTerm");
+        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "Age"); // the athlete card's, shown with the recruit found
         SceneBuilder.Labels<RecruitInfoPopup>(("Term", "recruit.term"));
         SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
         SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
@@ -295,6 +300,9 @@ public class Program
         SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
         SceneBuilder.Labels<Ver2.EquipMakingSlot>(("RemainTime", "equip.making.remain"));
+        // The weeks left show while an item is made (Progress), in a slot that is not locked (NormalState).
+        SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress");
+        SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime");
         SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
@@ -346,7 +354,12 @@ public class Program
         SceneBuilder.Button<Ver2.TrainingPointSlot>("Point", s => s.Plus(), s => s.Minus());
         SceneBuilder.Button<Ver2.TrainingPopup>("Category", p => p.PrevCategory(), p => p.NextCategory());
         SceneBuilder.Button<Ver2.TrainingPopup>("Remain", p => p.ResetPoint());
-        // Standings: the league table, its leaders, the playoff bracket; the Worlds bracket.
+        // Standings: the league table, its leaders, the playoff bracket, each in its tab (LB/RB); the Worlds bracket.
+        SceneBuilder.Under<Ver2.RankList>("RankTab", "Container");
+        SceneBuilder.Under<Ver2.RankList>("PersonalTab", "KillContainer", "AssistContainer");
+        SceneBuilder.Under<Ver2.RankList>("PlayoffTab", "Playoff");
+        SceneBuilder.Under<Ver2.WorldsList>("RankTab", "R16", "R8", "R4", "Final", "Line", "Desc");
+        SceneBuilder.Under<Ver2.WorldsList>("PersonalTab", "KillContainer", "AssistContainer");
         SceneBuilder.Prefab<Ver2.RankList>("RankSlotPrefab", typeof(Ver2.LeagueRankSlot));
         SceneBuilder.Prefab<Ver2.RankList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
         SceneBuilder.Prefab<Ver2.WorldsList>("PersonalSlotPrefab", typeof(Ver2.PersonalRankSlot));
@@ -368,11 +381,17 @@ public class Program
         SceneBuilder.List<Ver2.HistoryUI>("TabButtons", 2);
         SceneBuilder.Field<Ver2.HistoryUI>("Tabs0", typeof(HistoryPerfTab));
         SceneBuilder.Field<Ver2.HistoryUI>("Tabs1", typeof(HistoryDataTab));
+        SceneBuilder.Hidden<Ver2.HistoryUI>("Tabs1"); // shown by RB (SetTab hides only the tab it leaves)
         SceneBuilder.Prefab<Ver2.HistoryUI>("PerfPrefab", typeof(Ver2.HistoryPerfSlot));
         SceneBuilder.Prefab<Ver2.HistoryUI>("StatPrefab", typeof(Ver2.HistoryStatSlot));
         SceneBuilder.Labels<Ver2.HistoryUI>(("Header", "history.header"), ("LeagueWin", "history.league_win"), ("LeagueSecond", "history.league_second"), ("WorldsWin", "history.worlds_win"),
             ("WorldsSecond", "history.worlds_second"), ("Total", "history.total"), ("WinStreak", "history.win_streak"), ("LoseStreak", "history.lose_streak"), ("MaxKill", "history.max_kill"));
         SceneBuilder.Labels<Ver2.HistoryPerfSlot>(("CompetitionName", "league.season"), ("BestKillValue", "ranking.personal.kill"), ("BestAssistValue", "ranking.personal.assist"));
+        // Each tab's parts lie in it; a row's best killer and assister in the panels that show them.
+        SceneBuilder.Under<Ver2.HistoryUI>("Tabs0", "PerfContainer", "LeagueWin", "LeagueSecond", "WorldsWinIcon", "WorldsWin", "WorldsSecondIcon", "WorldsSecond");
+        SceneBuilder.Under<Ver2.HistoryUI>("Tabs1", "StatContainer", "Total", "WinStreak", "LoseStreak", "MaxKill", "StatHeader");
+        SceneBuilder.Under<Ver2.HistoryPerfSlot>("BestKill", "BestKillLook", "BestKillName", "BestKillValue");
+        SceneBuilder.Under<Ver2.HistoryPerfSlot>("BestAssist", "BestAssistLook", "BestAssistName", "BestAssistValue");
         SceneBuilder.List<Ver2.HistoryUI>("StatHeader", 6);
         SceneBuilder.List<Ver2.ChampStatPanel>("Header", 11);
         SceneBuilder.Index<Ver2.ChampStatPanel>("Header", "Category");
@@ -402,6 +421,7 @@ public class Program
         SceneBuilder.Field<InGameManager>("NextPanel", typeof(Ver2.ProgressArrow));
         SceneBuilder.Field<InGameManager>("AwardPopup", typeof(AwardsModal));
         SceneBuilder.Labels<Ver2.MainHeader>(("Date", "schedule.date"), ("Competition", "league.season"));
+        SceneBuilder.Under<Ver2.MainHeader>("CompetitionPanel", "Competition");
         SceneBuilder.Button<InGameManager>("AwardPopup", m => m.NextDay(), m => m.SkipAward(), m => m.AwardPopup.GetComponent<AwardsModal>().Cancel());
         SceneBuilder.With<Ver2.NotificationHandler>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), typeof(Syvovan.UI.GridContainer), typeof(AlertPanel), typeof(ActiveWhenPop));
         SceneBuilder.Prefab<Ver2.NotificationHandler>("NotiPrefab", typeof(Ver2.NotificationSlot));

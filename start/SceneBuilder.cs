@@ -39,6 +39,7 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> kinds = new Dictionary<string, Type[]>();
     static readonly Dictionary<string, (string, object[])> indexes = new Dictionary<string, (string, object[])>();
     static readonly Dictionary<string, string[]> assets = new Dictionary<string, string[]>();
+    static readonly Dictionary<string, string> under = new Dictionary<string, string>();
 
     public SceneBuilder(DataLoader loader)
     {
@@ -170,6 +171,13 @@ public class SceneBuilder
     /// <summary>An object field that the scene holds hidden (the code shows it).</summary>
     public static void Hidden<TOwner>(string field) => hidden.Add(typeof(TOwner).Name + "." + field);
 
+    /// <summary>Fields that lie inside the owner's panel field (a tab, a state that the code shows and hides), not
+    /// directly under the owner; registered for another part of the same object, its fields of these names.</summary>
+    public static void Under<TOwner>(string panel, params string[] fields)
+    {
+        foreach (var f in fields) under[typeof(TOwner).Name + "." + f] = panel;
+    }
+
     /// <summary>Fields the scene leaves empty (the code sets them as it runs).</summary>
     public static void Empty<TOwner>(params string[] fields)
     {
@@ -195,7 +203,7 @@ public class SceneBuilder
         for (var t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             var key = t.Name + "." + name;
-            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key) || texts.ContainsKey(key)) return key;
+            if (children.ContainsKey(key) || buttons.ContainsKey(key) || empty.Contains(key) || lists.ContainsKey(key) || values.ContainsKey(key) || indexes.ContainsKey(key) || texts.ContainsKey(key) || under.ContainsKey(key)) return key;
         }
         return owner.GetType().Name + "." + name;
     }
@@ -307,6 +315,10 @@ public class SceneBuilder
     object Make(Type type, string name, Component owner, int depth)
     {
         var made = MakeValue(type, name, owner, depth);
+        // In a panel of the owner, or of another part of its object (an athlete card's age in a recruit slot's Result).
+        if (owner.GetComponents<MonoBehaviour>().OrderBy(p => p != owner).FirstOrDefault(p => under.ContainsKey(Key(p, name))) is { } host)
+            foreach (var part in made as IList ?? new[] { made })
+                (part as Component ?? (part as GameObject)?.transform)?.transform.SetParent(Parent(host, under[Key(host, name)], depth), false);
         if (texts.TryGetValue(Key(owner, name), out var text))
             foreach (var part in made as IList ?? new[] { made })
                 if ((part as Component ?? (part as GameObject)?.transform)?.GetComponent<UnityEngine.UI.Text>() is { } label && label) label.text = text;
@@ -393,11 +405,14 @@ public class SceneBuilder
         return null;
     }
 
-    /// <summary>Where a list of choices lies: the owner's object field of that name (made now if it is still
-    /// empty), or with no name the owner's own object.</summary>
+    /// <summary>Where a list of choices or a part lies: the owner's object field of that name (made now if it is still
+    /// empty; Tabs0 the first of the list Tabs), or with no name the owner's own object.</summary>
     Transform Parent(Component owner, string field, int depth)
     {
         if (field == null) return owner.transform;
+        var list = field.TrimEnd("0123456789".ToCharArray());
+        if (list != field && owner.GetType().GetField(list)?.GetValue(owner) is IList elements)
+            return ((GameObject)elements[int.Parse(field.Substring(list.Length))]).transform;
         var f = owner.GetType().GetField(field);
         if (!(f.GetValue(owner) is GameObject parent && parent)) f.SetValue(owner, parent = (GameObject)Make(typeof(GameObject), field, owner, depth));
         return parent.transform;

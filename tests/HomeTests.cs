@@ -213,11 +213,19 @@ public class HomeTests : ProgramTest
         Assert.Equal(((League)Team.Participating).Teams.Count, rows.Length);
         Assert.Contains(rows, r => r.Name.text == Team.Name);
         Assert.True(rows.Sum(r => int.Parse(r.Kill.text)) > 0);
-        Assert.Equal(5, FocusStack.Top.GetComponent<Ver2.RankList>().KillContainer.childCount);
-        // The history: this season's league, in progress.
+        var standings = FocusStack.Top.GetComponent<Ver2.RankList>();
+        Assert.Equal(5, standings.KillContainer.childCount);
+        // One tab at a time: RB hides the table and shows the leaders.
+        Assert.False(standings.KillContainer.gameObject.activeInHierarchy);
+        Play("RB");
+        Assert.True(standings.KillContainer.gameObject.activeInHierarchy);
+        Assert.False(standings.Container.gameObject.activeInHierarchy);
+        // The history: this season's league, in progress, without its leaders.
         Play("B", "HistoryUI.Open");
         Assert.Equal("HistoryUI", Top);
-        Assert.Equal("history.progress", FocusStack.Top.GetComponentsInChildren<Ver2.HistoryPerfSlot>(true).Single().State.Key);
+        var season = FocusStack.Top.GetComponentsInChildren<Ver2.HistoryPerfSlot>(true).Single();
+        Assert.Equal("history.progress", season.State.Key);
+        Assert.False(season.BestKillValue.gameObject.activeInHierarchy);
         // Its data tab (RB): the sets played and the champions picked in them.
         Play("RB");
         var picks = Store.Global.Query<GameStat>(g => g.BlueTeamID == 0 || g.RedTeamID == 0).Sum(g => g.BlueTeamID == 0 ? g.BluePick.Count : g.RedPick.Count);

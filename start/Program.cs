@@ -700,6 +700,12 @@ public class Program
             }
             InputHandler.Focused = target.gameObject;
         }
+        // A word is a button's On Click: refused, too, when the buttons that call it cannot be pressed (a slot's hidden Action).
+        else if (SceneBuilder.Calling(target, member).Where(b => b).ToList() is var callers && callers.Count > 0 && callers.All(Refused))
+        {
+            Console.WriteLine(typeName + "." + member + " is not interactable");
+            return;
+        }
         // The member of that object's component that has it (the named one first): a text field types, a text
         // property is set, a method is called.
         foreach (var c in target.GetComponents<Component>().OrderBy(c => c != target))

@@ -28,6 +28,7 @@ public class SceneBuilder
     static readonly Dictionary<string, Type[]> children = new Dictionary<string, Type[]>();
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
+    static readonly Dictionary<string, string[]> onClicks = new Dictionary<string, string[]>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -78,8 +79,21 @@ public class SceneBuilder
     /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
     /// first (the buttons' On Click in the scene); on a
     /// button field, that button.</summary>
-    public static void Button<TOwner>(string field, params Action<TOwner>[] clicks)
-        => buttons[typeof(TOwner).Name + "." + field] = clicks.Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
+    public static void Button<TOwner>(string field, params System.Linq.Expressions.Expression<Action<TOwner>>[] clicks)
+    {
+        buttons[typeof(TOwner).Name + "." + field] = clicks.Select(e => e.Compile()).Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
+        onClicks[typeof(TOwner).Name + "." + field] = clicks.Select(e => (e.Body as System.Linq.Expressions.MethodCallExpression)?.Method.Name).ToArray();
+    }
+
+    /// <summary>The buttons whose On Click is the owner's method (what a layout word names): those of its button fields.</summary>
+    public static IEnumerable<UnityEngine.UI.Selectable> Calling(Component owner, string method)
+    {
+        foreach (var f in owner.GetType().GetFields())
+            if (onClicks.TryGetValue(Key(owner, f.Name), out var called) && (f.GetValue(owner) is Component c ? c.gameObject : f.GetValue(owner) as GameObject) is GameObject panel && panel)
+                for (var i = 0; i < called.Length; i++)
+                    if (called[i] == method)
+                        yield return (called.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out _) ? panel.transform : panel.transform.Find("Button" + (i > 0 ? i : "")))?.GetComponent<UnityEngine.UI.Selectable>();
+    }
 
     /// <summary>A button on objects carrying T calls this (its On Click in the prefab); objects carrying T get a Button.</summary>
     public static void Click<T>(Action<T> click) where T : Component
@@ -88,10 +102,10 @@ public class SceneBuilder
         With<T>(typeof(UnityEngine.UI.Button));
     }
 
-    /// <summary>The UI input module's submit: the selected button is clicked, if it can be.</summary>
+    /// <summary>The UI input module's submit: the selected button is clicked, if it can be (shown and interactable).</summary>
     public static void Submit(GameObject selected)
     {
-        if (!selected || !selected.TryGetComponent<UnityEngine.UI.Button>(out var button) || !button.IsInteractable()) return;
+        if (!selected || !selected.activeInHierarchy || !selected.TryGetComponent<UnityEngine.UI.Button>(out var button) || !button.IsInteractable()) return;
         button.onClick.Invoke();
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)

@@ -135,6 +135,9 @@ public class MatchTests : ProgramTest
     [Fact]
     public void PauseGoesBackToTheTitle()
     {
+        // Closed again, the pause leaves its hidden quit button selected, which a later A does not press.
+        foreach (var key in new[] { "Menu", "Menu", "A" }) program.Press(key);
+        Assert.False(Play(() => SceneManager.GetActiveScene().name == "TitleScene", 300));
         program.Press("Menu");
         program.Press("A");
         Assert.True(Play(() => SceneManager.GetActiveScene().name == "TitleScene", 600));

@@ -15,4 +15,9 @@ public class ChampionExp
         Name = name;
         Value = value;
     }
+
+    /// <summary>
+    /// The champion's value, as a slot shows it.
+    /// </summary>
+    public override string ToString() => $"{Value.Champ}";
 }

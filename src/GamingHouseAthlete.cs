@@ -41,7 +41,8 @@ public class GamingHouseAthlete : MonoBehaviour
         else
         {
             GetComponent<HairMover>().Init(Athlete);
-            name = Athlete.Name;
+            // The athlete's name is a key of the name table (the coach's is plain), read as the locker room does.
+            name = I18n.Info.Table.Get(Athlete.Name);
         }
         if (!NameTag)
         {

@@ -370,6 +370,9 @@ public class SceneBuilder
         if (typeof(Component).IsAssignableFrom(type))
         {
             if (shared.TryGetValue(type, out var one)) return one;
+            // A child that another part of the object laid out under that name is one part for both (a row's label).
+            foreach (var part in owner.GetComponents<MonoBehaviour>())
+                if (part != owner && part.GetType().GetField(name)?.GetValue(part) is Component same && same && same.GetType() == type && same.transform.parent == owner.transform) return same;
             if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
             // An animator animates a sprite on its object; a canvas group or a window is a focus group.
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }

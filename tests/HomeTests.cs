@@ -107,6 +107,11 @@ public class HomeTests : ProgramTest
         Play("Right", "A", "Down", "A");
         Assert.Equal("TrainingPopup", Top);
         var (first, second) = (Team.Athletes[0], Team.Athletes[1]);
+        // Each champion's row shows its value and its name once.
+        var rows = FocusStack.Top.GetComponent<Ver2.AthleteBrief>().ExpSlots;
+        Assert.NotEmpty(rows);
+        Assert.Equal(first.GetExps().Select(e => $"{e.Value.Champ}"), rows.Select(r => r.GetComponent<Ver2.MemberChampSlot>().Exp.text));
+        Assert.All(rows, r => Assert.Single(r.GetComponentsInChildren<I18nLabel>()));
         Play("A", "A", "A", "A");
         Assert.Equal(new[] { ("Attack", 3) }, first.Training.Select(t => (t.Key, t.Value)));
         // The second athlete (RB): "New" (the third row's plus) three times, and its category's next one.

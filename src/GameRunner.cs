@@ -59,6 +59,10 @@ public static class GameRunner
         return task;
     }
 
+    // The ban/pick AI shares its model between searches (PredictionModel.Model, read in by the first search of a
+    // team size), so the searches of matches played at once run one at a time.
+    static readonly object Search = new object();
+
     /// <summary>
     /// The champion name the ban/pick AI chooses for team: a pick or a ban, reversed (the worst
     /// choice) in a Lose event match.
@@ -71,7 +75,7 @@ public static class GameRunner
             ChampionInfo champion = null;
             try
             {
-                champion = pick ? banpick.RecommendPick(team, true, lose) : banpick.RecommendBan(team, true, lose);
+                lock (Search) champion = pick ? banpick.RecommendPick(team, true, lose) : banpick.RecommendBan(team, true, lose);
             }
             catch (Exception e)
             {

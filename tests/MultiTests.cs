@@ -58,16 +58,20 @@ public class MultiTests
         Assert.Contains("day 2021/1 as team 1, gold 1000", guest);
         // Four cycles of three rounds: two matches on each league day, each a match of its own.
         Assert.Contains("schedule: 7:2 8:2 9:2 10:2 11:2 12:2 19:2 20:2 21:2 22:2 23:2 24:2, 24 matches", host);
+        // Days 7 and 8: the host and the guest each play a bot (the host's flows ask for both bots' bans at once), and
+        // day 9 comes on both with nothing thrown.
+        Assert.Contains("day 9 (0 exceptions)", host);
+        Assert.Contains("day 9 (0 exceptions)", guest);
 
-        // The saved league hosted again: the guest takes the last team, whose first match is against the host's.
+        // The saved league hosted again: the guest takes the last team, which meets the host's on day 10.
         (host, guest) = Play(dir, "saved");
-        Assert.Contains("chat from 3: on day 1", host);
-        Assert.Contains("league chat: GuestCoach: on day 1", host);
+        Assert.Contains("chat from 3: on day 9", host);
+        Assert.Contains("league chat: GuestCoach: on day 9", host);
         Assert.Contains("in set: MatchScene, flows 2", host);
         Assert.Contains("in set: MatchScene as team 3", guest);
-        var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/8, day 7: 0 v 3 (\d-\d)");
+        var result = System.Text.RegularExpressions.Regex.Match(host, @"day 2021/11, day 10: 3 v 0 (\d-\d)");
         Assert.True(result.Success, host);
-        Assert.Contains("day 2021/8 as team 3, day 7: 0 v 3 " + result.Groups[1].Value, guest);
+        Assert.Contains("day 2021/11 as team 3, day 10: 3 v 0 " + result.Groups[1].Value, guest);
         Assert.Matches(@"bots 1,2: trained (\d+)/\1, news answered [1-9]\d*, left 0", host);
         // The host's single-player career (made before it hosted) keeps its autosave, which the title's Load opens.
         Assert.Contains("autosave kept: True, loaded recent.tfm: Solo Team", host);
@@ -115,17 +119,25 @@ public class MultiTests
 // profile from the title's multiplayer menu and opens the lobby list. The host makes a room (1-v-1 or league) and
 // starts when the guest is ready; the guest finds the room in the list, joins and readies. A 1-v-1 plays its sets
 // in MatchScene to the match's result on both, and back in the room the host kicks the guest. A league room takes
-// the host's settings and starts on day 1; hosted again from its save, the guest takes another team and both play
-// the days up to their match and the match itself; the host's single-player career in its folder keeps its autosave.
+// the host's settings and starts on day 1, and both play to day 9 (each against a bot on days 7 and 8); hosted again
+// from its save, the guest takes another team and both play the days up to their match and the match itself; the
+// host's single-player career in its folder keeps its autosave.
 static class MultiPeer
 {
     static Program program;
     static NetworkHandler network;
-    static int quiet, presses;
+    static int quiet, presses, logged;
+    static bool together;
     static byte[] career;
 
     public static int Run(string mode, bool isHost, string folder)
     {
+        var sink = UnityEngine.Debug.Sink;
+        UnityEngine.Debug.Sink = (type, text) =>
+        {
+            if (type == LogType.Exception) Interlocked.Increment(ref logged);
+            sink(type, text);
+        };
         Start(folder);
         // The saved league's host has a single-player career in its folder (the title's New Game), and starts again.
         if (mode == "saved" && isHost)
@@ -182,7 +194,7 @@ static class MultiPeer
             {
                 Until("the league", () => Scene == "InGameScene");
                 Console.WriteLine($"day {Today.Time.Season}/{Today.Time.Day} as team {NetworkHandler.PlayerIndex}, gold {Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Gold}");
-                return 0;
+                return Days(false);
             }
         }
 
@@ -252,12 +264,33 @@ static class MultiPeer
         var schedule = Store.Global.GetAll<MatchSchedule>();
         Console.WriteLine("schedule: " + string.Join(" ", schedule.GroupBy(s => s.Date.Day).OrderBy(d => d.Key).Select(d => $"{d.Key}:{d.Count()}"))
             + $", {schedule.Distinct().Count()} matches");
+        if (Days(true) != 0) return 1;
         Until("the guest gone", () => !network.IsConnected(1));
         return 0;
     }
 
-    // The saved league hosted again (the host's newest save); the guest joins and asks for the last team. Both end
-    // the days up to the first league day, on which they meet, and play that match to its end.
+    // Both end the days to the first league day, on which each plays a bot: the host bans first once the guest has
+    // (the host's flows then ask for the two bots' bans at once). Both play on through day 8's matches to day 9;
+    // from the match day on nothing throws, nor is logged as thrown (a search's exception is logged). A copy that
+    // sees one stops: a flow that throws stops its match, and the day would not come.
+    static int Days(bool isHost)
+    {
+        var before = EngineHost.Exceptions.Count + logged;
+        int Thrown() => EngineHost.Exceptions.Count + logged - before;
+        together = isHost;
+        Until("the match day", () => Scene == "MatchScene", Act);
+        InSet(isHost);
+        foreach (var day in new[] { 8, 9 })
+        {
+            Until("day " + day, () => Scene == "InGameScene" && Today.Time.Day == day || Thrown() > 0, Act);
+            Console.WriteLine($"day {Today.Time.Day} ({Thrown()} exceptions)");
+            if (Thrown() > 0) return 1;
+        }
+        return 0;
+    }
+
+    // The saved league hosted again (the host's newest save, on day 9); the guest joins and asks for the last team.
+    // Both end the days up to the one on which they meet (day 10; on day 9 each plays a bot), and play that match.
     static int Saved(bool isHost)
     {
         if (isHost)
@@ -277,13 +310,13 @@ static class MultiPeer
         Until("the league", () => Scene == "InGameScene");
         // The guest says a line in the league chat (its field, then Enter; Enter on the empty field leaves it), which
         // the host shows.
-        if (!isHost) Press("LeagueChat.ChatInput=on day 1", "LeagueChat.OnEndEdit", "LeagueChat.OnEndEdit");
+        if (!isHost) Press("LeagueChat.ChatInput=on day 9", "LeagueChat.OnEndEdit", "LeagueChat.OnEndEdit");
         Until("the match day", () => Scene == "MatchScene", Act);
         InSet(isHost);
-        Until("the next day", () => Scene == "InGameScene" && Today.Time.Day == 8, Act);
-        var match = Store.Global.QuerySingle<MatchSchedule>(s => s.Date.Day == 7 && s.BlueTeam.ID == 0);
+        Until("the day after", () => Scene == "InGameScene" && Today.Time.Day == 11, Act);
+        var match = Store.Global.QuerySingle<MatchSchedule>(s => s.Date.Day == 10 && s.RedTeam.ID == 0);
         var day = $"day {Today.Time.Season}/{Today.Time.Day}" + (isHost ? "" : $" as team {NetworkHandler.PlayerIndex}");
-        Console.WriteLine($"{day}, day 7: {match.BlueTeam.ID} v {match.RedTeam.ID} {match.BlueScore}-{match.RedScore}");
+        Console.WriteLine($"{day}, day 10: {match.BlueTeam.ID} v {match.RedTeam.ID} {match.BlueScore}-{match.RedScore}");
         if (isHost)
         {
             var chat = MultiLeagueHandler.Instance.Chat.First();
@@ -329,6 +362,14 @@ static class MultiPeer
     {
         if (Scene == "MatchScene")
         {
+            // The host's first ban waits for the guest's (the other match's first ban).
+            if (together && ((MatchHandler)program.RootComponent).Phase == MatchPhase.BanPick)
+            {
+                var own = MatchFlowHandler.Instance.GetStateByTeam(NetworkHandler.PlayerIndex);
+                var other = MatchFlowHandler.Instance.States.Find(s => s != own);
+                if (other.BanpickOrder == 0) return;
+                together = false;
+            }
             program.Press(Key());
             return;
         }

@@ -519,7 +519,7 @@ public class InGameManager : MonoBehaviour
         // The award popup is shown only in single player on award days.
         if (!NetworkHandler.Instance.State.IsInGame() && type == 3)
         {
-            FocusStack.Push(AwardPopup);
+            FocusStack.Push(AwardPopup, true);
             return;
         }
         FocusStack.Push(NextPopup);

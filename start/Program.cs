@@ -44,10 +44,11 @@ public class Program
         SceneBuilder.Prefab<GunnerAnimation>("UpperBody", "Views/GunnerUpper");
         SceneBuilder.Field<SlotMachineView>("Machine", typeof(Animator));
         SceneBuilder.Prefab<GunnerUltEffect>("LinePrefab", typeof(GunnerUltLine));
-        // InGameScene: the next-day popup's button, the house of each level.
+        // InGameScene: the next-day popup's button (the popup stays when B closes it), the house of each level.
         SceneBuilder.Value<InGameManager>("MatchScene", "MatchScene");
         SceneBuilder.Value<InGameManager>("SeasonResultScene", "SeasonResultScene");
         SceneBuilder.Button<InGameManager>("NextPopup", m => m.NextDay());
+        SceneBuilder.Field<InGameManager>("NextPopup", typeof(ActiveWhenPop));
         SceneBuilder.Prefab<InGameManager>("HousePrefab", "Scenes/House", "Scenes/House", "Scenes/House");
         SceneBuilder.Prefab<GamingHouse>("Coach", "Scenes/Coach");
         // The house's spots: vases the athletes water, and a spot to stand.

@@ -400,9 +400,9 @@ public class SceneBuilder
             foreach (var part in owner.GetComponents<MonoBehaviour>())
                 if (part != owner && part.GetType().GetField(name)?.GetValue(part) is Component same && same && same.GetType() == type && same.transform.parent == owner.transform) return same;
             if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
-            // An animator animates a sprite on its object; a canvas group or a window is a focus group.
+            // An animator animates a sprite on its object; a canvas group (with its field's parts) or a window is a focus group.
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
-                : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }
+                : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }.Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray()
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
                 : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
             var c = go.GetComponent(type);

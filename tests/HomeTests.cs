@@ -46,11 +46,11 @@ public class HomeTests : ProgramTest
         for (var frame = 0; frame < 40; frame++) program.Frame();
     }
 
-    /// <summary>B Y A: the day's news closed, the next-day popup's button; the home screen of the next day.</summary>
+    /// <summary>B Y B Y A: the day's news closed, the next-day popup (once closed), its button; the home screen of the next day.</summary>
     void NextDay()
     {
         var day = Today.Time.Day;
-        Play("B", "Y", "A");
+        Play("B", "Y", "B", "Y", "A");
         Until(() => Today.Time.Day == day + 1 && Top == "Main");
     }
 

@@ -107,8 +107,9 @@ public class SeasonEndTests : ProgramTest, IClassFixture<SeasonEndTests.Saves>
         var scenes = new List<string>();
         EngineHost.SceneLoadRequested += scenes.Add;
         Assert.Equal((int)DayType.LastDay, Store.Global.Get<TodayData>(0).TodayType & 7);
-        // The award popup (Y) and its first button (A): the season result, then the home screen.
-        Assert.True(StartTests.Run(program, () => scenes.Count == 2, 1200, "Y", "A"));
+        // The award popup (Y; closed by B, then by its third button), then its first button (A): the season result, then
+        // the home screen.
+        Assert.True(StartTests.Run(program, () => scenes.Count == 2, 1200, "Y", "B", "Y", "Right", "Right", "A", "Y", "A"));
         Assert.Equal(new[] { "SeasonResultScene", "InGameScene" }, scenes);
         Assert.Equal(42, Saved().Time.Day);
         Assert.Empty(EngineHost.Exceptions);

@@ -250,7 +250,8 @@ public class Program
         SceneBuilder.Labels<SpecialTrainingSelect>(("Cost", "weekly.cost"));
         SceneBuilder.Labels<SpecialProgress>(("State", "weekly.stat.progress"), ("ChangeResult", "weekly.stat.done.change"));
         SceneBuilder.Under<SpecialProgress>("Progress", "State");
-        SceneBuilder.Under<SpecialProgress>("ChangeDone", "ChangeResult");
+        SceneBuilder.Under<SpecialProgress>("ChangeDone", "ChangeResult", "Pre", "After", "ChangePreName", "ChangePreValue", "ChangeAfterName", "ChangeAfterValue", "ChangeGreat");
+        SceneBuilder.Under<SpecialProgress>("StatDone", "StatUp", "StatName", "StatAttack", "StatDefence", "StatChampion", "StatDoneBG", "StatGreenGauge", "StatYellowGauge", "StatGetResult", "StatValue", "StatGreat");
         SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
         SceneBuilder.Field<MentalPropertySelect>("AthleteView", typeof(HairMover), typeof(Animator));
         foreach (var label in new[] { "PropertyTitle", "PropertyDesc", "PropertyButtonText" }) SceneBuilder.List<MentalPropertySelect>(label, 3);
@@ -279,8 +280,9 @@ public class Program
         SceneBuilder.Button<Ver2.RecruitSlot>("Progress", s => s.Cancel());
         SceneBuilder.Button<Ver2.RecruitSlot>("Result", s => s.Recruit(), s => s.Remove());
         SceneBuilder.Labels<Ver2.RecruitSlot>(("TryTerm", "recruit.term"), ("ProgressTerm", "recruit.remain"));
-        SceneBuilder.Under<Ver2.RecruitSlot>("Try", "TryTerm");
-        SceneBuilder.Under<Ver2.RecruitSlot>("Progress", "ProgressTerm");
+        SceneBuilder.Under<Ver2.RecruitSlot>("Try", "TryTerm", "TryTitle", "TryPage", "TryDesc", "TryCost", "TryWarn", "TryProgress");
+        SceneBuilder.Under<Ver2.RecruitSlot>("Progress", "ProgressTerm", "ProgressTitle", "ProgressDesc");
+        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "DoneCost");
         SceneBuilder.Under<Ver2.RecruitSlot>("Result", "Age"); // the athlete card's, shown with the recruit found
         SceneBuilder.Labels<RecruitInfoPopup>(("Term", "recruit.term"));
         SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
@@ -300,9 +302,11 @@ public class Program
         SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
         SceneBuilder.Labels<Ver2.EquipMakingSlot>(("RemainTime", "equip.making.remain"));
-        // The weeks left show while an item is made (Progress), in a slot that is not locked (NormalState).
-        SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress");
+        // The weeks left show while an item is made (Progress); they, the materials, their counts and the button (its label
+        // in it) in a slot that is not locked (NormalState).
+        SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress", "Materials", "UsedCount", "Try");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime");
+        SceneBuilder.Under<Ver2.EquipMakingSlot>("Try", "TryLabel");
         SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);

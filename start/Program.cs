@@ -303,10 +303,10 @@ public class Program
         SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
         SceneBuilder.Labels<Ver2.EquipMakingSlot>(("RemainTime", "equip.making.remain"));
-        // The weeks left show while an item is made (Progress); they, the materials, their counts and the button (its label
+        // The weeks left and the gauge show while an item is made (Progress); they, the materials, their counts and the button (its label
         // in it) in a slot that is not locked (NormalState).
         SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress", "Materials", "UsedCount", "Try");
-        SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime");
+        SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime", "GaugeBG", "Gauge");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Try", "TryLabel");
         SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);

@@ -158,9 +158,9 @@ public class HomeTests : ProgramTest
         Assert.Equal("equip.making.warn_material", Message);
         Play("A", "A", "A", "A", "EquipMakingPopup.Apply", "A");
         Assert.Equal(MakingState.Making, Today.Makings[0].State);
-        // Each slot shows its state's parts only: the one making its counts but no button or label, the locked ones none.
+        // Each slot shows its state's parts only: the one making its counts and gauge but no button or label, the locked ones none.
         foreach (var slot in FocusStack.Top.GetComponentsInChildren<Ver2.EquipMakingSlot>())
-            Assert.Equal((slot.Idx == 0, false), (slot.UsedCount[0].gameObject.activeInHierarchy, slot.TryLabel.gameObject.activeInHierarchy));
+            Assert.Equal((slot.Idx == 0, slot.Idx == 0, false), (slot.UsedCount[0].gameObject.activeInHierarchy, slot.Gauge.gameObject.activeInHierarchy, slot.TryLabel.gameObject.activeInHierarchy));
         Play("B");
         // Done the next day: the slot's button shows the item made, which joins the team's items.
         NextDay();

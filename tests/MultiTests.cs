@@ -54,8 +54,9 @@ public class MultiTests
         // The settings window's choices reach the guest's window and the started league (the host's save).
         Assert.Contains("settings shown: multiplayer.league.desc.no_new_champion, multiplayer.league.detail.no_expand, league.semi_pro, "
             + "game_plus.intensity.strong.title, 1000, game_plus.term.often.title", guest);
-        Assert.Contains("league: 2 vs 2, round 4, gold 1000/1000, level 2, expand False, new champions False/Classic, intensity Strong, term Often", host);
-        Assert.Contains("day 2021/1 as team 1, gold 1000", guest);
+        Assert.Contains("league: 2 vs 2, round 4, gold 1000/1000, level 2, expand False, new champions False/Classic, intensity Strong, term Often, unnamed 0", host);
+        Assert.Contains("rows unnamed: 0", host);
+        Assert.Contains("day 2021/1 as team 1, gold 1000, 0 exceptions", guest);
         // Four cycles of three rounds: two matches on each league day, each a match of its own.
         Assert.Contains("schedule: 7:2 8:2 9:2 10:2 11:2 12:2 19:2 20:2 21:2 22:2 23:2 24:2, 24 matches", host);
         // Days 7 and 8: the host and the guest each play a bot (the host's flows ask for both bots' bans at once), and
@@ -193,7 +194,7 @@ static class MultiPeer
             if (isLeague)
             {
                 Until("the league", () => Scene == "InGameScene");
-                Console.WriteLine($"day {Today.Time.Season}/{Today.Time.Day} as team {NetworkHandler.PlayerIndex}, gold {Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Gold}");
+                Console.WriteLine($"day {Today.Time.Season}/{Today.Time.Day} as team {NetworkHandler.PlayerIndex}, gold {Store.Global.Get<TodayData>(NetworkHandler.PlayerIndex).Gold}, {EngineHost.Exceptions.Count + logged} exceptions");
                 return Days(false);
             }
         }
@@ -247,20 +248,27 @@ static class MultiPeer
         Press("LobbyRoom.Select", "LobbyList.Join");
     }
 
-    // The league host: adds two bots and starts once the guest is ready; the league starts on day 1 with the
-    // room's and the window's settings and its schedule.
+    // The league host, once the guest is ready: fills the room with bots (each named), keeps two and starts; the
+    // league starts on day 1 with the room's and the window's settings and its schedule.
     static int League()
     {
         var said = Lobby().Chat.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Contains(" : "));
         Console.WriteLine("lobby chat: " + said);
-        Press("LobbyTeamContainer.AddBot", "LobbyTeamContainer.AddBot");
-        Until("four teams", () => ((LeagueLobby)Lobby()).Teams.Teams.Count == 4);
+        // Eight bots (their logos drawn the same each run: seeded), each named, the guest's copy taking each whole;
+        // six go again, which leaves four teams.
+        var rows = ((LeagueLobby)Lobby()).Teams.Teams;
+        UnityEngine.Random.InitState(4);
+        Press(Enumerable.Repeat("LobbyTeamContainer.AddBot", 8).ToArray());
+        Until("ten teams", () => rows.Count == 10);
+        Console.WriteLine("rows unnamed: " + rows.Count(r => r.GetComponent<LobbyTeamInfo>().TeamNameValue == ""));
+        Press(Enumerable.Range(3, 6).Select(b => "LobbyTeamContainer.RemoveBot=" + b).ToArray());
+        Until("four teams", () => rows.Count == 4);
         Press("LeagueLobby.Run");
         Until("the league", () => Scene == "InGameScene");
         var league = Store.Global.Get<MultiplayData>(0).League;
         var plus = Store.Global.Get<GamePlusData>(0);
         Console.WriteLine($"league: {Today.PlayerCount} vs {Today.PlayerCount}, round {league.Round}, gold {league.StartGold}/{Today.Gold}, level {Store.Global.Get<LeagueInfo>(0).Level}, "
-            + $"expand {league.IsExpand}, new champions {league.AddNewChampion}/{plus.Champion}, intensity {plus.Intensity}, term {plus.Term}");
+            + $"expand {league.IsExpand}, new champions {league.AddNewChampion}/{plus.Champion}, intensity {plus.Intensity}, term {plus.Term}, unnamed {Store.Global.GetAll<TeamInfo>().Count(t => t.Name == "")}");
         var schedule = Store.Global.GetAll<MatchSchedule>();
         Console.WriteLine("schedule: " + string.Join(" ", schedule.GroupBy(s => s.Date.Day).OrderBy(d => d.Key).Select(d => $"{d.Key}:{d.Count()}"))
             + $", {schedule.Distinct().Count()} matches");

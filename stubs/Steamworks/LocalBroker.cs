@@ -173,14 +173,7 @@ namespace Steamworks
                 case "data":
                     if (isOwner)
                     {
-                        if (m.Value == null)
-                        {
-                            lobby.Data.Remove(m.Key);
-                        }
-                        else
-                        {
-                            lobby.Data[m.Key] = m.Value;
-                        }
+                        Change(lobby, m.State.Data);
                         Push(lobby, m);
                     }
                     break;
@@ -230,6 +223,22 @@ namespace Steamworks
                 case "findsocket":
                     Reply(peer, m, new BrokerMessage { Number = sockets.TryGetValue(m.To, out var port) ? port : 0 });
                     break;
+            }
+        }
+
+        // Applies a frame's lobby data changes (a null value deletes its key).
+        internal static void Change(LobbyState lobby, Dictionary<string, string> changes)
+        {
+            foreach (var change in changes)
+            {
+                if (change.Value == null)
+                {
+                    lobby.Data.Remove(change.Key);
+                }
+                else
+                {
+                    lobby.Data[change.Key] = change.Value;
+                }
             }
         }
 

@@ -1,6 +1,7 @@
 // Part of the Steamworks stand-in (no Facepunch counterpart): this copy's link to the local broker on
 // 127.0.0.1:STEAM_BROKER_PORT (default 27090). The first copy that finds the port free runs the broker itself.
-// Requests wait for their answer; what the broker pushes is queued and applied in RunCallbacks (main thread).
+// Requests wait for their answer; what the broker pushes is queued and applied in RunCallbacks (main thread), which
+// also sends the lobby data set since the last frame.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,6 +25,8 @@ namespace Steamworks
         static readonly ConcurrentQueue<BrokerMessage> pushed = new ConcurrentQueue<BrokerMessage>();
         static readonly Dictionary<ulong, LobbyState> lobbies = new Dictionary<ulong, LobbyState>();
         static readonly Dictionary<ulong, string> names = new Dictionary<ulong, string>();
+        // The lobby data this copy set since the last frame (null: deleted), by lobby.
+        static readonly Dictionary<ulong, Dictionary<string, string>> unsent = new Dictionary<ulong, Dictionary<string, string>>();
 
         internal static int Port => int.TryParse(Environment.GetEnvironmentVariable("STEAM_BROKER_PORT"), out var port) ? port : 27090;
 
@@ -102,7 +105,38 @@ namespace Steamworks
             var line = JsonConvert.SerializeObject(message);
             lock (gate)
             {
+                // The lobby data set before goes out before what follows it.
+                if (message.Op != "data")
+                {
+                    SendData();
+                }
                 writer.WriteLine(line);
+            }
+        }
+
+        // Lobby data is held until the next frame (RunCallbacks), as Steam sends it: the members get the changes of a
+        // frame in one message, with one OnLobbyDataChanged.
+        internal static void PostData(SteamId lobby, string key, string value)
+        {
+            lock (gate)
+            {
+                if (!unsent.TryGetValue(lobby.Value, out var data))
+                {
+                    unsent[lobby.Value] = data = new Dictionary<string, string>();
+                }
+                data[key] = value;
+            }
+        }
+
+        static void SendData()
+        {
+            lock (gate)
+            {
+                foreach (var pair in unsent)
+                {
+                    Post(new BrokerMessage { Op = "data", Lobby = pair.Key, State = new LobbyState { Id = pair.Key, Data = pair.Value } });
+                }
+                unsent.Clear();
             }
         }
 
@@ -151,6 +185,7 @@ namespace Steamworks
         // Applies what the broker pushed since the last call and raises the matching events.
         internal static void RunCallbacks()
         {
+            SendData();
             while (pushed.TryDequeue(out var m))
             {
                 try
@@ -197,14 +232,7 @@ namespace Steamworks
                 case "data":
                     if (m.From != SteamClient.SteamId.Value)
                     {
-                        if (m.Value == null)
-                        {
-                            state.Data.Remove(m.Key);
-                        }
-                        else
-                        {
-                            state.Data[m.Key] = m.Value;
-                        }
+                        LocalBroker.Change(state, m.State.Data);
                     }
                     SteamMatchmaking.DataChanged(lobby);
                     break;

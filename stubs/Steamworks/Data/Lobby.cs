@@ -1,5 +1,6 @@
 // Stands in for Facepunch.Steamworks' Lobby: a handle holding only the lobby id. Reads come from this copy's
 // mirror of the broker's lobby; lobby data and settings are written by the owner only, member data by each member.
+// As on Steam, the lobby data set in a frame goes out on the next frame, together (LoopbackSteam.PostData).
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -55,7 +56,7 @@ namespace Steamworks.Data
             if (GetData(key) != value)
             {
                 State.Data[key] = value;
-                LoopbackSteam.Post(new BrokerMessage { Op = "data", Lobby = Id, Key = key, Value = value });
+                LoopbackSteam.PostData(Id, key, value);
             }
             return true;
         }
@@ -68,7 +69,7 @@ namespace Steamworks.Data
             }
             if (State.Data.Remove(key))
             {
-                LoopbackSteam.Post(new BrokerMessage { Op = "data", Lobby = Id, Key = key, Value = null });
+                LoopbackSteam.PostData(Id, key, null);
             }
             return true;
         }

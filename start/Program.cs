@@ -283,8 +283,7 @@ public class Program
         SceneBuilder.Labels<Ver2.RecruitSlot>(("TryTerm", "recruit.term"), ("ProgressTerm", "recruit.remain"));
         SceneBuilder.Under<Ver2.RecruitSlot>("Try", "TryTerm", "TryTitle", "TryPage", "TryDesc", "TryCost", "TryWarn", "TryProgress");
         SceneBuilder.Under<Ver2.RecruitSlot>("Progress", "ProgressTerm", "ProgressTitle", "ProgressDesc");
-        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "DoneCost");
-        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "Age"); // the athlete card's, shown with the recruit found
+        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "DoneCost", "Age"); // Age: the athlete card's, shown with the recruit found
         SceneBuilder.Labels<RecruitInfoPopup>(("Term", "recruit.term"));
         SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
         SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
@@ -303,8 +302,8 @@ public class Program
         SceneBuilder.Field<Ver2.EquipMakingSlot>("Try", typeof(UnityEngine.UI.Button), typeof(UIHover));
         SceneBuilder.Button<Ver2.EquipMakingSlot>("Try", s => s.Click());
         SceneBuilder.Labels<Ver2.EquipMakingSlot>(("RemainTime", "equip.making.remain"));
-        // The weeks left and the gauge show while an item is made (Progress); they, the materials, their counts and the button (its label
-        // in it) in a slot that is not locked (NormalState).
+        // The weeks left and the gauge show while an item is made (Progress); they, the materials, their counts and the
+        // button (its label in it) in a slot that is not locked (NormalState).
         SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress", "Materials", "UsedCount", "Try");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime", "GaugeBG", "Gauge");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Try", "TryLabel");

@@ -250,7 +250,8 @@ public class Program
         SceneBuilder.Field<SpecialProgress>("StatChampion", typeof(UnityEngine.UI.Image));
         SceneBuilder.Labels<SpecialTrainingSelect>(("Cost", "weekly.cost"));
         SceneBuilder.Labels<SpecialProgress>(("State", "weekly.stat.progress"), ("ChangeResult", "weekly.stat.done.change"));
-        SceneBuilder.Under<SpecialProgress>("Progress", "State");
+        SceneBuilder.Under<SpecialProgress>("Progress", "State", "Gauge", "Bar");
+        SceneBuilder.Hidden<SpecialProgress>("SuperEffect"); // shown in a great success
         SceneBuilder.Under<SpecialProgress>("ChangeDone", "ChangeResult", "Pre", "After", "ChangePreName", "ChangePreValue", "ChangeAfterName", "ChangeAfterValue", "ChangeGreat");
         SceneBuilder.Under<SpecialProgress>("StatDone", "StatUp", "StatName", "StatAttack", "StatDefence", "StatChampion", "StatDoneBG", "StatGreenGauge", "StatYellowGauge", "StatGetResult", "StatValue", "StatGreat");
         SceneBuilder.With<MentalPropertySelect>(typeof(Ver2.AthleteBrief));
@@ -283,7 +284,8 @@ public class Program
         SceneBuilder.Labels<Ver2.RecruitSlot>(("TryTerm", "recruit.term"), ("ProgressTerm", "recruit.remain"));
         SceneBuilder.Under<Ver2.RecruitSlot>("Try", "TryTerm", "TryTitle", "TryPage", "TryDesc", "TryCost", "TryWarn", "TryProgress");
         SceneBuilder.Under<Ver2.RecruitSlot>("Progress", "ProgressTerm", "ProgressTitle", "ProgressDesc");
-        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "DoneCost", "Age"); // Age: the athlete card's, shown with the recruit found
+        // The athlete card's parts show with the recruit found.
+        SceneBuilder.Under<Ver2.RecruitSlot>("Result", "DoneCost", "Exp", "Prop", "Look", "Name", "Attack", "Defence", "AttackAdd", "DefenceAdd", "Fan", "Age", "AgeText", "StarContainer", "Condition");
         SceneBuilder.Labels<RecruitInfoPopup>(("Term", "recruit.term"));
         SceneBuilder.Prefab<Ver2.UpgradePopup>("SlotPrefab", typeof(Ver2.UpgradeSlot));
         SceneBuilder.With<Ver2.UpgradeSlot>(typeof(Syvovan.UI.UILayout), typeof(UIHover), typeof(UIFirstFocus));
@@ -307,6 +309,7 @@ public class Program
         SceneBuilder.Under<Ver2.EquipMakingSlot>("NormalState", "Progress", "Materials", "UsedCount", "Try");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Progress", "RemainTime", "GaugeBG", "Gauge");
         SceneBuilder.Under<Ver2.EquipMakingSlot>("Try", "TryLabel");
+        SceneBuilder.Hidden<Ver2.EquipMakingSlot>("Try"); // shown by a waiting or done slot
         SceneBuilder.List<Ver2.EquipMakingPopup>("Slots", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("UsedState", 4);
         SceneBuilder.List<Ver2.EquipMakingPopup>("MaterialCounts", 4);
@@ -482,6 +485,7 @@ public class Program
         SceneBuilder.Prefab<BalanceChampPopup>("SlotPrefab", typeof(BalanceChampSlot), typeof(ViewChampStat), typeof(UIHover));
         SceneBuilder.Click<UsingChampSlot>(s => s.Select());
         SceneBuilder.Labels<UsingChampPopup>(("State", "multiplayer.1v1.champion_use.state"));
+        SceneBuilder.Field<LeagueLobby>("GuestPlayoff", typeof(I18nLabel));
         SceneBuilder.Labels<LeagueLobby>(("Round", "multiplayer.league.round.value"), ("GuestRound", "multiplayer.league.round.value"));
         SceneBuilder.Click<BalanceChampSlot>(s => s.Select());
         // Saved leagues: a click on a save hosts it; in its room a click on a team asks for it.

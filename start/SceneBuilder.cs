@@ -404,7 +404,8 @@ public class SceneBuilder
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
                 : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }.Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray()
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
-                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray());
+                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0]))
+                    .Where((t, i) => i > 0 || !children.GetValueOrDefault(Key(owner, name), new Type[0]).Any(type.IsAssignableFrom)).ToArray()); // a kind of the field's type stands for it (a label for a text)
             var c = go.GetComponent(type);
             Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);

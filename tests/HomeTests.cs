@@ -61,15 +61,23 @@ public class HomeTests : ProgramTest
         // The third upgrade of the first tab opens a second recruit slot; a scout goes out from each slot.
         Play("UpgradePopup.Open", "Right", "Right", "A", "A", "B");
         Assert.Equal(2, Today.Facility.RecruitLimit);
-        Play("RecruitPopup.Open", "A", "A", "Right", "A", "A", "B");
+        Play("RecruitPopup.Open", "A", "A", "Right", "A", "A");
         Assert.All(Today.Recruits.Take(2), r => Assert.Equal(RecruitInfo.State.Progress, r.NowState));
+        // A slot shows the athlete card only with the recruit found (of four, two locked).
+        bool[] Cards() => FocusStack.Top.GetComponentsInChildren<Ver2.RecruitSlot>().Select(s => s.GetComponent<Ver2.AthleteBrief>().Name.gameObject.activeInHierarchy).ToArray();
+        Assert.Equal(new[] { false, false, false, false }, Cards());
         // Back on day 4: both sign, which fills the roster; a third scout goes out.
+        Play("B");
         for (var day = 0; day < 3; day++) NextDay();
         var athletes = Team.Athletes.Count;
-        Play("B", "RecruitPopup.Open", "A", "A", "Right", "A", "A", "B");
+        Play("B", "RecruitPopup.Open");
+        Assert.Equal(new[] { true, true, false, false }, Cards());
+        Play("A", "A", "Right", "A", "A", "B");
         Assert.Equal(athletes + 2, Team.Athletes.Count);
         Assert.Equal(Today.Facility.AthleteLimit, Team.Athletes.Count);
-        Play("RecruitPopup.Open", "A", "A", "B");
+        Play("RecruitPopup.Open", "A", "A");
+        Assert.Equal(new[] { false, false, false, false }, Cards());
+        Play("B");
         // It is back on day 7 (a save of that day): the full roster refuses it, and it stays.
         for (var day = 0; day < 3; day++) TodayData.ToNext();
         program.Load("InGameScene");
@@ -158,6 +166,8 @@ public class HomeTests : ProgramTest
         Assert.Equal("equip.making.warn_material", Message);
         Play("A", "A", "A", "A", "EquipMakingPopup.Apply", "A");
         Assert.Equal(MakingState.Making, Today.Makings[0].State);
+        // The next slot is locked: the selection goes back to a shown control of the list, not to its button.
+        Assert.True(InputHandler.Focused.activeInHierarchy);
         // Each slot shows its state's parts only: the one making its counts and gauge but no button or label, the locked ones none.
         foreach (var slot in FocusStack.Top.GetComponentsInChildren<Ver2.EquipMakingSlot>())
             Assert.Equal((slot.Idx == 0, slot.Idx == 0, false), (slot.UsedCount[0].gameObject.activeInHierarchy, slot.Gauge.gameObject.activeInHierarchy, slot.TryLabel.gameObject.activeInHierarchy));

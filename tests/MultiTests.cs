@@ -51,9 +51,10 @@ public class MultiTests
         var dir = NewFolder();
         var (host, guest) = Play(dir, "league");
         Assert.Contains("lobby chat: GuestCoach : ready soon", host);
-        // The settings window's choices reach the guest's window and the started league (the host's save).
+        // The settings window's choices reach the guest's window (the room's playoff in its language) and the started
+        // league (the host's save).
         Assert.Contains("settings shown: multiplayer.league.desc.no_new_champion, multiplayer.league.detail.no_expand, league.semi_pro, "
-            + "game_plus.intensity.strong.title, 1000, game_plus.term.often.title", guest);
+            + "game_plus.intensity.strong.title, 1000, game_plus.term.often.title, playoff On", guest);
         Assert.Contains("league: 2 vs 2, round 4, gold 1000/1000, level 2, expand False, new champions False/Classic, intensity Strong, term Often, unnamed 0", host);
         Assert.Contains("rows unnamed: 0", host);
         Assert.Contains("day 2021/1 as team 1, gold 1000, 0 exceptions", guest);
@@ -187,7 +188,7 @@ static class MultiPeer
                     .Select(text => text is I18nLabel label ? label.Key : text.text).ToArray();
                 // The league level and the start gold are plain texts: the level is named here by its key.
                 shown[2] = new[] { "league.amateur", "league.semi_pro", "league.pro2", "league.pro" }.First(k => I18n.Info.Table.Get(k) == shown[2]);
-                Console.WriteLine("settings shown: " + string.Join(", ", shown));
+                Console.WriteLine("settings shown: " + string.Join(", ", shown) + ", playoff " + ((LeagueLobby)Lobby()).GuestPlayoff.text);
                 Press("Y", "LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
             }
             Press(lobby + ".ToggleReady");

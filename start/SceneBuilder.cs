@@ -400,12 +400,13 @@ public class SceneBuilder
             foreach (var part in owner.GetComponents<MonoBehaviour>())
                 if (part != owner && part.GetType().GetField(name)?.GetValue(part) is Component same && same && same.GetType() == type && same.transform.parent == owner.transform) return same;
             if (type.IsAbstract || depth >= Depth || unfilled.Any(u => u.IsAssignableFrom(type))) return null;
-            // An animator animates a sprite on its object; a canvas group (with its field's parts) or a window is a focus group.
+            // An animator animates a sprite on its object; a canvas group (with its field's parts) or a window is a focus
+            // group; a kind of the field's type among its parts stands for it (a label for a text).
+            var own = children.GetValueOrDefault(Key(owner, name), new Type[0]);
             var go = Child(owner, name, type == typeof(Animator) ? new[] { typeof(SpriteRenderer), type }
-                : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }.Concat(children.GetValueOrDefault(Key(owner, name), new Type[0])).ToArray()
+                : type == typeof(CanvasGroup) ? new[] { type, typeof(Syvovan.UI.UIElement) }.Concat(own).ToArray()
                 : typeof(Ver2.PopupWindow).IsAssignableFrom(type) ? new[] { typeof(CanvasGroup), typeof(Syvovan.UI.UIElement), type }.Concat(with.GetValueOrDefault(type, new Type[0])).ToArray()
-                : new[] { type }.Concat(with.GetValueOrDefault(type, new Type[0])).Concat(children.GetValueOrDefault(Key(owner, name), new Type[0]))
-                    .Where((t, i) => i > 0 || !children.GetValueOrDefault(Key(owner, name), new Type[0]).Any(type.IsAssignableFrom)).ToArray()); // a kind of the field's type stands for it (a label for a text)
+                : (own.Any(type.IsAssignableFrom) ? new Type[0] : new[] { type }).Concat(with.GetValueOrDefault(type, new Type[0])).Concat(own).ToArray());
             var c = go.GetComponent(type);
             Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);

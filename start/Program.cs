@@ -108,6 +108,8 @@ public class Program
         SceneBuilder.With<Ver2.MemberLook>(typeof(UnityEngine.UI.Image));
         SceneBuilder.Prefab<Ver2.AthleteBrief>("ExpSlot", typeof(Ver2.MemberChampSlot), typeof(ExpColorSetter), typeof(UIHover));
         SceneBuilder.Prefab<Ver2.AthleteBrief>("PropSlot", typeof(Ver2.MemberPropertySlot));
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("StarFull", typeof(UnityEngine.UI.Image)); // a star of the potential
+        SceneBuilder.Prefab<Ver2.AthleteBrief>("StarEmpty", typeof(UnityEngine.UI.Image));
         SceneBuilder.Prefab<MatchAthleteSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchSelectSlot>("PropSlot", typeof(Ver2.MemberPropertySlot));
         SceneBuilder.Prefab<MatchAthleteSlot>("DeathPrefab", typeof(DeathIndicator));
@@ -473,6 +475,19 @@ public class Program
         SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        // A new room's host sees its setting controls; a guest (everyone once the game has started) the rows that show
+        // them. The athletes' settings of the type chosen: the draft's level or the equal athletes' stats.
+        SceneBuilder.Under<LobbyHandler>("GuestContainer", "GuestChampionUse", "GuestChampionBalance", "GuestChampionUseDetail", "GuestChampionBalanceDetail");
+        SceneBuilder.Under<LeagueLobby>("HostContainer", "PlayerCountLabel", "ChampionUseTotalButton", "ChampionUseCustomButton", "ChampionBalanceBaseButton",
+            "ChampionBalanceCustomButton", "PlayoffOn", "PlayoffOff", "Round");
+        SceneBuilder.Under<LeagueLobby>("GuestContainer", "GuestPlayoff", "GuestRound", "GuestPlayerCount");
+        SceneBuilder.Under<SingleMatchLobby>("HostContainer", "Bo3Button", "Bo5Button", "PlayerCountLabel", "ChampionUseTotalButton", "ChampionUseCustomButton",
+            "ChampionBalanceBaseButton", "ChampionBalanceCustomButton", "AthleteDraftButton", "AthleteEqualButton", "AthleteDraftInfo", "AthleteEqualInfo");
+        SceneBuilder.Under<SingleMatchLobby>("GuestContainer", "GuestWinCondition", "GuestPlayerCount", "GuestAthlete", "GuestAthleteDraftInfo", "GuestAthleteEqualInfo");
+        SceneBuilder.Under<SingleMatchLobby>("AthleteDraftInfo", "AthleteLevelLabel");
+        SceneBuilder.Under<SingleMatchLobby>("AthleteEqualInfo", "AttackField", "DefenceField");
+        SceneBuilder.Under<SingleMatchLobby>("GuestAthleteDraftInfo", "GuestAthleteLevelLabel");
+        SceneBuilder.Under<SingleMatchLobby>("GuestAthleteEqualInfo", "GuestAthleteAttack", "GuestAthleteDefence");
         // A league setting as a guest sees it.
         SceneBuilder.Field<LeagueDetailOptions>("Guest", typeof(I18nLabel));
         // The league level and the start gold: a finished text (DetailGetOption, DetailStartGoldOption write it).
@@ -581,7 +596,7 @@ public class Program
     string held;
     int lastKey, loaded, busy;
     CanvasGroup focus;
-    MatchPhase phase;
+    MatchPhase? phase; // none yet: a match's first phase prints too
 
     /// <summary>One engine frame: key messages, the frame itself, the title's demo score, scene loads.</summary>
     public void Frame()

@@ -30,6 +30,9 @@ public class MultiTests
     public void HostAndGuestGoThroughALobbyIntoASet()
     {
         var (host, guest) = Play(NewFolder(), "match");
+        // The host sees its controls and the draft's level, the guest the rows that show them.
+        Assert.Contains("host alone sees: Bo3Button, AthleteLevelLabel\n", host);
+        Assert.Contains("guest sees: GuestWinCondition, GuestAthleteLevelLabel\n", guest);
         Assert.Contains("in set: MatchScene", host);
         Assert.Contains("in set: MatchScene as team 1", guest);
         // Both copies end on the same sets won (host's team first), the host's flow with them, and nothing threw.
@@ -164,7 +167,12 @@ static class MultiPeer
             // Two a side. The league's settings: four rounds, and the settings window's rows (a gamepad's way through
             // its choices from the first, the start gold typed): no new champions, no expansion, the second league
             // level, strong and often patches; Y closes the window.
-            if (!isLeague) Press("SingleMatchLobby.SetPlayerCount=2");
+            if (!isLeague)
+            {
+                Until("the room's settings", () => network.NowLobby.GetData("AthleteType") == "Draft");
+                Console.WriteLine("host alone sees: " + Shown());
+                Press("SingleMatchLobby.SetPlayerCount=2");
+            }
             else
                 Press("LeagueLobby.SetPlayerCount=2", "LeagueLobby.RightRound", "LeagueDetail.Open", "Left", "A", "Down", "Down", "Down", "A", "Down", "Down", "Down", "A",
                     "Down", "Down", "Down", "A", "DetailStartGoldOption.Text=1000", "DetailStartGoldOption.OnEndInput", "Down", "Down", "Down", "Down", "Down", "A", "Y");
@@ -190,6 +198,11 @@ static class MultiPeer
                 shown[2] = new[] { "league.amateur", "league.semi_pro", "league.pro2", "league.pro" }.First(k => I18n.Info.Table.Get(k) == shown[2]);
                 Console.WriteLine("settings shown: " + string.Join(", ", shown) + ", playoff " + ((LeagueLobby)Lobby()).GuestPlayoff.text);
                 Press("Y", "LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
+            }
+            if (!isLeague)
+            {
+                Until("the guest's rows", () => !((SingleMatchLobby)Lobby()).GuestAthleteEqualInfo.activeSelf);
+                Console.WriteLine("guest sees: " + Shown());
             }
             Press(lobby + ".ToggleReady");
             if (isLeague)
@@ -427,6 +440,15 @@ static class MultiPeer
     static string Scene => SceneManager.GetActiveScene().name;
 
     static LobbyHandler Lobby() => UnityEngine.Object.FindObjectOfType<LobbyHandler>();
+
+    // The 1-v-1 room's host controls, the draft's level and the equal athletes' attack, and the guest's rows of them,
+    // that are shown.
+    static string Shown()
+    {
+        var l = (SingleMatchLobby)Lobby();
+        return string.Join(", ", new Component[] { l.Bo3Button, l.AthleteLevelLabel, l.AttackField, l.GuestWinCondition, l.GuestAthleteLevelLabel, l.GuestAthleteAttack }
+            .Where(c => c.gameObject.activeInHierarchy).Select(c => c.name));
+    }
 
     static void Press(params string[] keys)
     {

@@ -199,7 +199,7 @@ static class MultiPeer
                 Console.WriteLine("settings shown: " + string.Join(", ", shown) + ", playoff " + ((LeagueLobby)Lobby()).GuestPlayoff.text);
                 Press("Y", "LobbyChatInput.text=ready soon", "LobbyChatInput.OnEndEdit");
             }
-            if (!isLeague)
+            else
             {
                 Until("the guest's rows", () => !((SingleMatchLobby)Lobby()).GuestAthleteEqualInfo.activeSelf);
                 Console.WriteLine("guest sees: " + Shown());

@@ -66,6 +66,10 @@ public class Program
         SceneBuilder.With<MatchAthleteSlot>(typeof(Syvovan.UI.UIElement), typeof(UIHover));
         SceneBuilder.Empty<SwapHandler>("Selected", "Hovered");
         SceneBuilder.With<MatchSelectPanel>(typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
+        // The line-up panels show when they are filled (MatchSelectPanel.Init); the locker room's is never filled.
+        SceneBuilder.Hidden<MatchHandler>("SelectPanel");
+        SceneBuilder.Hidden<MatchHandler>("MultiSelectPanel");
+        SceneBuilder.Hidden<LockerRoom>("SelectPanel");
         foreach (var side in new[] { "BlueMove", "RedMove", "BlueCards", "RedCards" }) SceneBuilder.List<StadiumIntro>(side, 4);
         SceneBuilder.Prefab<StadiumIntro>("AthletePrefab", "Scenes/StadiumAthlete");
         SceneBuilder.Labels<StadiumIntro>(("BlueState", "match.intro.team_info"), ("RedState", "match.intro.team_info"));
@@ -472,7 +476,36 @@ public class Program
         SceneBuilder.Prefab<LobbyHandler>("InfoChatPrefab", typeof(I18nLabel), typeof(LobbyChat));
         SceneBuilder.Prefab<LobbyHandler>("SayChatPrefab", typeof(UnityEngine.UI.Text), typeof(LobbyChat));
         SceneBuilder.Field<LobbyHandler>("ReadyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(Syvovan.UI.UIElement));
-        SceneBuilder.Field<LobbyHandler>("StartButton", typeof(UnityEngine.UI.Button));
+        // The rooms' buttons and what they call (their On Click in the scene): a setting's choices are buttons, the
+        // arrows of a value are its label's Button (left) and Button1 (right).
+        SceneBuilder.Button<LobbyHandler>("ReadyButton", l => l.ToggleReady());
+        SceneBuilder.Button<LobbyHandler>("CloseButton", l => l.Leave());
+        SceneBuilder.Field<SingleMatchLobby>("StartButton", typeof(UnityEngine.UI.Button));
+        SceneBuilder.Field<LeagueLobby>("StartButton", typeof(UnityEngine.UI.Button));
+        SceneBuilder.Button<SingleMatchLobby>("StartButton", l => l.Run());
+        SceneBuilder.Button<LeagueLobby>("StartButton", l => l.Run());
+        foreach (var choice in new[] { "Bo5Button", "AthleteDraftButton", "AthleteEqualButton", "ChampionUseTotalButton", "ChampionUseCustomButton", "ChampionBalanceBaseButton", "ChampionBalanceCustomButton" })
+            SceneBuilder.Field<SingleMatchLobby>(choice, typeof(UnityEngine.UI.Button));
+        SceneBuilder.Field<SingleMatchLobby>("Bo3Button", typeof(UnityEngine.UI.Button), typeof(UIFirstFocus)); // the room's first selection
+        foreach (var choice in new[] { "PlayoffOn", "PlayoffOff", "ChampionUseTotalButton", "ChampionUseCustomButton", "ChampionBalanceBaseButton", "ChampionBalanceCustomButton" })
+            SceneBuilder.Field<LeagueLobby>(choice, typeof(UnityEngine.UI.Button));
+        SceneBuilder.Button<SingleMatchLobby>("Bo3Button", l => l.SetWinCondition("2"));
+        SceneBuilder.Button<SingleMatchLobby>("Bo5Button", l => l.SetWinCondition("3"));
+        SceneBuilder.Button<SingleMatchLobby>("AthleteDraftButton", l => l.SetAthleteType("Draft"));
+        SceneBuilder.Button<SingleMatchLobby>("AthleteEqualButton", l => l.SetAthleteType("Equal"));
+        SceneBuilder.Button<LeagueLobby>("PlayoffOn", l => l.SetPlayoff("On"));
+        SceneBuilder.Button<LeagueLobby>("PlayoffOff", l => l.SetPlayoff("Off"));
+        foreach (var (use, balance) in new[] { ("Total", "Base"), ("Custom", "Custom") })
+        {
+            SceneBuilder.Button<SingleMatchLobby>("ChampionUse" + use + "Button", l => l.SetChampionUse(use));
+            SceneBuilder.Button<SingleMatchLobby>("ChampionBalance" + balance + "Button", l => l.SetChampionBalance(balance));
+            SceneBuilder.Button<LeagueLobby>("ChampionUse" + use + "Button", l => l.SetChampionUse(use));
+            SceneBuilder.Button<LeagueLobby>("ChampionBalance" + balance + "Button", l => l.SetChampionBalance(balance));
+        }
+        SceneBuilder.Button<SingleMatchLobby>("PlayerCountLabel", l => l.LeftPlayerCount(), l => l.RightPlayerCount());
+        SceneBuilder.Button<SingleMatchLobby>("AthleteLevelLabel", l => l.LeftAthleteLevel(), l => l.RightAthleteLevel());
+        SceneBuilder.Button<LeagueLobby>("PlayerCountLabel", l => l.LeftPlayerCount(), l => l.RightPlayerCount());
+        SceneBuilder.Button<LeagueLobby>("Round", l => l.LeftRound(), l => l.RightRound());
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
         SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
         // A new room's host sees its setting controls; a guest (everyone once the game has started) the rows that show
@@ -799,7 +832,7 @@ public class Program
         input.tag = "InputHandler";
         var canvas = b.Root("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.tag = "Canvas";
-        b.Root<Syvovan.UI.FocusStack>("FocusStack");
+        var focus = b.Root<Syvovan.UI.FocusStack>("FocusStack");
         b.Root<Camera>("Main Camera").tag = "MainCamera";
         b.Share(input.GetComponent<InputHandler>()).Share(events);
         switch (scene)
@@ -840,7 +873,9 @@ public class Program
             b.Root("ChatInput", typeof(ConsoleInputField), typeof(LobbyChatInput));
             // The room, its team rows and its windows point at each other.
             var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
-            b.Share(RootComponent = b.Root(lobby.Name, lobby).GetComponent(lobby));
+            // The room is the focus stack's first group (the scene's list), so the arrows select its controls.
+            b.Share(RootComponent = b.Root(lobby.Name, lobby, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).GetComponent(lobby));
+            focus.Groups.Add(RootComponent.GetComponent<CanvasGroup>());
             b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
             b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
             if (lobby == typeof(LeagueLobby)) LeagueDetail(b);

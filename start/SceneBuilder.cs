@@ -182,7 +182,7 @@ public class SceneBuilder
     /// <summary>The components that every object carrying T carries as well (a prefab's other parts).</summary>
     public static void With<T>(params Type[] components) => with[typeof(T)] = with.GetValueOrDefault(typeof(T), new Type[0]).Union(components).ToArray();
 
-    /// <summary>An object field that the scene holds hidden (the code shows it).</summary>
+    /// <summary>An object or component field that the scene holds hidden (the code shows it).</summary>
     public static void Hidden<TOwner>(string field) => hidden.Add(typeof(TOwner).Name + "." + field);
 
     /// <summary>Fields that lie inside the owner's panel field (a tab, a state that the code shows and hides), not
@@ -410,7 +410,7 @@ public class SceneBuilder
             var c = go.GetComponent(type);
             Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
-            if (c is Ver2.PopupWindow) go.SetActive(false); // a window shows when it is opened
+            if (c is Ver2.PopupWindow || hidden.Contains(Key(owner, name))) go.SetActive(false); // a window shows when it is opened
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))

@@ -32,6 +32,7 @@ public class MultiTests
         var (host, guest) = Play(NewFolder(), "match");
         // The host sees its controls and the draft's level, the guest the rows that show them.
         Assert.Contains("host alone sees: Bo3Button, AthleteLevelLabel\n", host);
+        Assert.Contains("SingleMatchLobby.Run is not interactable\n", host);
         Assert.Contains("guest sees: GuestWinCondition, GuestAthleteLevelLabel\n", guest);
         Assert.Contains("in set: MatchScene", host);
         Assert.Contains("in set: MatchScene as team 1", guest);
@@ -171,7 +172,15 @@ static class MultiPeer
             {
                 Until("the room's settings", () => network.NowLobby.GetData("AthleteType") == "Draft");
                 Console.WriteLine("host alone sees: " + Shown());
-                Press("SingleMatchLobby.SetPlayerCount=2");
+                // Alone, its start button cannot be pressed, so the word is refused; the first arrow selects the room's
+                // first control (best of three), the next one best of five.
+                Press("SingleMatchLobby.Run", "Right", "Right", "A");
+                Until("the keys taken", () => program.KeysTaken);
+                var after = $"{Scene}, can leave {Lobby().CloseButton.interactable}, need {network.NowLobby.GetData("NeedWin")}";
+                Console.WriteLine("host alone after Run: " + after);
+                // A room started alone would wait for a guest forever: the pair stops here.
+                if (after != "SingleMatchLobbyScene, can leave True, need 3") return 1;
+                Press("SingleMatchLobby.SetWinCondition=2", "SingleMatchLobby.SetPlayerCount=2");
             }
             else
                 Press("LeagueLobby.SetPlayerCount=2", "LeagueLobby.RightRound", "LeagueDetail.Open", "Left", "A", "Down", "Down", "Down", "A", "Down", "Down", "Down", "A",
@@ -327,7 +336,7 @@ static class MultiPeer
             Until("the room", () => Scene == "LeagueLobbyScene" && Store.Global.Count<TeamInfo>() == 4);
             Press("TeamSelectPopup.Open", "TeamSelectSlot.ChangeTeam", "Right", "A", "Right", "A", "Right", "A");
             Until("team 3", () => network.NowLobby.GetData("Matching").Contains("\"3\":7002"));
-            Press("LeagueLobby.ToggleReady");
+            Press("TeamSelectPopup.Close", "LeagueLobby.ToggleReady");
         }
         Until("the league", () => Scene == "InGameScene");
         // The guest says a line in the league chat (its field, then Enter; Enter on the empty field leaves it), which

@@ -171,7 +171,8 @@ public class NewsTests : ProgramTest
         var program = NewCareer(folder);
         // A league day (day 7 on): one chance in 40 of a gift.
         Play(program, 7);
-        var materials = Today.Materials.ToArray();
+        // What the day had before its gift (the day's own roll may have brought one already, which Roll takes).
+        var materials = Today.Materials.Zip(Today.NewsAll.OfType<GiftNews>().SingleOrDefault()?.Materials ?? new int[4], (had, got) => had - got).ToArray();
         var gift = Roll<GiftNews>("HandleGift");
         FromSave(program);
         Assert.Equal(materials.Zip(gift.Materials, (had, got) => had + got), Today.Materials);

@@ -832,7 +832,7 @@ public class Program
         input.tag = "InputHandler";
         var canvas = b.Root("Canvas", typeof(RectTransform), typeof(Canvas));
         canvas.tag = "Canvas";
-        var focus = b.Root<Syvovan.UI.FocusStack>("FocusStack");
+        var stack = b.Root<Syvovan.UI.FocusStack>("FocusStack");
         b.Root<Camera>("Main Camera").tag = "MainCamera";
         b.Share(input.GetComponent<InputHandler>()).Share(events);
         switch (scene)
@@ -875,7 +875,7 @@ public class Program
             var lobby = scene == "LeagueLobbyScene" ? typeof(LeagueLobby) : typeof(SingleMatchLobby);
             // The room is the focus stack's first group (the scene's list), so the arrows select its controls.
             b.Share(RootComponent = b.Root(lobby.Name, lobby, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).GetComponent(lobby));
-            focus.Groups.Add(RootComponent.GetComponent<CanvasGroup>());
+            stack.Groups.Add(RootComponent.GetComponent<CanvasGroup>());
             b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
             b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
             if (lobby == typeof(LeagueLobby)) LeagueDetail(b);

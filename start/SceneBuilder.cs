@@ -410,7 +410,7 @@ public class SceneBuilder
             var c = go.GetComponent(type);
             Buttons(owner, name, go);
             foreach (var part in go.GetComponents<Component>()) Fill(part, depth + 1);
-            if (c is Ver2.PopupWindow || hidden.Contains(Key(owner, name))) go.SetActive(false); // a window shows when it is opened
+            if (c is Ver2.PopupWindow || hidden.Contains(Key(owner, name))) go.SetActive(false); // a window shows when it is opened, a hidden part when the code shows it
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))

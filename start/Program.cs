@@ -131,7 +131,8 @@ public class Program
         SceneBuilder.Field<MatchHandler>("SurrenderUI", typeof(SurrenderUI), typeof(UIHover), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Field<MatchHandler>("Downsampling", typeof(Downsampling));
         SceneBuilder.Field<MatchHandler>("MultiSwapTimeLimit", typeof(MatchMultiTimeViewer));
-        SceneBuilder.Field<MatchResultPanel>("ProcessButton", typeof(ProcessButton));
+        SceneBuilder.Field<MatchResultPanel>("ProcessButton", typeof(ProcessButton), typeof(UnityEngine.UI.Button));
+        SceneBuilder.Button<MatchResultPanel>("ProcessButton", p => p.Process());
         SceneBuilder.With<MatchAthleteSlot>(typeof(MatchPropertyViewer));
         SceneBuilder.Field<PauseHandler>("PauseUI", typeof(CanvasGroup), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Button<PauseHandler>("PauseUI", p => p.Quit());
@@ -201,6 +202,7 @@ public class Program
         SceneBuilder.Empty<NewGamePanel>("Plus");
         SceneBuilder.List<NewGamePanel>("Symbols", 8);
         SceneBuilder.List<NewGamePanel>("Hairs", 4);
+        SceneBuilder.Button<MultiplayerButtons>("MultiButtons", m => m.OpenLobbyList());
         SceneBuilder.List<ProfilePanel>("Symbols", 8);
         SceneBuilder.List<ProfilePanel>("Hairs", 4);
         SceneBuilder.List<ChangeTeamInfoPopup>("Symbols", 8);
@@ -369,6 +371,11 @@ public class Program
         SceneBuilder.Button<Ver2.TrainingPopup>("Remain", p => p.ResetPoint());
         // Standings: the league table, its leaders, the playoff bracket, each in its tab (LB/RB); the Worlds bracket.
         SceneBuilder.Under<Ver2.RankList>("RankTab", "Container");
+        SceneBuilder.Button<Ver2.RankList>("RankTabButton", r => r.SetRank());
+        SceneBuilder.Button<Ver2.RankList>("PlayoffTabButton", r => r.SetPlayoff());
+        SceneBuilder.Button<Ver2.RankList>("PersonalTabButton", r => r.SetPersonal());
+        SceneBuilder.Button<Ver2.WorldsList>("RankTabButton", r => r.SetRank());
+        SceneBuilder.Button<Ver2.WorldsList>("PersonalTabButton", r => r.SetPersonal());
         SceneBuilder.Under<Ver2.RankList>("PersonalTab", "KillContainer", "AssistContainer");
         SceneBuilder.Under<Ver2.RankList>("PlayoffTab", "Playoff");
         SceneBuilder.Under<Ver2.WorldsList>("RankTab", "R16", "R8", "R4", "Final", "Line", "Desc");
@@ -507,7 +514,21 @@ public class Program
         SceneBuilder.Button<LeagueLobby>("PlayerCountLabel", l => l.LeftPlayerCount(), l => l.RightPlayerCount());
         SceneBuilder.Button<LeagueLobby>("Round", l => l.LeftRound(), l => l.RightRound());
         SceneBuilder.Prefab<LobbyTeamContainer>("TeamInfoPrefab", typeof(LobbyTeamInfo));
-        SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo));
+        SceneBuilder.Prefab<LobbyTeamContainer>("EmptyPrefab", typeof(LobbyTeamInfo), typeof(UnityEngine.UI.Button), typeof(UIHover));
+        // A row's buttons (the code shows those of its member), the add-bot row itself; the room's buttons that open a
+        // window or invite (their On Click, OnClicks).
+        SceneBuilder.Button<LobbyTeamInfo>("", i => i.AddBot());
+        SceneBuilder.Button<LobbyTeamInfo>("KickButton", i => i.KickMember());
+        SceneBuilder.Button<LobbyTeamInfo>("ChangeButton", i => i.ChangeTeam());
+        SceneBuilder.Button<LobbyTeamInfo>("InviteButton", i => i.Invite());
+        foreach (var button in new[] { "KickButton", "ChangeButton", "InviteButton" })
+        {
+            SceneBuilder.Field<LobbyTeamInfo>(button, typeof(UnityEngine.UI.Button), typeof(UIHover));
+            SceneBuilder.Hidden<LobbyTeamInfo>(button);
+        }
+        foreach (var button in new[] { "GuestChampionUseDetail", "GuestChampionBalanceDetail" }) SceneBuilder.Field<LobbyHandler>(button, typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Field<SingleMatchLobby>("InviteButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Field<LeagueLobby>("DetailButton", typeof(UnityEngine.UI.Button), typeof(UIHover));
         // A new room's host sees its setting controls; a guest (everyone once the game has started) the rows that show
         // them. The athletes' settings of the type chosen: the draft's level or the equal athletes' stats.
         SceneBuilder.Under<LobbyHandler>("GuestContainer", "GuestChampionUse", "GuestChampionBalance", "GuestChampionUseDetail", "GuestChampionBalanceDetail");
@@ -536,6 +557,8 @@ public class Program
         SceneBuilder.Field<LeagueLobby>("GuestPlayoff", typeof(I18nLabel));
         SceneBuilder.Labels<LeagueLobby>(("Round", "multiplayer.league.round.value"), ("GuestRound", "multiplayer.league.round.value"));
         SceneBuilder.Click<BalanceChampSlot>(s => s.Select());
+        SceneBuilder.Button<UsingChampPopup>("Buttons", p => p.Save(), p => p.Load());
+        SceneBuilder.Button<BalanceChampPopup>("Buttons", p => p.Save(), p => p.Load());
         // Saved leagues: a click on a save hosts it; in its room a click on a team asks for it.
         SceneBuilder.Prefab<LoadMultiGameUI>("SlotPrefab", typeof(LoadMultiGameSlot));
         SceneBuilder.Click<LoadMultiGameSlot>(s => s.Click());
@@ -551,6 +574,10 @@ public class Program
         SceneBuilder.List<DraftSlot>("BlueOrder", 6);
         SceneBuilder.List<DraftSlot>("RedOrder", 6);
         SceneBuilder.Click<DraftSelectSlot>(s => s.Select());
+        foreach (var button in new[] { "ReadyButton", "InitButton", "RollbackButton" }) SceneBuilder.Field<DraftHandler>(button, typeof(UnityEngine.UI.Button), typeof(UIHover));
+        SceneBuilder.Button<DraftHandler>("ReadyButton", d => d.Ready());
+        SceneBuilder.Button<DraftHandler>("InitButton", d => d.InitSelect());
+        SceneBuilder.Button<DraftHandler>("RollbackButton", d => d.RollbackSelect());
         SceneBuilder.Labels<DraftHandler>(("TimeLabel", "multiplayer.1v1.athlete.time"));
         EngineHost.Reset();
         Directory.CreateDirectory(save);
@@ -760,7 +787,7 @@ public class Program
         // The one in the focused window first, then the shown one; a closed window's own button opens it.
         var top = Syvovan.UI.FocusStack.Top;
         var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
-            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).FirstOrDefault();
+            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).ThenBy(o => Unpressed(o, member)).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("no " + typeName + " in the scene");
@@ -776,8 +803,7 @@ public class Program
             }
             InputHandler.Focused = target.gameObject;
         }
-        // A word is a button's On Click: refused, too, when the buttons that call it cannot be pressed (a slot's hidden Action).
-        else if (SceneBuilder.Calling(target, member).Where(b => b).ToList() is var callers && callers.Count > 0 && callers.All(Refused))
+        else if (Unpressed(target, member))
         {
             Console.WriteLine(typeName + "." + member + " is not interactable");
             return;
@@ -810,6 +836,11 @@ public class Program
             return;
         }
     }
+
+    /// <summary>A word is a button's On Click: refused, too, when the buttons that call it cannot be pressed (a slot's
+    /// hidden Action, a row that has no such button); of several objects, it goes to one whose button can be.</summary>
+    static bool Unpressed(Component target, string member)
+        => SceneBuilder.Calling(target, member).ToList() is var callers && callers.Count > 0 && callers.All(b => !b || Refused(b));
 
     /// <summary>A control that a player cannot reach: hidden, or not interactable (itself or a group it lies in).</summary>
     static bool Refused(Component c) => !c.gameObject.activeInHierarchy
@@ -876,12 +907,13 @@ public class Program
             // The room is the focus stack's first group (the scene's list), so the arrows select its controls.
             b.Share(RootComponent = b.Root(lobby.Name, lobby, typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).GetComponent(lobby));
             stack.Groups.Add(RootComponent.GetComponent<CanvasGroup>());
-            b.Share(b.Root<LobbyTeamContainer>("LobbyTeamContainer"));
+            b.Share(b.Part(RootComponent.transform, "LobbyTeamContainer", typeof(LobbyTeamContainer)).GetComponent<LobbyTeamContainer>()); // its rows in the room's group
             b.Share(b.Window<UsingChampPopup>("UsingChampPopup")).Share(b.Window<BalanceChampPopup>("BalanceChampPopup")).Share(b.Window<TeamSelectPopup>("TeamSelectPopup"));
             if (lobby == typeof(LeagueLobby)) LeagueDetail(b);
             break;
         case "SingleMatchDraftScene":
-            RootComponent = b.Root<DraftHandler>("DraftHandler");
+            // The draft is the focus stack's first group, so the arrows reach its buttons.
+            stack.Groups.Add((RootComponent = b.Root("DraftHandler", typeof(DraftHandler), typeof(CanvasGroup), typeof(Syvovan.UI.UIElement)).GetComponent<DraftHandler>()).GetComponent<CanvasGroup>());
             break;
         // The season result and the ending: src holds no view of either. The season result (ToNext ran before it
         // loaded) goes on at once to the next day's home screen; the ending holds the results board's confirm
@@ -912,6 +944,7 @@ public class Program
             break;
         }
         b.Activate(() => SetOptions(RootComponent));
+        OnClicks(b);
         // The results panel's athletes are the match's own slots.
         if (RootComponent is MatchHandler handler) handler.ResultPanel.Athletes = handler.BlueAthletes.Concat(handler.RedAthletes).ToList();
     }
@@ -1115,7 +1148,6 @@ public class Program
         alerts.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => alerts.GetComponent<GroupPusher>().PushObject(manager.NotificationHandler.gameObject));
         // The weekly activities' button (X), shown on the days that have them.
         var weekly = b.Part(main, "WeeklyButton", typeof(UnityEngine.UI.Button), typeof(UIHover), typeof(WeeklyButton));
-        weekly.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => manager.WeeklyPanel.Open());
         manager.WeeklyButton = weekly;
         // The online league's parts: the waiting room and its computer, how many players are ready, the chat (its
         // field is the one the home screen's keys wait on), the fade to the next scene. Offline they show nothing.
@@ -1165,6 +1197,29 @@ public class Program
             arrows[0].onClick.AddListener(level.Left);
             arrows[1].onClick.AddListener(level.Right);
         }
+    }
+
+    /// <summary>The scene's buttons whose On Click calls another of its objects, once all are there: the weekly
+    /// activities' button and each activity window's start (its last button); the saved league's start; a room's
+    /// invite, its league settings, the guest's pool and balance buttons (the host's custom choices open them too);
+    /// the rows after the room's controls.</summary>
+    void OnClicks(SceneBuilder b)
+    {
+        T One<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>(true);
+        if (RootComponent is InGameManager manager)
+        {
+            SceneBuilder.OnClick(manager.WeeklyButton, manager.WeeklyPanel.Open);
+            foreach (var start in new UnityEngine.Events.UnityAction[] { One<StreamingMissionSelect>().StartStreaming, One<SpecialTrainingSelect>().StartTraining, One<MentalPropertySelect>().MentalStart })
+                SceneBuilder.OnClick(b.Part(((Component)start.Target).transform, "StartButton", typeof(UnityEngine.UI.Button), typeof(UIHover)), start);
+        }
+        if (RootComponent is LobbyList) SceneBuilder.OnClick(One<LoadGameHostPanel>().StartButton.gameObject, One<LoadMultiGameUI>().Open);
+        if (!(RootComponent is LobbyHandler room)) return;
+        var (use, balance) = room is LeagueLobby league ? (league.ChampionUseCustomButton, league.ChampionBalanceCustomButton) : (((SingleMatchLobby)room).ChampionUseCustomButton, ((SingleMatchLobby)room).ChampionBalanceCustomButton);
+        foreach (var (button, open) in new (GameObject, UnityEngine.Events.UnityAction)[] { (use.gameObject, room.UsingPopup.Open), (room.GuestChampionUseDetail, room.UsingPopup.Open),
+            (balance.gameObject, room.BalancePopup.Open), (room.GuestChampionBalanceDetail, room.BalancePopup.Open),
+            room is LeagueLobby settings ? (settings.DetailButton, settings.Detail.Open) : (((SingleMatchLobby)room).InviteButton, One<LobbyTeamContainer>().InviteFriend) })
+            SceneBuilder.OnClick(button, open);
+        One<LobbyTeamContainer>().transform.SetAsLastSibling();
     }
 
     void SetOptions(Component root)

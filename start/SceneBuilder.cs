@@ -29,6 +29,7 @@ public class SceneBuilder
     // Prefab fields and nested prefabs ("Owner.Field") taken from data/ (prefab JSON paths).
     static readonly Dictionary<string, Action<Component>[]> buttons = new Dictionary<string, Action<Component>[]>();
     static readonly Dictionary<string, string[]> onClicks = new Dictionary<string, string[]>();
+    static readonly List<(UnityEngine.UI.Selectable, object, string)> persistent = new List<(UnityEngine.UI.Selectable, object, string)>();
     static readonly Dictionary<Type, Action<Component>> clicks = new Dictionary<Type, Action<Component>>();
     static readonly Dictionary<string, (string, Action<Component, int>)> choices = new Dictionary<string, (string, Action<Component, int>)>();
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -79,16 +80,28 @@ public class SceneBuilder
 
     /// <summary>A panel field (a component or an object) whose buttons call its owner back, the first one focused
     /// first (the buttons' On Click in the scene); on a
-    /// button field, that button.</summary>
+    /// button field, that button; with no field name, the owner's own object where it is a button.</summary>
     public static void Button<TOwner>(string field, params System.Linq.Expressions.Expression<Action<TOwner>>[] clicks)
     {
         buttons[typeof(TOwner).Name + "." + field] = clicks.Select(e => e.Compile()).Select(click => (Action<Component>)(o => click((TOwner)(object)o))).ToArray();
         onClicks[typeof(TOwner).Name + "." + field] = clicks.Select(e => (e.Body as System.Linq.Expressions.MethodCallExpression)?.Method.Name).ToArray();
     }
 
-    /// <summary>The buttons whose On Click is the owner's method (what a layout word names): those of its button fields.</summary>
+    /// <summary>A scene button whose On Click calls another object of the scene (a persistent call).</summary>
+    public static void OnClick(GameObject button, UnityEngine.Events.UnityAction call)
+    {
+        persistent.RemoveAll(p => !p.Item1);
+        persistent.Add((button.GetComponent<UnityEngine.UI.Button>(), call.Target, call.Method.Name));
+        button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(call);
+    }
+
+    /// <summary>The buttons whose On Click is the owner's method (what a layout word names): those of its button fields,
+    /// its own object (none where it is no button), and the scene's buttons that call it.</summary>
     public static IEnumerable<UnityEngine.UI.Selectable> Calling(Component owner, string method)
     {
+        foreach (var (button, target, called) in persistent)
+            if (target == (object)owner && called == method && button) yield return button;
+        if (onClicks.TryGetValue(Key(owner, ""), out var own) && own.Contains(method)) yield return owner.GetComponent<UnityEngine.UI.Selectable>();
         foreach (var f in owner.GetType().GetFields())
             if (onClicks.TryGetValue(Key(owner, f.Name), out var called) && (f.GetValue(owner) is Component c ? c.gameObject : f.GetValue(owner) as GameObject) is GameObject panel && panel)
                 for (var i = 0; i < called.Length; i++)
@@ -111,7 +124,14 @@ public class SceneBuilder
         foreach (var c in selected.GetComponents<Component>())
             for (var t = c.GetType(); t != null; t = t.BaseType)
                 if (clicks.TryGetValue(t, out var click)) click(c);
-        // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener).
+        // A button or choice field's On Click, from its owner up the hierarchy (a prefab's copies keep no listener); an
+        // object's own.
+        foreach (var owner in selected.GetComponents<MonoBehaviour>())
+            if (buttons.TryGetValue(Key(owner, ""), out var own))
+            {
+                own[0](owner);
+                return;
+            }
         for (var up = selected.transform; up; up = up.parent)
             foreach (var owner in up.GetComponents<MonoBehaviour>())
                 foreach (var f in owner.GetType().GetFields())

@@ -33,7 +33,9 @@ public class MultiTests
         // The host sees its controls and the draft's level, the guest the rows that show them.
         Assert.Contains("host alone sees: Bo3Button, AthleteLevelLabel\n", host);
         Assert.Contains("SingleMatchLobby.Run is not interactable\n", host);
+        Assert.Contains("LobbyTeamInfo.AddBot is not interactable\n", host);
         Assert.Contains("guest sees: GuestWinCondition, GuestAthleteLevelLabel\n", guest);
+        Assert.Contains("UsingChampPopup.Open is not interactable\n", guest);
         Assert.Contains("in set: MatchScene", host);
         Assert.Contains("in set: MatchScene as team 1", guest);
         // Both copies end on the same sets won (host's team first), the host's flow with them, and nothing threw.
@@ -61,6 +63,7 @@ public class MultiTests
             + "game_plus.intensity.strong.title, 1000, game_plus.term.often.title, playoff On", guest);
         Assert.Contains("league: 2 vs 2, round 4, gold 1000/1000, level 2, expand False, new champions False/Classic, intensity Strong, term Often, unnamed 0", host);
         Assert.Contains("rows unnamed: 0", host);
+        Assert.Contains("LeagueDetail.Open is not interactable", host);
         Assert.Contains("day 2021/1 as team 1, gold 1000, 0 exceptions", guest);
         // Four cycles of three rounds: two matches on each league day, each a match of its own.
         Assert.Contains("schedule: 7:2 8:2 9:2 10:2 11:2 12:2 19:2 20:2 21:2 22:2 23:2 24:2, 24 matches", host);
@@ -172,14 +175,15 @@ static class MultiPeer
             {
                 Until("the room's settings", () => network.NowLobby.GetData("AthleteType") == "Draft");
                 Console.WriteLine("host alone sees: " + Shown());
-                // Alone, its start button cannot be pressed, so the word is refused; the first arrow selects the room's
-                // first control (best of three), the next one best of five.
-                Press("SingleMatchLobby.Run", "Right", "Right", "A");
+                // Alone, its start button cannot be pressed, so the word is refused, as is the add-bot row's (a league
+                // room's); the first arrow selects the room's first control (best of three), the next one best of five.
+                Press("SingleMatchLobby.Run", "LobbyTeamInfo.AddBot", "Right", "Right", "A");
                 Until("the keys taken", () => program.KeysTaken);
                 var after = $"{Scene}, can leave {Lobby().CloseButton.interactable}, need {network.NowLobby.GetData("NeedWin")}";
                 Console.WriteLine("host alone after Run: " + after);
-                // A room started alone would wait for a guest forever: the pair stops here.
-                if (after != "SingleMatchLobbyScene, can leave True, need 3") return 1;
+                // A room started alone would wait for a guest forever, and a row's word that threw is a fault: the pair
+                // stops here.
+                if (after != "SingleMatchLobbyScene, can leave True, need 3" || EngineHost.Exceptions.Count > 0) return 1;
                 Press("SingleMatchLobby.SetWinCondition=2", "SingleMatchLobby.SetPlayerCount=2");
             }
             else
@@ -212,6 +216,7 @@ static class MultiPeer
             {
                 Until("the guest's rows", () => !((SingleMatchLobby)Lobby()).GuestAthleteEqualInfo.activeSelf);
                 Console.WriteLine("guest sees: " + Shown());
+                Press("UsingChampPopup.Open"); // the pool's button shows for a custom pool only
             }
             Press(lobby + ".ToggleReady");
             if (isLeague)
@@ -223,9 +228,9 @@ static class MultiPeer
         }
 
         // The draft (the room's default): each side picks the first six athletes shown (a click on the first, then
-        // Right A), and readies.
+        // Right A), and readies (Right A: the ready button after the athletes).
         Until("the draft", () => Scene == "SingleMatchDraftScene");
-        Press("DraftSelectSlot.Select", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "DraftHandler.Ready");
+        Press("DraftSelectSlot.Select", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "Right", "A", "Right", "A");
         Until("the set", () => Scene == "MatchScene");
         var match = Store.Global.Get<MatchSchedule>(0);
         Console.WriteLine($"match: {match.BlueTeam.LastPlayer} vs {match.RedTeam.LastPlayer}, need {match.NeedWin}");
@@ -277,16 +282,17 @@ static class MultiPeer
     {
         var said = Lobby().Chat.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).FirstOrDefault(t => t.Contains(" : "));
         Console.WriteLine("lobby chat: " + said);
-        // Eight bots (their logos drawn the same each run: seeded), each named, the guest's copy taking each whole;
-        // six go again, which leaves four teams.
+        // Eight bots (their logos drawn the same each run: seeded), each named, the guest's copy taking each whole:
+        // the add-bot row's word (the row it selects), then A on it; six go again, which leaves four teams.
         var rows = ((LeagueLobby)Lobby()).Teams.Teams;
         UnityEngine.Random.InitState(4);
-        Press(Enumerable.Repeat("LobbyTeamContainer.AddBot", 8).ToArray());
-        Until("ten teams", () => rows.Count == 10);
+        Press(new[] { "LobbyTeamInfo.AddBot" }.Concat(Enumerable.Repeat("A", 7)).ToArray());
+        Until("ten teams", () => rows.Count == 10 || EngineHost.Exceptions.Count > 0);
+        if (rows.Count != 10) return 1;
         Console.WriteLine("rows unnamed: " + rows.Count(r => r.GetComponent<LobbyTeamInfo>().TeamNameValue == ""));
         Press(Enumerable.Range(3, 6).Select(b => "LobbyTeamContainer.RemoveBot=" + b).ToArray());
         Until("four teams", () => rows.Count == 4);
-        Press("LeagueLobby.Run");
+        Press("LeagueLobby.Run", "LeagueDetail.Open");
         Until("the league", () => Scene == "InGameScene");
         var league = Store.Global.Get<MultiplayData>(0).League;
         var plus = Store.Global.Get<GamePlusData>(0);

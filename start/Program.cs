@@ -1214,12 +1214,13 @@ public class Program
         }
         if (RootComponent is LobbyList) SceneBuilder.OnClick(One<LoadGameHostPanel>().StartButton.gameObject, One<LoadMultiGameUI>().Open);
         if (!(RootComponent is LobbyHandler room)) return;
-        var (use, balance) = room is LeagueLobby league ? (league.ChampionUseCustomButton, league.ChampionBalanceCustomButton) : (((SingleMatchLobby)room).ChampionUseCustomButton, ((SingleMatchLobby)room).ChampionBalanceCustomButton);
+        var (league, single, container) = (room as LeagueLobby, room as SingleMatchLobby, One<LobbyTeamContainer>());
+        var (use, balance) = league ? (league.ChampionUseCustomButton, league.ChampionBalanceCustomButton) : (single.ChampionUseCustomButton, single.ChampionBalanceCustomButton);
         foreach (var (button, open) in new (GameObject, UnityEngine.Events.UnityAction)[] { (use.gameObject, room.UsingPopup.Open), (room.GuestChampionUseDetail, room.UsingPopup.Open),
             (balance.gameObject, room.BalancePopup.Open), (room.GuestChampionBalanceDetail, room.BalancePopup.Open),
-            room is LeagueLobby settings ? (settings.DetailButton, settings.Detail.Open) : (((SingleMatchLobby)room).InviteButton, One<LobbyTeamContainer>().InviteFriend) })
+            league ? (league.DetailButton, league.Detail.Open) : (single.InviteButton, container.InviteFriend) })
             SceneBuilder.OnClick(button, open);
-        One<LobbyTeamContainer>().transform.SetAsLastSibling();
+        container.transform.SetAsLastSibling();
     }
 
     void SetOptions(Component root)

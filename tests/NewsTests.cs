@@ -78,9 +78,12 @@ public class NewsTests : ProgramTest
     static T Roll<T>(string step) where T : News
     {
         var roll = typeof(TodayData).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic);
-        for (var i = 0; i < 1000 && !Today.NewsAll.OfType<T>().Any(); i++) roll.Invoke(Today, null);
-        return Today.NewsAll.OfType<T>().Single();
+        for (var i = 0; i < 1000 && !Todays<T>().Any(); i++) roll.Invoke(Today, null);
+        return Todays<T>().Single();
     }
+
+    /// <summary>The news of this kind that came today (NewsAll holds the season's).</summary>
+    static IEnumerable<T> Todays<T>() where T : News => Today.NewsAll.OfType<T>().Where(n => n.Date.Season == Today.Time.Season && n.Date.Day == Today.Time.Day);
 
     [Fact]
     public void WeeklyStreamingSpecialAndTraitTrainingRunByKeys()
@@ -169,10 +172,10 @@ public class NewsTests : ProgramTest
     public void GiftIsShownWithItsMaterialsAdded()
     {
         var program = NewCareer(folder);
-        // A league day (day 7 on): one chance in 40 of a gift.
+        // A league day: one chance in 40 of a gift (one of an earlier day may be in the season's news too).
         Play(program, 7);
         // What the day had before its gift (the day's own roll may have brought one already, which Roll takes).
-        var materials = Today.Materials.Zip(Today.NewsAll.OfType<GiftNews>().SingleOrDefault()?.Materials ?? new int[4], (had, got) => had - got).ToArray();
+        var materials = Today.Materials.Zip(Todays<GiftNews>().SingleOrDefault()?.Materials ?? new int[4], (had, got) => had - got).ToArray();
         var gift = Roll<GiftNews>("HandleGift");
         FromSave(program);
         Assert.Equal(materials.Zip(gift.Materials, (had, got) => had + got), Today.Materials);
@@ -199,7 +202,7 @@ public class NewsTests : ProgramTest
         }
         Roll<InterviewNews>("HandleInterview");
         FromSave(program);
-        var interview = Today.NewsAll.OfType<InterviewNews>().Single();
+        var interview = Todays<InterviewNews>().Single();
         // Y opens it, Right A gives the first answer: the athletes' replies follow.
         Home(program);
         Keys(program, () => interview.IsComplete, "Y", "Right", "A");

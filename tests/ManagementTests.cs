@@ -448,10 +448,11 @@ public class ManagementTests : EngineTest
 
         // A gift (one day in 40 off scrim days) gives two materials or an unowned item.
         var materials = today.Materials.Sum();
+        var giftsBefore = today.NewsAll.OfType<GiftNews>().Count(); // an earlier day's is in the materials already
         RunTo(7);
-        for (int i = 0; i < 400 && !today.NewsAll.OfType<GiftNews>().Any(); i++)
+        for (int i = 0; i < 400 && today.NewsAll.OfType<GiftNews>().Count() == giftsBefore; i++)
             TodayData.ProcessDay();
-        var gift = today.NewsAll.OfType<GiftNews>().Single();
+        var gift = today.NewsAll.OfType<GiftNews>().Skip(giftsBefore).Single();
         if (gift.ItemType >= 0)
             Assert.Contains(gift.ItemID, today.Items[gift.ItemType]);
         else

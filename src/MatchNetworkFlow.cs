@@ -106,6 +106,15 @@ public class MatchFlowState
             return;
         }
 
+        // A turn is taken only once both copies have shown it (reported (Banpick, order + 1)); a
+        // disconnected side counts as shown, as in ReadyAll.
+        var shown = (MatchFlowStep.Banpick, BanpickOrder + 1);
+        if ((!IsAfter(BlueReady, shown) && NetworkHandler.Instance.IsConnected(BluePlayer))
+         || (!IsAfter(RedReady, shown) && NetworkHandler.Instance.IsConnected(RedPlayer)))
+        {
+            return;
+        }
+
         (TeamType team, int count, bool banpick)[] turns = BanpickUtil.GetTurns(Store.Global.Get<TodayData>(0).BanpickRule);
         int blue = BluePlayer;
         int red = RedPlayer;

@@ -70,6 +70,7 @@ public class Program
         SceneBuilder.Hidden<MatchHandler>("SelectPanel");
         SceneBuilder.Hidden<MatchHandler>("MultiSelectPanel");
         SceneBuilder.Hidden<LockerRoom>("SelectPanel");
+        SceneBuilder.Hidden<MatchHandler>("StrategyPanel"); // shown by its Init (View on the swap screen)
         foreach (var side in new[] { "BlueMove", "RedMove", "BlueCards", "RedCards" }) SceneBuilder.List<StadiumIntro>(side, 4);
         SceneBuilder.Prefab<StadiumIntro>("AthletePrefab", "Scenes/StadiumAthlete");
         SceneBuilder.Labels<StadiumIntro>(("BlueState", "match.intro.team_info"), ("RedState", "match.intro.team_info"));
@@ -225,7 +226,7 @@ public class Program
         SceneBuilder.Value<Credit>("Speed", 60f);
         // The weekly panel (X): its activities' buttons, then for each the athlete list, the choice and the progress.
         SceneBuilder.List<WeeklyPanel>("Slots", 3);
-        SceneBuilder.Choices<WeeklyPanel>("Slots", null, (w, i) => new System.Action[] { w.OpenStreaming, w.OpenSpecial, w.OpenMental }[i]());
+        SceneBuilder.Choices<WeeklyPanel>("Slots", null, w => w.OpenStreaming(), w => w.OpenSpecial(), w => w.OpenMental());
         SceneBuilder.Labels<WeeklyPanel>(("State", "weekly.remain"));
         SceneBuilder.With<ActivitySlot>(typeof(UIHover), typeof(Syvovan.UI.UIElement));
         SceneBuilder.Prefab<StreamingAthleteSelect>("SlotPrefab", typeof(StreamingAthleteSlot), typeof(Ver2.AthleteBrief));
@@ -787,7 +788,7 @@ public class Program
         // The one in the focused window first, then the shown one; a closed window's own button opens it.
         var top = Syvovan.UI.FocusStack.Top;
         var target = type == null ? null : (Component)UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>()
-            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).ThenBy(o => Unpressed(o, member)).FirstOrDefault();
+            .OrderBy(o => !o.GetComponentsInParent<CanvasGroup>(true).Contains(top)).ThenBy(o => !o.gameObject.activeInHierarchy).ThenBy(o => Unpressed(o, member, argument)).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("no " + typeName + " in the scene");
@@ -803,7 +804,7 @@ public class Program
             }
             InputHandler.Focused = target.gameObject;
         }
-        else if (Unpressed(target, member))
+        else if (Unpressed(target, member, argument))
         {
             Console.WriteLine(typeName + "." + member + " is not interactable");
             return;
@@ -839,8 +840,8 @@ public class Program
 
     /// <summary>A word is a button's On Click: refused, too, when the buttons that call it cannot be pressed (a slot's
     /// hidden Action, a row that has no such button); of several objects, it goes to one whose button can be.</summary>
-    static bool Unpressed(Component target, string member)
-        => SceneBuilder.Calling(target, member).ToList() is var callers && callers.Count > 0 && callers.All(b => !b || Refused(b));
+    static bool Unpressed(Component target, string member, string argument)
+        => SceneBuilder.Calling(target, member, argument).ToList() is var callers && callers.Count > 0 && callers.All(b => !b || Refused(b));
 
     /// <summary>A control that a player cannot reach: hidden, or not interactable (itself or a group it lies in).</summary>
     static bool Refused(Component c) => !c.gameObject.activeInHierarchy
@@ -1022,7 +1023,7 @@ public class Program
     static GameObject Button(SceneBuilder b, Component parent, string name, UnityEngine.Events.UnityAction click, params Type[] more)
     {
         var go = b.Part(parent.transform, name, new[] { typeof(UnityEngine.UI.Button) }.Concat(more).ToArray());
-        go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click);
+        SceneBuilder.OnClick(go, click);
         return go;
     }
 

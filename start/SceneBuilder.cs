@@ -96,14 +96,24 @@ public class SceneBuilder
     }
 
     /// <summary>The buttons whose On Click is the owner's method (what a layout word names): those of its button fields,
-    /// its own object (none where it is no button), and the scene's buttons that call it.</summary>
-    public static IEnumerable<UnityEngine.UI.Selectable> Calling(Component owner, string method)
+    /// its own object (none where it is no button), its choices (for a word with an argument, the one it names), the
+    /// scene's buttons that call it, and a menu entry that opens it (in a closed drop-down, the drop-down's button).</summary>
+    public static IEnumerable<UnityEngine.UI.Selectable> Calling(Component owner, string method, string argument)
     {
         foreach (var (button, target, called) in persistent)
             if (target == (object)owner && called == method && button) yield return button;
+        foreach (var entry in UnityEngine.Object.FindObjectsOfType<Ver2.PopupOpenButton>(true))
+            if (entry.Window == (object)owner && method == "Open")
+                yield return (entry.gameObject.activeSelf && entry.GetComponentInParent<SubMenu>(true) is { } sub && !sub.gameObject.activeSelf ? sub.transform.parent : entry.transform).GetComponent<UnityEngine.UI.Selectable>();
         if (onClicks.TryGetValue(Key(owner, ""), out var own) && own.Contains(method)) yield return owner.GetComponent<UnityEngine.UI.Selectable>();
         foreach (var f in owner.GetType().GetFields())
-            if (onClicks.TryGetValue(Key(owner, f.Name), out var called) && (f.GetValue(owner) is Component c ? c.gameObject : f.GetValue(owner) as GameObject) is GameObject panel && panel)
+            if (onClicks.TryGetValue(Key(owner, f.Name), out var called) && f.GetValue(owner) is IList list)
+            {
+                for (var i = 0; i < list.Count; i++)
+                    if ((called.Length == 1 ? called[0] : called.ElementAtOrDefault(i)) == method && (argument == null || argument == i.ToString()))
+                        yield return (list[i] as Component)?.GetComponent<UnityEngine.UI.Selectable>();
+            }
+            else if (called != null && (f.GetValue(owner) is Component c ? c.gameObject : f.GetValue(owner) as GameObject) is GameObject panel && panel)
                 for (var i = 0; i < called.Length; i++)
                     if (called[i] == method)
                         yield return (called.Length == 1 && panel.TryGetComponent<UnityEngine.UI.Button>(out _) ? panel.transform : panel.transform.Find("Button" + (i > 0 ? i : "")))?.GetComponent<UnityEngine.UI.Selectable>();
@@ -186,8 +196,20 @@ public class SceneBuilder
 
     /// <summary>A list of choices laid out under the owner's object field `parent` (null: under the owner itself):
     /// element i is a button that calls click(owner, i), the first one focused first (the buttons' On Click).</summary>
-    public static void Choices<TOwner>(string field, string parent, Action<TOwner, int> click)
-        => choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => click((TOwner)(object)o, i));
+    public static void Choices<TOwner>(string field, string parent, System.Linq.Expressions.Expression<Action<TOwner, int>> click)
+    {
+        var call = click.Compile();
+        choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => call((TOwner)(object)o, i));
+        onClicks[typeof(TOwner).Name + "." + field] = click.Body is System.Linq.Expressions.MethodCallExpression m && m.Object == click.Parameters[0] ? new[] { m.Method.Name } : new string[0];
+    }
+
+    /// <summary>A list of choices whose element i calls clicks[i] of its owner.</summary>
+    public static void Choices<TOwner>(string field, string parent, params System.Linq.Expressions.Expression<Action<TOwner>>[] clicks)
+    {
+        var calls = clicks.Select(e => e.Compile()).ToArray();
+        choices[typeof(TOwner).Name + "." + field] = (parent, (o, i) => calls[i]((TOwner)(object)o));
+        onClicks[typeof(TOwner).Name + "." + field] = clicks.Select(e => ((System.Linq.Expressions.MethodCallExpression)e.Body).Method.Name).ToArray();
+    }
 
     /// <summary>An inspector value of a field (a scene name...).</summary>
     public static void Value<TOwner>(string field, object value) => values[typeof(TOwner).Name + "." + field] = value;

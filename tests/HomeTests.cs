@@ -46,6 +46,12 @@ public class HomeTests : ProgramTest
         for (var frame = 0; frame < 40; frame++) program.Frame();
     }
 
+    /// <summary>B closes the day's news until the home screen has the keys (a window over the menu refuses its words).</summary>
+    void Home()
+    {
+        for (var news = 0; news < 9 && (Top != "Main" || Today.News.Count > 0); news++) Play("B");
+    }
+
     /// <summary>B Y B Y A: the day's news closed, the next-day popup (once closed), its button; the home screen of the next day.</summary>
     void NextDay()
     {
@@ -81,7 +87,8 @@ public class HomeTests : ProgramTest
         // It is back on day 7 (a save of that day): the full roster refuses it, and it stays.
         for (var day = 0; day < 3; day++) TodayData.ToNext();
         program.Load("InGameScene");
-        Play("B", "RecruitPopup.Open", "A");
+        Home();
+        Play("RecruitPopup.Open", "A");
         Assert.Equal("recruit.limit_num", Message);
         Assert.Equal(RecruitInfo.State.Result, Today.Recruits[0].NowState);
         Assert.Equal(Today.Facility.AthleteLimit, Team.Athletes.Count);
@@ -151,7 +158,8 @@ public class HomeTests : ProgramTest
         Assert.True(int.Parse(shown) > 0, shown);
         // The plan's window shows the second athlete's new champion: the badge's mark goes.
         Assert.NotNull(second.NewChamp);
-        Play("B", "TrainingPopup.Open", "RB");
+        Home();
+        Play("TrainingPopup.Open", "RB");
         Assert.Null(second.NewChamp);
         Assert.Empty(EngineHost.Exceptions);
     }

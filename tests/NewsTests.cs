@@ -94,8 +94,10 @@ public class NewsTests : ProgramTest
         Assert.True(Run(program, () => SceneManager.GetActiveScene().name == "InGameScene", 300));
         var athletes = Store.Global.Get<TeamInfo>(0).Athletes;
         // Streaming (the first activity) for the first athlete: the first mission is chosen, the stream runs to its
-        // result (B closes it only then, and B again the weekly panel).
+        // result (B closes it only then, and B again the weekly panel). With the panel closed its choices refuse a word.
         Home(program);
+        Keys(program, () => true, "WeeklyPanel.OpenStreaming");
+        Assert.Equal("Main", FocusStack.Top?.name);
         Keys(program, () => FocusStack.Top?.name == "StreamingMissionSelect", "X", "A", "Right", "A");
         Keys(program, () => FocusStack.Top?.name == "StreamingProgress", "StreamingMissionSelect.StartStreaming");
         Home(program);

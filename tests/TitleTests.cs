@@ -106,8 +106,8 @@ public class TitleTests : ProgramTest
         program.Load("TitleScene");
         // In delete mode the autosave's button hides: A on it does nothing, nor does the save window's word for it.
         Assert.True(Play(program, () => FocusStack.Top?.name == "LoadUI", "Down", "Down", "Down", "A", "X", "Down", "A", "Modal.Yes"));
-        Assert.True(Play(program, () => SceneManager.GetActiveScene().name == "InGameScene", "X", "A"));
-        Assert.True(Play(program, () => FocusStack.Top?.name == "SaveUI", "SaveUI.Open", "X", "SaveSlot.Click", "Modal.Yes"));
+        Assert.True(Play(program, () => SceneManager.GetActiveScene().name == "InGameScene" && FocusStack.Top?.name == "NewsPanel", "X", "A"));
+        Assert.True(Play(program, () => FocusStack.Top?.name == "SaveUI", "B", "SaveUI.Open", "X", "SaveSlot.Click", "Modal.Yes"));
         Assert.True(File.Exists(Path.Combine(folder, "recent.tfm")));
         Assert.Empty(EngineHost.Exceptions);
     }

@@ -102,8 +102,8 @@ public class SceneBuilder
     {
         foreach (var (button, target, called) in persistent)
             if (target == (object)owner && called == method && button) yield return button;
-        foreach (var entry in UnityEngine.Object.FindObjectsOfType<Ver2.PopupOpenButton>(true))
-            if (entry.Window == (object)owner && method == "Open")
+        if (method == "Open")
+            foreach (var entry in UnityEngine.Object.FindObjectsOfType<Ver2.PopupOpenButton>(true).Where(e => e.Window == (object)owner))
                 yield return (entry.gameObject.activeSelf && entry.GetComponentInParent<SubMenu>(true) is { } sub && !sub.gameObject.activeSelf ? sub.transform.parent : entry.transform).GetComponent<UnityEngine.UI.Selectable>();
         if (onClicks.TryGetValue(Key(owner, ""), out var own) && own.Contains(method)) yield return owner.GetComponent<UnityEngine.UI.Selectable>();
         foreach (var f in owner.GetType().GetFields())

@@ -508,11 +508,10 @@ public class SingleMatchLobby : LobbyHandler
         Handler.NowLobby.SetData("RunCount", string.Format("{0}", int.Parse(Handler.NowLobby.GetData("RunCount")) + 1));
 
         var SceneName = Store.Global.Get<MultiplayData>(0).SingleMatch.IsDraft ? "SingleMatchDraftScene" : "MatchScene";
-        MatchFlowHandler.Instance.InitMatchFlow();
-
         NetworkHandler.PlayerIndex = 0;
 
         Handler.SetClientPlayerIndex(Handler.SocketManager.Connected[0].Id);
+        MatchFlowHandler.Instance.InitMatchFlow();
         Handler.SendToPlayer(1, new StoreSyncPacket() { Data = Store.Global.Data });
         Handler.SendToPlayer(1, new ChangeScenePacket() { SceneName = SceneName });
         SceneManager.LoadScene(SceneName);

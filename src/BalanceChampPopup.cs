@@ -178,14 +178,20 @@ public class BalanceChampPopup : Ver2.PopupWindow
         var patch = Data.GetData(Selected);
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void ChangeAttack()
     {
         // The field shows the value divided by 10. For example, typing 25 gives 250, kept within
-        // 10..9990. int.Parse throws on empty or non-numeric text.
-        int value = Mathf.Clamp(int.Parse(HostStat.AttackInput.text) * 10, 10, 9990);
+        // 10..9990. Empty or non-numeric text restores the shown value.
+        if (!int.TryParse(HostStat.AttackInput.text, out int typed))
+        {
+            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
+            return;
+        }
+        int value = Mathf.Clamp(typed * 10, 10, 9990);
 
         var ch = Config.Game.GetChampionByName(Selected);
         var patch = Data.GetData(Selected);
@@ -197,7 +203,8 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void LeftAttackSpeed()
@@ -216,7 +223,8 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void RightAttackSpeed()
@@ -233,13 +241,19 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void ChangeDefence()
     {
         // Defence is entered unscaled, 0..999, and stored as an offset from the base value.
-        int value = Mathf.Clamp(int.Parse(HostStat.DefenceInput.text), 0, 999);
+        if (!int.TryParse(HostStat.DefenceInput.text, out int typed))
+        {
+            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
+            return;
+        }
+        int value = Mathf.Clamp(typed, 0, 999);
 
         var ch = Config.Game.GetChampionByName(Selected);
         var patch = Data.GetData(Selected);
@@ -248,13 +262,19 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void ChangeHp()
     {
         // Shown HP is divided by 10. For example, 50 gives 500, kept within 100..9990.
-        int value = Mathf.Clamp(int.Parse(HostStat.HpInput.text) * 10, 100, 9990);
+        if (!int.TryParse(HostStat.HpInput.text, out int typed))
+        {
+            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
+            return;
+        }
+        int value = Mathf.Clamp(typed * 10, 100, 9990);
 
         var ch = Config.Game.GetChampionByName(Selected);
         var patch = Data.GetData(Selected);
@@ -263,7 +283,8 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void LeftSkillCool()
@@ -282,7 +303,8 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     public void RightSkillCool()
@@ -299,7 +321,8 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected).GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
+        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
     }
 
     /// <summary>

@@ -71,6 +71,8 @@ public class BanPickSlot : ChampionInfoSlot
 
         // Resets every overlay and animation so a reused slot starts from the unselected state.
         Ban.SetActive(false);
+        Selected = false;
+        Panel.SetActive(true);
         Picked.gameObject.SetActive(false);
         BanAnim.GetComponent<SlotAnim>().Init();
         BluePickAnim.GetComponent<SlotAnim>().Init();

@@ -299,10 +299,10 @@ namespace Banpick {
 
             foreach (var c in red) {
                 var stat = c.Cache.GetStatSum(c.ChampIndex);
-                // Red players are updated with the same positive sign as blue here.
-                Pairs[c.ChampIndex, (int)blueStrategy.Timing] = Pairs[c.ChampIndex, (int)blueStrategy.Timing].Update(stat, score);
-                Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3] = Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3].Update(stat, score);
-                Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6] = Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6].Update(stat, score);
+                // Red players are updated with the opposite sign to blue here.
+                Pairs[c.ChampIndex, (int)blueStrategy.Timing] = Pairs[c.ChampIndex, (int)blueStrategy.Timing].Update(stat, -score);
+                Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3] = Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3].Update(stat, -score);
+                Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6] = Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6].Update(stat, -score);
             }
         }
 
@@ -317,11 +317,11 @@ namespace Banpick {
 
             foreach (var c in red) {
                 var stat = c.Cache.GetStatSum(c.ChampIndex);
-                // Red contributions are added rather than subtracted, matching the positive sign
-                // used for red in Fit.
-                score += Pairs[c.ChampIndex, (int)blueStrategy.Timing].Get(stat);
-                score += Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3].Get(stat);
-                score += Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6].Get(stat);
+                // Red contributions are subtracted, matching the negative sign used for red in
+                // Fit.
+                score -= Pairs[c.ChampIndex, (int)blueStrategy.Timing].Get(stat);
+                score -= Pairs[c.ChampIndex, (int)blueStrategy.Combo + 3].Get(stat);
+                score -= Pairs[c.ChampIndex, (int)blueStrategy.Distance + 6].Get(stat);
             }
 
             return score;

@@ -116,6 +116,10 @@ namespace Banpick
                 // normalised weights can add to more than one and the walk below usually stops
                 // inside the first four.
                 var sum = x.Aggregate(0.0f, (acc, r) => acc + r.Weight);
+                if (sum <= 0.0f)
+                {
+                    return x[0].Info;
+                }
                 foreach (var i in z)
                 {
                     i.Weight /= sum;
@@ -144,6 +148,10 @@ namespace Banpick
                 var x = z.Take(4).ToList();
 
                 var sum = x.Aggregate(0.0f, (acc, r) => acc + r.Weight);
+                if (sum <= 0.0f)
+                {
+                    return x[0].Info;
+                }
                 foreach (var i in z)
                 {
                     i.Weight /= sum;
@@ -225,11 +233,11 @@ namespace Banpick
                 // minimising or keeps the same side for a double pick.
                 if (GetTurn(team, myPick.Count + enemyPick.Count) != team)
                 {
-                    (x, _) = GetValue(team, myPick, enemyPick, newRems, depth - 1, alpha, beta, !isMax);
+                    (x, _) = GetValue(team, myPick, enemyPick, newRems, depth - 1, alpha, beta, false);
                 }
                 else
                 {
-                    (x, _) = GetValue(team, myPick, enemyPick, newRems, depth - 1, alpha, beta, isMax);
+                    (x, _) = GetValue(team, myPick, enemyPick, newRems, depth - 1, alpha, beta, true);
                 }
 
                 if (isMax)

@@ -38,8 +38,14 @@ public class DetailStartGoldOption : LeagueDetailOptions
 
     public void OnEndInput()
     {
-        // Kept within 0..100000. int.Parse throws on empty or non-numeric text.
-        int value = Mathf.Clamp(int.Parse(Text.text), 0, 100000);
+        // Kept within 0..100000. Empty, non-numeric or out-of-range text restores the stored value.
+        int parsed;
+        if (!int.TryParse(Text.text, out parsed))
+        {
+            Text.SetTextWithoutNotify(string.Format("{0}", Panel.MultiData.StartGold));
+            return;
+        }
+        int value = Mathf.Clamp(parsed, 0, 100000);
         Select(value);
     }
 }

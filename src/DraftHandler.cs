@@ -174,7 +174,7 @@ public class DraftHandler : MonoBehaviour
     // and higher IDs are left unowned.
     for (int i = 0; i < MySlot.Count * 2; i++)
     {
-      if (!blueResult.Contains(i) && !redResult.Contains(i))
+      if (!blueResult.Contains(i) && !redResult.Contains(i) && (blueResult.Count < MySlot.Count || redResult.Count < MySlot.Count))
       {
         // Once one side is full, every leftover goes to the other side; otherwise a coin flip
         // decides.

@@ -138,7 +138,7 @@ public class EventMatchRequestNewsView : NewsContents
 
             // After the fifth match, one more day is set to 0 and its index is kept in EventLast.
             // Declining sets EventLast to 0 instead.
-            if ((today.Days[startDate] & 7) == 3)
+            while ((today.Days[startDate] & 7) == 3)
                 ++startDate;
 
             today.Days[startDate] = 0;

@@ -51,6 +51,7 @@ public class ExorcistView : MonoBehaviour
         if (IsApplyed)
         {
             Stack = 0;
+            IsApplyed = false;
         }
 
         StackText.text = $"{Stack}";

@@ -139,10 +139,9 @@ public class GunnerAnimation : ChampionView
 
     IEnumerator AttackRoutine(CustomClip effect,CustomClip forwardEffect,CustomClip backwardEffect)
     {
-        // The speed ratio is ActionPlayingTime divided by the clip length, so GetSprite(t, speed)
-        // reaches the end of the attack clip when t equals ActionPlayingTime squared over that
-        // length.
-        float speed = ActionPlayingTime/IdleAttack.Duration;
+        // The speed ratio is the clip length divided by ActionPlayingTime, so GetSprite(t, speed)
+        // reaches the end of the attack clip when t equals ActionPlayingTime.
+        float speed = IdleAttack.Duration/ActionPlayingTime;
         float t = 0;
         while (t <= ActionPlayingTime)
         {

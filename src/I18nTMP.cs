@@ -42,6 +42,6 @@ public class I18nTMP : MonoBehaviour
 
     public void Update()
     {
-        GetComponent<TextMeshProUGUI>().text = Text;
+        Text = Key;
     }
 }

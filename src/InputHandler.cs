@@ -106,7 +106,7 @@ public class InputHandler : MonoBehaviour
     /// applies the predicate; the copy lets handlers bind more while being called.
     /// </summary>
     List<InputAction<T>> Filter<T>(List<InputAction<T>> handles) where T : Delegate
-        => handles.Where(h => (MonoBehaviour)h.Func.Target && ((MonoBehaviour)h.Func.Target).gameObject.activeInHierarchy && h.Pred(this)).ToList();
+        => handles.Where(h => (!(h.Func.Target is MonoBehaviour mb) || (mb && mb.gameObject.activeInHierarchy)) && h.Pred(this)).ToList();
 
     /// <summary>
     /// The On* methods receive PlayerInput messages named after the actions, so renaming an action

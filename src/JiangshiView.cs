@@ -26,6 +26,8 @@ public class JiangshiView : EntityViewComponent
     void OnRespawn(RespawnEvent context)
     {
         this.transform.localScale = new Vector3(1,1,1);
+        Stack = 2;
+        GetComponent<Animator>().runtimeAnimatorController = this.Default;
     }
     void OnRevive(JiangshiReviveEvent context)
     {

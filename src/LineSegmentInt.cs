@@ -47,6 +47,6 @@ public struct LineSegmentInt
         }
         // m2 and m3 must lie between 0 and m1 with m1's sign, meaning both parameters fall within
         // their segments.
-        return ((m2 >= 0 && m2 <= m1) || (m2 <= 0 && m2 >= m1)) && ((m3 >= 0 && m3 <= m1) || (m3 <= 0 && m3 >= m1));
+        return ((m2 >= 0 && m2 < m1) || (m2 <= 0 && m2 > m1)) && ((m3 >= 0 && m3 < m1) || (m3 <= 0 && m3 > m1));
     }
 }

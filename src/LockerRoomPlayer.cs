@@ -17,8 +17,9 @@ public class LockerRoomPlayer : MonoBehaviour
     public IEnumerator TriggerIcon(GameObject icon, float speed)
     {
         icon.SetActive(true);
-        // Seated players' icons are raised 5 units more; this offset builds up each time the same
-        // icon is shown.
+        var origin = icon.transform.localPosition;
+        // Seated players' icons are raised 5 units more; the icon returns to its original
+        // position once hidden.
         if (GetComponent<Animator>().GetBool("Sit"))
         {
             var pos = icon.transform.localPosition;
@@ -37,6 +38,7 @@ public class LockerRoomPlayer : MonoBehaviour
 
         // Holds 0.1 s after the fade before hiding the icon.
         yield return new WaitForSeconds(0.4f / speed + 0.1f);
+        icon.transform.localPosition = origin;
         icon.SetActive(false);
     }
 

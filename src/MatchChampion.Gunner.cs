@@ -14,6 +14,7 @@ public class MatchChampionGunner : MatchChampion {
     public override void Init(GameView view, int id, ChampionInfo info, string name, bool isMine) {
         base.Init(view, id, info, name, isMine);
 
+        StopAllCoroutines();
         RectTransform _rect = Cooltime.GetComponent<RectTransform>();
         // Starts the bar empty to match Index 0.
         _rect.sizeDelta = new Vector2(0, _rect.sizeDelta.y);

@@ -26,6 +26,8 @@ public class MatchResultPanel : MonoBehaviour {
     public GameObject ProcessButton;
 
     private bool MoveComplete = false, IsEnd = false, IsPlayerWin = false;
+    private bool BannersMoved = false;
+    private Vector2 BlueHome, RedHome;
 
     private void Start() {
         Input.BindButton(ButtonType.Y, h => !NetworkHandler.Instance.State.IsInGame(), Process);
@@ -49,6 +51,11 @@ public class MatchResultPanel : MonoBehaviour {
         MoveComplete = false;
         IsEnd = false;
         IsPlayerWin = isPlayerWin;
+        if (BannersMoved) {
+            Blue.anchoredPosition = BlueHome;
+            Red.anchoredPosition = RedHome;
+            BannersMoved = false;
+        }
         BlueLogo.sprite = blue.Logo;
         BlueName.text = blue.Name;
         if(blue.ID == NetworkHandler.PlayerIndex)
@@ -135,6 +142,9 @@ public class MatchResultPanel : MonoBehaviour {
         }
         // Team banners slide out sideways by their own width while the header rises; closing waits
         // 1 s so they finish.
+        BlueHome = Blue.anchoredPosition;
+        RedHome = Red.anchoredPosition;
+        BannersMoved = true;
         var blueCR = UIAnimations.Move(Blue, Blue.anchoredPosition, new Vector2(-Blue.rect.width, Blue.anchoredPosition.y), EasingFunction.Ease.EaseOutCirc, 0.6f);
         var redCR = UIAnimations.Move(Red, Red.anchoredPosition, new Vector2(Red.rect.width, Red.anchoredPosition.y), EasingFunction.Ease.EaseOutCirc, 0.6f);
         StartCoroutine(blueCR);

@@ -89,6 +89,7 @@ public class MatchTests : ProgramTest
         Assert.True(Play(() => handler.Phase == MatchPhase.InMatch, 600, "Y"));
         Assert.Equal(StrategyUltTiming.Early, (handler.BlueTeam == mine ? game.BlueStrategy : game.RedStrategy).Timing);
         Surrender();
+        var banners = (handler.ResultPanel.Blue.anchoredPosition, handler.ResultPanel.Red.anchoredPosition);
 
         // The locker room: its pick feedback (a roll of 0..5) waits for a key, then an athlete asks for a champion of his.
         Assert.True(Play(() => handler.Phase == MatchPhase.LockerRoom, 600, "Y"));
@@ -123,6 +124,8 @@ public class MatchTests : ProgramTest
         ToSwap();
         Assert.True(Play(() => handler.Phase == MatchPhase.InMatch, 600, "Y"));
         Surrender();
+        // The result panel slid its team banners out after the first set; they are back for the second.
+        Assert.Equal(banners, (handler.ResultPanel.Blue.anchoredPosition, handler.ResultPanel.Red.anchoredPosition));
         Assert.True(Play(() => handler.FinalResult.League.RankView.childCount > 0, 600, "Y"));
         Play(() => false, 400);
         Assert.Equal(mine.Participating.Teams.Count, handler.FinalResult.League.RankView.childCount);

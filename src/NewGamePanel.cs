@@ -51,7 +51,8 @@ public class NewGamePanel : MonoBehaviour, IProfilePanel
 
     public void RightSymbol()
     {
-        // Page size counts one cell for the import button besides built-in and custom logos.
+        // The import button takes the cell of built-in logo 0, which is never shown, so the cells
+        // number the built-in and custom logos together.
         if ((SymbolPage + 1) * Symbols.Count >= LogoConfig.Symbol.Count + CommonStore.Data.CustomLogos.Count)
             return;
 
@@ -73,7 +74,7 @@ public class NewGamePanel : MonoBehaviour, IProfilePanel
         RightPage.text = $"{SymbolPage + 2}";
 
         Left.SetActive(SymbolPage != 0);
-        Right.SetActive((SymbolPage + 1) * Symbols.Count + 1 < LogoConfig.Symbol.Count + CommonStore.Data.CustomLogos.Count);
+        Right.SetActive((SymbolPage + 1) * Symbols.Count < LogoConfig.Symbol.Count + CommonStore.Data.CustomLogos.Count);
 
         for (int i = 0; i < Symbols.Count; i++)
         {

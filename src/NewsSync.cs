@@ -59,7 +59,7 @@ public class NewsSync
         }
 
         ContractNews news = data.NewsAll[packet.NewsID] as ContractNews;
-        if (news == null)
+        if (news == null || news.IsComplete)
         {
             return;
         }

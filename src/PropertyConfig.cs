@@ -31,10 +31,10 @@ public class PropertyConfig : ScriptableObject
     {
         var pre = new List<PropertyProb>();
 
-        // Names not found in Properties add null entries to pre, and the later lookups on pre
-        // would then throw.
+        // Names not found in Properties add nothing to pre, so the later lookups on pre see only
+        // known entries.
         foreach (var h in has)
-            pre.Add(Properties.Find(p => p.Name == h.Name));
+            pre.AddRange(Properties.Where(p => p.Name == h.Name).Take(1));
 
         foreach (var p in Properties)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Syvovan.UI;
@@ -145,6 +146,10 @@ public class ManagementTests : EngineTest
         Assert.NotEmpty(traits);
         Assert.Equal(gold - config.PropertyTraining.AllChangeCost, today.Gold);
         Assert.Equal(0, today.RemainActivity);
+        // An athlete who holds the empty roll's "null" trait still trains one into an empty slot.
+        RunTo(today.Time.Day + 1);
+        athlete.Properties = new List<AthleteProperty> { AthleteProperty.Create("null") };
+        Assert.Equal("null", MentalHandler.CreateProperties(athlete, 1)[0].Name);
     }
 
     [Fact]

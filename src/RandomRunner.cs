@@ -36,7 +36,7 @@ public class RandomRunner : Entity
     {
         // After > 0 means the death event was already sent; only the fade-out counter runs from
         // here.
-        if (After > 0 && Game.Frame >= SpawnFrame + Delay)
+        if (After > 0)
         {
 
             After++;

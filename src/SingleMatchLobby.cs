@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 using Syvovan;
 using Steamworks;
 using Newtonsoft.Json;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public class SingleMatchLobby : LobbyHandler
@@ -119,15 +120,28 @@ public class SingleMatchLobby : LobbyHandler
         if (!NetworkHandler.Instance.NowLobby.IsOwnedBy(id)) return;
 
         var binary = new BinaryFormatter();
+        binary.Binder = new StartGamePacketBinder();
         using (var stream = new MemoryStream(data))
         {
-            var result = (TFMPacket)binary.Deserialize(stream);
+            TFMPacket result;
+            try { result = (TFMPacket)binary.Deserialize(stream); }
+            catch (SerializationException) { return; }
             if (!(result is StartGamePacket)) return;
 
             AddStartGameChat();
 
             NetworkHandler.Instance.NowLobby.SetMemberData("IsReady", "0");
             NetworkHandler.Instance.Connect(NetworkHandler.Instance.NowLobby.Owner.Id, false);
+        }
+    }
+
+    private sealed class StartGamePacketBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type allowed = typeof(StartGamePacket);
+            if (typeName == allowed.FullName) return allowed;
+            throw new SerializationException("Unexpected type: " + typeName);
         }
     }
 

@@ -1192,7 +1192,7 @@ public class TodayData : Savable {
         // Day 42 in single player, on an unscheduled day, while team 0 has not yet won its
         // competition.
         if (Time.Day == 42 && TodayType == 0 && !NetworkHandler.Instance.State.IsInGame()
-            && Store.Global.Get<TeamInfo>(0).Participating.Winner.ID == 0) { // 이벤트 경기 없고 우승 아직 못햇을때
+            && Store.Global.Get<TeamInfo>(0).Participating.Winner?.ID != 0) { // 이벤트 경기 없고 우승 아직 못햇을때
             HandleEventMatch();
         }
         // Player count grows after day 42 or after EventLast once an event match was requested; it

@@ -445,8 +445,8 @@ public class ManagementBTests : EngineTest
 
         RunTo(42);
         Assert.All(matches, m => Assert.True(m.IsPlaying));
-        // From EventLast on the squads grow by one; a league winner is offered more event matches first.
-        Assert.Equal(team.Participating.Winner == team ? (48, players) : (42, players + 1), (today.EventLast, today.PlayerCount));
+        // From EventLast on the squads grow by one; a team that has not won its league is offered more event matches first.
+        Assert.Equal(team.Participating.Winner != team ? (48, players) : (42, players + 1), (today.EventLast, today.PlayerCount));
     }
 
     [Fact]

@@ -37,8 +37,8 @@ public static class ItemChecker
         if (Saved(e.MyTeam).GetInt("ItemChecker/Match/Win2:0") == 25)
             AddItem(e.MyTeam, (int)ConfigCommon.ItemType.ChangeableTitle, 19);
 
-        // This check uses >= so the item is added again on every win at 50 or above, not just
-        // once.
+        // This check uses >=, so it passes again on every win at 50 or above; AddItem ignores an
+        // item the team already has, so the title is given once.
         if (Saved(e.MyTeam).GetInt("ItemChecker/Match/Win2:0") >= 50)
             AddItem(e.MyTeam, (int)ConfigCommon.ItemType.UnchangeableTitle, 21);
 
@@ -145,8 +145,8 @@ public static class ItemChecker
             Saved(e.ID).Add($"ItemChecker/League/{(NetworkHandler.Instance.State.IsInGame() ? 6 : e.Level)}", 1);
         }
 
-        // This check runs on every result, not just first places, so it can fire again on a later
-        // non-winning result while the total stays at 4.
+        // This check runs on every result, not just first places, so it passes again on a later
+        // result while the total stays at 4; AddItem gives the item only the first time.
         if (Saved(e.ID).GetInt($"ItemChecker/League/total") == 4)
             AddItem(e.ID, (int)ConfigCommon.ItemType.ChangeableTitle, 22);
 

@@ -1270,8 +1270,8 @@ public class MatchHandler : MonoBehaviour
     {
         // reset for match
         Instance.ResultPanel.gameObject.SetActive(false);
-        // Online, the next set is counted here rather than in CloseMatch's final branch. This also
-        // flips the Blue and Red sides.
+        // Counts the next set, which also flips the Blue and Red sides. No flow sends this packet:
+        // online, CloseMatch's final branch counts the set.
         Instance.Set++;
         Instance.Events.Clear();
 

@@ -77,7 +77,7 @@ public class GameStat : Savable
         List<News> n = v.NewsAll.Where(news => news is PatchNews).ToList();
         // Only games on or after the most recent patch news date are counted; without patch news
         // the fallback date is used.
-        SeasonTime t = n.Count == 0 ? new SeasonTime(2021, 1) : n[n.Count - 1].Date;
+        SeasonTime t = n.Count == 0 ? new SeasonTime(TodayData.FirstSeason, 1) : n[n.Count - 1].Date;
         foreach (var gamestat in gstat)
             if(gamestat.Season >= t.Season)
                 if(gamestat.Season != t.Season || gamestat.Day >= t.Day)

@@ -161,7 +161,7 @@ public class InGameManager : MonoBehaviour
         var todayMatch = Store.Global.QuerySingle<MatchSchedule>(s => (s.BlueTeam?.ID == index || s.RedTeam?.ID == index) && s.Date.Season == today.Time.Season && (s.Date.Day == today.Time.Day));
         // The weekly button shows only on days without the player's match, and only with
         // GamePlusData, after season 2021, or from day 10 on.
-        WeeklyButton.SetActive(todayMatch == null && (Store.Global.Get<GamePlusData>(0) is not null || today.Time.Season > 2021 || today.Time.Day >= 10));
+        WeeklyButton.SetActive(todayMatch == null && (Store.Global.Get<GamePlusData>(0) is not null || today.Time.Season > TodayData.FirstSeason || today.Time.Day >= 10));
     }
 
     void AutoRandomPlay()

@@ -299,7 +299,7 @@ public class LeagueLobby : LobbyHandler
       
       for (int i = 0; i < teams; i++)
       {
-        Store.Global.Add(new TodayData(Detail.MultiData.StartGold,2021)
+        Store.Global.Add(new TodayData(Detail.MultiData.StartGold,TodayData.FirstSeason)
         {
           IsPlayTutorial = true,
           PlayerCount = playerCount,

@@ -235,7 +235,7 @@ public class MetaReportNews : News
         var patches = Store.Global.Get<TodayData>(0).NewsAll.Where(news => news is PatchNews).ToList();
         // Counts games since the most recent PatchNews. With no patch news, season 2021 day 1 is
         // the start.
-        var patchDate = patches.Count == 0 ? new SeasonTime(2021, 1) : patches[patches.Count - 1].Date;
+        var patchDate = patches.Count == 0 ? new SeasonTime(TodayData.FirstSeason, 1) : patches[patches.Count - 1].Date;
 
         // A game counts if its season is later than the patch season, or the same season on or
         // after the patch day.

@@ -222,7 +222,7 @@ public class NewsImageHandler : MonoBehaviour
         if (isWin)
         {
             //신인 승리 기사
-            if (Rookie.Count > 0 && todayData.Time.Season != 2021 && Rookie[0].Age <= 22)
+            if (Rookie.Count > 0 && todayData.Time.Season != TodayData.FirstSeason && Rookie[0].Age <= 22)
             {
                 var athlete = Rookie[0];
                 var image = Images.Find(x => x.ID == athlete.ID);

@@ -376,7 +376,7 @@ public class SingleMatchLobby : LobbyHandler
         Store.Global.Add(new PatchOrderData());
         Store.Global.Add(new NameData());
 
-        TodayData Data = new TodayData(0, 2021);
+        TodayData Data = new TodayData(0, TodayData.FirstSeason);
         Data.IsPlayTutorial = true;
         Data.PlayerCount = int.Parse(NetworkHandler.Instance.NowLobby.GetData("PlayerCount"));
         Data.Facility.MaxStrategy = 3;
@@ -405,7 +405,7 @@ public class SingleMatchLobby : LobbyHandler
             LastPlayer = steamID
         });
 
-        Store.Global.Add(new TodayData(0, 2021) { 
+        Store.Global.Add(new TodayData(0, TodayData.FirstSeason) { 
             IsPlayTutorial = true, 
             PlayerCount = int.Parse(NetworkHandler.Instance.NowLobby.GetData("PlayerCount")),
             CoachName = "",

@@ -5,7 +5,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class TodayData : Savable {
-    public TodayData(int gold, int season = 2021) {
+    public TodayData(int gold, int season = FirstSeason) {
         Time = new SeasonTime(season, 1);
         Gold = gold;
         Patch = 1;

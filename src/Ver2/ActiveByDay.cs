@@ -16,7 +16,7 @@ namespace Ver2 {
             // The parent area is visible outside season 2021, from the set day onward, or in new
             // game plus.
             Warn.transform.parent.gameObject.SetActive(
-                Store.Global.Get<TodayData>(0).Time.Season != 2021 ||
+                Store.Global.Get<TodayData>(0).Time.Season != TodayData.FirstSeason ||
                 Store.Global.Get<TodayData>(0).Time.Day >= Day ||
                 plus != null
             );
@@ -39,7 +39,7 @@ namespace Ver2 {
             // whatever state it already had.
             if (
                 Warn && 
-                Store.Global.Get<TodayData>(0).Time.Season == 2021 &&
+                Store.Global.Get<TodayData>(0).Time.Season == TodayData.FirstSeason &&
                 Store.Global.Get<TodayData>(0).Time.Day == Day) {
                 Warn.SetActive(!Opened);
             }

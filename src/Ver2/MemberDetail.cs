@@ -33,7 +33,7 @@ namespace Ver2 {
             // Release is hidden during the first days of season 2021 and available from day 3 on,
             // or in any later season.
             FireButton.SetActive(
-                today.Time.Season != 2021 ||
+                today.Time.Season != TodayData.FirstSeason ||
                 today.Time.Day >= 3
             );
             Input.BindButton(ButtonType.X, 0, NameChange);

@@ -99,7 +99,7 @@ namespace Ver2 {
 
             // Only the schedule entry for day 2 of season 2021 is changed; the query assumes
             // exactly one such entry exists.
-            Store.Global.QuerySingle<MatchSchedule>(s => { return s.Date.Day == 2 && s.Date.Season == 2021; }).BlueTeam = Selected;
+            Store.Global.QuerySingle<MatchSchedule>(s => { return s.Date.Day == 2 && s.Date.Season == TodayData.FirstSeason; }).BlueTeam = Selected;
             Info.Selected = Selected;
             Info.IsComplete = true;
 

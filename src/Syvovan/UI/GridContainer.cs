@@ -185,18 +185,18 @@ namespace Syvovan.UI
         public bool IsRightMost(GameObject obj)
         {
             float cellWidth = obj.GetComponent<RectTransform>().sizeDelta.x;
-            // Despite its name this is the column count, matching the wrapping used by GetCell.
-            int row = Mathf.FloorToInt(GetComponent<RectTransform>().rect.width / cellWidth);
+            // The column count, matching the wrapping used by GetCell.
+            int columns = Mathf.FloorToInt(GetComponent<RectTransform>().rect.width / cellWidth);
             var cell = GetCell(obj);
             if (!UpDown && Width != -1)
-                row = Width;
+                columns = Width;
             else if (UpDown || Height != -1)
             {
-                row = cell.x + 1;
+                columns = cell.x + 1;
                 foreach (var o in Data)
-                    row = Mathf.Max(row, GetCell(o).x + 1);
+                    columns = Mathf.Max(columns, GetCell(o).x + 1);
             }
-            return cell.x == row - 1;
+            return cell.x == columns - 1;
         }
 
         /// <summary>

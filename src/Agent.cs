@@ -103,8 +103,7 @@ public class Agent
     static ActionEffect Primary(ActionPlayer action)
     {
         if (action.Effects == null || action.Effects.Count == 0) return null;
-        ActionEffect primary = action.Effects.Find(e => !e.MustApply);
-        return primary;
+        return action.Effects.Find(e => !e.MustApply);
     }
 
     ActionTarget FindTarget(ActionPlayer action)

@@ -178,19 +178,33 @@ public class BalanceChampPopup : Ver2.PopupWindow
         var patch = Data.GetData(Selected);
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
+        InitSelectedSlot(ch, patch);
+    }
+
+    /// <summary>
+    /// The slot list shows one category, so the selected fighter may have no slot to refresh.
+    /// </summary>
+    void InitSelectedSlot(ChampionInfo ch, PatchData patch)
+    {
         var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
         if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+    }
+
+    /// <summary>
+    /// Reads a typed stat; empty or non-numeric text restores the shown values instead.
+    /// </summary>
+    bool Typed(InputField input, out int typed)
+    {
+        if (int.TryParse(input.text, out typed)) return true;
+        HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
+        return false;
     }
 
     public void ChangeAttack()
     {
         // The field shows the value divided by 10. For example, typing 25 gives 250, kept within
         // 10..9990. Empty or non-numeric text restores the shown value.
-        if (!int.TryParse(HostStat.AttackInput.text, out int typed))
-        {
-            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
-            return;
-        }
+        if (!Typed(HostStat.AttackInput, out int typed)) return;
         int value = Mathf.Clamp(typed * 10, 10, 9990);
 
         var ch = Config.Game.GetChampionByName(Selected);
@@ -203,8 +217,7 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void LeftAttackSpeed()
@@ -223,8 +236,7 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void RightAttackSpeed()
@@ -241,18 +253,13 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void ChangeDefence()
     {
         // Defence is entered unscaled, 0..999, and stored as an offset from the base value.
-        if (!int.TryParse(HostStat.DefenceInput.text, out int typed))
-        {
-            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
-            return;
-        }
+        if (!Typed(HostStat.DefenceInput, out int typed)) return;
         int value = Mathf.Clamp(typed, 0, 999);
 
         var ch = Config.Game.GetChampionByName(Selected);
@@ -262,18 +269,13 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void ChangeHp()
     {
         // Shown HP is divided by 10. For example, 50 gives 500, kept within 100..9990.
-        if (!int.TryParse(HostStat.HpInput.text, out int typed))
-        {
-            HostStat.Init(Config.Game.GetChampionByName(Selected), Data.GetData(Selected));
-            return;
-        }
+        if (!Typed(HostStat.HpInput, out int typed)) return;
         int value = Mathf.Clamp(typed * 10, 100, 9990);
 
         var ch = Config.Game.GetChampionByName(Selected);
@@ -283,8 +285,7 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void LeftSkillCool()
@@ -303,8 +304,7 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     public void RightSkillCool()
@@ -321,8 +321,7 @@ public class BalanceChampPopup : Ver2.PopupWindow
 
         HostStat.Init(ch, patch);
         GuestStat.Init(ch, patch);
-        var slot = View.Data.Find(obj => obj.GetComponent<BalanceChampSlot>().ChampName == Selected);
-        if (slot != null) slot.GetComponent<BalanceChampSlot>().Init(this, ch, patch);
+        InitSelectedSlot(ch, patch);
     }
 
     /// <summary>

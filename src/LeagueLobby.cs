@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 using Syvovan;
@@ -101,9 +102,13 @@ public class LeagueLobby : LobbyHandler
     if (NetworkHandler.Instance.IsLobbyOwner)
     {
       BinaryFormatter formatter = new BinaryFormatter();
+      // A member sends only these two; any other type is refused before it is built.
+      formatter.Binder = new AllowedTypesBinder(typeof(LobbyEnterPacket), typeof(SelectTeamPacket));
       using (MemoryStream stream = new MemoryStream(data))
       {
-        TFMPacket packet = (TFMPacket)formatter.Deserialize(stream);
+        TFMPacket packet;
+        try { packet = (TFMPacket)formatter.Deserialize(stream); }
+        catch (SerializationException) { return; }
         if (packet is LobbyEnterPacket)
         {
           SendPacket(id, new StoreSyncPacket(){Data = Store.Global.Data});

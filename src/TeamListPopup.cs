@@ -90,6 +90,9 @@ public class TeamListPopup : Ver2.PopupWindow
         using (var fileStream = File.OpenRead(paths[0]))
         {
             BinaryFormatter formatter2 = new BinaryFormatter();
+            // Only the types a team data file holds: the list, its entries and logos, and the dictionary with its pairs and comparer.
+            formatter2.Binder = new AllowedTypesBinder(typeof(AITeamListData), typeof(AITeamListData.Entry), typeof(CustomLogoData),
+                typeof(Dictionary<int, AITeamListData.Entry>), typeof(KeyValuePair<int, AITeamListData.Entry>), EqualityComparer<int>.Default.GetType());
             CommonStore.Data.AITeamData =  (AITeamListData)formatter2.Deserialize(fileStream);
             CommonStore.Data.AITeamData.Name = Path.GetFileNameWithoutExtension(paths[0]);
         }

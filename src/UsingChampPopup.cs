@@ -73,6 +73,7 @@ public class UsingChampPopup : PopupWindow
         using (var file = File.OpenRead(paths[0]))
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new AllowedTypesBinder(typeof(UsingChampData), typeof(List<int>));
             Data = (UsingChampData)formatter.Deserialize(file);
             Data.FileName = Path.GetFileNameWithoutExtension(paths[0]);
         }

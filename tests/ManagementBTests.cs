@@ -304,6 +304,12 @@ public class ManagementBTests : EngineTest
         list.Load();
         Assert.Equal(("Rivals", "custom"), (rival.Name, CommonStore.Data.AITeamData.Name));
         Assert.Equal(config.TeamLogo.Symbol[5].texture.EncodeToPNG(), CommonStore.Data.AITeamData.GetData(rival.Symbol).Logo.RawData);
+
+        // A file of other types (a career save under the team file's name) is refused before they are built.
+        File.Copy(Path.Combine(folder, "slot_mgmtb.tfm"), Path.Combine(folder, "career.tfmtd"));
+        StandaloneFileBrowser.OpenPaths = new[] { Path.Combine(folder, "career.tfmtd") };
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(list.Load);
+        Assert.Equal("custom", CommonStore.Data.AITeamData.Name);
         CommonStore.Data.AITeamData = null;
     }
 

@@ -11,7 +11,7 @@ namespace Ver2 {
         /// season. Otherwise it opens the standings.
         /// </summary>
         public void Click() {
-            var game = Store.Global.Get<TeamInfo>(0).Participating as League;
+            var game = Store.Global.Get<TeamInfo>(NetworkHandler.PlayerIndex).Participating as League;
             var nowSeason = Store.Global.Get<TodayData>(0).Time.Season;
             var tournament = Store.Global.QuerySingle<Competition>(t => t is Tournament && t.Season == nowSeason) as Tournament;
             if (game == null || tournament != null) {

@@ -78,7 +78,6 @@ public class BanPickTestHandler : MonoBehaviour
             // 게임 데이터 저장
             Store.Global = new Store(Config, "banpick.tfm", false);
             GameData.CreateNewGame(new TeamInfo(), "", 0, Config, Config.Hair);
-            Store.Global.SaveFile();
         }
         else
         {
@@ -111,9 +110,9 @@ public class BanPickTestHandler : MonoBehaviour
             }
             else
             {
-                // Loading assumes blue athletes were stored first at indices 0..PlayerCount-1, as
-                // the Reset branch adds them.
-                Blue.Add(Store.Global.Get<Athlete>(i));
+                // The saved run stored its blue athletes after the new game's, then its red
+                // ones, so they are the last 2 * PlayerCount athletes.
+                Blue.Add(Store.Global.Get<Athlete>(Store.Global.Count<Athlete>() - 2 * PlayerCount + i));
             }
         }
 
@@ -135,10 +134,14 @@ public class BanPickTestHandler : MonoBehaviour
             }
             else
             {
-                // Red athletes follow the blue ones. With PlayerCount 3, red is stored at indices
-                // 3, 4 and 5.
-                Red.Add(Store.Global.Get<Athlete>(PlayerCount + i));
+                // Red athletes follow the blue ones: with PlayerCount 3, the last three.
+                Red.Add(Store.Global.Get<Athlete>(Store.Global.Count<Athlete>() - PlayerCount + i));
             }
+        }
+        // Saved once the athletes are in the store, so that a run without Reset reads them back.
+        if (Reset)
+        {
+            Store.Global.SaveFile();
         }
 
         // These models are only trained from played matches in PlayRandomMatchRoutine.

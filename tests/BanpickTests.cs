@@ -209,18 +209,21 @@ public class BanpickTests : EngineTest
     public void TestBenchPlaysAnAiBatchToItsOutput()
     {
         // The README's command: the bench as the start lays it out, with its inspector values, its button pressed
-        // once it has started.
-        var program = new Program(folder);
-        foreach (var (field, value) in new[] { ("Reset", "true"), ("PlayerCount", "2"), ("MatchCount", "2"), ("RedOriginal", "true"), ("click", "PlayRandomMatch") })
-            program.Options[field] = value;
-        program.Load("BanPickTestHandler");
-        var bench = (BanPickTestHandler)program.RootComponent;
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!bench.FitText2.text.Contains(" 2 경기") && clock.Elapsed.TotalSeconds < 60 && EngineHost.Exceptions.Count == 0) program.Frame();
-        Assert.Empty(EngineHost.Exceptions);
+        // once it has started; then again without Reset, on the athletes the first run saved.
+        foreach (var reset in new[] { "true", "false" })
+        {
+            var program = new Program(folder);
+            foreach (var (field, value) in new[] { ("Reset", reset), ("PlayerCount", "2"), ("MatchCount", "2"), ("RedOriginal", "true"), ("click", "PlayRandomMatch") })
+                program.Options[field] = value;
+            program.Load("BanPickTestHandler");
+            var bench = (BanPickTestHandler)program.RootComponent;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!bench.FitText2.text.Contains(" 2 경기") && clock.Elapsed.TotalSeconds < 60 && EngineHost.Exceptions.Count == 0) program.Frame();
+            Assert.Empty(EngineHost.Exceptions);
 
-        Assert.StartsWith("Blue ", bench.Panel.Text.text);
-        Assert.Contains("블루 승", bench.FitText3.text);
+            Assert.StartsWith("Blue ", bench.Panel.Text.text);
+            Assert.Contains("블루 승", bench.FitText3.text);
+        }
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ public class MetaReportMetaSlot : MonoBehaviour
         Meta.Init(data.Meta);
         Counter.Init(data.Counter);
 
-        // Head-to-head win rate of meta against counter. Example: 6 wins and 4 losses give 0.6,
+        // Head-to-head win rate of counter against meta. Example: 6 wins and 4 losses give 0.6,
         // shown as "60.0" in the win-rate colour.
         var winRate = (float)data.VsWin / (data.VsWin + data.VsLose);
         var winRateColor = ColorUtility.ToHtmlStringRGB(LayoutConfig.GetWinRateColor(winRate));

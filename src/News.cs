@@ -306,8 +306,8 @@ public class MetaReportNews : News
             {
                 foreach (var stat in allDatas)
                 {
-                    // VsWin counts games where the meta champion's side won against a side that
-                    // picked the counter. From the meta pick's side: blue pick needs a Red win.
+                    // VsWin counts games where the counter's side beat the meta champion's side:
+                    // with the meta pick on blue, a Red win.
                     if (stat.BluePick.Contains(meta.Meta.Name) && stat.RedPick.Contains(meta.Counter.Name))
                     {
                         if (stat.WinTeam == TeamType.Red)

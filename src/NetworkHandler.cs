@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using Steamworks.Data;
@@ -194,11 +195,11 @@ public class NetworkHandler : MonoBehaviour
         }
     }
 
-    public static TFMPacket Deserialize(byte[] data)
+    public static TFMPacket Deserialize(byte[] data, SerializationBinder binder = null)
     {
         using (var stream = new MemoryStream(data))
         {
-            return (TFMPacket)new BinaryFormatter().Deserialize(stream);
+            return (TFMPacket)new BinaryFormatter { Binder = binder }.Deserialize(stream);
         }
     }
 

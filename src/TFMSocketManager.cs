@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
 using Steamworks;
 using Steamworks.Data;
 
@@ -17,6 +19,13 @@ public class TFMSocketManager : SocketManager
     Dictionary<uint, SteamId> SteamIds = new Dictionary<uint, SteamId>();
     Dictionary<uint, Dictionary<string, string>> UserData = new Dictionary<uint, Dictionary<string, string>>();
 
+    // A guest's packets hold only the game's own types and these collections; any other type is refused before it
+    // is built.
+    static readonly AllowedTypesBinder GuestTypes = new AllowedTypesBinder(typeof(TFMPacket).Assembly.GetTypes().Concat(new[]
+    {
+        typeof(List<int>), typeof(HashSet<int>), EqualityComparer<int>.Default.GetType(), typeof(List<MatchStat>), typeof((MatchFlowStep, int))
+    }).ToArray());
+
     public override void OnConnected(Connection connection, ConnectionInfo info)
     {
         base.OnConnected(connection, info);
@@ -26,7 +35,9 @@ public class TFMSocketManager : SocketManager
 
     public override void OnMessage(Connection connection, ConnectionInfo info, byte[] data)
     {
-        var packet = NetworkHandler.Deserialize(data);
+        TFMPacket packet;
+        try { packet = NetworkHandler.Deserialize(data, GuestTypes); }
+        catch (SerializationException) { return; }
         if (packet is UserDataPacket user)
         {
             UserData[connection.Id][user.Key] = user.Value;

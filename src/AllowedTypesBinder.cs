@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 /// <summary>
@@ -8,11 +8,11 @@ using System.Runtime.Serialization;
 /// </summary>
 public class AllowedTypesBinder : SerializationBinder
 {
-    private readonly Type[] Allowed;
+    private readonly HashSet<Type> Allowed;
 
     public AllowedTypesBinder(params Type[] allowed)
     {
-        Allowed = allowed;
+        Allowed = new HashSet<Type>(allowed);
     }
 
     public override Type BindToType(string assemblyName, string typeName)

@@ -120,7 +120,7 @@ public class SingleMatchLobby : LobbyHandler
         if (!NetworkHandler.Instance.NowLobby.IsOwnedBy(id)) return;
 
         var binary = new BinaryFormatter();
-        binary.Binder = new StartGamePacketBinder();
+        binary.Binder = new AllowedTypesBinder(typeof(StartGamePacket));
         using (var stream = new MemoryStream(data))
         {
             TFMPacket result;
@@ -132,16 +132,6 @@ public class SingleMatchLobby : LobbyHandler
 
             NetworkHandler.Instance.NowLobby.SetMemberData("IsReady", "0");
             NetworkHandler.Instance.Connect(NetworkHandler.Instance.NowLobby.Owner.Id, false);
-        }
-    }
-
-    private sealed class StartGamePacketBinder : SerializationBinder
-    {
-        public override Type BindToType(string assemblyName, string typeName)
-        {
-            Type allowed = typeof(StartGamePacket);
-            if (typeName == allowed.FullName) return allowed;
-            throw new SerializationException("Unexpected type: " + typeName);
         }
     }
 
